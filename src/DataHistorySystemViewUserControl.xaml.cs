@@ -1,0 +1,38 @@
+namespace ZALVEFEN
+{
+    using System.Data.SqlClient;
+    using System.Windows;
+    using System.Windows.Controls;
+
+    using GalaSoft.MvvmLight.Command;
+
+    using Server;
+    using Server.Events;
+
+    using MahApps.Metro.Controls;
+    using MahApps.Metro.Controls.Dialogs;
+
+    using OpenCvSharp;
+    using OpenCvSharp.Extensions;
+
+
+ 
+
+    /// <summary>
+    /// DataHistorySystemViewUserControl.xaml 的交互逻辑
+    /// </summary>
+    public partial class DataHistorySystemViewUserControl : UserControl
+    {
+        public DataHistorySystemViewUserControl()
+        {
+            InitializeComponent();
+
+            // Assigned after InitializeComponent, so bindings in this view resolve against
+            // DataHistorySystemViewViewModel.Instance, not a DataContext from the XAML.
+            DataContext = DataHistorySystemViewViewModel.Instance;
+
+
+
+        }
+    }
+}

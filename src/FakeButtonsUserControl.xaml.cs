@@ -1,0 +1,44 @@
+namespace ZALVEFEN
+{
+    using System.Data.SqlClient;
+    using System.Windows;
+    using System.Windows.Controls;
+
+    using GalaSoft.MvvmLight.Command;
+
+    using Server;
+    using Server.Events;
+
+    using MahApps.Metro.Controls;
+    using MahApps.Metro.Controls.Dialogs;
+
+    using OpenCvSharp;
+    using OpenCvSharp.Extensions;
+
+
+  
+
+    /// <summary>
+    /// FakeButtonsUserControl.xaml 的交互逻辑
+    /// </summary>
+    public partial class FakeButtonsUserControl : UserControl
+    {
+        
+        
+
+        public FakeButtonsUserControl()
+        {
+         
+          
+
+            InitializeComponent();
+            DataContext = MainWindowViewModel.Instance;
+            // This is the DataContext in effect after construction, so every binding in the view
+            // resolves against FakeButtonsViewModel.Instance.
+            DataContext = FakeButtonsViewModel.Instance;
+          
+
+        }
+
+    }
+}

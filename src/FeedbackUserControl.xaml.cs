@@ -1,0 +1,38 @@
+namespace ZALVEFEN
+{
+    using System.Data.SqlClient;
+    using System.Windows;
+    using System.Windows.Controls;
+
+    using GalaSoft.MvvmLight.Command;
+
+    using Server;
+    using Server.Events;
+
+    using MahApps.Metro.Controls;
+    using MahApps.Metro.Controls.Dialogs;
+
+    using OpenCvSharp;
+    using OpenCvSharp.Extensions;
+
+
+ 
+
+
+    /// <summary>
+    /// FeedbackUserControl.xaml 的交互逻辑
+    /// </summary>
+    public partial class FeedbackUserControl : UserControl
+    {
+        public FeedbackUserControl()
+        {
+            InitializeComponent();
+            // Assigned after InitializeComponent, so FeedbackViewModel.Instance overrides any
+            // DataContext from the XAML.
+            DataContext = FeedbackViewModel.Instance;
+        }
+
+    }
+
+
+}

@@ -1,0 +1,19 @@
+using System.Windows.Controls;
+using GalaSoft.MvvmLight;
+
+namespace ZALVEFEN
+{
+    /// <summary>
+    /// Interaction logic for FrontWheelUserControl.xaml
+    /// </summary>
+    public partial class FrontWheelUserControl : UserControl
+    {
+        public FrontWheelUserControl()
+        {
+            InitializeComponent();
+            // Binds to the static FrontWheelViewModel.Instance rather than creating a new view
+            // model.
+            DataContext = FrontWheelViewModel.Instance;
+        }
+    }
+}

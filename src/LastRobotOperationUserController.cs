@@ -1,0 +1,19 @@
+using System.Windows.Controls;
+using GalaSoft.MvvmLight;
+
+namespace ZALVEFEN
+{
+    /// <summary>
+    /// Interaction logic for LastRobotOperationUserControl.xaml
+    /// </summary>
+    public partial class LastRobotOperationUserControl : UserControl
+    {
+        public LastRobotOperationUserControl()
+        {
+            InitializeComponent();
+            // Binds to the static LastRobotOperationViewModel.Instance rather than creating its
+            // own view model.
+            DataContext = LastRobotOperationViewModel.Instance;
+        }
+    }
+}

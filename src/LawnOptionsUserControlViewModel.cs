@@ -1,0 +1,19 @@
+using System.Windows.Controls;
+using GalaSoft.MvvmLight;
+
+namespace ZALVEFEN
+{
+    /// <summary>
+    /// Interaction logic for LawnOptionsUserControl.xaml
+    /// </summary>
+    public partial class LawnOptionsUserControl : UserControl
+    {
+        public LawnOptionsUserControl()
+        {
+            InitializeComponent();
+            // Binds to the static LawnOptionsViewModel.Instance rather than creating a new view
+            // model.
+            DataContext = LawnOptionsViewModel.Instance;
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using System.Windows.Controls;
+using GalaSoft.MvvmLight;
+
+namespace ZALVEFEN
+{
+    /// <summary>
+    /// Interaction logic for LiftViewUserControl.xaml
+    /// </summary>
+    public partial class LiftViewUserControl : UserControl
+    {
+        public LiftViewUserControl()
+        {
+            InitializeComponent();
+            // Binds to the static LiftViewViewModel.Instance rather than creating a new view
+            // model.
+            DataContext = LiftViewViewModel.Instance;
+        }
+    }
+
+}

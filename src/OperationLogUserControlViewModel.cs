@@ -1,0 +1,19 @@
+using System.Windows.Controls;
+using GalaSoft.MvvmLight;
+
+namespace ZALVEFEN
+{
+    /// <summary>
+    /// Interaction logic for OperationLogUserControl.xaml
+    /// </summary>
+    public partial class OperationLogUserControl : UserControl
+    {
+        public OperationLogUserControl()
+        {
+            InitializeComponent();
+            // Binds to the static OperationLogViewModel.Instance rather than creating a new view
+            // model.
+            DataContext = OperationLogViewModel.Instance;
+        }
+    }
+}

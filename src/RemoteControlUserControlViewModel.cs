@@ -1,0 +1,19 @@
+using System.Windows.Controls;
+using GalaSoft.MvvmLight;
+
+namespace ZALVEFEN
+{
+    /// <summary>
+    /// Interaction logic for RemoteControlUserControl.xaml
+    /// </summary>
+    public partial class RemoteControlUserControl : UserControl
+    {
+        public RemoteControlUserControl()
+        {
+            InitializeComponent();
+            // Binds to the static RemoteControlViewModel.Instance rather than creating a new view
+            // model.
+            DataContext = RemoteControlViewModel.Instance;
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using System.Windows.Controls;
+using GalaSoft.MvvmLight;
+
+namespace ZALVEFEN
+{
+    /// <summary>
+    /// Interaction logic for RemoteSelvonexUserControl.xaml
+    /// </summary>
+    public partial class RemoteSelvonexUserControl : UserControl
+    {
+        public RemoteSelvonexUserControl()
+        {
+            InitializeComponent();
+            // Binds to the static RemoteSelvonexViewModel.Instance rather than creating a new view
+            // model.
+            DataContext = RemoteSelvonexViewModel.Instance;
+        }
+    }
+}
