@@ -320,7 +320,7 @@ namespace ZALVEFEN
                 // The position of the telemetry message inside Response_info comes from Manager,
                 // and api_parameters is then indexed by positions looked up by name in
                 // Telemetry_data_dictionary.
-                int response_index = Manager.Get_api_message_id("Telemetry", GlobalVariables.DeviceType.E_rs);
+                int response_index = Manager.Get_api_message_id("Telemetry", GlobalVariables.DeviceType.Robot);
                 Dictionary<string, int> telemetry_dictionary = telemetry_response_event.Telemetry_data_dictionary;
 
                 Tilt_and_accelerometer_x = response_info[response_index].api_parameters[telemetry_dictionary["accelerometer_x_reading"]].parameter.ToString();
@@ -352,16 +352,16 @@ namespace ZALVEFEN
         {
             switch (selected_robot_change_event.Robot_type)
             {
-                case GlobalVariables.RobotType.tRS:
+                case GlobalVariables.RobotType.RS:
                     Background_image_path = "/SystemView Background/RS Tilt.png";
                     break;
-                case GlobalVariables.RobotType.tRC:
+                case GlobalVariables.RobotType.RC:
                     Background_image_path = "/SystemView Background/RC Tilt.png";
                     break;
-                case GlobalVariables.RobotType.tRX:
+                case GlobalVariables.RobotType.RX:
                     Background_image_path = "/SystemView Background/RX Tilt.png";
                     break;
-                case GlobalVariables.RobotType.tRK:
+                case GlobalVariables.RobotType.RK:
                     Background_image_path = "/SystemView Background/RK Tilt.png";
                     break;
             }

@@ -355,7 +355,7 @@ namespace ZALVEFEN
             set
             {
                 drive_temperature = value;
-                // Notifies even for null. Drive_temperature is only written for E20.
+                // Notifies even for null. Drive_temperature is only written for RK.
                 On_property_changed("Drive_temperature");
             }
         }
@@ -586,7 +586,7 @@ namespace ZALVEFEN
             {
                 slippage_reading = value;
                 // Notifies even for null, as do Ambient_temperature, System_current and the four
-                // lift readings below. These are all E20-only values.
+                // lift readings below. These are all RK-only values.
                 On_property_changed("Slippage_reading");
             }
         }
@@ -1158,16 +1158,16 @@ namespace ZALVEFEN
         }
         /// <summary>
         /// Sets labels and visibilities for the connected model. A property a branch does not
-        /// assign keeps whatever the previously connected model left. For example, E20 never sets
-        /// Mow_right_current_visibility or Mow_left_temperature_visibility, and E30 never sets
+        /// assign keeps whatever the previously connected model left. For example, RK never sets
+        /// Mow_right_current_visibility or Mow_left_temperature_visibility, and RX never sets
         /// Mow_left_temperature_name. Switching models can therefore carry these over.
         /// </summary>
         private void Handle_selected_robot_change_event(ConnectedRobotChangeEvent selected_robot_change_event)
         {
             switch (selected_robot_change_event.Robot_type)
             {
-                case GlobalVariables.RobotType.E40:
-                    // E40 keeps separate left and right mow readings, so the left labels carry the
+                case GlobalVariables.RobotType.RS:
+                    // RS keeps separate left and right mow readings, so the left labels carry the
                     // side.
                     Battery_cell1_name = "Cell 1 voltage:";
                     Battery_low_current_name = "Low current:";
@@ -1197,10 +1197,10 @@ namespace ZALVEFEN
                     Ambient_temperature_visibility = Visibility.Collapsed;
                     System_current_visibility = Visibility.Collapsed;
                     break;
-                case GlobalVariables.RobotType.E50:
+                case GlobalVariables.RobotType.RC:
                     Battery_cell1_name = "Cell 1 voltage:";
                     Battery_low_current_name = "Low current:";
-                    // E50 has a single mow motor. Its reading goes into the Mow_left_* properties
+                    // RC has a single mow motor. Its reading goes into the Mow_left_* properties
                     // (see Handle_analog_data_response_event), so the side is dropped from the
                     // label and the right-side fields are collapsed.
                     Mow_left_current_name = "Current:";
@@ -1221,7 +1221,7 @@ namespace ZALVEFEN
                     Robot_button_setting_visibility = Visibility.Visible;
                     System_disable_device_visibility = Visibility.Collapsed;
                     Charge_current_visibility = Visibility.Collapsed;
-                    // The order of these two differs from the E40 branch, which has no effect
+                    // The order of these two differs from the RS branch, which has no effect
                     // because each setter is independent.
                     Wire_gain_visibility = Visibility.Collapsed;
                     Wire_amplitude_visibility = Visibility.Visible;
@@ -1231,8 +1231,8 @@ namespace ZALVEFEN
                     System_current_visibility = Visibility.Collapsed;
                     break;
                
-                case GlobalVariables.RobotType.E30:
-                    // E30 shows its battery reading through Battery_cell1_volltage with a
+                case GlobalVariables.RobotType.RX:
+                    // RX shows its battery reading through Battery_cell1_volltage with a
                     // whole-battery label, while the per-cell Battery_visibility group is
                     // collapsed.
                     Battery_cell1_name = "Battery voltage:";
@@ -1262,7 +1262,7 @@ namespace ZALVEFEN
                     System_current_visibility = Visibility.Collapsed;
                     break;
 
-                case GlobalVariables.RobotType.E20:
+                case GlobalVariables.RobotType.RK:
                     // This label has no trailing colon, unlike the other models.
                     Battery_cell1_name = "Battery voltage";
                     Battery_low_current_name = "Battery current:";
@@ -1271,7 +1271,7 @@ namespace ZALVEFEN
                     Mow_left_temperature_name = "Left Temperature:";
                     Mow_right_temperature_name = "Right Temperature:";
 
-                    // E20 does not assign Mow_right_current_visibility,
+                    // RK does not assign Mow_right_current_visibility,
                     // Mow_left_temperature_visibility, Mow_right_temperature_visibility,
                     // Bumper_visibility or Drive_motors_temp_visibility, so those keep earlier
                     // values.
@@ -1294,9 +1294,9 @@ namespace ZALVEFEN
                     System_current_visibility = Visibility.Visible;
 
                     break;
-                // Otonom and unknown types change nothing, so the layout of the previous model
+                // Unknown types change nothing, so the layout of the previous model
                 // stays on screen.
-                case GlobalVariables.RobotType.Otonom:
+                case GlobalVariables.RobotType.Unknown:
                    
                     break;
                
@@ -1323,15 +1323,15 @@ namespace ZALVEFEN
                 int index = 1; //0 the index of the analog_data_response_started api, the values starts from 1!!
                 Dictionary<string, int> response_dictionary = analog_data_response_event.Analog_data_dictionary;
                 
-                // Read before the model switch, so every model, Otonom and unknown types included,
+                // Read before the model switch, so every model, unknown types included,
                 // needs a "mainboard_version" entry or nothing else is updated.
                 Mainboard_version = response_info[index].api_parameters[response_dictionary["mainboard_version"]].parameter.ToString();
 
                 switch (Connected_robot_type)
                 {
-                    case GlobalVariables.RobotType.E40:
-                    case GlobalVariables.RobotType.E50:
-                        // E40 and E50 share this path. Their differences are the E50 / E40 checks
+                    case GlobalVariables.RobotType.RS:
+                    case GlobalVariables.RobotType.RC:
+                        // RS and RC share this path. Their differences are the RC / RS checks
                         // inside it.
                         Battery_cell1_volltage = response_info[index].api_parameters[response_dictionary["battery_cell_1_voltage"]].parameter.ToString();
                         Battery_cell_1_to_2_volltage = response_info[index].api_parameters[response_dictionary["battery_cell_1_2_voltage"]].parameter.ToString();
@@ -1345,10 +1345,10 @@ namespace ZALVEFEN
                         Battery_low_current = response_info[index].api_parameters[response_dictionary["battery_low_current"]].parameter.ToString();
                         Battery_temperature = response_info[index].api_parameters[response_dictionary["battery_temperature"]].parameter.ToString();
 
-                        // E50's single mow motor is written into the left properties, matching the
-                        // "Current:" and "Temperature:" labels set for E50. The right-side mow
+                        // RC's single mow motor is written into the left properties, matching the
+                        // "Current:" and "Temperature:" labels set for RC. The right-side mow
                         // properties are not touched and keep any earlier values.
-                        if (Connected_robot_type == GlobalVariables.RobotType.E50)
+                        if (Connected_robot_type == GlobalVariables.RobotType.RC)
                         {
                             Mow_left_current = response_info[index].api_parameters[response_dictionary["mow_current"]].parameter.ToString();
                             Mow_left_temperature = response_info[index].api_parameters[response_dictionary["mow_temperature"]].parameter.ToString();
@@ -1366,9 +1366,9 @@ namespace ZALVEFEN
                         Drive_right_current = response_info[index].api_parameters[response_dictionary["drive_right_current"]].parameter.ToString();
                         Drive_left_current = response_info[index].api_parameters[response_dictionary["drive_left_current"]].parameter.ToString();
 
-                        // Only E50 sends drive motor versions. For E40 they are left unchanged,
-                        // and their panel is collapsed for E40.
-                        if(Connected_robot_type == GlobalVariables.RobotType.E50)
+                        // Only RC sends drive motor versions. For RS they are left unchanged,
+                        // and their panel is collapsed for RS.
+                        if(Connected_robot_type == GlobalVariables.RobotType.RC)
                         {
                             Drive_left_version = response_info[index].api_parameters[response_dictionary["drive_motor_left_version"]].parameter.ToString();
                             Drive_right_version = response_info[index].api_parameters[response_dictionary["drive_motor_right_version"]].parameter.ToString();
@@ -1380,31 +1380,31 @@ namespace ZALVEFEN
                         Mainboard_temperature = response_info[index].api_parameters[response_dictionary["mainboard_temperature"]].parameter.ToString();
                         Wire_amplitude = response_info[index].api_parameters[response_dictionary["wire_amplitude"]].parameter.ToString();
 
-                        // E50 reports buttons. E40 reports multiplexer and handle values. A
+                        // RC reports buttons. RS reports multiplexer and handle values. A
                         // mismatched model would throw here on the missing key.
-                        if(Connected_robot_type == GlobalVariables.RobotType.E50)
+                        if(Connected_robot_type == GlobalVariables.RobotType.RC)
                         {
                             Stop_button_value = response_info[index].api_parameters[response_dictionary["robot_button_stop_disconnect"]].parameter.ToString();
                             Setting_button_value = response_info[index].api_parameters[response_dictionary["robot_button_setting"]].parameter.ToString();
                         }
-                        else if (Connected_robot_type == GlobalVariables.RobotType.E40)
+                        else if (Connected_robot_type == GlobalVariables.RobotType.RS)
                         {
                             Multiplexter4 = response_info[index].api_parameters[response_dictionary["multiplexer_4"]].parameter.ToString();
                             Multiplexter5 = response_info[index].api_parameters[response_dictionary["multiplexer_5"]].parameter.ToString();
                             Handle_state = response_info[index].api_parameters[response_dictionary["handle_state"]].parameter.ToString();    
                         }
 
-                        if (Connected_robot_type == GlobalVariables.RobotType.E40)
+                        if (Connected_robot_type == GlobalVariables.RobotType.RS)
                         {
                             Bumper_left = response_info[index].api_parameters[response_dictionary["bumper_left"]].parameter.ToString();
                             Bumper_right = response_info[index].api_parameters[response_dictionary["bumper_right"]].parameter.ToString();
                         }
                        
                         break;
-                    case GlobalVariables.RobotType.E30:
-                        // E30 reuses the cell 1 and low-current properties for its whole-battery
+                    case GlobalVariables.RobotType.RX:
+                        // RX reuses the cell 1 and low-current properties for its whole-battery
                         // voltage and system low current. This matches the "Battery voltage:"
-                        // label set for E30.
+                        // label set for RX.
                         Battery_cell1_volltage = response_info[index].api_parameters[response_dictionary["battery_volt"]].parameter.ToString();
                         Battery_low_current = response_info[index].api_parameters[response_dictionary["system_current_low"]].parameter.ToString();
                         Mow_left_current = response_info[index].api_parameters[response_dictionary["mow_motor_current"]].parameter.ToString();
@@ -1421,9 +1421,9 @@ namespace ZALVEFEN
                         System_disable_device = response_info[index].api_parameters[response_dictionary["system_disable_device"]].parameter.ToString();
                         break;
 
-                    case GlobalVariables.RobotType.E20:
-                        // E20 also reuses the cell 1 and low-current properties for battery
-                        // voltage and battery current, matching the E20 labels.
+                    case GlobalVariables.RobotType.RK:
+                        // RK also reuses the cell 1 and low-current properties for battery
+                        // voltage and battery current, matching the RK labels.
                         Battery_cell1_volltage = response_info[index].api_parameters[response_dictionary["battery_volt"]].parameter.ToString();
                         Battery_low_current = response_info[index].api_parameters[response_dictionary["battery_current"]].parameter.ToString();
                         Drive_right_current = response_info[index].api_parameters[response_dictionary["drive_motor_r_current"]].parameter.ToString();
@@ -1442,7 +1442,7 @@ namespace ZALVEFEN
                         Charge_voltage = response_info[index].api_parameters[response_dictionary["charge_volt"]].parameter.ToString();
                         System_current = response_info[index].api_parameters[response_dictionary["system_current"]].parameter.ToString();
                         break;
-                    // Otonom and unknown types update only Mainboard_version.
+                    // Unknown types update only Mainboard_version.
                     default:
                         break;
                 }

@@ -514,7 +514,7 @@ namespace ZALVEFEN
 
             Battery_cells_absolute_voltage_visibility = Visibility.Visible;
              
-            // The percent field starts hidden. Only tRK makes it visible, and it is the only type
+            // The percent field starts hidden. Only RK makes it visible, and it is the only type
             // whose telemetry branch fills Battery_percent.
             Battery_percent_visibility = Visibility.Collapsed;
 
@@ -547,7 +547,7 @@ namespace ZALVEFEN
         {
             switch (selected_robot_change_event.Robot_type)
             {
-                case GlobalVariables.RobotType.tRX:
+                case GlobalVariables.RobotType.RX:
                     Background_image_path = "/SystemView Background/RX Battery.png";
                     Battery_current_visibility = Visibility.Collapsed;
                     Max_battery_capacity_visibility = Visibility.Collapsed;
@@ -556,33 +556,33 @@ namespace ZALVEFEN
                     Battery_cells_absolute_voltage_visibility = Visibility.Collapsed;               
                     Battery_percent_visibility = Visibility.Collapsed;
                     break;
-                case GlobalVariables.RobotType.tRS:
+                case GlobalVariables.RobotType.RS:
                     Background_image_path = "/SystemView Background/RS Battery.png";
                     Battery_current_visibility = Visibility.Visible;
                     Max_battery_capacity_visibility = Visibility.Visible;
                     Actual_battery_capacity_visibility = Visibility.Visible;
                     Battery_cells_visibility = Visibility.Visible;
-                    // The absolute cell-voltage row is shown for tRS only when the robot
+                    // The absolute cell-voltage row is shown for RS only when the robot
                     // configuration is 3 or higher. For example, configuration 2 hides it and
                     // configuration 3 shows it.
                     Battery_cells_absolute_voltage_visibility = Manager.Get_robot_configuration() >= 3 ? Visibility.Visible : Visibility.Collapsed;
                     Battery_percent_visibility = Visibility.Collapsed;
                     break;
-                case GlobalVariables.RobotType.tRC:
+                case GlobalVariables.RobotType.RC:
                     Background_image_path = "/SystemView Background/RC Battery.png";
                     Battery_current_visibility = Visibility.Visible;
                     Max_battery_capacity_visibility = Visibility.Visible;
                     Actual_battery_capacity_visibility = Visibility.Visible;
                     Battery_cells_visibility = Visibility.Visible;
-                    // For tRC the threshold is 4 instead of 3, so configuration 3 hides the row
-                    // here while it would show it for tRS.
+                    // For RC the threshold is 4 instead of 3, so configuration 3 hides the row
+                    // here while it would show it for RS.
                     Battery_cells_absolute_voltage_visibility = Manager.Get_robot_configuration() >= 4 ? Visibility.Visible : Visibility.Collapsed;
                     Battery_percent_visibility = Visibility.Collapsed;
                     break;
-                case GlobalVariables.RobotType.tRK:
+                case GlobalVariables.RobotType.RK:
                     Background_image_path = "/SystemView Background/RK Battery.png";
                     Battery_current_visibility = Visibility.Visible;
-                    // tRK hides max capacity and the cells, which matches its telemetry branch.
+                    // RK hides max capacity and the cells, which matches its telemetry branch.
                     // That branch reads neither battery_capacity_max nor any cell key.
                     Max_battery_capacity_visibility = Visibility.Collapsed;
                     Actual_battery_capacity_visibility = Visibility.Visible;
@@ -606,7 +606,7 @@ namespace ZALVEFEN
                 // event. A type not listed updates only voltage, state and State.
                 GlobalVariables.RobotType connected_robot_type = Connected_robot_type;
                 ObservableCollection<GlobalVariables.ResponseInfoType> response_info = new ObservableCollection<GlobalVariables.ResponseInfoType>(telemetry_response_event.Response_info);
-                int response_index = Manager.Get_api_message_id("Telemetry", GlobalVariables.DeviceType.E_rs);
+                int response_index = Manager.Get_api_message_id("Telemetry", GlobalVariables.DeviceType.Robot);
                 Dictionary<string, int> telemetry_dictionary = telemetry_response_event.Telemetry_data_dictionary;
 
                 long[] battery_cells = new long[8];
@@ -625,8 +625,8 @@ namespace ZALVEFEN
 
                 switch (connected_robot_type)
                 {
-                    case GlobalVariables.RobotType.tRS:
-                    case GlobalVariables.RobotType.tRC:
+                    case GlobalVariables.RobotType.RS:
+                    case GlobalVariables.RobotType.RC:
                         // Max capacity is converted with 10 as the second argument, while actual
                         // capacity uses 1000. The two fields therefore go through different
                         // conversions and are not directly comparable as raw values.
@@ -660,7 +660,7 @@ namespace ZALVEFEN
                             Battery_cell8_volltage = GlobalFunctions.Convert_robot_voltage_to_string(response_info[response_index].api_parameters[telemetry_dictionary["battery_cell_8_voltage"]].parameter);
                         }
                         break;
-                    case GlobalVariables.RobotType.tRK:
+                    case GlobalVariables.RobotType.RK:
                         Battery_actual_capacity = GlobalFunctions.Convert_robot_capacity_to_string(response_info[response_index].api_parameters[telemetry_dictionary["battery_capacity"]].parameter, 1000);
                         Battery_current = GlobalFunctions.Convert_robot_current_to_string(response_info[response_index].api_parameters[telemetry_dictionary["battery_current"]].parameter);
                         // The raw percent value is shown as is with "%" appended, for example 87

@@ -389,7 +389,7 @@ namespace ZALVEFEN
 
         private void Handle_selected_robot_change_event(ConnectedRobotChangeEvent selected_robot_change_event)
         {
-            // NONE, RKp and RKm fall back to the RS layout. Any other value leaves both
+            // Unknown falls back to the RS layout. Any other value leaves both
             // visibilities unchanged.
             switch (selected_robot_change_event.Robot_type)
             {
@@ -401,9 +401,7 @@ namespace ZALVEFEN
                     Bumper_rs_visibility = Visibility.Collapsed;
                     Bumper_rk_visibility = Visibility.Visible;
                     break;
-                case RobotType.NONE:
-                case RobotType.RKp:
-                case RobotType.RKm:
+                case RobotType.Unknown:
                     Bumper_rs_visibility = Visibility.Visible;
                     Bumper_rk_visibility = Visibility.Collapsed;
                     break;
@@ -430,7 +428,7 @@ namespace ZALVEFEN
 
                 // The layout follows Connected_robot_type, not the robot type carried by the
                 // event. Telemetry is read per model: RS has left and right readings, RK has x, y
-                // and z readings, and RKm and RKp have only the state.
+                // and z readings.
                 switch (Connected_robot_type)
                 {
                     case RobotType.RS:
@@ -442,19 +440,9 @@ namespace ZALVEFEN
                         Bumper_right_reading = (response_info[rs_bumper_check_result].api_parameters[result_dictionary["bumper_right_reading"]].parameter).ToString();
                         // A non-zero bumper_state shows the component as Work and zero shows it as
                         // Enable. For example, 3 gives Work and 0 gives Enable. State stays
-                        // Disable until the first telemetry arrives for RS, RKm or RK.
+                        // Disable until the first telemetry arrives for RS or RK.
                         if (response_info[rs_bumper_check_result].api_parameters[result_dictionary["bumper_state"]].parameter != 0) State = ComponentState.Work;
                         else State = ComponentState.Enable;
-                        break;
-                    case RobotType.RKm:
-                        Bumper_state = Convert_robot_bumper_state_to_string(response_info[rs_bumper_check_result].api_parameters[result_dictionary["bumper_state"]].parameter);
-                        if (response_info[rs_bumper_check_result].api_parameters[result_dictionary["bumper_state"]].parameter != 0) State = ComponentState.Work;
-                        else State = ComponentState.Enable;
-                        break;
-                    // For RKp, only the text is updated. State is never changed here, so it stays
-                    // at its last value, which is Disable from the constructor.
-                    case RobotType.RKp:
-                        Bumper_state = Convert_robot_bumper_state_to_string(response_info[rs_bumper_check_result].api_parameters[result_dictionary["bumper_state"]].parameter);
                         break;
                     case RobotType.RK:
                         // RK uses its own conversion of the same bumper_state parameter into text.

@@ -2,7 +2,7 @@ using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using Server;
 using Server.Events;
-using Server.GlobalVariables;
+using static Server.GlobalVariables;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -1101,29 +1101,29 @@ namespace ZALVEFEN
       // set is visible for a known robot type.
       switch (selected_robot_change_event.Robot_type)
       {
-        case RobotType.rs232:
+        case RobotType.RS:
           Displayed_image_path = RS_PANEL_IMAGE_PATH;
           Rs_buttons_visibility = Visibility.Visible;
           Rc_buttons_visibility = Visibility.Collapsed;
           Rx_buttons_visibility = Visibility.Collapsed;
           break;
 
-        case RobotType.can:
+        case RobotType.RC:
           Displayed_image_path = RC_PANEL_IMAGE_PATH;
           Rs_buttons_visibility = Visibility.Collapsed;
           Rc_buttons_visibility = Visibility.Visible;
           Rx_buttons_visibility = Visibility.Collapsed;
           break;
 
-        case RobotType.cable:
+        case RobotType.RX:
           Displayed_image_path = RX_PANEL_IMAGE_PATH;
           Rs_buttons_visibility = Visibility.Collapsed;
           Rc_buttons_visibility = Visibility.Collapsed;
           Rx_buttons_visibility = Visibility.Visible;
           break;
 
-        // Wifi robots reuse the RX panel and buttons, the same as cable robots.
-        case RobotType.wifi:
+        // RK robots reuse the RX panel and buttons.
+        case RobotType.RK:
           Displayed_image_path = RX_PANEL_IMAGE_PATH;
           Rs_buttons_visibility = Visibility.Collapsed;
           Rc_buttons_visibility = Visibility.Collapsed;
@@ -1148,7 +1148,7 @@ namespace ZALVEFEN
         // The response list is copied, then indexed by the telemetry message id. If the id or the
         // "robot_buttons" key is missing, the indexing throws, and the catch below handles it.
         ObservableCollection<ResponseInfoType> data = new ObservableCollection<ResponseInfoType>(telemetry_response_event.Response_info);
-        int api_msg_id = Get_api_message_id("Telemetry", DeviceType.hw_robot);
+        int api_msg_id = Get_api_message_id("Telemetry", DeviceType.Robot);
         Dictionary<string, int> tel_dict = telemetry_response_event.Telemetry_data_dictionary;
         // The state is reset to Enable on every telemetry sample. Any pressed button then raises
         // it to Work, so Work lasts only while telemetry still reports a press.
@@ -1159,7 +1159,7 @@ namespace ZALVEFEN
         // type's bit layout.
         switch (Connected_robot_type)
         {
-          case RobotType.rs232: // RS232 type robot
+          case RobotType.RS: // RS type robot
             // Telemetry is ignored while a simulated press is being shown, so the simulated
             // highlight is not overwritten.
             if (!User_pressed)
@@ -1231,7 +1231,7 @@ namespace ZALVEFEN
 
           // The RC bits are 1, 2, 4, 8, 16 and 32, one per button, so several buttons can be
           // reported pressed in the same sample.
-          case RobotType.can: // can type robot
+          case RobotType.RC: // RC type robot
             if (!User_pressed)
             {
               // check if one of the buttons pressed and pain the relevant image
@@ -1320,8 +1320,8 @@ namespace ZALVEFEN
             }
             break;
 
-          // Cable and wifi robots share the RX two-button layout: go is bit 1 and stop is bit 2.
-          case RobotType.cable: // cable type robot
+          // RX and RK robots share the RX two-button layout: go is bit 1 and stop is bit 2.
+          case RobotType.RX: // RX type robot
             if (!User_pressed)
             {
               // check if one of the buttons pressed and pain the relevant image
@@ -1353,8 +1353,8 @@ namespace ZALVEFEN
             }
             break;
 
-          // Wifi is decoded exactly like cable.
-          case RobotType.wifi: // wifi type robot
+          // RK is decoded exactly like RX.
+          case RobotType.RK: // RK type robot
             if (!User_pressed)
             {
               // check if one of the buttons pressed and pain the relevant image
@@ -1437,9 +1437,9 @@ namespace ZALVEFEN
     /// </summary>
     private async void Fake_button(byte button_index)
     {
-      // Only admin users can simulate a press. For anyone else, the method does nothing and
+      // Only Dev users can simulate a press. For anyone else, the method does nothing and
       // neither the robot nor the panel changes.
-      if (User_type == UserType.admin)
+      if (User_type == UserType.Dev)
       {
         // While this static flag is set, the telemetry handler skips repainting, so the highlight
         // set below stays visible. Otherwise the next telemetry sample could clear it before the

@@ -1,6 +1,6 @@
 using GalaSoft.MvvmLight.Command;
 using Server;
-using Server.GlobalVariables;
+using static Server.GlobalVariables;
 using System;
 using System.Windows;
 using System.Windows.Media;
@@ -480,7 +480,7 @@ namespace ZALVEFEN
                 else
                     Charging_charge_stage = String.Empty;
 
-                if (ViewModelBase.User_type == UserType.Debug)
+                if (ViewModelBase.User_type == UserType.Dev)
                     Charging_charge_stage = Charging_charge_stage + " (" + charge_stage.ToString() + ")";
 
                 // Cleared before the stage comparison so that only a stage above 3 leaves it true.

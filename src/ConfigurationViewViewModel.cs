@@ -5,7 +5,7 @@ using System.Windows;
 using System.Windows.Media;
 using Server.Events;
 using System.Collections.Generic;
-using Server.GlobalVariables;
+using static Server.GlobalVariables;
 using System.Collections.ObjectModel;
 using System.Windows.Controls;
 

@@ -1,7 +1,7 @@
 using GalaSoft.MvvmLight.Command;
 using Server;
 using Server.Data_History;
-using Server.GlobalVariables;
+using static Server.GlobalVariables;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

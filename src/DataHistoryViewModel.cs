@@ -6,7 +6,7 @@ using ZALVEFEN.Models;
 using Server;
 using Server.Data_History;
 using Server.Data_History.DataHistoryAPI;
-using Server.GlobalVariables;
+using static Server.GlobalVariables;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -5,7 +5,7 @@ using LiveCharts;
 using LiveCharts.Wpf;
 using Server;
 using Server.Events;
-using Server.GlobalVariables;
+using static Server.GlobalVariables;
 using static Server.GlobalFunctions;
 using System;
 using System.Windows;
@@ -657,7 +657,7 @@ namespace ZALVEFEN
                 // The response list is copied, and telemetry_data_dictionary maps each telemetry
                 // name to its index in api_parameters.
                 ObservableCollection<ResponseInfoType> response_info = new ObservableCollection<ResponseInfoType>(telemetry_response_event.Response_info);
-                var api_message_id = Manager.Get_api_message_id("Telemetry", DeviceType.None);
+                var api_message_id = Manager.Get_api_message_id("Telemetry", DeviceType.Robot);
                 Dictionary<string, int> telemetry_data_dictionary = telemetry_response_event.Telemetry_data_dictionary;
 
                 // In text mode every field is refreshed. In chart mode only the left current is

@@ -236,14 +236,14 @@ namespace ZALVEFEN
             try
             {
                 var response_telemetry = new System.Collections.ObjectModel.ObservableCollection<GlobalVariables.ResponseInfoType>(telemetry_response_event.Response_info);
-                var telemetry_index = Server.Manager.Get_api_message_id("Telemetry", GlobalVariables.DeviceType.Master);
+                var telemetry_index = Server.Manager.Get_api_message_id("Telemetry", GlobalVariables.DeviceType.Robot);
                 var telemetry_dictionary = telemetry_response_event.Telemetry_data_dictionary;
                 // RS and RC report state, reading and odometer. RX updates nothing. RK reports
                 // only the odometer and is always Enable.
                 switch (Connected_robot_type)
                 {
-                    case GlobalVariables.RobotType.RS_platform:
-                    case GlobalVariables.RobotType.RC_platform:
+                    case GlobalVariables.RobotType.RS:
+                    case GlobalVariables.RobotType.RC:
                         // Any nonzero drop-off state is shown as Work. Zero is shown as Enable.
                         if (response_telemetry[telemetry_index].api_parameters[telemetry_dictionary["front_wheel_dropoff_state"]].parameter != 0)
                             State = GuiVariables.ComponentState.Work;
@@ -253,10 +253,10 @@ namespace ZALVEFEN
                         Front_wheel_odometer = response_telemetry[telemetry_index].api_parameters[telemetry_dictionary["front_wheel_odometer_ticks"]].parameter.ToString();
                         break;
 
-                    case GlobalVariables.RobotType.RX_platform:
+                    case GlobalVariables.RobotType.RX:
                         break;
 
-                    case GlobalVariables.RobotType.RK_platform:
+                    case GlobalVariables.RobotType.RK:
                         Front_wheel_odometer = response_telemetry[telemetry_index].api_parameters[telemetry_dictionary["front_wheel_odometer_ticks"]].parameter.ToString();
                         State = GuiVariables.ComponentState.Enable;
                         break;
@@ -277,19 +277,19 @@ namespace ZALVEFEN
         {
             switch (selected_robot_change_event.Robot_type)
             {
-                case GlobalVariables.RobotType.RS_platform:
+                case GlobalVariables.RobotType.RS:
                     Background_image_path = @"/SystemView Background/RS Front Wheel.png";
                     Front_wheel_reading_visibility = Visibility.Visible;
                     break;
-                case GlobalVariables.RobotType.RC_platform:
+                case GlobalVariables.RobotType.RC:
                     Background_image_path = @"/SystemView Background/RC Front Wheel.png";
                     Front_wheel_reading_visibility = Visibility.Visible;
                     break;
-                case GlobalVariables.RobotType.RX_platform:
+                case GlobalVariables.RobotType.RX:
                     Background_image_path = @"/SystemView Background/RX Front Wheel.png";
                     Front_wheel_reading_visibility = Visibility.Visible;
                     break;
-                case GlobalVariables.RobotType.RK_platform:
+                case GlobalVariables.RobotType.RK:
                     Background_image_path = @"/SystemView Background/RK Front Wheel.png";
                     // The RK layout hides the reading, matching the telemetry path, which never
                     // sets it for RK.

@@ -212,10 +212,10 @@ namespace ZALVEFEN
             try
             {
                 var response_telemetry = new System.Collections.ObjectModel.ObservableCollection<GlobalVariables.ResponseInfoType>(telemetry_response_event.Response_info);
-                var telemety_index = Server.Manager.Get_api_message_id("Telemetry", GlobalVariables.DeviceType.Master);
+                var telemety_index = Server.Manager.Get_api_message_id("Telemetry", GlobalVariables.DeviceType.Robot);
                 var telemetry_dictionary = telemetry_response_event.Telemetry_data_dictionary;
                 // Only RS telemetry carries handle values. For other types nothing changes.
-                if (Connected_robot_type == GlobalVariables.RobotType.RS_platform)
+                if (Connected_robot_type == GlobalVariables.RobotType.RS)
                 {
                     Handle_state = Server.GlobalFunctions.Convert_robot_Handle_state_to_string(response_telemetry[telemety_index].api_parameters[telemetry_dictionary["handle_state"]].parameter);
                     Handle_reading = response_telemetry[telemety_index].api_parameters[telemetry_dictionary["handle_reading"]].parameter.ToString();

@@ -318,11 +318,11 @@ namespace ZALVEFEN
                 int telemetry_api_message_id = Manager.Get_api_message_id("Telemetry");
                 var telemetry_data_dictionary = telemetry_response_event.Telemetry_data_dictionary;
 
-                // Only RS_STANDARD_N1 is handled; for any other type the flags and State keep
+                // Only RS is handled; for any other type the flags and State keep
                 // their last values.
                 switch (Connected_robot_type)
                 {
-                    case Server.GlobalVariables.RobotType.RS_STANDARD_N1:
+                    case Server.GlobalVariables.RobotType.RS:
                         // Any non-zero parameter counts as detection. A missing key or bad index
                         // throws into the catch; if the rear lookup fails, the front flag is
                         // already updated and State is not.

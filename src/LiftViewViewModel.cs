@@ -6,7 +6,7 @@ using System.Windows.Media;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using Server;
-using Server.GlobalVariables;
+using static Server.GlobalVariables;
 using Server.Events;
 namespace ZALVEFEN
 {
@@ -309,29 +309,29 @@ namespace ZALVEFEN
         /// </summary>
         void Process_event_core(object sender, BaseEventArgs event_to_process)
         {
-            if ((event_to_process as Events.BaseEventArgs) is Events.TelemetryResponseEvent)
+            if ((event_to_process as BaseEventArgs) is TelemetryResponseEvent)
             {
-                Handle_telemetry_response_event((event_to_process as Events.TelemetryResponseEvent));
+                Handle_telemetry_response_event((event_to_process as TelemetryResponseEvent));
             }
-            else if ((event_to_process as Events.BaseEventArgs) is Events.ConnectedRobotChangeEvent)
+            else if ((event_to_process as BaseEventArgs) is ConnectedRobotChangeEvent)
             {
-                Handle_selected_robot_change_event((event_to_process as Events.ConnectedRobotChangeEvent));
+                Handle_selected_robot_change_event((event_to_process as ConnectedRobotChangeEvent));
             }
         }
         /// <summary>
-        /// PINKY and RKAIZEN hide both layouts; only RK switches the headline to "Lift &amp; Load".
+        /// RS and RC hide both layouts; only RK switches the headline to "Lift &amp; Load".
         /// An unlisted robot type leaves the previous layout in place.
         /// </summary>
         private void Handle_selected_robot_change_event(ConnectedRobotChangeEvent selected_robot_change_event)
         {
             switch (selected_robot_change_event.Robot_type)
             {
-                case GlobalVariables.RobotType.PINKY:
+                case GlobalVariables.RobotType.RS:
                     Lift_rx_visibility = Visibility.Collapsed;
                     Lift_rk_visibility = Visibility.Collapsed;
                     Lift_headline = "Lift";
                     break;
-                case GlobalVariables.RobotType.RKAIZEN:
+                case GlobalVariables.RobotType.RC:
                     Lift_rx_visibility = Visibility.Collapsed;
                     Lift_rk_visibility = Visibility.Collapsed;
                     Lift_headline = "Lift";
@@ -356,7 +356,7 @@ namespace ZALVEFEN
                 // missing key or an index past the end throws, and the catch below logs it and
                 // leaves the remaining properties unchanged.
                 ObservableCollection<ResponseInfoType> response_temp = new ObservableCollection<ResponseInfoType>(telemetry_response_event.Response_info);
-                int telemetry_message_id = Server.Manager.Get_api_message_id("Telemetry", GlobalVariables.DeviceType.ROBOT);
+                int telemetry_message_id = Server.Manager.Get_api_message_id("Telemetry", GlobalVariables.DeviceType.Robot);
                 Dictionary<string, int> dic_temp = telemetry_response_event.Telemetry_data_dictionary;
                 // Only RX and RK telemetry is mapped; for any other robot type the panel keeps its
                 // last values and its State.

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using GalaSoft.MvvmLight.Command;
 using Server;
 using Server.Events;
-using Server.GlobalVariables;
+using static Server.GlobalVariables;
 using Vlc.DotNet.Wpf;
 using LiveCharts;
 using LiveCharts.Wpf;
@@ -830,7 +830,7 @@ namespace ZALVEFEN
             Mow_motor_pwm_change_command = new RelayCommand<string>(Mow_motor_pwm_change);
             Stop_mow_motor_command = new RelayCommand(Stop_mow_motor);
 
-            // Background and layout defaults match the RobotS case of the robot change handler, so
+            // Background and layout defaults match the RS case of the robot change handler, so
             // the panel looks the same before any robot change event arrives.
             Background_image_path = "/SystemView Background/RS Mow.png";
             Grid_default_background_image_alignment_x = System.Windows.Media.AlignmentX.Left;
@@ -842,7 +842,7 @@ namespace ZALVEFEN
 
             //visibilities
             Mow_pwm_control_visibility = Visibility.Collapsed;
-            // Only the RobotK layout turns the RPM, temperature and PWM control rows back on;
+            // Only the RK layout turns the RPM, temperature and PWM control rows back on;
             // every other model leaves them collapsed.
             Mow_rpm_visibility = Visibility.Collapsed;
             Mow_temp_visibility = Visibility.Collapsed;
@@ -882,11 +882,11 @@ namespace ZALVEFEN
         private void Handle_selected_robot_change_event(Server.Events.ConnectedRobotChangeEvent selected_robot_change_event)
         {
             // Each model case resets every visibility flag, so switching models never leaves rows
-            // visible from the previous model. The Simulator case and any unlisted type keep the
+            // visible from the previous model. The Unknown case and any unlisted type keep the
             // current layout unchanged.
             switch (selected_robot_change_event.Robot_type)
             {
-                case RobotType.RobotS:
+                case RobotType.RS:
                     Grid_default_background_image_alignment_x = System.Windows.Media.AlignmentX.Left;
                     Background_image_path = "/SystemView Background/RS Mow.png";
                     Text_horizontal_aligment = System.Windows.HorizontalAlignment.Center;
@@ -906,7 +906,7 @@ namespace ZALVEFEN
                     Mow_pwm_control_visibility = Visibility.Collapsed;
                     Mow_temp_visibility = Visibility.Collapsed;
                     break;
-                case RobotType.RobotC:
+                case RobotType.RC:
                     Grid_default_background_image_alignment_x = System.Windows.Media.AlignmentX.Center;
                     Background_image_path = "/SystemView Background/RC Mow.png";
                     Text_horizontal_aligment = System.Windows.HorizontalAlignment.Left;
@@ -926,7 +926,7 @@ namespace ZALVEFEN
                     Mow_pwm_control_visibility = Visibility.Collapsed;
                     Mow_temp_visibility = Visibility.Collapsed;
                     break;
-                case RobotType.RobotX:
+                case RobotType.RX:
                     Grid_default_background_image_alignment_x = System.Windows.Media.AlignmentX.Center;
                     Background_image_path = "/SystemView Background/RX Mow.png";
                     Text_horizontal_aligment = System.Windows.HorizontalAlignment.Left;
@@ -946,7 +946,7 @@ namespace ZALVEFEN
                     Mow_pwm_control_visibility = Visibility.Collapsed;
                     Mow_temp_visibility = Visibility.Collapsed;
                     break;
-                case RobotType.RobotK:
+                case RobotType.RK:
                     Grid_default_background_image_alignment_x = System.Windows.Media.AlignmentX.Left;
                     Background_image_path = "/SystemView Background/RK Mow.png";
                     Text_horizontal_aligment = System.Windows.HorizontalAlignment.Left;
@@ -966,7 +966,7 @@ namespace ZALVEFEN
                     Mow_pwm_control_visibility = Visibility.Visible;
                     Mow_temp_visibility = Visibility.Visible;
                     break;
-                case RobotType.Simulator:
+                case RobotType.Unknown:
                     break;
 
             }
@@ -985,7 +985,7 @@ namespace ZALVEFEN
                 // The position of the telemetry message within Response_info comes from the API
                 // message id; each reading is then found by a parameter index taken from the
                 // dictionary by name.
-                int telemetry_index = Manager.Get_api_message_id("Telemetry", DeviceType.Controller_API);
+                int telemetry_index = Manager.Get_api_message_id("Telemetry", DeviceType.Robot);
                 Dictionary<string, int> temmetry_dictionary = telemetry_response_event.Telemetry_data_dictionary;
 
                 // A missing name in the dictionary throws KeyNotFoundException, and a bad index
@@ -993,8 +993,8 @@ namespace ZALVEFEN
                 // update is skipped and fields already assigned keep the new values.
                 switch (Connected_robot_type)
                 {
-                    case GlobalVariables.RobotType.RobotS:
-                        // RobotS has two blade motors; the other models fill only the right-hand
+                    case GlobalVariables.RobotType.RS:
+                        // RS has two blade motors; the other models fill only the right-hand
                         // fields, which the view shows as the single motor.
                         Mow_left_direction = GlobalFunctions.Convert_robot_mow_direction_to_string(local_clone_response_info[telemetry_index].api_parameters[temmetry_dictionary["mow_left_direction"]].parameter);
                         Mow_left_pwm = local_clone_response_info[telemetry_index].api_parameters[temmetry_dictionary["mow_left_pwm"]].parameter.ToString();
@@ -1020,7 +1020,7 @@ namespace ZALVEFEN
                         if ((Mow_left_ovc == true) || (Mow_right_ovc == true))
                             State = GuiVariables.ComponentState.Error;
                         break;
-                    case GlobalVariables.RobotType.RobotC:
+                    case GlobalVariables.RobotType.RC:
                         Mow_right_direction = GlobalFunctions.Convert_robot_mow_direction_to_string(local_clone_response_info[telemetry_index].api_parameters[temmetry_dictionary["mow_direction"]].parameter);
                         Mow_right_pwm = local_clone_response_info[telemetry_index].api_parameters[temmetry_dictionary["mow_pwm"]].parameter.ToString();
                         Mow_right_current = GlobalFunctions.Convert_robot_current_to_string(local_clone_response_info[telemetry_index].api_parameters[temmetry_dictionary["mow_current"]].parameter);
@@ -1036,7 +1036,7 @@ namespace ZALVEFEN
                         if (Mow_right_ovc == true)
                             State = GuiVariables.ComponentState.Error;
                         break;
-                    case GlobalVariables.RobotType.RobotX:
+                    case GlobalVariables.RobotType.RX:
                         Mow_right_pwm = local_clone_response_info[telemetry_index].api_parameters[temmetry_dictionary["mow_pwm"]].parameter.ToString();
                         Mow_right_current = GlobalFunctions.Convert_robot_current_to_string(local_clone_response_info[telemetry_index].api_parameters[temmetry_dictionary["mow_current"]].parameter);
                         Mow_right_ovc = (local_clone_response_info[telemetry_index].api_parameters[temmetry_dictionary["mow_overcurrent"]].parameter == 0 ? false : true);
@@ -1048,7 +1048,7 @@ namespace ZALVEFEN
                         if (Mow_right_ovc == true)
                             State = GuiVariables.ComponentState.Error;
                         break;
-                    case GlobalVariables.RobotType.RobotK:
+                    case GlobalVariables.RobotType.RK:
                         Mow_right_pwm = local_clone_response_info[telemetry_index].api_parameters[temmetry_dictionary["mow_pwm"]].parameter.ToString();
                         Mow_right_current = GlobalFunctions.Convert_robot_current_to_string(local_clone_response_info[telemetry_index].api_parameters[temmetry_dictionary["mow_current"]].parameter);
                         Mow_right_ovc = (local_clone_response_info[telemetry_index].api_parameters[temmetry_dictionary["mow_overcurrent"]].parameter == 0 ? false : true);

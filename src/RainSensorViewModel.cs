@@ -4,7 +4,7 @@ using System.Windows.Media;
 using System.Windows.Threading;
 using Server;
 using Server.Events;
-using Server.GlobalVariables;
+using static Server.GlobalVariables;
 using System.Windows;
 using System.Collections.ObjectModel;
 
@@ -246,7 +246,7 @@ namespace ZALVEFEN
             Border_double_click_command = new RelayCommand<object>(Border_resize);
 
             State = GuiVariables.ComponentState.Disable;
-            // Defaults to the RobotS rain image, the same one the RobotS case of the robot change
+            // Defaults to the RS rain image, the same one the RS case of the robot change
             // handler sets.
             Background_image_path = "/SystemView Background/RS Rain.png";
             Grid_default_background_image_alignment_x = System.Windows.Media.AlignmentX.Center;
@@ -280,15 +280,15 @@ namespace ZALVEFEN
             try
             {
                 ObservableCollection<ResponseInfoType> local_clone_response_info = new ObservableCollection<ResponseInfoType>(telemetry_response_event.Response_info);
-                int telemetry_index = Manager.Get_api_message_id("Telemetry", DeviceType.Controller_API);
+                int telemetry_index = Manager.Get_api_message_id("Telemetry", DeviceType.Robot);
                 System.Collections.Generic.Dictionary<string, int> temmetry_dictionary = telemetry_response_event.Telemetry_data_dictionary;
 
-                // RobotS and RobotC share the humidity_reading parameter; RobotX and any other
+                // RS and RC share the humidity_reading parameter; RX and any other
                 // model leave the reading and the state unchanged.
                 switch (Connected_robot_type)
                 {
-                    case RobotType.RobotS:
-                    case RobotType.RobotC:
+                    case RobotType.RS:
+                    case RobotType.RC:
                         Rain_sensor_reading = local_clone_response_info[telemetry_index].api_parameters[temmetry_dictionary["humidity_reading"]].parameter.ToString();
                         // A humidity value below 10 shows the sensor as Work; 10 or more shows
                         // Enable. For example, 9 gives Work and 10 gives Enable.
@@ -297,7 +297,7 @@ namespace ZALVEFEN
                         else
                             State = GuiVariables.ComponentState.Enable;
                         break;
-                    case RobotType.RobotX:
+                    case RobotType.RX:
                         break;
                 }
             }
@@ -317,16 +317,16 @@ namespace ZALVEFEN
         {
             switch (selected_robot_change_event.Robot_type)
             {
-                case RobotType.RobotS:
+                case RobotType.RS:
                     Background_image_path = "/SystemView Background/RS Rain.png";
                     break;
-                case RobotType.RobotC:
+                case RobotType.RC:
                     Background_image_path = "/SystemView Background/RC Rain.png";
                     break;
-                // RobotX, and any type not listed, keeps whatever background image was set before.
-                case RobotType.RobotX:
+                // RX, and any type not listed, keeps whatever background image was set before.
+                case RobotType.RX:
                     break;
-                case RobotType.RobotK:
+                case RobotType.RK:
                     Background_image_path = "/SystemView Background/RK Rain.png";
                     break;
             }

@@ -1,6 +1,5 @@
 using Server;
 using Server.Events;
-using Server.GlobalVariables;
 using System.Collections.Generic;
 using System.Linq;
 

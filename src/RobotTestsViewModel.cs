@@ -1,6 +1,6 @@
 using Server;
 using Server.Events;
-using Server.GlobalVariables;
+using static Server.GlobalVariables;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows.Controls;

@@ -8,7 +8,7 @@ using ZALVEFEN.ApplicationWPF;
 using ZALVEFEN.IconFactory;
 
 using Server.Events;
-using Server.GlobalVariables;
+using static Server.GlobalVariables;
 using Server;
 
 using GalaSoft.MvvmLight.Command;
@@ -243,25 +243,25 @@ namespace ZALVEFEN
         }
 
         /// <summary>
-        /// RoboXplorer keeps whatever background was set last, because that case never sets the
+        /// RX keeps whatever background was set last, because that case never sets the
         /// image path. Any robot type not listed changes nothing.
         /// </summary>
         private void Handle_selected_robot_change_event(ConnectedRobotChangeEvent selected_robot_change_event)
         {
             switch (selected_robot_change_event.Robot_type)
             {
-                case RobotType.RoboticsMower:
+                case RobotType.RS:
                     Background_image_path = @"/SystemView Background/RS System Switch.png";
                     System_switch_reading_visibility = Visibility.Visible;
                     break;
-                case RobotType.RocLawn:
+                case RobotType.RC:
                     Background_image_path = @"/SystemView Background/RC System Switch.png";
                     System_switch_reading_visibility = Visibility.Visible;
                     break;
-                case RobotType.RoboXplorer:
+                case RobotType.RX:
                     System_switch_reading_visibility = Visibility.Collapsed;
                     break;
-                case RobotType.RoboKrone:
+                case RobotType.RK:
                     Background_image_path = @"/SystemView Background/RK System Switch.png";
                     System_switch_reading_visibility = Visibility.Collapsed;
                     break;
@@ -284,7 +284,7 @@ namespace ZALVEFEN
                 // Copies the response list into a new collection before it is indexed.
                 ObservableCollection<ResponseInfoType> response_info = new ObservableCollection<ResponseInfoType>(telemetry_response_event.Response_info);
 
-                int api_index = Manager.Get_api_message_id("Telemetry", global::Server.GlobalVariables.DeviceType.RMCU);
+                int api_index = Manager.Get_api_message_id("Telemetry", global::Server.GlobalVariables.DeviceType.Robot);
 
                 Dictionary<string, int> dictionary = telemetry_response_event.Telemetry_data_dictionary;
 

@@ -128,7 +128,7 @@ namespace ZALVEFEN
         }
 
         /// <summary>
-        /// Set to 1 for To_40 and 0 for Itech_G3 and at construction. Other robot types leave it
+        /// Set to 1 for RK and 0 for RX and at construction. Other robot types leave it
         /// unchanged.
         /// </summary>
         public int Lift_row_number
@@ -156,7 +156,7 @@ namespace ZALVEFEN
             FrontWheelViewVisibility = Visibility.Visible;
             SystemSwitchViewVisibility = Visibility.Visible;
             RainSensorViewVisibility = Visibility.Visible;
-            // Until a robot change event arrives, the layout matches Husky: all sensor panels are
+            // Until a robot change event arrives, the layout matches RS: all sensor panels are
             // shown and the lift panel is collapsed.
             Lift_View_Visibility = Visibility.Collapsed;
             Lift_row_number = 0;
@@ -179,7 +179,7 @@ namespace ZALVEFEN
             // robot type with no case leaves the whole layout as it was.
             switch (selected_robot_change_event.Robot_type)
             {
-                case GlobalVariables.RobotType.Husky:
+                case GlobalVariables.RobotType.RS:
                     {
                         BumperViewVisibility = Visibility.Visible;
                         HandleViewVisibility = Visibility.Visible;
@@ -190,7 +190,7 @@ namespace ZALVEFEN
                         Lift_View_Visibility = Visibility.Collapsed;
                         break;
                     }
-                case GlobalVariables.RobotType.Beaver:
+                case GlobalVariables.RobotType.RC:
                     {
                         BumperViewVisibility = Visibility.Collapsed;
                         HandleViewVisibility = Visibility.Collapsed;
@@ -201,7 +201,7 @@ namespace ZALVEFEN
                         Lift_View_Visibility = Visibility.Collapsed;
                         break;
                     }
-                case GlobalVariables.RobotType.Itech_G3:
+                case GlobalVariables.RobotType.RX:
                     {
                         BumperViewVisibility = Visibility.Collapsed;
                         HandleViewVisibility = Visibility.Collapsed;
@@ -210,11 +210,11 @@ namespace ZALVEFEN
                         SystemSwitchViewVisibility = Visibility.Collapsed;
                         RainSensorViewVisibility = Visibility.Collapsed;
                         Lift_View_Visibility = Visibility.Visible;
-                        // Itech_G3 shows only the lift panel, with row number 0.
+                        // RX shows only the lift panel, with row number 0.
                         Lift_row_number = 0;
                         break;
                     }
-                case GlobalVariables.RobotType.To_40:
+                case GlobalVariables.RobotType.RK:
                     {
                         BumperViewVisibility = Visibility.Visible;
                         HandleViewVisibility = Visibility.Collapsed;
@@ -223,7 +223,7 @@ namespace ZALVEFEN
                         SystemSwitchViewVisibility = Visibility.Visible;
                         RainSensorViewVisibility = Visibility.Collapsed;
                         Lift_View_Visibility = Visibility.Visible;
-                        // To_40 shows the lift panel with row number 1, together with the bumper,
+                        // RK shows the lift panel with row number 1, together with the bumper,
                         // front wheel and system switch panels.
                         Lift_row_number = 1;
                         break;

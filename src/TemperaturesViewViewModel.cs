@@ -8,7 +8,7 @@ using ZALVEFEN.ApplicationWPF;
 using ZALVEFEN.IconFactory;
 
 using Server.Events;
-using Server.GlobalVariables;
+using static Server.GlobalVariables;
 using Server;
 
 using GalaSoft.MvvmLight.Command;
@@ -328,25 +328,25 @@ namespace ZALVEFEN
         {
             switch (selected_robot_change_event.Robot_type)
             {
-                case RobotType.RoboticsMower:
+                case RobotType.RS:
                     Background_image_path = @"/SystemView Background/RS Temperature.png";
                     Mow_temperature_visibility = Visibility.Visible;
                     Battery_temperature_visibility = Visibility.Visible;
                     Mow_right_temperature_visibility = Visibility.Visible;
                     break;
-                case RobotType.RocLawn:
+                case RobotType.RC:
                     Background_image_path = @"/SystemView Background/RC Temperature.png";
                     Mow_temperature_visibility = Visibility.Visible;
                     Battery_temperature_visibility = Visibility.Visible;
                     Mow_right_temperature_visibility = Visibility.Collapsed;
                     break;
-                case RobotType.RoboXplorer:
+                case RobotType.RX:
                     Background_image_path = @"/SystemView Background/RX Temperature.png";
                     Mow_temperature_visibility = Visibility.Collapsed;
                     Battery_temperature_visibility = Visibility.Collapsed;
                     Mow_right_temperature_visibility = Visibility.Collapsed;
                     break;
-                case RobotType.RoboKrone:
+                case RobotType.RK:
                     Background_image_path = @"/SystemView Background/RK Temperature.png";
                     Mow_temperature_visibility = Visibility.Collapsed;
                     Battery_temperature_visibility = Visibility.Collapsed;
@@ -370,7 +370,7 @@ namespace ZALVEFEN
             {
                 ObservableCollection<ResponseInfoType> response_info = new ObservableCollection<ResponseInfoType>(telemetry_response_event.Response_info);
 
-                int api_index = Manager.Get_api_message_id("Telemetry", global::Server.GlobalVariables.DeviceType.RMCU);
+                int api_index = Manager.Get_api_message_id("Telemetry", global::Server.GlobalVariables.DeviceType.Robot);
 
                 Dictionary<string, int> dictionary = telemetry_response_event.Telemetry_data_dictionary;
 
@@ -382,7 +382,7 @@ namespace ZALVEFEN
                 // two match.
                 switch (Connected_robot_type)
                 {
-                    case RobotType.RoboticsMower:
+                    case RobotType.RS:
                         Temperatures_battery = GlobalFunctions.Convert_robot_temperature_to_string(response_info[api_index].api_parameters[dictionary["battery_temperature"]].parameter);
                         // While Robot_in_charge is set, the mower temperatures show "N/A" and
                         // their telemetry entries are not read.
@@ -397,9 +397,9 @@ namespace ZALVEFEN
                             Temperatures_right_mow = GlobalFunctions.Convert_robot_temperature_to_string(response_info[api_index].api_parameters[dictionary["mow_right_temperature"]].parameter);
                         }
                         break;
-                    case RobotType.RocLawn:
+                    case RobotType.RC:
                         Temperatures_battery = GlobalFunctions.Convert_robot_temperature_to_string(response_info[api_index].api_parameters[dictionary["battery_temperature"]].parameter);
-                        // RocLawn reads a single "mow_temperature" key into the left field; the
+                        // RC reads a single "mow_temperature" key into the left field; the
                         // right field is left as it was, and its row is collapsed for this model.
                         if (Robot_in_charge)
                         {
@@ -412,8 +412,8 @@ namespace ZALVEFEN
                         break;
                     // For these models only the mainboard temperature is updated; the battery and
                     // mower fields keep their earlier text, and their rows are collapsed.
-                    case RobotType.RoboXplorer:
-                    case RobotType.RoboKrone:
+                    case RobotType.RX:
+                    case RobotType.RK:
                         break;
                     default:
                         break;
