@@ -1,7 +1,4 @@
 using System.Windows;
-using ZALVEFEN.Properties;
-using Server;
-using MahApps.Metro.Controls;
 using System.Windows.Controls;
 
 namespace ZALVEFEN

@@ -1,10 +1,5 @@
 using System;
 using System.Windows;
-using GalaSoft.MvvmLight;
-using GalaSoft.MvvmLight.Command;
-using Server;
-using Server.Events;
-using static Server.GlobalVariables;
 namespace ZALVEFEN
 {
     /// <summary>

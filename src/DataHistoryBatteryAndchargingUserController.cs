@@ -1,6 +1,4 @@
 using System.Windows.Controls;
-using GalaSoft.MvvmLight;
-using LiveCharts.Wpf;
 
 namespace ZALVEFEN
 {

@@ -1,6 +1,5 @@
 using GalaSoft.MvvmLight.Command;
 using LiveCharts;
-using LiveCharts.Configurations;
 using LiveCharts.Defaults;
 using LiveCharts.Wpf;
 using Server;
@@ -231,7 +230,7 @@ namespace ZALVEFEN
             // The history is only offered when a real robot type is connected and the Data history
             // tab is the one in front. A connection made while another tab is in view does not
             // prompt.
-            if(connected_robot_change_event.Robot_type != GlobalVariables.RobotType.Robot_type_000 && TabControlViewModel.Instance.Get_main_tab_control_index() == (int )GuiVariables.Main_tab_control_items.Data_history)
+            if(connected_robot_change_event.Robot_type != GlobalVariables.RobotType.Unknown && TabControlViewModel.Instance.Get_main_tab_control_index() == (int )GuiVariables.MAIN_TAB_CONTROL_DATA_HISTORY_TAB_INDEX)
             {
                 Check_for_connected_robot_information();
             }
@@ -270,7 +269,7 @@ namespace ZALVEFEN
                 }
 
                 Data_history_robot_type = robot_history_event.Data_history_api.Robot_type;
-                if (Data_history_robot_type == GlobalVariables.RobotType.Robot_type_004)
+                if (Data_history_robot_type == GlobalVariables.RobotType.RK)
                     Rk_Robot_visibility = System.Windows.Visibility.Visible;
                 else
                     Rk_Robot_visibility = System.Windows.Visibility.Collapsed;
@@ -343,16 +342,16 @@ namespace ZALVEFEN
             if (!connto_rms)
                 return;
 
-            // Robot_type_003 is refused outright. Robot_type_004 skips the serial check. Every
+            // RX is refused outright. RK skips the serial check. Every
             // other type must pass Check_robot_serial_vs_priority.
             GlobalVariables.RobotType robot_type = Manager.Check_robot_type_vs_priority(serial_number);
 
-            if (robot_type == GlobalVariables.RobotType.Robot_type_003)
+            if (robot_type == GlobalVariables.RobotType.RX)
             {
                 await Open_message_dialog(DialogType: GuiVariables.DialogType.Ok, Title_text: "Robot history", Message_text: "There is no data for RX robot.");
                 return;
             }
-            if (robot_type != GlobalVariables.RobotType.Robot_type_004)
+            if (robot_type != GlobalVariables.RobotType.RK)
             {
                 if (!Manager.Check_robot_serial_vs_priority(serial_number))
                 {
@@ -363,7 +362,7 @@ namespace ZALVEFEN
 
             // The Rc visibility is set only here, from the type worked out locally. The Rk
             // visibility is set later, from the type in the returned history.
-            if (robot_type == GlobalVariables.RobotType.Robot_type_002)
+            if (robot_type == GlobalVariables.RobotType.RC)
             {
                 Rc_Robot_visibility = System.Windows.Visibility.Visible;
             }

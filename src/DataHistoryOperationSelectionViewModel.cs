@@ -1,4 +1,3 @@
-using GalaSoft.MvvmLight.Command;
 
 namespace ZALVEFEN
 {

@@ -1,6 +1,5 @@
 using GalaSoft.MvvmLight.Command;
 using Server;
-using Server.Data_History;
 using static Server.GlobalVariables;
 using System;
 using System.Collections.Generic;

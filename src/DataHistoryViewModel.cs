@@ -1,7 +1,4 @@
-using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
-using ICSharpCode.AvalonEdit.Document;
-using LiveCharts;
 using ZALVEFEN.Models;
 using Server;
 using Server.Data_History;
@@ -355,7 +352,7 @@ namespace ZALVEFEN
             bool charger_end = false;
             bool charger_start = false;
 
-            if (Data_history_robot_type == RobotType.rc_robot)
+            if (Data_history_robot_type == RobotType.RC)
             {
                 // For rc robots, the first charge in a cycle shows the charging section whatever
                 // the start source; other types also need a start from base.

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Threading.Tasks;
-using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using Server;
 using Server.Events;
@@ -13,13 +12,11 @@ using System.IO;
 using Microsoft.Win32;
 using System.Windows;
 using System.Windows.Controls;
-using LiveCharts.Wpf;
 using LiveCharts;
 using ZALVEFEN.Models;
 using System.Timers;
 using System.Windows.Media;
 using ICSharpCode.AvalonEdit;
-using LiveCharts.Helpers;
 using LiveCharts.Configurations;
 using LiveCharts.Geared;
 
@@ -708,7 +705,7 @@ namespace ZALVEFEN
             Application.Current.Dispatcher.Invoke(() =>
             {
                 // A change to no robot leaves the current buttons and debug types in place.
-                if (connected_robot_change.Robot_type != GlobalVariables.Robot_type.Robot_None)
+                if (connected_robot_change.Robot_type != GlobalVariables.RobotType.Unknown)
                 {
                     // Debug Buttons initialization
                     List<string> debug_types_string_list = Manager.Get_enum_as_list("MiscDebugType", false);

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using LiveCharts;
 using LiveCharts.Wpf;

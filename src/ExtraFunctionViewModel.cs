@@ -13,22 +13,15 @@ namespace ZALVEFEN
     using GalaSoft.MvvmLight.Command;
 
     using ZALVEFEN.Models;
-    using ZALVEFEN.Properties;
 
     using Server;
-    using Server.CommunicationAPI;
-    using Server.DecisionMaker;
-    using Server.Networks.Bluetooth;
     using static Server.GlobalVariables;
     using static GuiVariables;
     using static ViewModelBase;
     using System.Threading;
     using System.Diagnostics;
     using System.Media;
-    using ICSharpCode.AvalonEdit.Document;
-    using Vlc.DotNet.Wpf;
     using System.Windows.Controls;
-    using Server.Devices;
     using System.Windows.Forms;
     using System.Windows.Input;
 
@@ -453,37 +446,37 @@ namespace ZALVEFEN
         /// Routes publisher events by runtime type. The first match wins and any other event type
         /// is ignored.
         /// </summary>
-        void Process_event_core(object sender, Events.BaseEventArgs event_to_process)
+        void Process_event_core(object sender, Server.Events.BaseEventArgs event_to_process)
         {
-            if (event_to_process is Events.ConnectedRobotChangeEvent)
+            if (event_to_process is Server.Events.ConnectedRobotChangeEvent)
             {
-                Handle_selected_robot_change_event(event_to_process as Events.ConnectedRobotChangeEvent);
+                Handle_selected_robot_change_event(event_to_process as Server.Events.ConnectedRobotChangeEvent);
             }
-            else if (event_to_process is Events.EepromParameterResponseEvent)
+            else if (event_to_process is Server.Events.EepromParameterResponseEvent)
             {
-                Handle_eeprom_parameter_response_event(event_to_process as Events.EepromParameterResponseEvent);
+                Handle_eeprom_parameter_response_event(event_to_process as Server.Events.EepromParameterResponseEvent);
             }
-            else if (event_to_process is Events.LoadSettingsResultEvent)
+            else if (event_to_process is Server.Events.LoadSettingsResultEvent)
             {
-                Handle_load_settings_result_event(event_to_process as Events.LoadSettingsResultEvent);
+                Handle_load_settings_result_event(event_to_process as Server.Events.LoadSettingsResultEvent);
             }
-            else if (event_to_process is Events.EepromParametersResponseEvent)
+            else if (event_to_process is Server.Events.EepromParametersResponseEvent)
             {
-                Handle_eeprom_parameters_response_event(event_to_process as Events.EepromParametersResponseEvent);
+                Handle_eeprom_parameters_response_event(event_to_process as Server.Events.EepromParametersResponseEvent);
             }
-            else if (event_to_process is Events.GeneralEvent)
+            else if (event_to_process is Server.Events.GeneralEvent)
             {
-                Handle_general_event_response_event(event_to_process as Events.GeneralEvent);
+                Handle_general_event_response_event(event_to_process as Server.Events.GeneralEvent);
             }
         }
 
         /// <summary>
-        /// On connect, loads the name tables that the search boxes use. On disconnect (RobotNone),
+        /// On connect, loads the name tables that the search boxes use. On disconnect (Unknown),
         /// hides the robot panels but leaves the old tables in place.
         /// </summary>
-        private void Handle_selected_robot_change_event(Events.ConnectedRobotChangeEvent selected_robot_change_event)
+        private void Handle_selected_robot_change_event(Server.Events.ConnectedRobotChangeEvent selected_robot_change_event)
         {
-            if (selected_robot_change_event.Robot_type != RobotType.RobotNone)
+            if (selected_robot_change_event.Robot_type != RobotType.Unknown)
             {
                 Robot_connection_visibility = Visibility.Visible;
                 Eeprom_param_names = Manager.Get_robot_eeprom_param_names();
@@ -491,21 +484,21 @@ namespace ZALVEFEN
                 Miscellaneous_names = Manager.Get_robot_miscellaneous_names();
                 Api_messages_names = Manager.Get_robot_api_messages_names();
                 Bit_parse_robot_type = selected_robot_change_event.Robot_type;
-                // Final test tools appear only for admins with robot info. They also need a
-                // software release id above 60000, or a Modular3 robot, unless the robot is a
-                // Lynx, which qualifies at any release.
-                if (Manager.Get_robot_info() != null && User_type == UserType.UserAdmin && (!(Manager.Get_robot_info().Software_release_id <= 60000 && selected_robot_change_event.Robot_type != RobotType.RobotModular3) || selected_robot_change_event.Robot_type == RobotType.RobotLynx)) Final_test_functions_visibility = Visibility.Visible;
+                // Final test tools appear only for Dev users with robot info. They also need a
+                // software release id above 60000, or an RX robot, unless the robot is an
+                // RK, which qualifies at any release.
+                if (Manager.Get_robot_info() != null && User_type == UserType.Dev && (!(Manager.Get_robot_info().Software_release_id <= 60000 && selected_robot_change_event.Robot_type != RobotType.RX) || selected_robot_change_event.Robot_type == RobotType.RK)) Final_test_functions_visibility = Visibility.Visible;
             }
             else
             {
                 Final_test_functions_visibility = Visibility.Collapsed;
                 Robot_connection_visibility = Visibility.Collapsed;
             }
-            // Runs for RobotNone too, so the right sensor panel is collapsed for every type except
-            // Modular1.
+            // Runs for Unknown too, so the right sensor panel is collapsed for every type except
+            // RS.
             switch (selected_robot_change_event.Robot_type)
             {
-                case RobotType.RobotModular1:
+                case RobotType.RS:
                     Right_sensor_visibility = Visibility.Visible;
                     break;
                 default:
@@ -517,7 +510,7 @@ namespace ZALVEFEN
         /// <summary>
         /// Only the GSM enable parameter is handled. Its first reply also reveals the GSM button.
         /// </summary>
-        private void Handle_eeprom_parameter_response_event(Events.EepromParameterResponseEvent eeprom_parameter_response_event)
+        private void Handle_eeprom_parameter_response_event(Server.Events.EepromParameterResponseEvent eeprom_parameter_response_event)
         {
             switch(eeprom_parameter_response_event.Param_name)
             {
@@ -534,7 +527,7 @@ namespace ZALVEFEN
         /// Closes the process dialog, then waits 500 ms before opening the result dialog so the two
         /// dialogs do not overlap.
         /// </summary>
-        private async void Handle_load_settings_result_event(Events.LoadSettingsResultEvent load_settings_result_event)
+        private async void Handle_load_settings_result_event(Server.Events.LoadSettingsResultEvent load_settings_result_event)
         {            
             Update_process_dialog(Server.GlobalVariables.ProcesState.DialogClose);
             Close_message_dialog();
@@ -553,7 +546,7 @@ namespace ZALVEFEN
         /// Second half of the save flow started by Save_robot_setting. It saves only when a save is
         /// pending and the robot reports that every parameter has been returned.
         /// </summary>
-        private async void Handle_eeprom_parameters_response_event(Events.EepromParametersResponseEvent eeprom_parameters_response_event)
+        private async void Handle_eeprom_parameters_response_event(Server.Events.EepromParametersResponseEvent eeprom_parameters_response_event)
         {
             if (Save_settings_process_enable && eeprom_parameters_response_event.All_params_returned.Value)
             {
@@ -572,7 +565,7 @@ namespace ZALVEFEN
             }
         }
 
-        private async void Handle_general_event_response_event(Events.GeneralEvent general_event)
+        private async void Handle_general_event_response_event(Server.Events.GeneralEvent general_event)
         {
             // Send_rom_crc having a value marks this event as a ROM CRC reply. A missing Rom_crc
             // in that reply means the robot did not answer.
@@ -660,7 +653,7 @@ namespace ZALVEFEN
             {
                 foreach(string error in Manager.Get_bit_error_messages(Bit_test_type, Bit_parse_robot_type, test_failure))
                 {
-                    string trans_error = MultiLanguageConveter.Get_translation(error, "BIT error messages");
+                    string trans_error = MultiLanguageConveter.Get_translation(error, "BIT error messages", 0);
                     Bit_error_messages += trans_error + Environment.NewLine;
                 }
             }

@@ -4,16 +4,9 @@ namespace ZALVEFEN
     using System.Windows;
     using System.Windows.Controls;
 
-    using GalaSoft.MvvmLight.Command;
 
-    using Server;
-    using Server.Events;
 
-    using MahApps.Metro.Controls;
-    using MahApps.Metro.Controls.Dialogs;
 
-    using OpenCvSharp;
-    using OpenCvSharp.Extensions;
 
 
   

@@ -52,7 +52,7 @@ namespace ZALVEFEN
         #region Methods
 
         /// <summary>
-        /// Unknown names send nothing. The press goes out only when the user type is Engineer.
+        /// Unknown names send nothing. The press goes out only when the user type is Dev.
         /// </summary>
         private void Fake_button(string button)
         {
@@ -69,7 +69,7 @@ namespace ZALVEFEN
             }
             // On an enum, GetHashCode gives its underlying integer. The byte cast keeps only the
             // low 8 bits of that value.
-            if (User_type == GlobalVariables.UserType.Engineer)
+            if (User_type == GlobalVariables.UserType.Dev)
                 Server.Manager.Robot_fake_button_press((byte)fake_button.GetHashCode());
         }
         #endregion

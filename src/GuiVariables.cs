@@ -227,19 +227,19 @@ namespace ZALVEFEN {
         /// </summary>
         public class NotificationType : ViewModelBase {
                 
-            private static string message;
+            private string message;
             public string Message {
                 get { return message; }
                 set { message = value; On_property_changed("Message"); }
             }
 
-            private static string time_stamp;
+            private string time_stamp;
             public string Time_stamp {
                 get { return time_stamp;  }
                 set { time_stamp = value; On_property_changed("Time_stamp");  }
             }
 
-            private static string command;
+            private string command;
             public string Command {
                 get { return command; }
                 set { command = value; On_property_changed("Command");  }

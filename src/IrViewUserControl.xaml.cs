@@ -1,22 +1,14 @@
 namespace ZALVEFEN
 {
-    using Server;
     using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Threading;
     using System.Data.SqlClient;
 
-    using GalaSoft.MvvmLight.Command;
 
-    using Server.Events;
 
-    using MahApps.Metro.Controls;
-    using MahApps.Metro.Controls.Dialogs;
 
-    using OpenCvSharp;
-    using OpenCvSharp.Extensions;
 
-    using GalaSoft.MvvmLight;
     using System.Runtime.CompilerServices;
     using System.Net.Mime;
 

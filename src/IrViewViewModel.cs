@@ -6,7 +6,6 @@ namespace ZALVEFEN
     using System.Windows.Controls;
     using System.Net.Mime;
     using Server.Events;
-    using GalaSoft.MvvmLight;
 
     using Server;
     using System.Windows;
@@ -16,11 +15,7 @@ namespace ZALVEFEN
 
     using GalaSoft.MvvmLight.Command;
 
-    using MahApps.Metro.Controls;
-    using MahApps.Metro.Controls.Dialogs;
 
-    using OpenCvSharp;
-    using OpenCvSharp.Extensions;
 
 
 

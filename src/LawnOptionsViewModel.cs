@@ -1,6 +1,3 @@
-using ZALVEFEN.MVVM.Model;
-using ZALVEFEN.Properties;
-using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using Server;
 using Server.Events;
@@ -10,7 +7,6 @@ using System.Collections.ObjectModel;
 using System.Globalization;
 using System.Windows;
 using System.Windows.Threading;
-using static GlobalGui.GlobalGui;
 using System.Data;
 
 namespace ZALVEFEN
@@ -131,12 +127,12 @@ namespace ZALVEFEN
                 Handle_selected_robot_change_event(event_to_process as ConnectedRobotChangeEvent);
         }
         /// <summary>
-        /// Only Ardumower robots change the list. For model 1 the list becomes empty. For a model
+        /// Only RS robots change the list. For model 1 the list becomes empty. For a model
         /// id not in the switch, the previous list is kept.
         /// </summary>
         private void Handle_selected_robot_change_event(ConnectedRobotChangeEvent selected_robot_change_event)
         {
-            if (selected_robot_change_event.Robot_type == GlobalVariables.RobotType.Ardumower)
+            if (selected_robot_change_event.Robot_type == GlobalVariables.RobotType.RS)
             {
                 int ardumower_model = Manager.Get_robot_info().Model_id;
                 int ardumower_configuration = Manager.Get_robot_info().Robot_configuration;

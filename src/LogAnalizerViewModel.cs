@@ -1,12 +1,10 @@
 #region Using Directives
 
-using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using Server;
 using System.Collections.ObjectModel;
 using ZALVEFEN;
 using System.Collections.Generic;
-using Server.Enums;
 using Server.Events;
 using System.Windows.Controls;
 using System.Threading;
@@ -19,17 +17,13 @@ using System;
 using System.Text;
 using System.Windows.Media;
 using MessageBox = System.Windows.MessageBox;
-using MahApps.Metro.Controls.Dialogs;
 using System.Windows;
-using WpfApp1;
 using static Server.GlobalVariables;
 using static Server.GlobalVariables.GraphType;
 using System.Reflection;
-using Server.EventArgs;
-using LiveCharts.Wpf;
 using LiveCharts;
 using System.Data;
-using static Server.Enums.GuiVariables;
+using static ZALVEFEN.GuiVariables;
 
 #endregion
 
@@ -446,12 +440,12 @@ namespace ZALVEFEN
             Line_charts.Add(new LineChartUserControl(true));
             Robot_state_user_control = new RobotStateUserControl();
             Media_element_object = new VlcControl();
-            // OLD_ROBOT is left out of the choice list; the default selection must stay one of the
+            // Unknown is left out of the choice list; the default selection must stay one of the
             // listed names because Enum.Parse reads it later.
             List<string> tempo = RobotType.GetNames(typeof(RobotType)).ToList<string>();
-            tempo.Remove(RobotType.OLD_ROBOT.ToString());
+            tempo.Remove(RobotType.Unknown.ToString());
             Robots_type = new ObservableCollection<string>(tempo);
-            Selected_robot_type = RobotType.PRIVIDOR_WITHOUT_GRIPEER.ToString();
+            Selected_robot_type = RobotType.RS.ToString();
             Fixed_rows_count = "0";
             Fixed_rows_count_tooltip = "";
             Unfixed_rows_count = "0";

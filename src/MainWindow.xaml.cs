@@ -3,11 +3,8 @@ using System.Media;
 using System.Windows;
 using System.Windows.Controls;
 using MahApps.Metro.Controls;
-using WindowsApplication1.MowerDebugTool;
 using System.IO.Ports;
-using PInvokeSetupApi;
 using System.Windows.Interop;
-using PInvokeKernel32;
 
 namespace ZALVEFEN
 {

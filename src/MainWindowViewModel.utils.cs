@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using Server;
 using Server.Events;
 using System.Reflection;
-using Server.Models;
 using System.Windows;
 using MahApps.Metro.Controls.Dialogs;
 
@@ -802,8 +801,8 @@ namespace ZALVEFEN
                         Robot_connection_background = "#FF4D4D4D";  //orange
                 }
                 /// start the telemetry in the program
-                if (TabControlViewModel.Instance.Main_tab_control_index == (int)GuiVariables.TabControlMainIndex.Information &&
-                    TabControlViewModel.Instance.Information_tab_control_index == (int)GuiVariables.InformationsSections.ProductionInfo)
+                if (TabControlViewModel.Instance.Main_tab_control_index == (int)GuiVariables.MAIN_TAB_CONTROL_INFORMATION_TAB_INDEX &&
+                    TabControlViewModel.Instance.Information_tab_control_index == (int)GuiVariables.INFORMATION_TAB_CONTROL_SYSTEM_VIEW_TAB_INDEX)
                     Manager.Robot_enable_telemetry(true);
             }
         }
@@ -1226,9 +1225,9 @@ namespace ZALVEFEN
         {
             // Telemetry stops when the panel collapses, unless the Production info page is
             // showing.
-            if (!is_exspend && (TabControlViewModel.Instance.Main_tab_control_index != (int)GuiVariables.TabControlMainIndex.Information || 
-                                (TabControlViewModel.Instance.Information_tab_control_index != (int)GuiVariables.InformationsSections.ProductionInfo &&
-                                 TabControlViewModel.Instance.Main_tab_control_index == (int)GuiVariables.TabControlMainIndex.Information)))
+            if (!is_exspend && (TabControlViewModel.Instance.Main_tab_control_index != (int)GuiVariables.MAIN_TAB_CONTROL_INFORMATION_TAB_INDEX || 
+                                (TabControlViewModel.Instance.Information_tab_control_index != (int)GuiVariables.INFORMATION_TAB_CONTROL_SYSTEM_VIEW_TAB_INDEX &&
+                                 TabControlViewModel.Instance.Main_tab_control_index == (int)GuiVariables.MAIN_TAB_CONTROL_INFORMATION_TAB_INDEX)))
             {
                                 /// Stop the telemetry becuse the app unfocused the information pages
                 Manager.Robot_enable_telemetry(false);
@@ -1316,7 +1315,7 @@ namespace ZALVEFEN
                     // The flyout is closed before the burn process is awaited, so it does not stay
                     // open throughout the burn.
                     Handle_flyouts(FlyoutType.Notification, false);
-                    await RobotUpdatesViewModel.Instance.Start_burnning_process();
+                    await RobotUpdatesViewModel.Instance.Start_burnning_process(false, false, "");
                     break;
             }
         }

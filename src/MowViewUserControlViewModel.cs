@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using GalaSoft.MvvmLight;
 
 namespace ZALVEFEN
 {

@@ -4,18 +4,9 @@ using GalaSoft.MvvmLight.Command;
 using Server;
 using Server.Events;
 using static Server.GlobalVariables;
-using Vlc.DotNet.Wpf;
-using LiveCharts;
-using LiveCharts.Wpf;
 using System.Windows.Media;
-using ICSharpCode.AvalonEdit.Highlighting;
-using ICSharpCode.AvalonEdit.Document;
-using ICSharpCode.AvalonEdit.Folding;
-using ICSharpCode.AvalonEdit.Search;
 using System.Windows;
 using System.Collections.ObjectModel;
-using OpenCvSharp;
-using ICSharpCode.AvalonEdit;
 
 namespace ZALVEFEN
 {

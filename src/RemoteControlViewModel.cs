@@ -361,9 +361,9 @@ namespace ZALVEFEN
         /// </summary>
         public void Remote_control_Key_binding()
         {
-            // Only technicians can change the blade state. For other users Mow_button_press keeps
+            // Only Dev users can change the blade state. For other users Mow_button_press keeps
             // its last value, which is false after construction.
-            if (User_type == GlobalVariables.UserType.Technician)
+            if (User_type == GlobalVariables.UserType.Dev)
                 Mow_button_press = Keyboard.IsKeyDown(Key.M);
             Up_button_press = Keyboard.IsKeyDown(Key.Up);
             Down_button_press = Keyboard.IsKeyDown(Key.Down);

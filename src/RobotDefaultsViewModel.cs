@@ -238,9 +238,9 @@ namespace ZALVEFEN
             if(factory_default_event.Success)
             {
                 var settings_files = Manager.Get_robot_settings_List(true);
-                // Friendly users are never offered a settings reload here, just as Factory_default
+                // Prod users are never offered a settings reload here, just as Factory_default
                 // never offers them a save.
-                if(User_type == UserType.Friendly)
+                if(User_type == UserType.Prod)
                 {
                     await Open_message_dialog(DialogType.Ok, "Factory default", factory_default_event.Message);
                 }
@@ -362,15 +362,15 @@ namespace ZALVEFEN
                 // Robot types not listed here keep the visibilities set for the previous robot.
                 switch (selected_robot_change_event.Robot_type)
                 {
-                    case RobotType.Aura:
+                    case RobotType.RS:
                         Front_wheel_calibration_visibility = Visibility.Visible;
                         Bumper_calibration_visibility = Visibility.Visible;
                         break;
-                    case RobotType.Luba_2:
+                    case RobotType.RC:
                         Front_wheel_calibration_visibility = Visibility.Visible;
                         Bumper_calibration_visibility = Visibility.Collapsed;
                         break;
-                    case RobotType.Luba_3000:
+                    case RobotType.RX:
                         Front_wheel_calibration_visibility = Visibility.Collapsed;
                         Bumper_calibration_visibility = Visibility.Collapsed;
                         break;
@@ -459,9 +459,9 @@ namespace ZALVEFEN
                 // This pause lets the confirmation dialog close before the save prompt opens.
                 await Task.Delay(500);
 
-                // Non-friendly users are offered a save first. The Skip button goes straight to
+                // Non-Prod users are offered a save first. The Skip button goes straight to
                 // the reset.
-                if (User_type != UserType.Friendly && await Open_message_dialog(DialogType.Custom, "Factory default", "Before we continue, it is recommended to save the robot settings", null, null, DialogsUserButton.OK, DialogsUserButton.Skip) == DialogsUserButton.OK)
+                if (User_type != UserType.Prod && await Open_message_dialog(DialogType.Custom, "Factory default", "Before we continue, it is recommended to save the robot settings", null, null, DialogsUserButton.OK, DialogsUserButton.Skip) == DialogsUserButton.OK)
                 {
                     // If saving fails, the user may stop here or go on with the reset.
                     if (!Manager.Save_robot_setting() && await Open_message_dialog(DialogType.Yes_no, "Factory default", "Saving process falied, do you want to continue?") == DialogsUserButton.No) return;

@@ -4,13 +4,11 @@ using static Server.GlobalVariables;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows.Controls;
-using Server.Extensions;
 using GalaSoft.MvvmLight.Command;
 using System.Threading.Tasks;
 using System;
 using System.Windows;
 using System.Windows.Media.Animation;
-using static ZALVEFEN.Css_style;
 using static ZALVEFEN.GuiVariables;
 
 namespace ZALVEFEN
@@ -241,10 +239,10 @@ namespace ZALVEFEN
 
 			}
 		}
-		private void Handle_selected_robot_change_event(ConnectedRobotChangeEvent selected_robot_change_event)//Handles selected robot change - Competitor / Cleaner / dustin / base
+		private void Handle_selected_robot_change_event(ConnectedRobotChangeEvent selected_robot_change_event)//Handles selected robot change - RS / RC / RX / RK
 		{
 			// This runs on the UI thread because it replaces bound button lists and sets
-			// visibilities. Disconnected only turns the buttons off and leaves the visibilities as
+			// visibilities. Unknown only turns the buttons off and leaves the visibilities as
 			// they were.
 			Application.Current.Dispatcher.Invoke(async () =>
 			{
@@ -254,7 +252,7 @@ namespace ZALVEFEN
 				// Change visibility based on the selected robot
 				switch (selected_robot_change_event.Robot_type)
 				{
-					case RobotType.Competitor:
+					case RobotType.RS:
 						{
 							Boolean_to_enable_buttons = true;
 							Wire_on_test_name = "Wire on";
@@ -271,7 +269,7 @@ namespace ZALVEFEN
 							Drive_calibration_test_visibility = Visibility.Collapsed;
 							break;
 						}
-					case RobotType.Cleaner:
+					case RobotType.RC:
 						{
 							Boolean_to_enable_buttons = true;
 							Wire_on_test_name = "Wire on";
@@ -288,7 +286,7 @@ namespace ZALVEFEN
 							Drive_calibration_test_visibility = Visibility.Collapsed;
 							break;
 						}
-					case RobotType.Dustin:
+					case RobotType.RX:
 						{
 							Boolean_to_enable_buttons = true;
 							Wire_on_test_name = "Wire";
@@ -305,7 +303,7 @@ namespace ZALVEFEN
 							Drive_calibration_test_visibility = Visibility.Visible;
 							break;
 						}
-					case RobotType.Disconnected:
+					case RobotType.Unknown:
 						{
 							Boolean_to_enable_buttons = false;
 							break;
@@ -324,10 +322,10 @@ namespace ZALVEFEN
 					Update_process_dialog(ProcesState.Complete, null, null, null, null, null);
 					await Close_message_dialog();
 					// The first parameter (test active) that is return in all the tests and not displayed to the user
-					// also the Dustin return 3 empty strings
-					if (Manager.Robot_info.Robot_type == RobotType.Base)
+					// also the RX return 3 empty strings
+					if (Manager.Robot_info.Robot_type == RobotType.RK)
 					{
-						// For Base robots the results are written by position. Input i sets the
+						// For RK robots the results are written by position. Input i sets the
 						// actual value of row i, and only when that row exists. Outputs fill rows
 						// 0..n-1 and append rows when the grid is shorter.
 						for (int i = 0; i < bit_test_results_event.Input_names.Count; i++)
@@ -383,7 +381,7 @@ namespace ZALVEFEN
 					else
 					{
 
-						// For non-Base robots, output index 0 is skipped, and indexes 2 and 3 and
+						// For non-RK robots, output index 0 is skipped, and indexes 2 and 3 and
 						// any empty output name are never shown. So output 1 goes to row 0 and
 						// output i (i >= 4) goes to row i - 3. Example: outputs 0..5 map to rows
 						// -, 0, -, -, 1, 2.

@@ -312,7 +312,7 @@ namespace ZALVEFEN
             Is_mainboard_replacament_process = false;
             foreach (RobotType robot_type in Enum.GetValues(typeof(RobotType)))
             {
-                if (robot_type != RobotType.None)
+                if (robot_type != RobotType.Unknown)
                 {
                     Esb_list.Add(new RobotEsbModel(robot_type.ToString()));
                     Robot_types.Add(robot_type);
@@ -440,11 +440,11 @@ namespace ZALVEFEN
                 {
                     // Only the Rs robot labels its confirm button "GO"; the other types label it
                     // "OK". The same rule sets the dialog text in Start_burnning_process.
-                    string go_button_content = Burning_robot_type == RobotType.Rs_robot ? "GO" : "OK";
+                    string go_button_content = Burning_robot_type == RobotType.RS ? "GO" : "OK";
                     switch (Burning_robot_type)
                     {
-                        case RobotType.Rs_robot:
-                        case RobotType.Rc_robot:
+                        case RobotType.RS:
+                        case RobotType.RC:
                             Update_process_dialog(ProcesState.Close);
                             await Close_message_dialog();
                             await System.Threading.Tasks.Task.Delay(500);
@@ -470,7 +470,7 @@ namespace ZALVEFEN
                             }
 
                             break;
-                        case RobotType.Rx_robot:
+                        case RobotType.RX:
                             Update_process_dialog(ProcesState.Close);
                             await Close_message_dialog();
                             await System.Threading.Tasks.Task.Delay(500);
@@ -490,7 +490,7 @@ namespace ZALVEFEN
                             break;
                         // The Rk robot has no CRC step. After the fixed delays it always finishes
                         // with the Rk_robot factory default type.
-                        case RobotType.Rk_robot:
+                        case RobotType.RK:
                             // The Rk case does not close the process dialog before this delay,
                             // unlike the Rs, Rc and Rx cases.
                             await System.Threading.Tasks.Task.Delay(4000);
@@ -508,7 +508,7 @@ namespace ZALVEFEN
                 else
                 {
                     // On failure the event message is passed as burning_fail_message, which is
-                    // shown only to Sic_operator_level_2 users.
+                    // shown only to Prod users.
                     Finish_burning_process(false, "", burning_response_event.Message);
                 }
             });
@@ -520,19 +520,19 @@ namespace ZALVEFEN
         {
             switch (selected_robot_change_event.Robot_type)
             {
-                case RobotType.Rs_robot:
+                case RobotType.RS:
                     Burning_image_path = "/Pictures/RS burning mode.gif";
                     Selected_baud_rate = "38400";
                     break;
-                case RobotType.Rc_robot:
+                case RobotType.RC:
                     Burning_image_path = "/Pictures/RC burning mode.gif";
                     Selected_baud_rate = "38400";
                     break;
-                case RobotType.Rx_robot:
-                case RobotType.Rk_robot:
+                case RobotType.RX:
+                case RobotType.RK:
                     Selected_baud_rate = "57600";
                     break;
-                case RobotType.None:
+                case RobotType.Unknown:
                 default:
                     break;
 
@@ -582,7 +582,7 @@ namespace ZALVEFEN
                 Esb_list = new List<RobotEsbModel>();
                 foreach (RobotType robot_type in Enum.GetValues(typeof(RobotType)))
                 {
-                    if (robot_type != RobotType.None)
+                    if (robot_type != RobotType.Unknown)
                     {
                         Esb_list.Add(new RobotEsbModel(robot_type.ToString()));
                         Robot_types.Add(robot_type);
@@ -607,7 +607,7 @@ namespace ZALVEFEN
         {
             // Burning only works over a serial port, so a file is not chosen under any other
             // connection type.
-            if (Manager.Get_connection_type(DeviceType.Server_comm) != ConnectionType.SERIAL_PORT)
+            if (Manager.Get_connection_type(DeviceType.Robot) != ConnectionType.USB_Serial)
             {
                 await Open_message_dialog(DialogType.Ok, "Burning new software version", "Please switch to serial port connection");
                 return;
@@ -624,17 +624,17 @@ namespace ZALVEFEN
             // for Rk. With no known type, all three are offered.
             switch (Connected_robot_type)
             {
-                case RobotType.Rs_robot:
-                case RobotType.Rc_robot:
+                case RobotType.RS:
+                case RobotType.RC:
                     dialog.Filter = "burning files (*.mot)|*.mot|All files (*.*)|*.*";
                     break;
-                case RobotType.Rx_robot:
+                case RobotType.RX:
                     dialog.Filter = "burning files (*.hex)|*.hex|All files (*.*)|*.*";
                     break;
-                case RobotType.Rk_robot:
+                case RobotType.RK:
                     dialog.Filter = "burning files (*.rks)|*.rks|All files (*.*)|*.*";
                     break;
-                case RobotType.None:
+                case RobotType.Unknown:
                 default:
                     dialog.Filter = "burning files (*.mot,*.hex,*.rks)|*.mot;*.hex;*.rks|All files (*.*)|*.*";
                     break;
@@ -650,7 +650,7 @@ namespace ZALVEFEN
                 bool verify = false;
                 // The Rk robot is never offered verification. For other types the robot is queried
                 // with a 500 argument, which is not the cached Connected_robot_type.
-                if (Manager.Robot_get_type(false, 500) != RobotType.Rk_robot)
+                if (Manager.Robot_get_type(false, 500) != RobotType.RK)
                     if (await Open_message_dialog(DialogType.Yes_no, "Burning new software version", "Do you want to add verification to burning process?") == DialogsUserButton.Yes)
                         verify = true;
                 await Start_burnning_process(true, false, dialog.FileName, verify);
@@ -674,9 +674,9 @@ namespace ZALVEFEN
             Manager.Check_for_software_update();
             //Wait for the software update check to finish
             check_for_software_update_auto_reset_event.WaitOne();
-            // Only Sic_operator_level_2 users may choose Ignore, which skips the burn and goes on
+            // Only Prod users may choose Ignore, which skips the burn and goes on
             // to the serial number step. Cancel aborts the replacement.
-            if (Software_update_have_update && User_type == UserType.Sic_operator_level_2)
+            if (Software_update_have_update && User_type == UserType.Prod)
             {
                 var result = await Open_message_dialog(
                     type: DialogType.Custom,
@@ -696,7 +696,7 @@ namespace ZALVEFEN
             {
                 // Any other user can only confirm or cancel. Confirming sets the replacement flag
                 // so that Finish_burning_process comes back here after the burn.
-                if (User_type != UserType.Sic_operator_level_2
+                if (User_type != UserType.Prod
                     && await Open_message_dialog(DialogType.Ok_cancel, "Mainboard replacement", "Before replacing the mainboard, please update the software version.") == DialogsUserButton.Cancel)
                     return;
 
@@ -757,7 +757,7 @@ namespace ZALVEFEN
         /// <param name="is_manual_path"> bool that represent if the user select manual path </param> 
         public async Task Start_burnning_process(bool is_manual_path, bool is_burning_retry, string selected_burning_path, bool verify = false)
         {
-            if (Manager.Get_connection_type(DeviceType.Server_comm) != ConnectionType.SERIAL_PORT)
+            if (Manager.Get_connection_type(DeviceType.Robot) != ConnectionType.USB_Serial)
             {
                 await Open_message_dialog(DialogType.Ok, "Burning new software version", "Please switch to serial port connection");
                 return;
@@ -796,7 +796,7 @@ namespace ZALVEFEN
                 Burning_robot_type = await Get_burning_robot_type();
 
                 // None means the user cancelled the robot type choice.
-                if (Burning_robot_type == RobotType.None)
+                if (Burning_robot_type == RobotType.Unknown)
                 {
                     Manager.Robot_enable_periodic_communication(true);
                     return;
@@ -873,10 +873,10 @@ namespace ZALVEFEN
                 }
 
 
-                // Only Sic_operator_level_2 users may override the baud rate, and never for an Rk
+                // Only Prod users may override the baud rate, and never for an Rk
                 // robot. Everyone else uses the rate set by the robot change event or the
                 // constructor.
-                if (User_type == UserType.Sic_operator_level_2 && Manager.Robot_get_type(false, 500) != RobotType.Rk_robot)
+                if (User_type == UserType.Prod && Manager.Robot_get_type(false, 500) != RobotType.RK)
                 {
                     if (await Open_message_dialog(DialogType.Selection, "Burning new software version", "Select baud rate", null, null, DialogsUserButton.None,
                         content_listbox_collection: Baud_rates) == DialogsUserButton.Cancel)
@@ -889,13 +889,13 @@ namespace ZALVEFEN
                 }
 
                 // When the user saves settings, User_saved_settings is set to true.
-                if (User_type != UserType.Sic_operator_level_2 && await Check_robot_connected(false) == true)
+                if (User_type != UserType.Prod && await Check_robot_connected(false) == true)
                     if (await Open_message_dialog(DialogType.Custom, "Burning new software version",
                         "Before we continue, it is recommended to save the robot settings",
                         null, null,
                         DialogsUserButton.Ok, DialogsUserButton.Ignore) == DialogsUserButton.Ok)
                     {
-                        if (User_type != UserType.Sic_operator_level_2 && !Manager.Save_robot_setting())
+                        if (User_type != UserType.Prod && !Manager.Save_robot_setting())
                             if (await Open_message_dialog(DialogType.Yes_no, "Burning new software version", "Saving process falied, do you want to continue?") == DialogsUserButton.No)
                                 return;
                         //send robot factory default after the burn  
@@ -903,16 +903,16 @@ namespace ZALVEFEN
                     }
             }
 
-            string go_button_content = Burning_robot_type == RobotType.Rs_robot ? "GO" : "OK";
-            string return_button_content = Burning_robot_type == RobotType.Rs_robot ? "Return" : "Stop";
+            string go_button_content = Burning_robot_type == RobotType.RS ? "GO" : "OK";
+            string return_button_content = Burning_robot_type == RobotType.RS ? "Return" : "Stop";
             // The burn image picks the Rs picture for an Rs robot and the Rc picture for every
             // other type.
-            Burning_image_path = Burning_robot_type == RobotType.Rs_robot ? "/Pictures/RS burning mode.gif" : "/Pictures/RC burning mode.gif";
+            Burning_image_path = Burning_robot_type == RobotType.RS ? "/Pictures/RS burning mode.gif" : "/Pictures/RC burning mode.gif";
 
             switch (Burning_robot_type)
             {
-                case RobotType.Rs_robot:
-                case RobotType.Rc_robot:
+                case RobotType.RS:
+                case RobotType.RC:
                     if (await Open_message_dialog(DialogType.Ok_cancel, "Burning new software version",
                         "Press " + go_button_content + " and " + return_button_content + " for 5 seconds, until the LCD turns blank", path: Burning_image_path) == DialogsUserButton.Ok)
                     {
@@ -922,14 +922,14 @@ namespace ZALVEFEN
                         show_process_dialog: false);
                     }
                     break;
-                case RobotType.Rx_robot:
+                case RobotType.RX:
                     // For the Rx robot, Robot_burnning is called without a process dialog or a
                     // progress reset. Progress and completion come back through events.
                     if (await Open_message_dialog(DialogType.Ok_cancel, "Burning new software version", "Do you want to start programming?") == DialogsUserButton.Ok)
                         Manager.Robot_burnning(Burning_robot_type, Selected_baud_rate, Burning_path, Burning_port, verify);
 
                     break;
-                case RobotType.Rk_robot:
+                case RobotType.RK:
                     if (await Open_message_dialog(DialogType.Ok_cancel, "Burning new software version", "Do you want to start programming?") == DialogsUserButton.Ok)
                     {
                         Update_process_dialog(ProcesState.Initialize, 0, null);
@@ -982,7 +982,7 @@ namespace ZALVEFEN
                 string user_message = "Burning process failed." + Environment.NewLine + message + Environment.NewLine;
                 string error_message = string.Empty;
 
-                if (User_type == UserType.Sic_operator_level_2 && burning_fail_message != string.Empty)
+                if (User_type == UserType.Prod && burning_fail_message != string.Empty)
                     error_message = error_message + "Error message: " + burning_fail_message;
 
                 if (await Open_message_dialog(
@@ -1024,7 +1024,7 @@ namespace ZALVEFEN
             if (await Check_robot_connected(false) == true)
                 return Connected_robot_type;
 
-            RobotType selected_robot = RobotType.None;
+            RobotType selected_robot = RobotType.Unknown;
 
             Button RS_Button = new Button() { Content = "Rs robot", Command = CustomDialogViewModel.Instance.Custom_content_handler_command, CommandParameter = "Rs Robot", Style = (Style)Application.Current.Resources["Dialog_button"], Tag = Button_icons_path + @"\RS icon top view.png" };
             Button RC_Button = new Button() { Content = "Rc robot", Command = CustomDialogViewModel.Instance.Custom_content_handler_command, CommandParameter = "Rc Robot", Style = (Style)Application.Current.Resources["Dialog_button"], Tag = Button_icons_path + @"\RC icon top view.png" };
@@ -1048,16 +1048,16 @@ namespace ZALVEFEN
             switch (CustomDialogViewModel.Instance.Custom_content_selected_item)
             {
                 case "Rs Robot":
-                    selected_robot = RobotType.Rs_robot;
+                    selected_robot = RobotType.RS;
                     break;
                 case "Rc Robot":
-                    selected_robot = RobotType.Rc_robot;
+                    selected_robot = RobotType.RC;
                     break;
                 case "Rx Robot":
-                    selected_robot = RobotType.Rx_robot;
+                    selected_robot = RobotType.RX;
                     break;
                 case "Rk Robot":
-                    selected_robot = RobotType.Rk_robot;
+                    selected_robot = RobotType.RK;
                     break;
             }
             return selected_robot;

@@ -10,7 +10,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
-using GuiVariables = ZALVEFEN.GlobalVariables;
+using GuiVariables = ZALVEFEN.GuiVariables;
 using System.Windows.Forms;
 
 namespace ZALVEFEN {

@@ -4,17 +4,12 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Media;
 
-using ZALVEFEN.ApplicationWPF;
-using ZALVEFEN.IconFactory;
 
 using Server.Events;
 using static Server.GlobalVariables;
 using Server;
 
-using GalaSoft.MvvmLight.Command;
 
-using MyNamespaceReceiverResults = global::Server.GlobalVariables.ApiMessageReceiverResults;
-using RelayCommand = GalaSoft.MvvmLight.Command.RelayCommand;
 
 
 namespace ZALVEFEN 

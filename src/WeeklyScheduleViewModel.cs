@@ -845,13 +845,13 @@ namespace ZALVEFEN
 
             switch (selected_robot_change_event.Robot_type)
             {
-                case GlobalVariables.RobotType.mImx6Robot:
+                case GlobalVariables.RobotType.RS:
                     break;
-                case GlobalVariables.RobotType.Robot_1:
+                case GlobalVariables.RobotType.RC:
                     break;
-                case GlobalVariables.RobotType.Robot_2:
+                case GlobalVariables.RobotType.RX:
                     break;
-                case GlobalVariables.RobotType.mMtk:
+                case GlobalVariables.RobotType.RK:
                     break;
 
             }
@@ -1235,9 +1235,9 @@ namespace ZALVEFEN
                 Zone_area_subzone_2_parameter_selected = new KeyValuePair<int, string>(1, "0-50");
                 Zone_area_subzone_3_parameter_selected = new KeyValuePair<int, string>(1, "0-50");
                 Zone_area_subzone_4_parameter_selected = new KeyValuePair<int, string>(1, "0-50");
-                // The full reset, rewrite and verification run only for mMtk robots. For other
+                // The full reset, rewrite and verification run only for RK robots. For other
                 // types, only the view properties above change and nothing is sent.
-                if(((DeviceTypeAPI)Manager.Robot_api).Robot_type == GlobalVariables.RobotType.mMtk)
+                if(((DeviceTypeAPI)Manager.Robot_api).Robot_type == GlobalVariables.RobotType.RK)
                 {
                     ////01
                     Manager.Robot_factory_default(RobotAPI.FactoryDefaultType.apply_factory_default, flag_wait_for_factory_default: true, time_out_factory_default: 5000);
