@@ -268,7 +268,7 @@ namespace ZALVEFEN
         #region TelemetryResponseEvent handlers
 
         /// <summary>
-        /// Maps the RMCU telemetry message to the switch fields. A missing dictionary key or an
+        /// Maps the robot telemetry message to the switch fields. A missing dictionary key or an
         /// index out of range throws, and the catch below logs it, so none of the fields after the
         /// failing line change.
         /// </summary>
