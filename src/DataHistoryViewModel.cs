@@ -1,12 +1,9 @@
-using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
-using ICSharpCode.AvalonEdit.Document;
-using LiveCharts;
 using ZALVEFEN.Models;
 using Server;
 using Server.Data_History;
 using Server.Data_History.DataHistoryAPI;
-using Server.GlobalVariables;
+using static Server.GlobalVariables;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -355,7 +352,7 @@ namespace ZALVEFEN
             bool charger_end = false;
             bool charger_start = false;
 
-            if (Data_history_robot_type == RobotType.rc_robot)
+            if (Data_history_robot_type == RobotType.RC)
             {
                 // For rc robots, the first charge in a cycle shows the charging section whatever
                 // the start source; other types also need a start from base.

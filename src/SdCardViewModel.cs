@@ -1,7 +1,7 @@
 using GalaSoft.MvvmLight.Command;
 using Server;
 using Server.Events;
-using Server.GlobalVariables;
+using static Server.GlobalVariables;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -10,7 +10,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
-using GuiVariables = ZALVEFEN.GlobalVariables;
+using GuiVariables = ZALVEFEN.GuiVariables;
 using System.Windows.Forms;
 
 namespace ZALVEFEN {

@@ -2,12 +2,10 @@ using System;
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Media;
-using ZALVEFEN.Properties;
-using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using Server;
 using Server.Events;
-using Server.GlobalVariables;
+using static Server.GlobalVariables;
 using static ZALVEFEN.GuiVariables;
 
 namespace ZALVEFEN
