@@ -508,7 +508,7 @@ namespace ZALVEFEN
                 else
                 {
                     // On failure the event message is passed as burning_fail_message, which is
-                    // shown only to Prod users.
+                    // shown only to Dev users.
                     Finish_burning_process(false, "", burning_response_event.Message);
                 }
             });
@@ -674,9 +674,9 @@ namespace ZALVEFEN
             Manager.Check_for_software_update();
             //Wait for the software update check to finish
             check_for_software_update_auto_reset_event.WaitOne();
-            // Only Prod users may choose Ignore, which skips the burn and goes on
+            // Only Dev users may choose Ignore, which skips the burn and goes on
             // to the serial number step. Cancel aborts the replacement.
-            if (Software_update_have_update && User_type == UserType.Prod)
+            if (Software_update_have_update && User_type == UserType.Dev)
             {
                 var result = await Open_message_dialog(
                     type: DialogType.Custom,
@@ -696,7 +696,7 @@ namespace ZALVEFEN
             {
                 // Any other user can only confirm or cancel. Confirming sets the replacement flag
                 // so that Finish_burning_process comes back here after the burn.
-                if (User_type != UserType.Prod
+                if (User_type != UserType.Dev
                     && await Open_message_dialog(DialogType.Ok_cancel, "Mainboard replacement", "Before replacing the mainboard, please update the software version.") == DialogsUserButton.Cancel)
                     return;
 
@@ -873,10 +873,10 @@ namespace ZALVEFEN
                 }
 
 
-                // Only Prod users may override the baud rate, and never for an Rk
+                // Only Dev users may override the baud rate, and never for an Rk
                 // robot. Everyone else uses the rate set by the robot change event or the
                 // constructor.
-                if (User_type == UserType.Prod && Manager.Robot_get_type(false, 500) != RobotType.RK)
+                if (User_type == UserType.Dev && Manager.Robot_get_type(false, 500) != RobotType.RK)
                 {
                     if (await Open_message_dialog(DialogType.Selection, "Burning new software version", "Select baud rate", null, null, DialogsUserButton.None,
                         content_listbox_collection: Baud_rates) == DialogsUserButton.Cancel)
@@ -889,13 +889,13 @@ namespace ZALVEFEN
                 }
 
                 // When the user saves settings, User_saved_settings is set to true.
-                if (User_type != UserType.Prod && await Check_robot_connected(false) == true)
+                if (User_type != UserType.Dev && await Check_robot_connected(false) == true)
                     if (await Open_message_dialog(DialogType.Custom, "Burning new software version",
                         "Before we continue, it is recommended to save the robot settings",
                         null, null,
                         DialogsUserButton.Ok, DialogsUserButton.Ignore) == DialogsUserButton.Ok)
                     {
-                        if (User_type != UserType.Prod && !Manager.Save_robot_setting())
+                        if (User_type != UserType.Dev && !Manager.Save_robot_setting())
                             if (await Open_message_dialog(DialogType.Yes_no, "Burning new software version", "Saving process falied, do you want to continue?") == DialogsUserButton.No)
                                 return;
                         //send robot factory default after the burn  
@@ -982,7 +982,7 @@ namespace ZALVEFEN
                 string user_message = "Burning process failed." + Environment.NewLine + message + Environment.NewLine;
                 string error_message = string.Empty;
 
-                if (User_type == UserType.Prod && burning_fail_message != string.Empty)
+                if (User_type == UserType.Dev && burning_fail_message != string.Empty)
                     error_message = error_message + "Error message: " + burning_fail_message;
 
                 if (await Open_message_dialog(
