@@ -12,8 +12,6 @@ namespace ZALVEFEN
     using MahApps.Metro.Controls;
     using MahApps.Metro.Controls.Dialogs;
 
-    using OpenCvSharp;
-    using OpenCvSharp.Extensions;
 
 
    
@@ -32,6 +30,27 @@ namespace ZALVEFEN
         {
             InitializeComponent();
             DataContext= CustomDialogViewModel.Instance;
+        }
+
+        // The view's events go to the handlers of CustomDialogViewModel
+        private void UserControl_PreviewKeyDown(object sender, System.Windows.Input.KeyEventArgs e)
+        {
+            CustomDialogViewModel.Instance.UserControl_PreviewKeyDown(sender, e);
+        }
+
+        private void MainDialogGrid_Loaded(object sender, RoutedEventArgs e)
+        {
+            CustomDialogViewModel.Instance.MainDialogGrid_Loaded(sender, e);
+        }
+
+        private void InputTextBox_Loaded(object sender, RoutedEventArgs e)
+        {
+            CustomDialogViewModel.Instance.InputTextBox_Loaded(sender, e);
+        }
+
+        private void Selection_combobox_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            CustomDialogViewModel.Instance.Selection_change_command.Execute(e);
         }
     }
 }

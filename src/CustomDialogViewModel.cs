@@ -67,6 +67,8 @@ namespace ZALVEFEN
         private static Visibility cancel_button_visibility;
         private static Visibility skip_button_visibility;
         private static bool progressbar_indeterminate;
+        private static double progress_bar_value;
+        private static Visibility progress_values_visibility;
         private static Visibility progressbar_Visiblity;
         private static Visibility input_Visiblity;
         private static Visibility combobox_Visiblity;
@@ -278,6 +280,25 @@ namespace ZALVEFEN
                 On_property_changed("Progressbar_indeterminate");
             }
         }
+        public double Progress_bar_value
+        {
+            get { return progress_bar_value; }
+            set
+            {
+                progress_bar_value = value;
+                On_property_changed("Progress_bar_value");
+            }
+        }
+        // Whether the percent is written next to the bar
+        public Visibility Progress_values_visibility
+        {
+            get { return progress_values_visibility; }
+            set
+            {
+                progress_values_visibility = value;
+                On_property_changed("Progress_values_visibility");
+            }
+        }
         public Visibility Progressbar_Visiblity
         {
             get { return progressbar_Visiblity; }
@@ -349,7 +370,7 @@ namespace ZALVEFEN
             Selection_change_command = new RelayCommand<SelectionChangedEventArgs>(Selection_change);
 
             // Initialize dialog state
-            Pressed_button = GlobalVariables.DialogsUserButton.NONE;
+            Pressed_button = GlobalVariables.DialogsUserButton.None;
             // The size setters drop null, so these values stay until a non-null size replaces
             // them.
             Main_text_Font_Size = 15;
@@ -363,8 +384,8 @@ namespace ZALVEFEN
             Combobox_Visiblity = Visibility.Collapsed;
             // The captions default to enum member names so that a press can be parsed back into
             // the matching DialogsUserButton.
-            Ok_button_content = GlobalVariables.DialogsUserButton.OK.ToString();
-            Cancel_button_content = GlobalVariables.DialogsUserButton.CANCEL.ToString();
+            Ok_button_content = GlobalVariables.DialogsUserButton.Ok.ToString();
+            Cancel_button_content = GlobalVariables.DialogsUserButton.Cancel.ToString();
             // The dialog may take at most a third of the main window height, for example 300 when
             // the window is 900 high.
             Message_dialog_max_height = Main_window_actual_height / 3;
@@ -442,14 +463,14 @@ namespace ZALVEFEN
         }
 
         /// <summary>
-        /// Picking custom content reports NONE as the pressed button; the caller reads the choice
+        /// Picking custom content reports None as the pressed button; the caller reads the choice
         /// from Custom_content_selected_item.
         /// </summary>
         public void Custom_content_handler(object obj)
         {
             // obj must not be null, because ToString is called on it.
             Custom_content_selected_item = obj.ToString();
-            Pressed_button = GlobalVariables.DialogsUserButton.NONE;
+            Pressed_button = GlobalVariables.DialogsUserButton.None;
             Close_message_dialog("Custom_content_handler");
         }
 
@@ -464,7 +485,7 @@ namespace ZALVEFEN
             if (combobox_source.SelectedItem != null)
             {
                 Custom_content_selected_item = (selection_changed_event_args.Source as ComboBox).SelectedItem.ToString();
-                Pressed_button = GlobalVariables.DialogsUserButton.NONE;
+                Pressed_button = GlobalVariables.DialogsUserButton.None;
                 Close_message_dialog("Selection_change");
             }
         }

@@ -1,4 +1,10 @@
+using System;
+using System.Collections.Generic;
 using System.ComponentModel;
+using System.Threading.Tasks;
+using System.Windows;
+using MahApps.Metro.Controls;
+using MahApps.Metro.Controls.Dialogs;
 using Server;
 
 namespace ZALVEFEN
@@ -44,6 +50,280 @@ namespace ZALVEFEN
         public void Set_user_type(GlobalVariables.UserType user_type)
         {
             User_type = user_type;
+        }
+
+        #endregion
+
+        #region Message dialog
+
+        /// <summary>
+        /// The one dialog of the program (a CustomDialog holding CustomDialogUserControl, built by
+        /// MainWindowViewModel), shown on the main window by Open_message_dialog.
+        /// </summary>
+        public static CustomDialog CustomDialog { get; set; }
+
+        /// <summary>
+        /// The last button pressed in the dialog. A field, because CustomDialogViewModel parses the
+        /// button caption into it with out; Open_message_dialog resets it to None.
+        /// </summary>
+        public static GlobalVariables.DialogsUserButton Pressed_button;
+
+        /// <summary>
+        /// The view model whose test runs in the open dialog; test results are shown by it only.
+        /// </summary>
+        public static ViewModelBase Dialog_View_model { get; set; }
+
+        /// <summary>
+        /// Set when the user saved the robot settings before a factory default or a burn, so the
+        /// reset can offer to load them back.
+        /// </summary>
+        public static bool User_saved_settings { get; set; }
+
+        public static string Button_icons_path { get; set; } = GuiVariables.BUTTON_ICONS_PATH;
+
+        private static double main_window_actual_height;
+        public double Main_window_actual_height
+        {
+            get { return main_window_actual_height; }
+            set { main_window_actual_height = value; On_property_changed(nameof(Main_window_actual_height)); }
+        }
+
+        // The caller waiting for the open dialog (null when none waits), the kind of that dialog and
+        // whether it is on the window. Only read and written on the UI thread.
+        private static TaskCompletionSource<GlobalVariables.DialogsUserButton> dialog_result;
+        private static GuiVariables.DialogType open_dialog_type;
+        private static bool dialog_shown;
+
+        /// <summary>
+        /// Fills CustomDialogViewModel and shows the dialog, then waits for its end and returns:
+        /// the pressed button; None when it is closed by Close_message_dialog (a Selection or a
+        /// Custom dialog after a pick, the pick is in CustomDialogViewModel.Instance.Custom_content_selected_item)
+        /// or replaced by the next dialog; Done when Update_process_dialog ends a Process dialog;
+        /// Timeout once proccess_time ms have passed (the dialog then stays open for the caller to close).
+        /// A Process dialog runs Task_to_execute_after off the UI thread once it shows.
+        /// A null ok_button/cancel_button takes the dialog type's button; None hides it.
+        /// </summary>
+        public async Task<GlobalVariables.DialogsUserButton> Open_message_dialog(GuiVariables.DialogType DialogType,
+            string Title_text = null,
+            string Message_text = null,
+            string image_path = null,
+            string sub_text = null,
+            GlobalVariables.DialogsUserButton? ok_button = null,
+            GlobalVariables.DialogsUserButton? cancel_button = null,
+            int main_text_font_size = GuiVariables.MESSAGE_DIALOG_DEFAULT_MAIN_TEXT_FONT_SIZE,
+            int sub_text_font_size = GuiVariables.MESSAGE_DIALOG_DEFAULT_SUB_TEXT_FONT_SIZE,
+            Action Task_to_execute_after = null,
+            bool can_cancel_process = false,
+            object custom_content = null,
+            List<string> content_listbox_collection = null,
+            string properties_text = "",
+            GlobalVariables.DialogsUserButton skip_button = GlobalVariables.DialogsUserButton.Skip,
+            Visibility custom_buttons_visibility = Visibility.Collapsed,
+            int proccess_time = -1,
+            string sub_text_const = "")
+        {
+            TaskCompletionSource<GlobalVariables.DialogsUserButton> result =
+                new TaskCompletionSource<GlobalVariables.DialogsUserButton>(TaskCreationOptions.RunContinuationsAsynchronously);
+
+            // The buttons of each dialog type; the captions are the enum names, so a press parses back.
+            GlobalVariables.DialogsUserButton ok = ok_button ?? (DialogType == GuiVariables.DialogType.Yes_no ? GlobalVariables.DialogsUserButton.Yes
+                : DialogType == GuiVariables.DialogType.Selection ? GlobalVariables.DialogsUserButton.None : GlobalVariables.DialogsUserButton.Ok);
+            GlobalVariables.DialogsUserButton cancel = cancel_button ?? (DialogType == GuiVariables.DialogType.Yes_no ? GlobalVariables.DialogsUserButton.No : GlobalVariables.DialogsUserButton.Cancel);
+            bool show_ok = ok != GlobalVariables.DialogsUserButton.None && DialogType != GuiVariables.DialogType.Process;
+            bool show_cancel = cancel != GlobalVariables.DialogsUserButton.None && DialogType != GuiVariables.DialogType.Ok
+                && (DialogType != GuiVariables.DialogType.Process || can_cancel_process);
+            bool gif = image_path != null && image_path.EndsWith(".gif", StringComparison.OrdinalIgnoreCase);
+
+            // The dialog state changes only on the UI thread, so opening, pressing and closing keep their order.
+            await Application.Current.Dispatcher.Invoke(() =>
+            {
+                // One dialog at a time: a caller still waiting on the dialog this one replaces gets None.
+                dialog_result?.TrySetResult(GlobalVariables.DialogsUserButton.None);
+                dialog_result = result;
+                open_dialog_type = DialogType;
+                Pressed_button = GlobalVariables.DialogsUserButton.None;
+
+                CustomDialogViewModel dialog = CustomDialogViewModel.Instance;
+                dialog.Title = Title_text;
+                dialog.Main_Text = Message_text;
+                dialog.Image_path = gif ? null : image_path;
+                dialog.Gif_image_path = gif ? image_path : null;
+                dialog.Sub_text_const = sub_text_const;
+                dialog.Sub_Text = sub_text;
+                dialog.Properties_text = properties_text;
+                dialog.Main_text_Font_Size = main_text_font_size;
+                dialog.Sub_text_Font_Size = sub_text_font_size;
+                dialog.Ok_button_content = ok.ToString();
+                dialog.Cancel_button_content = cancel.ToString();
+                dialog.Skip_button_content = skip_button.ToString();
+                dialog.Ok_button_visibility = show_ok ? Visibility.Visible : Visibility.Collapsed;
+                dialog.Cancel_button_visibility = show_cancel ? Visibility.Visible : Visibility.Collapsed;
+                dialog.Skip_button_visibility = skip_button != GlobalVariables.DialogsUserButton.None ? custom_buttons_visibility : Visibility.Collapsed;
+                dialog.Progressbar_Visiblity = DialogType == GuiVariables.DialogType.Process ? Visibility.Visible : Visibility.Collapsed;
+                dialog.Progressbar_indeterminate = true;
+                dialog.Progress_bar_value = 0;
+                dialog.Progress_values_visibility = Visibility.Collapsed;
+                dialog.Input_Visiblity = DialogType == GuiVariables.DialogType.Input ? Visibility.Visible : Visibility.Collapsed;
+                dialog.Input_text_box_content = string.Empty;
+                dialog.Combobox_Visiblity = DialogType == GuiVariables.DialogType.Selection ? Visibility.Visible : Visibility.Collapsed;
+                dialog.Selection_combobox_items_source = content_listbox_collection ?? new List<string>();
+                dialog.Dialog_custom_content = custom_content;
+                dialog.Content_control_visibility = custom_content != null ? Visibility.Visible : Visibility.Collapsed;
+
+                if (dialog_shown) return Task.CompletedTask;
+                dialog_shown = true;
+                MetroWindow window = (MetroWindow)Application.Current.MainWindow;
+                // At most a third of the window, for example 300 when the window is 900 high.
+                dialog.Message_dialog_max_height = window.ActualHeight / 3;
+                return window.ShowMetroDialogAsync(CustomDialog);
+            });
+
+            if (DialogType == GuiVariables.DialogType.Process && Task_to_execute_after != null)
+                _ = Task.Run(() =>
+                {
+                    try
+                    {
+                        Task_to_execute_after();
+                    }
+                    catch (Exception exception)
+                    {
+                        // A failed action sends no end event, so its dialog is ended here.
+                        Manager.Catch_exception(exception, nameof(Open_message_dialog));
+                        Update_process_dialog(GlobalVariables.ProcesState.Close);
+                    }
+                });
+
+            if (proccess_time > 0)
+                _ = Task.Delay(proccess_time).ContinueWith(delay => result.TrySetResult(GlobalVariables.DialogsUserButton.Timeout));
+
+            return await result.Task;
+        }
+
+        /// <summary>
+        /// Hides the dialog; the caller waiting on it gets Pressed_button (None unless a button was
+        /// pressed). The arguments name the caller in the exception log.
+        /// </summary>
+        public async Task Close_message_dialog(string caller = "", int lineNumber = 0)
+        {
+            try
+            {
+                await End_message_dialog(Pressed_button);
+            }
+            catch (Exception exception)
+            {
+                Manager.Catch_exception(exception, caller, lineNumber);
+            }
+        }
+
+        /// <summary>
+        /// A dialog button was pressed: the dialog closes and its caller gets the button.
+        /// </summary>
+        public void Bounce_dialog_button_press(GlobalVariables.DialogsUserButton button)
+        {
+            Pressed_button = button;
+            _ = End_message_dialog(button);
+        }
+
+        /// <summary>
+        /// Moves the open Process dialog on. Ready, Update, Succeeded, Done and Close end it (its
+        /// caller gets Done); the other states set the progress (a NaN or null progress keeps the
+        /// bar as it is) and, when given, the main and sub text.
+        /// </summary>
+        public void Update_process_dialog(GlobalVariables.ProcesState state, double? progress = null, string Message_text = null, string sub_text = null,
+            bool? show_prosses_values = null, bool? is_indeterminate = null)
+        {
+            switch (state)
+            {
+                case GlobalVariables.ProcesState.Ready:
+                case GlobalVariables.ProcesState.Update:
+                case GlobalVariables.ProcesState.Succeeded:
+                case GlobalVariables.ProcesState.Done:
+                case GlobalVariables.ProcesState.Close:
+                    _ = End_message_dialog(GlobalVariables.DialogsUserButton.Done, true);
+                    return;
+            }
+
+            CustomDialogViewModel dialog = CustomDialogViewModel.Instance;
+            bool has_progress = progress.HasValue && !double.IsNaN(progress.Value);
+            if (has_progress)
+            {
+                dialog.Progress_bar_value = progress.Value;
+                dialog.Progressbar_indeterminate = is_indeterminate ?? false;
+            }
+            else if (is_indeterminate.HasValue)
+                dialog.Progressbar_indeterminate = is_indeterminate.Value;
+            if (has_progress || show_prosses_values.HasValue)
+                dialog.Progress_values_visibility = show_prosses_values != false && !dialog.Progressbar_indeterminate ? Visibility.Visible : Visibility.Collapsed;
+            if (Message_text != null) dialog.Main_Text = Message_text;
+            if (sub_text != null) dialog.Sub_Text = sub_text;
+        }
+
+        /// <summary>
+        /// Changes the open dialog (the next step of a test): what is given replaces what is shown;
+        /// a None button is hidden.
+        /// </summary>
+        public void Update_message_dialog(string Message_dialog_title = null, string Message_text = null, string image_path = null,
+            GlobalVariables.DialogsUserButton? ok_button = null, GlobalVariables.DialogsUserButton? cancel_button = null)
+        {
+            CustomDialogViewModel dialog = CustomDialogViewModel.Instance;
+            if (Message_dialog_title != null) dialog.Title = Message_dialog_title;
+            if (Message_text != null) dialog.Main_Text = Message_text;
+            if (image_path != null)
+            {
+                bool gif = image_path.EndsWith(".gif", StringComparison.OrdinalIgnoreCase);
+                dialog.Image_path = gif ? null : image_path;
+                dialog.Gif_image_path = gif ? image_path : null;
+            }
+            if (ok_button.HasValue)
+            {
+                dialog.Ok_button_content = ok_button.Value.ToString();
+                dialog.Ok_button_visibility = ok_button.Value != GlobalVariables.DialogsUserButton.None ? Visibility.Visible : Visibility.Collapsed;
+            }
+            if (cancel_button.HasValue)
+            {
+                dialog.Cancel_button_content = cancel_button.Value.ToString();
+                dialog.Cancel_button_visibility = cancel_button.Value != GlobalVariables.DialogsUserButton.None ? Visibility.Visible : Visibility.Collapsed;
+            }
+        }
+
+        /// <summary>
+        /// Asks the user for a line of text: the typed text after Ok, null after Cancel.
+        /// </summary>
+        public async Task<string> Open_input_dialog(string Title_text, string Message_text)
+        {
+            GlobalVariables.DialogsUserButton button = await Open_message_dialog(GuiVariables.DialogType.Input, Title_text, Message_text);
+            return button == GlobalVariables.DialogsUserButton.Ok ? CustomDialogViewModel.Instance.Input_text_box_content : null;
+        }
+
+        /// <summary>
+        /// Whether a robot is connected (as the last ConnectedRobotChangeEvent told); with
+        /// show_message an Ok dialog tells the user when none is.
+        /// </summary>
+        public async Task<bool> Check_robot_connected(bool show_message, string Title_text = "")
+        {
+            bool connected = Robot_connected;
+            if (!connected && show_message)
+                await Open_message_dialog(GuiVariables.DialogType.Ok, Title_text, "No robot is connected. Please connect a robot and try again.");
+            return connected;
+        }
+
+        /// <summary>
+        /// Hides the dialog, then hands the button to the caller waiting on it.
+        /// </summary>
+        private static async Task End_message_dialog(GlobalVariables.DialogsUserButton button, bool only_process = false)
+        {
+            TaskCompletionSource<GlobalVariables.DialogsUserButton> ended = null;
+            await Application.Current.Dispatcher.Invoke(() =>
+            {
+                // A process state ends a Process dialog only, never the dialog that replaced it.
+                if (only_process && (dialog_result == null || open_dialog_type != GuiVariables.DialogType.Process)) return Task.CompletedTask;
+                ended = dialog_result;
+                dialog_result = null;
+                if (!dialog_shown) return Task.CompletedTask;
+                dialog_shown = false;
+                return ((MetroWindow)Application.Current.MainWindow).HideMetroDialogAsync(CustomDialog);
+            });
+            ended?.TrySetResult(button);
         }
 
         #endregion

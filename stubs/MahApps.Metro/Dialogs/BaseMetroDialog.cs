@@ -1,0 +1,19 @@
+// Stand-in for MahApps.Metro.Controls.Dialogs.BaseMetroDialog: the base of a dialog shown inside a
+// MetroWindow, drawn as a full-width band across the middle of the window.
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media;
+
+namespace MahApps.Metro.Controls.Dialogs
+{
+    public class BaseMetroDialog : ContentControl
+    {
+        public BaseMetroDialog()
+        {
+            Background = Brushes.White;
+            HorizontalAlignment = HorizontalAlignment.Stretch;
+            VerticalAlignment = VerticalAlignment.Center;
+            Focusable = true;
+        }
+    }
+}

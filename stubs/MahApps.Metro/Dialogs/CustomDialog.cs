@@ -1,0 +1,7 @@
+// Stand-in for MahApps.Metro.Controls.Dialogs.CustomDialog: a dialog whose Content is any element.
+namespace MahApps.Metro.Controls.Dialogs
+{
+    public class CustomDialog : BaseMetroDialog
+    {
+    }
+}
