@@ -958,7 +958,7 @@ namespace ZALVEFEN
                 // The save runs as the dialog's delayed action so the wait message is visible
                 // while the file is written.
                 await Open_message_dialog(GuiVariables.DialogType.Process, "Save debug file", "Please wait...", 
-                    action_after_delay: new Action(() => Manager.Save_debug_file(file_path, file_name, override_file)));
+                    Task_to_execute_after: new Action(() => Manager.Save_debug_file(file_path, file_name, override_file)));
             }
         }
 

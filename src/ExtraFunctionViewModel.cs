@@ -536,7 +536,7 @@ namespace ZALVEFEN
         /// </summary>
         private async void Handle_load_settings_result_event(Events.LoadSettingsResultEvent load_settings_result_event)
         {            
-            Update_process_dialog(Server.GlobalVariables.ProcesState.DialogClose);
+            Update_process_dialog(Server.GlobalVariables.ProcesState.Close);
             Close_message_dialog();
             await Task.Delay(500);
             if (!load_settings_result_event.Sucess)
@@ -560,7 +560,7 @@ namespace ZALVEFEN
                 // Cleared before the first await so that a repeated "all returned" event cannot
                 // save a second time.
                 Save_settings_process_enable = false;
-                Update_process_dialog(Server.GlobalVariables.ProcesState.DialogClose);
+                Update_process_dialog(Server.GlobalVariables.ProcesState.Close);
                 await Close_message_dialog();
                 await Task.Delay(500);
                 if (Manager.Save_robot_setting())
@@ -1173,7 +1173,7 @@ namespace ZALVEFEN
         {
             Save_settings_process_enable = true;
             var response = await Open_message_dialog(DialogType.Process, "Save robot settings", "Please wait:", null, null, DialogsUserButton.Ok, DialogsUserButton.Cancel, 15, 15, () => Manager.Robot_enable_get_settings(), true, null, null, "", DialogsUserButton.None, Visibility.Collapsed, 15000);
-            Update_process_dialog(Server.GlobalVariables.ProcesState.DialogClose);
+            Update_process_dialog(Server.GlobalVariables.ProcesState.Close);
             await Close_message_dialog();
             // Waits after closing so the timeout dialog does not overlap the closing one.
             await Task.Delay(500);

@@ -294,13 +294,13 @@ namespace ZALVEFEN
         }
         /// <summary>
         /// Builds the schedule from the current screen values after the user confirms, then sends
-        /// it. The day check boxes are sent as inactive days. Only an Abort reply cancels; any
+        /// it. The day check boxes are sent as inactive days. Only a No reply cancels; any
         /// other reply goes ahead.
         /// </summary>
         private async void Send_lawn_options_to_robot()
         {
             DialogsUserButton user_reply = await Open_message_dialog(GuiVariables.DialogType.Yes_no, "Program settings", "This command will change the program settings, are you sure?");
-            if (user_reply == DialogsUserButton.Abort)
+            if (user_reply == DialogsUserButton.No)
                 return;
             //create new lawn_options_info
             GlobalVariables.LawnOptionsInfo lawn_options_info = new GlobalVariables.LawnOptionsInfo();
@@ -348,7 +348,7 @@ namespace ZALVEFEN
         private async void Send_alternative_lawn_options_to_robot()
         {
             DialogsUserButton user_reply = await Open_message_dialog(GuiVariables.DialogType.Yes_no, "Program settings", "This command will change the program settings, Are you sure?");
-            if (user_reply == DialogsUserButton.Abort)
+            if (user_reply == DialogsUserButton.No)
                 return;
             //create new lawn_options_alternative_info
             GlobalVariables.LawnOptionsAlternativeInfo lawn_options_alternative_info = new GlobalVariables.LawnOptionsAlternativeInfo();

@@ -822,7 +822,7 @@ namespace ZALVEFEN
 
                     if (Serach_stop && auto_stop.Count > 0)
                     {
-                        if (await Open_message_dialog(DialogType.Selection, "Load auto stop", "Select auto stop", selection: auto_stop) == DialogsUserButton.Cancel)
+                        if (await Open_message_dialog(DialogType.Selection, "Load auto stop", "Select auto stop", content_listbox_collection: auto_stop) == DialogsUserButton.Cancel)
                             return;
                         Selected_stop_cases_from_debugs = CustomDialogViewModel.Instance.Custom_content_selected_item;
                         string selected_path = Selected_stop_cases_from_debugs.Split(' ').First();
@@ -855,7 +855,7 @@ namespace ZALVEFEN
                         auto_stop.AddRange(Manager.Serach_stop_operation(file_path));
                         if (Serach_stop && auto_stop.Count > 0)
                         {
-                            if (await Open_message_dialog(DialogType.Selection, "Load auto stop", "Select auto stop", selection: auto_stop) == DialogsUserButton.Cancel)
+                            if (await Open_message_dialog(DialogType.Selection, "Load auto stop", "Select auto stop", content_listbox_collection: auto_stop) == DialogsUserButton.Cancel)
                                 return;
                             Selected_stop_cases_from_debugs = CustomDialogViewModel.Instance.Custom_content_selected_item;
                             string selected_path = Selected_stop_cases_from_debugs.Split(' ').First();

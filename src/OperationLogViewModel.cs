@@ -232,13 +232,13 @@ namespace ZALVEFEN
 
         /// <summary>
         /// async void because it is a command handler. The log is erased only when the dialog
-        /// returns Erase_OK, and any other button leaves it untouched.
+        /// returns Yes, and any other button leaves it untouched.
         /// </summary>
         async void Erase_events_data()
         {
             GlobalVariables.DialogsUserButton erase_message_result = await Open_message_dialog(GuiVariables.DialogType.Yes_no, "Erase operations events data", "Are you sure you want to erase operations events log?");
 
-            if (erase_message_result == GlobalVariables.DialogsUserButton.Erase_OK)
+            if (erase_message_result == GlobalVariables.DialogsUserButton.Yes)
             {
                 Manager.Erase_operation_log_data();
             }
@@ -247,13 +247,13 @@ namespace ZALVEFEN
 
         /// <summary>
         /// async void because it is a command handler. The battery log is erased only when the
-        /// dialog returns Erase_OK.
+        /// dialog returns Yes.
         /// </summary>
         async void Erase_battery_data()
         {
             GlobalVariables.DialogsUserButton erase_message_result = await Open_message_dialog(GuiVariables.DialogType.Yes_no, "Erase battery run time data", "Are you sure you want to erase battery run time log?");
 
-            if (erase_message_result == GlobalVariables.DialogsUserButton.Erase_OK)
+            if (erase_message_result == GlobalVariables.DialogsUserButton.Yes)
             {
                 Manager.Erase_battery_run_time_log_data();
             }

@@ -255,12 +255,12 @@ namespace ZALVEFEN
                     if (User_saved_settings)
                     {
                         // First time after saving settings
-                        if (await Open_message_dialog(DialogType.Custom, "Factory default", factory_default_event.Message + Environment.NewLine + "Do you want to load the last robot settings?", null, null, DialogsUserButton.OK, DialogsUserButton.Skip) == DialogsUserButton.OK)
+                        if (await Open_message_dialog(DialogType.Custom, "Factory default", factory_default_event.Message + Environment.NewLine + "Do you want to load the last robot settings?", null, null, DialogsUserButton.Ok, DialogsUserButton.Skip) == DialogsUserButton.Ok)
                         {
                             // Clearing the flag means the next factory default offers the file
                             // selection list instead of the last saved settings.
                             User_saved_settings = false;
-                            await Open_message_dialog(DialogType.Process, "Factory default", "Load settings...", action: () => Manager.Load_robot_settings(), can_cancel_process: false);
+                            await Open_message_dialog(DialogType.Process, "Factory default", "Load settings...", Task_to_execute_after: () => Manager.Load_robot_settings(), can_cancel_process: false);
                             // Load_user_settings_state is written by
                             // Handle_load_settings_result_event when the load result arrives. It
                             // is read only after the process dialog returns, so the load result
@@ -276,11 +276,11 @@ namespace ZALVEFEN
                             }
                         }
                     }
-                    else if (await Open_message_dialog(DialogType.Custom, "Factory default", factory_default_event.Message + Environment.NewLine + "Do you want to load robot settings?", null, null, DialogsUserButton.OK, DialogsUserButton.Skip) == DialogsUserButton.OK)
+                    else if (await Open_message_dialog(DialogType.Custom, "Factory default", factory_default_event.Message + Environment.NewLine + "Do you want to load robot settings?", null, null, DialogsUserButton.Ok, DialogsUserButton.Skip) == DialogsUserButton.Ok)
                     {
                         List<string> settings_names = new List<string>(settings_files.Keys);
                         CustomDialogViewModel.Instance.Custom_content_selected_item = string.Empty;
-                        await Open_message_dialog(DialogType.Selection, "Load robot settings", "Select settings file", null, null, DialogsUserButton.OK, DialogsUserButton.Skip, custom_parm: settings_names);
+                        await Open_message_dialog(DialogType.Selection, "Load robot settings", "Select settings file", null, null, DialogsUserButton.Ok, DialogsUserButton.Skip, content_listbox_collection: settings_names);
                         Update_process_dialog(ProcesState.Update);
                         Close_message_dialog();
                         await Task.Delay(500);
@@ -288,7 +288,7 @@ namespace ZALVEFEN
                         // Custom_content_selected_item. It was cleared to empty on the line above,
                         // so a file picked in an earlier dialog is never reused here.
                         string path = settings_files[CustomDialogViewModel.Instance.Custom_content_selected_item];
-                        await Open_message_dialog(DialogType.Process, "Factory default", "Load settings...", action: () => Manager.Load_robot_settings(path), can_cancel_process: false);
+                        await Open_message_dialog(DialogType.Process, "Factory default", "Load settings...", Task_to_execute_after: () => Manager.Load_robot_settings(path), can_cancel_process: false);
                         if (Load_user_settings_state == false)
                         {
                             Update_process_dialog(ProcesState.Update);
@@ -338,7 +338,7 @@ namespace ZALVEFEN
                         await Task.Delay(1000);
                         // The "Fail reasons: " caption is passed only when a reason was captured.
                         // With an empty reason the caption is empty too.
-                        await Open_message_dialog(DialogType.Ok, null, user_message, image_path, Calibration_fail_reason, DialogsUserButton.OK, DialogsUserButton.Cancel, 15, 12, null, false, null, null, "", DialogsUserButton.Skip, Visibility.Collapsed, -1, Calibration_fail_reason != "" ? "Fail reasons: " : "");
+                        await Open_message_dialog(DialogType.Ok, null, user_message, image_path, Calibration_fail_reason, DialogsUserButton.Ok, DialogsUserButton.Cancel, 15, 12, null, false, null, null, "", DialogsUserButton.Skip, Visibility.Collapsed, -1, Calibration_fail_reason != "" ? "Fail reasons: " : "");
                     }
                     Server.Manager.Robot_check_calibration_state();
                 }
@@ -418,7 +418,7 @@ namespace ZALVEFEN
             // image. Literal "\n" sequences in the test table become real line breaks.
             string test_message = current_test.Test_message == string.Empty ? null : current_test.Test_message.Replace(@"\n", Environment.NewLine);
             string test_image_path = current_test.Test_image_path == string.Empty ? null : @"C:\Example_Vendor\Zalvefen\Project\Files\Test Images\" + current_test.Test_image_path;
-            await Open_message_dialog(DialogType.Process, "Robot calibration", test_message, test_image_path, action: () => Manager.Start_test(calibration_id), can_cancel_process: false);
+            await Open_message_dialog(DialogType.Process, "Robot calibration", test_message, test_image_path, Task_to_execute_after: () => Manager.Start_test(calibration_id), can_cancel_process: false);
         }
 
         // Factory default
@@ -461,7 +461,7 @@ namespace ZALVEFEN
 
                 // Non-friendly users are offered a save first. The Skip button goes straight to
                 // the reset.
-                if (User_type != UserType.Friendly && await Open_message_dialog(DialogType.Custom, "Factory default", "Before we continue, it is recommended to save the robot settings", null, null, DialogsUserButton.OK, DialogsUserButton.Skip) == DialogsUserButton.OK)
+                if (User_type != UserType.Friendly && await Open_message_dialog(DialogType.Custom, "Factory default", "Before we continue, it is recommended to save the robot settings", null, null, DialogsUserButton.Ok, DialogsUserButton.Skip) == DialogsUserButton.Ok)
                 {
                     // If saving fails, the user may stop here or go on with the reset.
                     if (!Manager.Save_robot_setting() && await Open_message_dialog(DialogType.Yes_no, "Factory default", "Saving process falied, do you want to continue?") == DialogsUserButton.No) return;

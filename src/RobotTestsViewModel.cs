@@ -215,7 +215,7 @@ namespace ZALVEFEN
 				// text keeps the cancel text that came with the event.
 				DialogsUserButton cancel_button_content = (ok_button_content != DialogsUserButton.Ok) ? diagnostic_test_result_event.Cancel_button_text : DialogsUserButton.Done;
 				// Update process dialog that the process is complete, close the dialog and wait one second
-				Update_process_dialog(ProcesState.Complete, null, null, null, null, null);
+				Update_process_dialog(ProcesState.Done, null, null, null, null, null);
 				await Close_message_dialog();
 				await Task.Delay(1000);
 				// Open the message dialog
@@ -321,7 +321,7 @@ namespace ZALVEFEN
 				// that owner, so results for a test started from another screen are ignored.
 				if (Dialog_View_model == this)
 				{
-					Update_process_dialog(ProcesState.Complete, null, null, null, null, null);
+					Update_process_dialog(ProcesState.Done, null, null, null, null, null);
 					await Close_message_dialog();
 					// The first parameter (test active) that is return in all the tests and not displayed to the user
 					// also the Dustin return 3 empty strings

@@ -455,16 +455,16 @@ namespace ZALVEFEN
                             if (Is_manual_burning_path == false)
                             {
                                 await Open_message_dialog(DialogType.Process, "Burning new software version", "Press the " + go_button_content + " button for 5 second",
-                                    process_start: new Action(() => Manager.Wait_for_robot_response()), show_process_dialog: true);
+                                    Task_to_execute_after: new Action(() => Manager.Wait_for_robot_response()), can_cancel_process: true);
                                 Update_process_dialog(ProcesState.Close);
                                 await Close_message_dialog();
                                 await System.Threading.Tasks.Task.Delay(2000);
-                                await Open_message_dialog(DialogType.Process, "Burning new software version", "Validate burning...", process_start: new Action(() => Manager.Robot_check_rom_crc()), show_process_dialog: true);
+                                await Open_message_dialog(DialogType.Process, "Burning new software version", "Validate burning...", Task_to_execute_after: new Action(() => Manager.Robot_check_rom_crc()), can_cancel_process: true);
                             }
                             else
                             {
                                 await Open_message_dialog(DialogType.Process, "Burning new software version", "Burn process finished success." + Environment.NewLine +
-                                    "Press the " + go_button_content + " button for 5 second", process_start: new Action(() => Manager.Wait_for_robot_response()), show_process_dialog: true);
+                                    "Press the " + go_button_content + " button for 5 second", Task_to_execute_after: new Action(() => Manager.Wait_for_robot_response()), can_cancel_process: true);
                                 await System.Threading.Tasks.Task.Delay(1500);
                                 Finish_burning_process(burning_response_event.Success);
                             }
@@ -478,7 +478,7 @@ namespace ZALVEFEN
                             // with no button hold before it.
                             if (Is_manual_burning_path == false)
                             {
-                                await Open_message_dialog(DialogType.Process, "Burning new software version", "Validate burning...", process_start: new Action(() => Manager.Robot_check_rom_crc()), show_process_dialog: true);
+                                await Open_message_dialog(DialogType.Process, "Burning new software version", "Validate burning...", Task_to_execute_after: new Action(() => Manager.Robot_check_rom_crc()), can_cancel_process: true);
                             }
                             else
                             {
@@ -559,10 +559,10 @@ namespace ZALVEFEN
                 await Application.Current.Dispatcher.Invoke(async () =>
                 {
                     var result = await Open_message_dialog(
-                    type: DialogType.Yes_no,
-                    title: user_message_event.Header,
-                    content: user_message_event.Message,
-                    path: user_message_event.Image_path);
+                    DialogType: DialogType.Yes_no,
+                    Title_text: user_message_event.Header,
+                    Message_text: user_message_event.Message,
+                    image_path: user_message_event.Image_path);
                 });
 
         }
@@ -679,9 +679,10 @@ namespace ZALVEFEN
             if (Software_update_have_update && User_type == UserType.Sic_operator_level_2)
             {
                 var result = await Open_message_dialog(
-                    type: DialogType.Custom,
-                    title: "Mainboard replacement",
-                    content: "Before replacing the mainboard, please update the software version.",
+                    DialogType: DialogType.Custom,
+                    Title_text: "Mainboard replacement",
+                    Message_text: "Before replacing the mainboard, please update the software version.",
+                    skip_button: DialogsUserButton.Ignore,
                     custom_buttons_visibility: Visibility.Visible);
 
                 if (result == DialogsUserButton.Ignore)
@@ -730,11 +731,11 @@ namespace ZALVEFEN
                     // The replacement command runs inside a process dialog with a process time of
                     // 90.
                     await Open_message_dialog(
-                        type: DialogType.Process,
-                        title: "Mainboard replacement",
-                        content: "Please wait:",
-                        process_start: new Action(() => Manager.Robot_mainboard_replacement(Robot_serial_number.ToUpper())),
-                        show_process_dialog: true,
+                        DialogType: DialogType.Process,
+                        Title_text: "Mainboard replacement",
+                        Message_text: "Please wait:",
+                        Task_to_execute_after: new Action(() => Manager.Robot_mainboard_replacement(Robot_serial_number.ToUpper())),
+                        can_cancel_process: true,
                         proccess_time: 90);
                 }
                 else
@@ -914,12 +915,12 @@ namespace ZALVEFEN
                 case RobotType.Rs_robot:
                 case RobotType.Rc_robot:
                     if (await Open_message_dialog(DialogType.Ok_cancel, "Burning new software version",
-                        "Press " + go_button_content + " and " + return_button_content + " for 5 seconds, until the LCD turns blank", path: Burning_image_path) == DialogsUserButton.Ok)
+                        "Press " + go_button_content + " and " + return_button_content + " for 5 seconds, until the LCD turns blank", image_path: Burning_image_path) == DialogsUserButton.Ok)
                     {
                         Update_process_dialog(ProcesState.Initialize, 0, null);
                         await Open_message_dialog(DialogType.Process, "Burning new software version", "burn a new version: " + _burning_software_version,
-                        process_start: new Action(() => Manager.Robot_burnning(Burning_robot_type, Selected_baud_rate, Burning_path, Burning_port, verify)),
-                        show_process_dialog: false);
+                        Task_to_execute_after: new Action(() => Manager.Robot_burnning(Burning_robot_type, Selected_baud_rate, Burning_path, Burning_port, verify)),
+                        can_cancel_process: false);
                     }
                     break;
                 case RobotType.Rx_robot:
@@ -934,8 +935,8 @@ namespace ZALVEFEN
                     {
                         Update_process_dialog(ProcesState.Initialize, 0, null);
                         await Open_message_dialog(DialogType.Process, "Burning new software version", "burn a new version: " + _burning_software_version,
-                       process_start: new Action(() => Manager.Robot_burnning(Burning_robot_type, Selected_baud_rate, Burning_path, Burning_port, verify)),
-                       show_process_dialog: false);
+                       Task_to_execute_after: new Action(() => Manager.Robot_burnning(Burning_robot_type, Selected_baud_rate, Burning_path, Burning_port, verify)),
+                       can_cancel_process: false);
                     }
                     break;
 
@@ -1037,7 +1038,7 @@ namespace ZALVEFEN
             wrapPanel.Children.Add(RX_Button);
             wrapPanel.Children.Add(RK_Button);
 
-            if (await Open_message_dialog(DialogType.Custom, "Burning new software version", "Select a robot", null, null, DialogsUserButton.None, custom: wrapPanel) == DialogsUserButton.Cancel)
+            if (await Open_message_dialog(DialogType.Custom, "Burning new software version", "Select a robot", null, null, DialogsUserButton.None, custom_content: wrapPanel) == DialogsUserButton.Cancel)
             {
                return selected_robot;
             }

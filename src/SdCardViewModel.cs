@@ -179,7 +179,7 @@ namespace ZALVEFEN {
                         All_files = new ObservableCollection<SdFileType>(sd_card_event.Sd_files);
                         File_content = sd_card_event.File_content;
                         // The finish update happens before the dialog opened by Read_files closes.
-                        Update_process_dialog(ProcesState.FINISH);
+                        Update_process_dialog(ProcesState.Done);
                         await Close_message_dialog();
                         break;
                     case SdCardCommand.DELETE_FILES:
@@ -240,7 +240,7 @@ namespace ZALVEFEN {
             }
             // The request runs as the dialog's action. The dialog is closed when GET_FILE_CONTENT
             // arrives, in Handle_sd_card_event.
-            await Open_message_dialog(GuiVariables.DialogType.Process, "Read SD Card", "Read file", Action: () => Manager.Get_sd_card_files_content(Selected_file.Name));
+            await Open_message_dialog(GuiVariables.DialogType.Process, "Read SD Card", "Read file", Task_to_execute_after: () => Manager.Get_sd_card_files_content(Selected_file.Name));
         }
 
         public void Delete_file() {

@@ -1043,7 +1043,7 @@ namespace ZALVEFEN
                 if (Alpha_defualt == true)
                     Update_message_dialog(Message_dialog_title: "Send weekly setting failed. Robot disconnected");
                 else
-                    await Open_message_dialog(GuiVariables.DialogType.Custom, Message: "Send weekly setting failed. Robot disconnected");
+                    await Open_message_dialog(GuiVariables.DialogType.Custom, Message_text: "Send weekly setting failed. Robot disconnected");
             }
         }
 
@@ -1120,7 +1120,7 @@ namespace ZALVEFEN
                 if (Alpha_defualt == true)
                     Update_message_dialog(Message_dialog_title: "Send distance zone failed. Robot disconnected");
                 else
-                    await Open_message_dialog(GuiVariables.DialogType.Custom, Message: "Send distance zone failed. Robot disconnected");
+                    await Open_message_dialog(GuiVariables.DialogType.Custom, Message_text: "Send distance zone failed. Robot disconnected");
             }
         }
         /// <summary>
@@ -1163,7 +1163,7 @@ namespace ZALVEFEN
                 if (Alpha_defualt == true)
                     Update_message_dialog(Message_dialog_title: "Send area zone settings failed. Robot disconnected");
                 else
-                    await Open_message_dialog(GuiVariables.DialogType.Custom, Message: "Send area zone settings failed. Robot disconnected");
+                    await Open_message_dialog(GuiVariables.DialogType.Custom, Message_text: "Send area zone settings failed. Robot disconnected");
             }
 
         }
@@ -1178,14 +1178,14 @@ namespace ZALVEFEN
                 if (Alpha_defualt == true)
                     Update_message_dialog(Message_dialog_title: "Get area zone parameters failed. Robot disconnected");
                 else
-                    await Open_message_dialog(GuiVariables.DialogType.Custom, Message: "Get area zone parameters failed. Robot disconnected");
+                    await Open_message_dialog(GuiVariables.DialogType.Custom, Message_text: "Get area zone parameters failed. Robot disconnected");
             }
         }
         private async void Alfa_default()
         {
             // The process dialog runs Alfa_defaults and stays open until that method closes it
             // under the name "Alfa_defaults".
-            await Open_message_dialog(GuiVariables.DialogType.Process, "Alpha Default", "Please wait...", Process: () => Alfa_defaults());
+            await Open_message_dialog(GuiVariables.DialogType.Process, "Alpha Default", "Please wait...", Task_to_execute_after: () => Alfa_defaults());
         }
         /// <summary>
         /// Order matters: set the defaults locally, apply the factory default on the robot, wait
@@ -1294,16 +1294,16 @@ namespace ZALVEFEN
                             // the ones assigned above. The check therefore confirms that what the
                             // robot stored matches the defaults.
                             if (Check_alfa_default())
-                                await Open_message_dialog(GuiVariables.DialogType.Ok, Message: "Send Alfa default successed after checked");
+                                await Open_message_dialog(GuiVariables.DialogType.Ok, Message_text: "Send Alfa default successed after checked");
                             else
-                                await Open_message_dialog(GuiVariables.DialogType.Ok, Message: "Send Alfa default failed after checked");
+                                await Open_message_dialog(GuiVariables.DialogType.Ok, Message_text: "Send Alfa default failed after checked");
 
                         }
                         else
                         {
                             await Close_message_dialog("Alfa_defaults", DebugTools.Get_current_line());
                             await System.Threading.Tasks.Task.Delay(500);
-                            await Open_message_dialog(GuiVariables.DialogType.Ok, Message: "Get settings failed");
+                            await Open_message_dialog(GuiVariables.DialogType.Ok, Message_text: "Get settings failed");
 
                         }
                     }
@@ -1311,7 +1311,7 @@ namespace ZALVEFEN
                     {
                         await Close_message_dialog("Alfa_defaults", DebugTools.Get_current_line());
                         await System.Threading.Tasks.Task.Delay(500);
-                        await Open_message_dialog(GuiVariables.DialogType.Ok, Message: "factory deafult fail");
+                        await Open_message_dialog(GuiVariables.DialogType.Ok, Message_text: "factory deafult fail");
                     }
                 }
              }
@@ -1319,7 +1319,7 @@ namespace ZALVEFEN
             {
                 await Close_message_dialog("Alfa_defaults", DebugTools.Get_current_line());
                 await System.Threading.Tasks.Task.Delay(500);
-                await Open_message_dialog(GuiVariables.DialogType.Ok, Message: "Send Alfa default failed. Robot disconnected");
+                await Open_message_dialog(GuiVariables.DialogType.Ok, Message_text: "Send Alfa default failed. Robot disconnected");
 
             }
             Alpha_defualt = false;
@@ -1373,7 +1373,7 @@ namespace ZALVEFEN
                     if (Alpha_defualt == true)
                         Update_message_dialog(Message_dialog_title: "Send subzone entery point distance failed. Robot disconnected");
                     else
-                        await Open_message_dialog(GuiVariables.DialogType.Custom, Message: "Send subzone entery point distance failed. Robot disconnected");
+                        await Open_message_dialog(GuiVariables.DialogType.Custom, Message_text: "Send subzone entery point distance failed. Robot disconnected");
                 }
             }
             catch (Exception ex)
@@ -1407,10 +1407,10 @@ namespace ZALVEFEN
                 // The combined value is sent as local time from DateTime.Now pickers, with no
                 // conversion.
                 Manager.Set_robot_date_time(date_time);//update time
-                await Open_message_dialog(GuiVariables.DialogType.Custom, Message: "Send date time successed");
+                await Open_message_dialog(GuiVariables.DialogType.Custom, Message_text: "Send date time successed");
             }
             else
-                await Open_message_dialog(GuiVariables.DialogType.Custom, Message: "Send date time failed. Robot disconnected");
+                await Open_message_dialog(GuiVariables.DialogType.Custom, Message_text: "Send date time failed. Robot disconnected");
         }
         #endregion Other
 
