@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Threading.Tasks;
 using Server.Events;
 using Server.Networks;
@@ -14,12 +15,16 @@ namespace Server
     {
         #region Robot link state
 
+        // Held while the link is opened, searched or closed; the getters do not take it, so that an
+        // event handler may call them while a search waits for the robot's replies.
         private static readonly object robot_link_lock = new object();
+        private static readonly object device_lock = new object();
         private static readonly Dictionary<DeviceType, ConnectionType> device_connection_types = new Dictionary<DeviceType, ConnectionType>();
         private static readonly Dictionary<DeviceType, RobotType> device_robot_types = new Dictionary<DeviceType, RobotType>();
         private static Robot_link robot_link;
+        private static Stream robot_stream;
         private static ConnectionType robot_link_type = ConnectionType.None;
-        private static string robot_port = "";
+        private static volatile string robot_port = "";
         private static bool robot_api_hooked;
 
         private static readonly Dictionary<string, int> telemetry_data_dictionary = RobotAPI.Get_parameters_dictionary("Telemetry");
@@ -40,7 +45,7 @@ namespace Server
         /// </summary>
         public static void Add_new_device(DeviceType device, ConnectionType connection_type, RobotType robot_type)
         {
-            lock (robot_link_lock)
+            lock (device_lock)
             {
                 device_connection_types[device] = connection_type;
                 device_robot_types[device] = robot_type;
@@ -49,7 +54,7 @@ namespace Server
 
         public static ConnectionType Get_connection_type(DeviceType device)
         {
-            lock (robot_link_lock)
+            lock (device_lock)
                 return device_connection_types.TryGetValue(device, out ConnectionType type) ? type : AppSettings.Instance.Connection_type;
         }
 
@@ -59,7 +64,7 @@ namespace Server
         /// </summary>
         public static void Set_connection_type(ConnectionType connection_type, DeviceType device)
         {
-            lock (robot_link_lock)
+            lock (device_lock)
                 device_connection_types[device] = connection_type;
             AppSettings.Instance.Connection_type = connection_type;
             AppSettings.Instance.Save();
@@ -91,8 +96,7 @@ namespace Server
         /// </summary>
         public static string Get_com_setting()
         {
-            lock (robot_link_lock)
-                return robot_port;
+            return robot_port;
         }
 
         /// <summary>
@@ -154,6 +158,7 @@ namespace Server
         {
             try
             {
+                RobotConfigurationInfo found;
                 lock (robot_link_lock)
                 {
                     if (!robot_api_hooked)
@@ -164,7 +169,12 @@ namespace Server
                     }
                     Close_robot_link();
                     robot_link_type = connection_type;
-                    device_connection_types[DeviceType.Robot] = connection_type;
+                    RobotType offline_type;
+                    lock (device_lock)
+                    {
+                        device_connection_types[DeviceType.Robot] = connection_type;
+                        offline_type = device_robot_types.TryGetValue(DeviceType.Robot, out RobotType type) ? type : RobotType.Unknown;
+                    }
                     if (port == null)
                         port = AppSettings.Instance.Com_port;
                     else if (connection_type == ConnectionType.USB_Serial || connection_type == ConnectionType.BLE)
@@ -174,7 +184,7 @@ namespace Server
                     }
                     if (connection_type == ConnectionType.OffLine)
                     {
-                        Robot_info = new RobotConfigurationInfo { Robot_type = device_robot_types.TryGetValue(DeviceType.Robot, out RobotType type) ? type : RobotType.Unknown };
+                        Robot_info = new RobotConfigurationInfo { Robot_type = offline_type };
                     }
                     else
                     {
@@ -186,10 +196,11 @@ namespace Server
                                 break;
                         }
                     }
+                    found = Robot_info;
                 }
-                if (Robot_info.Robot_type != RobotType.Unknown)
-                    Publish(new RobotConfigurationEvent { Robot_type = Robot_info.Robot_type, Robot_configuration = Robot_info.Robot_configuration });
-                Publish(new ConnectedRobotChangeEvent { Robot_type = Robot_info.Robot_type, Communication_type = connection_type });
+                if (found.Robot_type != RobotType.Unknown)
+                    Publish(new RobotConfigurationEvent { Robot_type = found.Robot_type, Robot_configuration = found.Robot_configuration });
+                Publish(new ConnectedRobotChangeEvent { Robot_type = found.Robot_type, Communication_type = connection_type });
             }
             catch (Exception exception)
             {
@@ -218,6 +229,7 @@ namespace Server
             ResponseInfoType info = RobotAPI.Request("Get_robot_info", waiting_time);
             ResponseInfoType strings = RobotAPI.Request("Eeprom_string", waiting_time);
             robot_port = port;
+            robot_stream = stream;
             Robot_info = new RobotConfigurationInfo
             {
                 Robot_type = type,
@@ -247,15 +259,18 @@ namespace Server
             RobotAPI.Stop();
             robot_link?.Close();
             robot_link = null;
+            robot_stream = null;
             robot_port = "";
             Robot_info = new RobotConfigurationInfo();
         }
 
-        private static void Handle_robot_link_lost()
+        private static void Handle_robot_link_lost(Stream stream)
         {
             ConnectionType connection_type;
             lock (robot_link_lock)
             {
+                if (stream != robot_stream)
+                    return;
                 connection_type = robot_link_type;
                 Close_robot_link();
             }

@@ -31,9 +31,9 @@ namespace Server
         public static event Action<int> Message_received;
 
         /// <summary>
-        /// Told when the link ends without Stop being called (the robot went away).
+        /// Told the stream of a link that ended without Stop being called (the robot went away).
         /// </summary>
-        public static event Action Link_lost;
+        public static event Action<Stream> Link_lost;
 
         #endregion
 
@@ -103,7 +103,7 @@ namespace Server
                     link_stream = null;
             }
             if (lost)
-                Link_lost?.Invoke();
+                Link_lost?.Invoke(stream);
         }
 
         #endregion
