@@ -29,6 +29,7 @@ namespace Server
         #region Remote server
 
         public string Server_address { get; set; } = "http://127.0.0.1:5080/";
+        public bool Time_format_twelve_hours { get; set; }
 
         #endregion
 
