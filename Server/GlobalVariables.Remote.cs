@@ -63,9 +63,20 @@ namespace Server
         }
 
         /// <summary>
-        /// The language chosen in the local settings. A change is saved at once and shown after a restart.
+        /// The language chosen in the local settings (read when first asked for). A change is saved at once and shown after a restart.
         /// </summary>
-        public static LanguagesType Selected_language { get; set; } = Parse_language(AppSettings.Instance.Language);
+        public static LanguagesType Selected_language
+        {
+            get
+            {
+                if (selected_language == null)
+                    selected_language = Parse_language(AppSettings.Instance.Language);
+                return selected_language.Value;
+            }
+            set { selected_language = value; }
+        }
+
+        private static LanguagesType? selected_language;
 
         /// <summary>
         /// Each translation row (a source text on a named control) and its text in the selected language,
