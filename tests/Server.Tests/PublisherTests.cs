@@ -4,6 +4,9 @@ using Server;
 using Server.Events;
 using Xunit;
 
+// The tests share Manager's static state (application folder, robot link, settings): run them one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Server.Tests
 {
     public class PublisherTests
