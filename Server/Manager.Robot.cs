@@ -239,6 +239,7 @@ namespace Server
                 Robot_serial_number = strings?.api_parameters[eeprom_string_dictionary["API_EEPROM_STRING_ID_ROBOT_SERIAL_NUMBER"]].parameter_string ?? "",
                 Is_connected = true,
             };
+            Read_robot_software(type);
             return true;
         }
 
@@ -262,6 +263,7 @@ namespace Server
             robot_stream = null;
             robot_port = "";
             Robot_info = new RobotConfigurationInfo();
+            Connected_robot_software = null;
         }
 
         private static void Handle_robot_link_lost(Stream stream)

@@ -125,6 +125,20 @@ namespace Server
             new Api_message("Fake_button_press", 0x09, "button_index:U1", ""),
             new Api_message("Eeprom_string", 0x0A, "",
                 "API_EEPROM_STRING_ID_ROBOT_SERIAL_NUMBER:T30 API_EEPROM_STRING_ID_MAINBOARD_SERIAL_NUMBER:T30 API_EEPROM_STRING_ID_MAINBOARD_VERSION_NAME:T30"),
+            // Service procedures (0x30-0x4F): boot loader, ROM CRC, serial number, factory default, tests.
+            new Api_message("Get_software_version", 0x30, "", "software_release_id:U2 software_test_id:U1 api_version:U1 esb:T20"),
+            new Api_message("Boot_start", 0x31, "robot_type:U1 baud_rate:U4 image_size:U4 verify:U1", "status:U1"),
+            new Api_message("Boot_data", 0x32, "offset:U4 data:T" + RobotAPI.BOOT_BLOCK_SIZE, "offset:U4 status:U1"),
+            new Api_message("Boot_end", 0x33, "", "status:U1 crc:U4 software_release_id:U2 software_test_id:U1"),
+            new Api_message("Rom_crc", 0x34, "", "crc:U4 image_size:U4"),
+            new Api_message("Mainboard_replacement", 0x35, "robot_serial_number:T30", "status:U1"),
+            new Api_message("Factory_default", 0x36, "type:U1", "status:U1 values_reset:U2"),
+            new Api_message("Calibration_state", 0x37, "", "calibrated_mask:U2 passed_mask:U2"),
+            new Api_message("Run_test_command", 0x38, "test_id:U2 command_id:U1 api_message_type:U1", "status:U1 result_0:S4 result_1:S4 result_2:S4 result_3:S4"),
+            new Api_message("Cancel_test", 0x39, "", ""),
+            new Api_message("Bit_test_inputs", 0x3A, "bit_test_id:U1", "bit_test_id:U1 " + BIT_INPUTS_LAYOUT),
+            new Api_message("Bit_test_run", 0x3B, "device:U1 bit_test_id:U1 override_mask:U1 input_value_0:S4 input_value_1:S4 input_value_2:S4 input_value_3:S4",
+                "bit_test_id:U1 input_value_0:S4 input_value_1:S4 input_value_2:S4 input_value_3:S4 " + BIT_OUTPUTS_LAYOUT),
         };
 
         /// <summary>

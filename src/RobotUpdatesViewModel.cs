@@ -177,6 +177,8 @@ namespace ZALVEFEN
 
         private string defaultPath = "K:\\Engineering\\Software\\Release Versions";
 
+        public List<RobotType> Robot_types { get; set; }
+
         private List<RobotEsbModel> _esb_list;
         public List<RobotEsbModel> Esb_list
         {

@@ -327,5 +327,60 @@ namespace ZALVEFEN
         }
 
         #endregion
+
+        #region Tests and charging
+
+        /// <summary>
+        /// The test tables of the remote server (every group, every model), set from the first ServerPropertiesEvent.
+        /// </summary>
+        public static List<GlobalVariables.TestType> Test_types { get; set; }
+
+        /// <summary>
+        /// The port of the robot link in use, and the ports to choose from (the first is "Auto"); set by the main window.
+        /// </summary>
+        public static string Selected_port { get; set; }
+
+        public static System.Collections.ObjectModel.ObservableCollection<string> Ports_name { get; set; } = new System.Collections.ObjectModel.ObservableCollection<string>();
+
+        /// <summary>
+        /// Whether the robot is on its charging base (false when no robot is connected). The telemetry is
+        /// asked for again and its event (which sets Robot_in_charge) is waited for, at most 2 s; with
+        /// show_message an Ok dialog tells the user when it is.
+        /// </summary>
+        public async Task<bool> Check_robot_Charging(bool show_message, string Title_text, string Message_text, object unused = null)
+        {
+            if (!Robot_connected)
+                return false;
+            var telemetry_received = new TaskCompletionSource<bool>();
+            EventHandler<Server.Events.BaseEventArgs> handler = (sender, e) => { if (e is Server.Events.TelemetryResponseEvent) telemetry_received.TrySetResult(true); };
+            Publisher.Instance.Raise_custom_event += handler;
+            try
+            {
+                Manager.Get_robot_telemetry();
+                await Task.WhenAny(telemetry_received.Task, Task.Delay(2000));
+            }
+            finally
+            {
+                Publisher.Instance.Raise_custom_event -= handler;
+            }
+            if (Robot_in_charge && show_message)
+                await Open_message_dialog(GuiVariables.DialogType.Ok, Title_text, Message_text);
+            return Robot_in_charge;
+        }
+
+        /// <summary>
+        /// The tests of Test_types for the robot model that belong to the flagged groups.
+        /// </summary>
+        public IEnumerable<GlobalVariables.TestType> Get_robot_test(GlobalVariables.RobotType robot_type, bool diagnostic, bool calibration, bool bit_test, bool bit_calibration)
+        {
+            var groups = new List<GlobalVariables.TestGroupType>();
+            if (diagnostic) groups.Add(GlobalVariables.TestGroupType.Diagnostic);
+            if (calibration) groups.Add(GlobalVariables.TestGroupType.Calibration);
+            if (bit_test) groups.Add(GlobalVariables.TestGroupType.Bit_test);
+            if (bit_calibration) groups.Add(GlobalVariables.TestGroupType.Bit_calibration);
+            return (Test_types ?? new List<GlobalVariables.TestType>()).FindAll(test => test.Robot_type == robot_type && groups.Contains(test.Test_group));
+        }
+
+        #endregion
     }
 }
