@@ -226,6 +226,7 @@ namespace ZALVEFEN
                 if (diagnostic_test_result_event.Test.Test_state != GlobalVariables.TestState.Running)
                 {
                     Update_process_dialog(GlobalVariables.ProcesState.Done, null, null, null, null, null);
+                    Stop_test_init_param();
 
                     if (diagnostic_test_result_event.Test.Test_state != GlobalVariables.TestState.Canceled)
                     {
@@ -262,6 +263,7 @@ namespace ZALVEFEN
             GlobalVariables.TestType current_test = Test_types.Find(test => test.Test_id == diagnostic_id);
             string test_message = current_test.Test_message == String.Empty ? null : current_test.Test_message.Replace("\\n", Environment.NewLine);
             string test_image_path = current_test.Test_image_path == String.Empty ? null : "C:\\Example_Maker\\Zalvefen\\Project\\Files\\Test Images\\" + current_test.Test_image_path;
+            Start_test_init_param();
             // The start itself is passed as a callback so Manager.Start_test runs from inside the
             // dialog flow rather than before the dialog is opened.
             await Open_message_dialog(GuiVariables.DialogType.Process, "Robot test", test_message, test_image_path, null, GlobalVariables.DialogsUserButton.Done, GlobalVariables.DialogsUserButton.Stop, 15, 15, () => Manager.Start_test(diagnostic_id));

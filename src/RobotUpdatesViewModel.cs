@@ -820,7 +820,7 @@ namespace ZALVEFEN
                     // Strips the last four characters of the file name to get a version label,
                     // e.g. "v1_2.mot" becomes "v1_2". It assumes a three-letter extension; a name
                     // shorter than four characters makes Remove throw.
-                    _burning_software_version = Path.GetFileName(selected_burning_path).Remove(Path.GetFileName(selected_burning_path).Length - 4);
+                    Burning_software_version = Path.GetFileName(selected_burning_path).Remove(Path.GetFileName(selected_burning_path).Length - 4);
                 }
 
                 else
@@ -871,7 +871,7 @@ namespace ZALVEFEN
                     // Both ids are formatted with the "v" prefix and the test one then has every
                     // 'v' replaced by 't', so any 'v' inside the converted text is replaced as
                     // well.
-                    _burning_software_version = Convert_robot_software_release_id_to_string(version_long, "v") + " , " + Convert_robot_software_release_id_to_string(test_version_long, "v").Replace('v', 't');
+                    Burning_software_version = Convert_robot_software_release_id_to_string(version_long, "v") + " , " + Convert_robot_software_release_id_to_string(test_version_long, "v").Replace('v', 't');
 
                 }
 
@@ -1001,9 +1001,9 @@ namespace ZALVEFEN
                 {
 
                     // The retry passes is_burning_retry = true, which skips the selection block
-                    // and reuses Burning_robot_type, Burning_port, Burning_path and
+                    // and reuses Burning_robot_type, Burning_port, Burning_path, the manual flag and
                     // Selected_baud_rate. The verify option falls back to its default of false.
-                    await Start_burnning_process(false, true, "");
+                    await Start_burnning_process(Is_manual_burning_path, true, "");
                 }
                 else
                 {
