@@ -25,7 +25,7 @@ namespace RobotStandIn
     /// <summary>
     /// The robot: model, identity, motors, buttons, battery and clock.
     /// </summary>
-    public class Robot_state
+    public partial class Robot_state
     {
         #region Model
 
@@ -45,8 +45,8 @@ namespace RobotStandIn
         public RobotType Model { get; }
         public int Model_id { get; }
         public int Robot_configuration { get; }
-        public int Software_release_id { get; } = 61000;
-        public string Robot_serial_number { get; }
+        public int Software_release_id { get; private set; } = 61000;
+        public string Robot_serial_number { get; private set; }
         public string Mainboard_serial_number { get; }
         public string Mainboard_version { get; } = "MB-3.1";
         public int Battery_cells { get; }
@@ -132,6 +132,7 @@ namespace RobotStandIn
                     button_pressed_until[payload[0]] = DateTime.UtcNow.AddSeconds(BUTTON_PRESS_SECONDS);
                 return null;
             });
+            Register_service_handlers();
         }
 
         #region Messages

@@ -1,0 +1,262 @@
+// Stands in for the robot's service side (a device): its boot loader, which takes an image, reports its
+// CRC and runs the version in the image's header; its EEPROM values and the factory defaults that reset
+// them by type; its calibrations; the test commands and BIT tests, whose results are computed from its
+// state and the inputs sent.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using Server;
+using static Server.GlobalVariables;
+using static Server.RobotAPI;
+
+namespace RobotStandIn
+{
+    public partial class Robot_state
+    {
+        #region Service state
+
+        // The oldest software that can write the serial number of a new mainboard.
+        private const int SERIAL_NUMBER_MIN_RELEASE = 60000;
+        private const int API_VERSION = 3;
+        private const int BUMPER_REST_READING = 150;
+        private const int WIRE_AMPLITUDE_PER_GAIN = 50;
+
+        public int Software_test_id { get; private set; }
+        public string Esb => "ESB-" + Model + "-01";
+        public int Boot_baud_rate { get; private set; }
+        public byte[] Rom_image { get; private set; }
+        private byte[] boot_image;
+        private int calibrated_mask, passed_mask;
+
+        /// <summary>
+        /// The EEPROM values by name, each in the group that the factory defaults reset.
+        /// </summary>
+        public Dictionary<string, long> Eeprom { get; } = new Dictionary<string, long>();
+
+        private static readonly Dictionary<string, Dictionary<string, long>> eeprom_defaults = new Dictionary<string, Dictionary<string, long>>
+        {
+            ["user"] = new Dictionary<string, long> { ["rain_delay"] = 240, ["mow_height"] = 40, ["language"] = 0, ["zone_1_percent"] = 100 },
+            ["calibration"] = new Dictionary<string, long> { ["front_wheel_offset"] = 0, ["bumper_offset"] = 0, ["wire_gain"] = 10 },
+            ["counters"] = new Dictionary<string, long> { ["total_operations"] = 0, ["total_mow_minutes"] = 0 },
+        };
+
+        // The groups each factory default resets (Erase writes every value erased, None resets nothing).
+        private static readonly Dictionary<FactoryDefaultType, string[]> factory_default_groups = new Dictionary<FactoryDefaultType, string[]>
+        {
+            [FactoryDefaultType.Software] = new[] { "user" },
+            [FactoryDefaultType.SW_Upgrade] = new[] { "user" },
+            [FactoryDefaultType.apply_factory_default] = new[] { "user" },
+            [FactoryDefaultType.Hardware] = new[] { "calibration" },
+            [FactoryDefaultType.Out_of_box] = new[] { "user", "calibration", "counters" },
+            [FactoryDefaultType.Release] = new[] { "user", "counters" },
+            [FactoryDefaultType.EngineeringYield] = new[] { "counters" },
+            [FactoryDefaultType.Rk_robot] = new[] { "user", "calibration" },
+        };
+
+        // BIT tests by id: input names and defaults (scaled by 100 as on the wire).
+        private static readonly Dictionary<int, (string name, long value)[]> bit_inputs = new Dictionary<int, (string, long)[]>
+        {
+            [40] = new[] { ("Threshold", 20000L), ("Samples", 1000L) },
+            [41] = new[] { ("Gain", 1000L), ("Target amplitude", 50000L) },
+        };
+
+        #endregion
+
+        private void Register_service_handlers()
+        {
+            foreach (var group in eeprom_defaults.Values)
+                foreach (var value in group)
+                    Eeprom[value.Key] = value.Value;
+            Rom_image = Image_of(Software_release_id, Software_test_id);
+            On("Get_software_version", (payload, streams) => Reply("Get_software_version", name =>
+                name == "software_release_id" ? Software_release_id : name == "software_test_id" ? Software_test_id : name == "api_version" ? API_VERSION : (object)Esb));
+            On("Boot_start", (payload, streams) =>
+            {
+                bool model = payload[0] == (int)Model;
+                Boot_baud_rate = Read(payload, 1, 4);
+                boot_image = model ? new byte[Read(payload, 5, 4)] : null;
+                return Reply("Boot_start", name => model ? 0 : 1);
+            });
+            On("Boot_data", (payload, streams) =>
+            {
+                int offset = Read(payload, 0, 4);
+                bool taken = boot_image != null && offset < boot_image.Length;
+                if (taken)
+                    Array.Copy(payload, 4, boot_image, offset, Math.Min(BOOT_BLOCK_SIZE, boot_image.Length - offset));
+                return Reply("Boot_data", name => name == "offset" ? offset : taken ? 0 : 1);
+            });
+            On("Boot_end", (payload, streams) =>
+            {
+                // The boot loader runs an image whose header names this model.
+                int status = boot_image == null ? 1 : boot_image.Length < IMAGE_HEADER_SIZE || boot_image[3] != (int)Model ? 2 : 0;
+                if (status == 0)
+                {
+                    Rom_image = boot_image;
+                    Software_release_id = Read(Rom_image, 0, 2);
+                    Software_test_id = Rom_image[2];
+                }
+                uint crc = boot_image == null ? 0 : Crc32(boot_image);
+                boot_image = null;
+                return Reply("Boot_end", name => name == "status" ? status : name == "crc" ? crc : name == "software_release_id" ? Software_release_id : (object)Software_test_id);
+            });
+            On("Rom_crc", (payload, streams) => Reply("Rom_crc", name => name == "crc" ? Crc32(Rom_image) : (object)Rom_image.Length));
+            On("Mainboard_replacement", (payload, streams) =>
+            {
+                string serial = Encoding.GetEncoding("iso-8859-1").GetString(payload).TrimEnd('\0');
+                int status = Software_release_id < SERIAL_NUMBER_MIN_RELEASE ? 1 : serial.Length == 0 ? 2 : 0;
+                if (status == 0)
+                    Robot_serial_number = serial;
+                return Reply("Mainboard_replacement", name => status);
+            });
+            On("Factory_default", (payload, streams) =>
+            {
+                var type = (FactoryDefaultType)payload[0];
+                int reset = Factory_default(type);
+                return Reply("Factory_default", name => name == "status" ? (reset < 0 ? 1 : 0) : Math.Max(reset, 0));
+            });
+            On("Calibration_state", (payload, streams) => Reply("Calibration_state", name => name == "calibrated_mask" ? calibrated_mask : passed_mask));
+            On("Run_test_command", (payload, streams) =>
+            {
+                long[] results = new long[4];
+                int status = Run_test_command(payload[2], payload[3], results);
+                return Reply("Run_test_command", name => name == "status" ? status : (object)results[name[name.Length - 1] - '0']);
+            });
+            On("Cancel_test", (payload, streams) =>
+            {
+                Set_drive(0, 0, 0, 0);
+                mow_pwm = 0;
+                return null;
+            });
+            On("Bit_test_inputs", (payload, streams) =>
+            {
+                var inputs = bit_inputs.TryGetValue(payload[0], out var known) ? known : new (string, long)[0];
+                return Reply("Bit_test_inputs", name => Bit_field(name, "input_name_", "input_value_", payload[0], i => i < inputs.Length ? inputs[i] : ("", 0L)));
+            });
+            On("Bit_test_run", (payload, streams) =>
+            {
+                int id = payload[1], mask = payload[2];
+                var defaults = bit_inputs.TryGetValue(id, out var known) ? known : new (string, long)[0];
+                long[] inputs = Enumerable.Range(0, BIT_IO_COUNT).Select(i => (mask >> i & 1) != 0 ? (long)Read(payload, 3 + 4 * i, 4) : i < defaults.Length ? defaults[i].Item2 : 0).ToArray();
+                var outputs = Bit_outputs(id, inputs);
+                return Reply("Bit_test_run", name => name.StartsWith("output_error_") ? outputs[name[name.Length - 1] - '0'].error
+                    : Bit_field(name, "output_name_", "output_value_", id, i => (outputs[i].name, outputs[i].value), i => inputs[i]));
+            });
+        }
+
+        #region Service work
+
+        /// <summary>
+        /// An image of the software version: its header (release id, test id, model) and a body.
+        /// </summary>
+        private byte[] Image_of(int release_id, int test_id)
+        {
+            return new[] { (byte)release_id, (byte)(release_id >> 8), (byte)test_id, (byte)Model }.Concat(Enumerable.Range(0, 60).Select(i => (byte)(i * 7))).ToArray();
+        }
+
+        private static int Read(byte[] payload, int offset, int size)
+        {
+            int value = 0;
+            for (int b = size - 1; b >= 0; b--)
+                value = value << 8 | payload[offset + b];
+            return value;
+        }
+
+        /// <summary>
+        /// Resets the EEPROM values of the type's groups; the number reset, -1 when refused.
+        /// </summary>
+        private int Factory_default(FactoryDefaultType type)
+        {
+            if (type == FactoryDefaultType.Erase)
+            {
+                foreach (string name in Eeprom.Keys.ToList())
+                    Eeprom[name] = 0xFF;
+                calibrated_mask = passed_mask = 0;
+                return Eeprom.Count;
+            }
+            if (!factory_default_groups.TryGetValue(type, out string[] groups) || type == FactoryDefaultType.Rk_robot && Model != RobotType.RK)
+                return -1;
+            int reset = 0;
+            foreach (string group in groups)
+                foreach (var value in eeprom_defaults[group])
+                {
+                    Eeprom[value.Key] = value.Value;
+                    reset++;
+                }
+            if (groups.Contains("calibration"))
+                calibrated_mask = passed_mask = 0;
+            return reset;
+        }
+
+        /// <summary>
+        /// Runs one test command: 33 drives one wheel (1 left, 2 right) and measures its current;
+        /// 52 and 53 calibrate the front wheel and the bumper, which needs the robot to stand still.
+        /// Status 0 done, 1 the robot is moving, 2 unknown command.
+        /// </summary>
+        private int Run_test_command(int command_id, int api_message_type, long[] results)
+        {
+            switch (api_message_type)
+            {
+                case 33:
+                    Set_drive(command_id == 1 ? 50 : 0, command_id == 2 ? 50 : 0, 0, 0);
+                    results[0] = Drive_current(command_id == 1 ? drive_left_pwm : drive_right_pwm);
+                    return 0;
+                case 52:
+                case 53:
+                    int indication = api_message_type == 52 ? 1 : 2;
+                    bool still = drive_left_pwm == 0 && drive_right_pwm == 0 && mow_pwm == 0;
+                    calibrated_mask |= 1 << indication;
+                    passed_mask = still ? passed_mask | 1 << indication : passed_mask & ~(1 << indication);
+                    if (!still)
+                        return 1;
+                    string offset = indication == 1 ? "front_wheel_offset" : "bumper_offset";
+                    Eeprom[offset] = indication == 1 ? (long)(distance_cm * 2) % 100 : BUMPER_REST_READING;
+                    results[0] = Eeprom[offset];
+                    return 0;
+                default:
+                    return 2;
+            }
+        }
+
+        /// <summary>
+        /// The BIT outputs (values scaled by 100) from the inputs: 40 compares the bumper readings with
+        /// the threshold, 41 sets the wire gain and measures the amplitude against the target.
+        /// </summary>
+        private (string name, long value, int error)[] Bit_outputs(int id, long[] inputs)
+        {
+            var outputs = Enumerable.Repeat(("", 0L, 0), BIT_OUTPUT_COUNT).ToArray();
+            if (!bit_inputs.ContainsKey(id))
+                return outputs;
+            outputs[0] = ("Test active", 100, 0);
+            if (id == 40)
+            {
+                bool pressed = BUMPER_REST_READING * 100L > inputs[0];
+                outputs[1] = ("Left pressed", pressed ? 100 : 0, pressed ? 2 : 0);
+                outputs[4] = ("Right pressed", pressed ? 100 : 0, pressed ? 2 : 0);
+                outputs[5] = ("Bumper reading", BUMPER_REST_READING * 100L, 0);
+            }
+            else
+            {
+                long amplitude = WIRE_AMPLITUDE_PER_GAIN * inputs[0];
+                outputs[1] = ("Amplitude", amplitude, amplitude < inputs[1] ? 1 : amplitude > inputs[1] ? 2 : 0);
+                outputs[4] = ("Gain error", amplitude - inputs[1], 0);
+                Eeprom["wire_gain"] = inputs[0] / 100;
+            }
+            return outputs;
+        }
+
+        private static object Bit_field(string name, string name_prefix, string value_prefix, int id, Func<int, (string, long)> field, Func<int, long> input = null)
+        {
+            int index = name[name.Length - 1] - '0';
+            if (name.StartsWith(name_prefix))
+                return field(index).Item1;
+            if (name.StartsWith(value_prefix))
+                return field(index).Item2;
+            if (name.StartsWith("input_value_"))
+                return input(index);
+            return id;
+        }
+
+        #endregion
+    }
+}
