@@ -251,10 +251,12 @@ namespace Server
         /// <summary>
         /// Runs the test's commands on the robot one after the other. Each result is published as
         /// UpdateTestTreeEvent with its limits, and the end as TestResultEvent: Completed when every command
-        /// ran (the message tells pass or fail), Canceled when cancelled or the robot did not answer.
+        /// ran (the message tells pass or fail), Canceled when cancelled while it runs or the robot did not answer.
         /// </summary>
         public static void Start_test(int test_id)
         {
+            // A cancel made before the start (the screens cancel whatever ran before) does not stop this test.
+            diagnostic_process_canceled = false;
             TestType test = Get_tests_table().Find(t => t.Test_id == test_id);
             if (test == null)
             {

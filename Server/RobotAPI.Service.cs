@@ -20,8 +20,8 @@ namespace Server
         public const int BIT_IO_COUNT = 4;
         public const int BIT_OUTPUT_COUNT = 6;
 
-        private static readonly string BIT_INPUTS_LAYOUT = string.Join(" ", Enumerable.Range(0, BIT_IO_COUNT).Select(i => "input_name_" + i + ":T16 input_value_" + i + ":S4"));
-        private static readonly string BIT_OUTPUTS_LAYOUT = string.Join(" ", Enumerable.Range(0, BIT_OUTPUT_COUNT).Select(i => "output_name_" + i + ":T16 output_value_" + i + ":S4 output_error_" + i + ":U1"));
+        private static string BIT_INPUTS_LAYOUT => string.Join(" ", Enumerable.Range(0, BIT_IO_COUNT).Select(i => "input_name_" + i + ":T16 input_value_" + i + ":S4"));
+        private static string BIT_OUTPUTS_LAYOUT => string.Join(" ", Enumerable.Range(0, BIT_OUTPUT_COUNT).Select(i => "output_name_" + i + ":T16 output_value_" + i + ":S4 output_error_" + i + ":U1"));
 
         /// <summary>
         /// The firmware file extension of each model's boot loader.

@@ -1,0 +1,320 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using RemoteServerStandIn;
+using RobotStandIn;
+using Server;
+using Server.Events;
+using Xunit;
+using static Server.GlobalVariables;
+using static Server.RobotAPI;
+
+namespace Server.Tests
+{
+    /// <summary>
+    /// The service screens' jobs (burning, factory default, calibrations, diagnostic and BIT tests) driven
+    /// as their view models drive Server, against the robot and remote server stand-ins.
+    /// </summary>
+    public class ServiceTests : IDisposable
+    {
+        private const int WAIT_MS = 5000;
+
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "zalvefen-service-" + Guid.NewGuid().ToString("N"));
+        private readonly List<BaseEventArgs> events = new List<BaseEventArgs>();
+        private readonly RemoteServer server;
+        private Robot_stand_in robot;
+        private List<TestType> tests_table;
+
+        public ServiceTests()
+        {
+            Manager.Application_local_folder_path = Path.Combine(folder, "App") + Path.DirectorySeparatorChar;
+            Directory.CreateDirectory(Manager.Application_local_folder_path);
+            server = new RemoteServer(Path.Combine(AppContext.BaseDirectory, "RemoteServerData"), Path.Combine(folder, "Received"));
+            AppSettings.Instance.Server_address = "http://127.0.0.1:" + server.Start() + "/";
+            Publisher.Instance.Raise_custom_event += Record_event;
+        }
+
+        public void Dispose()
+        {
+            Manager.Close_com_port(true);
+            Publisher.Instance.Raise_custom_event -= Record_event;
+            robot?.Dispose();
+            server.Stop();
+            try { Directory.Delete(folder, true); } catch (IOException) { }
+        }
+
+        #region Helpers
+
+        private void Record_event(object sender, BaseEventArgs e)
+        {
+            lock (events)
+            {
+                events.Add(e);
+                Monitor.PulseAll(events);
+            }
+        }
+
+        /// <summary>
+        /// Waits for the next event of type T that matches; it and the earlier events of type T are used up.
+        /// </summary>
+        private T Wait_for<T>(Func<T, bool> match = null) where T : BaseEventArgs
+        {
+            DateTime end = DateTime.UtcNow.AddMilliseconds(WAIT_MS);
+            lock (events)
+            {
+                while (true)
+                {
+                    T found = events.OfType<T>().FirstOrDefault(e => match == null || match(e));
+                    if (found != null)
+                    {
+                        for (int i = events.IndexOf(found); i >= 0; i--)
+                            if (events[i] is T)
+                                events.RemoveAt(i);
+                        return found;
+                    }
+                    TimeSpan left = end - DateTime.UtcNow;
+                    Assert.True(left > TimeSpan.Zero, "no " + typeof(T).Name + " in time");
+                    Monitor.Wait(events, left);
+                }
+            }
+        }
+
+        private List<T> Taken<T>()
+        {
+            lock (events)
+                return events.OfType<T>().ToList();
+        }
+
+        /// <summary>
+        /// The robot on TCP, connected and identified, with the server's tables read (as at start-up).
+        /// </summary>
+        private Robot_state Connect(RobotType model)
+        {
+            robot = new Robot_stand_in(new Robot_state(model));
+            robot.Start_tcp(0);
+            AppSettings.Instance.Tcp_host = "127.0.0.1";
+            AppSettings.Instance.Tcp_port = robot.Tcp_port;
+            Manager.Client_up(ProjectType.ZalvefenApp, "ZALVEFEN", "1");
+            tests_table = Wait_for<ServerPropertiesEvent>(e => e.Tests_type_table != null).Tests_type_table;
+            Manager.Find_robot(true, null, ConnectionType.SocketTCP);
+            Assert.Equal(model, Wait_for<ConnectedRobotChangeEvent>(e => e.Robot_type != RobotType.Unknown).Robot_type);
+            return robot.State;
+        }
+
+        /// <summary>
+        /// A firmware file of the model's format holding an image of the version (header, then a body).
+        /// </summary>
+        private string Write_firmware(RobotType model, int release_id, int test_id)
+        {
+            byte[] image = new[] { (byte)release_id, (byte)(release_id >> 8), (byte)test_id, (byte)model }.Concat(Enumerable.Range(0, 600).Select(i => (byte)(i * 31))).ToArray();
+            var lines = new List<string>();
+            for (int offset = 0; offset < image.Length; offset += 16)
+            {
+                byte[] data = image.Skip(offset).Take(16).ToArray();
+                byte[] record = model == RobotType.RX ? new[] { (byte)data.Length, (byte)(offset >> 8), (byte)offset, (byte)0 }.Concat(data).ToArray()
+                    : new[] { (byte)(data.Length + 3), (byte)(offset >> 8), (byte)offset }.Concat(data).ToArray();
+                string hex = string.Concat(record.Select(b => b.ToString("X2")));
+                lines.Add(model == RobotType.RX ? ":" + hex + ((byte)-record.Sum(b => b)).ToString("X2")
+                    : model == RobotType.RK ? "image " + offset.ToString("x4") + " " + hex.Substring(6) : "S1" + hex + ((byte)~record.Sum(b => b)).ToString("X2"));
+            }
+            lines.Add(model == RobotType.RX ? ":00000001FF" : model == RobotType.RK ? "crc " + Crc32(image).ToString("x8") : "S9030000FC");
+            if (model == RobotType.RK)
+                lines.Insert(0, "RKS1 " + release_id + "." + test_id);
+            string path = Path.Combine(folder, model + "_" + release_id + Get_firmware_extension(model));
+            File.WriteAllLines(path, lines);
+            return path;
+        }
+
+        #endregion
+
+        #region Burning
+
+        [Fact]
+        public void Manual_firmware_file_of_each_format_burns_and_the_robot_runs_it()
+        {
+            foreach (RobotType model in new[] { RobotType.RS, RobotType.RX, RobotType.RK })
+            {
+                Robot_state state = Connect(model);
+                string path = Write_firmware(model, 62000, 7);
+
+                Manager.Robot_enable_periodic_communication(false);
+                Task.Run(() => Manager.Robot_burnning(model, "38400", path, null, model != RobotType.RK));
+                BurningResponseEvent burned = Wait_for<BurningResponseEvent>();
+                Assert.True(burned.Success, burned.Message);
+                Assert.Equal(100, Taken<UpdateProgressBarEvent>().Last().Status_bar_percent);
+                Task.Run(() => Manager.Wait_for_robot_response());
+                Wait_for<RobotResponseEvent>();
+                Task.Run(() => Manager.Robot_check_rom_crc());
+                Assert.True(Wait_for<RomCrcTestEvent>().Pass);
+
+                Assert.Equal(62000, state.Software_release_id);
+                Assert.Equal(7, Manager.Connected_robot_software.Software_test_id);
+                Assert.Equal(Crc32(state.Rom_image), Crc32(Read_firmware_image(model, path)));
+                Manager.Close_com_port(true);
+                robot.Dispose();
+            }
+        }
+
+        [Fact]
+        public void Release_fetched_from_the_server_burns_when_no_path_is_given()
+        {
+            Robot_state state = Connect(RobotType.RS);
+            Manager.Check_for_software_update();
+            Assert.True(Wait_for<SoftwareUpdatesEvent>().Have_update);
+
+            Task.Run(() => Manager.Robot_burnning(RobotType.RS, "38400", null, null, true));
+
+            Assert.True(Wait_for<BurningResponseEvent>().Success);
+            Assert.Equal((61000, 2), (state.Software_release_id, state.Software_test_id));
+        }
+
+        [Fact]
+        public void Corrupt_or_foreign_firmware_is_refused_and_the_robot_keeps_its_software()
+        {
+            Robot_state state = Connect(RobotType.RS);
+            uint rom_crc = Crc32(state.Rom_image);
+            string good = Write_firmware(RobotType.RS, 62000, 1);
+            string[] lines = File.ReadAllLines(good);
+            string corrupt = Path.Combine(folder, "corrupt.mot"), truncated = Path.Combine(folder, "truncated.mot");
+            File.WriteAllLines(corrupt, lines.Select((line, i) => i == 2 ? line.Replace(line.Substring(10, 2), line.Substring(10, 2) == "00" ? "01" : "00") : line));
+            File.WriteAllLines(truncated, lines.Take(lines.Length - 1));
+            string other_model = Write_firmware(RobotType.RX, 62000, 1);
+            string rc_image_as_mot = Path.Combine(folder, "rc.mot");
+            File.Copy(Write_firmware(RobotType.RC, 62000, 1), rc_image_as_mot);
+
+            foreach (string path in new[] { corrupt, truncated, other_model, rc_image_as_mot })
+            {
+                Manager.Robot_burnning(RobotType.RS, "38400", path, null, false);
+                BurningResponseEvent refused = Wait_for<BurningResponseEvent>();
+                Assert.False(refused.Success, path);
+                Assert.Contains(path == rc_image_as_mot ? "not for this robot" : "refused", refused.Message);
+            }
+            Assert.Equal(rom_crc, Crc32(state.Rom_image));
+            Assert.Equal(61000, state.Software_release_id);
+        }
+
+        #endregion
+
+        #region Factory default and mainboard
+
+        [Fact]
+        public void Factory_default_resets_the_eeprom_values_of_its_type()
+        {
+            Robot_state state = Connect(RobotType.RS);
+            state.Eeprom["rain_delay"] = 10;
+            state.Eeprom["front_wheel_offset"] = 33;
+
+            Manager.Robot_factory_default(FactoryDefaultType.Software, true, 1000, true, sender: this);
+
+            Assert.True(Wait_for<FactoryDefaultEvent>().Success);
+            Assert.True(Wait_for<GeneralEvent>(e => e.Factory_default != null).Factory_default);
+            Assert.Equal(240, state.Eeprom["rain_delay"]);
+            Assert.Equal(33, state.Eeprom["front_wheel_offset"]);
+
+            Manager.Robot_factory_default(FactoryDefaultType.Hardware, true);
+            Assert.True(Wait_for<FactoryDefaultEvent>().Success);
+            Assert.True(Wait_for<GeneralEvent>(e => e.Factory_default != null).Factory_default);
+            Assert.Equal(0, state.Eeprom["front_wheel_offset"]);
+
+            // No type, and the RK reset on another model, are refused.
+            foreach (FactoryDefaultType refused in new[] { FactoryDefaultType.None, FactoryDefaultType.Rk_robot })
+            {
+                Manager.Robot_factory_default(refused, true);
+                Assert.False(Wait_for<FactoryDefaultEvent>().Success);
+                Assert.False(Wait_for<GeneralEvent>(e => e.Factory_default != null).Factory_default);
+            }
+        }
+
+        [Fact]
+        public void Mainboard_replacement_writes_the_serial_number()
+        {
+            Robot_state state = Connect(RobotType.RS);
+
+            Task.Run(() => Manager.Robot_mainboard_replacement("RS00012345"));
+
+            MainboardReplecementEvent written = Wait_for<MainboardReplecementEvent>();
+            Assert.False(written.Software_update_fail == true || written.Need_software_update == true);
+            Assert.Equal("RS00012345", state.Robot_serial_number);
+        }
+
+        #endregion
+
+        #region Calibrations and tests
+
+        [Fact]
+        public void Calibration_reports_its_result_and_the_robot_holds_its_state()
+        {
+            Connect(RobotType.RS);
+            Manager.Cancel_diagnostic_process();
+
+            Manager.Start_test(10);
+            Assert.Equal("Test Pass", Wait_for<UpdateTestTreeEvent>(e => e.Is_calibration).Test_tree.Result_value);
+            Assert.Equal(TestState.Completed, Wait_for<TestResultEvent>().Test.Test_state);
+            Manager.Robot_check_calibration_state();
+            Assert.True(Wait_for<CalibrationStateEvent>().Calibrations_state[1]);
+
+            // A calibration of a moving robot fails with its reason.
+            Manager.Robot_set_drive_pwm(40, 40, 0, 0);
+            Manager.Cancel_diagnostic_process(false);
+            Manager.Start_test(10);
+            Assert.Equal("The robot is moving", Wait_for<UpdateTestTreeEvent>(e => e.Is_calibration).Test_tree.Result_value);
+            Wait_for<TestResultEvent>();
+            Manager.Robot_check_calibration_state();
+            Assert.False(Wait_for<CalibrationStateEvent>().Calibrations_state[1]);
+        }
+
+        [Fact]
+        public void Diagnostic_test_reports_its_results_and_a_cancelled_test_stops()
+        {
+            Connect(RobotType.RS);
+            TestType drive_test = tests_table.Find(t => t.Test_id == 1);
+            Assert.True(Manager.Check_robot_validation(drive_test.Robot_configuration, drive_test.Software_release_id, drive_test.Software_test_id, drive_test.Api_version_id));
+
+            Manager.Cancel_diagnostic_process(false);
+            Manager.Start_test(1);
+            List<UpdateTestTreeEvent> rows = Taken<UpdateTestTreeEvent>();
+            Assert.Equal(new[] { 1, 2 }, rows.Select(e => e.Test_tree.Command_id));
+            Assert.All(rows, e => Assert.True(e.Is_test && e.Test_tree.Result_value == "750"));
+            TestResultEvent passed = Wait_for<TestResultEvent>();
+            Assert.Equal(TestState.Completed, passed.Test.Test_state);
+            Assert.Contains("Test Pass", passed.User_message);
+            Wait_for<UpdateTestTreeEvent>(e => e.Test_tree.Command_id == 2);
+
+            Manager.Cancel_diagnostic_process(false);
+            Task test = Task.Run(() => Manager.Start_test(1));
+            Wait_for<UpdateTestTreeEvent>();
+            Manager.Cancel_diagnostic_process(true);
+            Assert.Equal(TestState.Canceled, Wait_for<TestResultEvent>().Test.Test_state);
+            Assert.True(test.Wait(WAIT_MS));
+            Assert.Empty(Taken<UpdateTestTreeEvent>());
+            Manager.Get_robot_telemetry();
+            TelemetryResponseEvent telemetry = Wait_for<TelemetryResponseEvent>();
+            Assert.Equal(0, telemetry.Response_info[Manager.Get_api_message_id("Telemetry")].api_parameters[telemetry.Telemetry_data_dictionary["drive_left_pwm"]].parameter);
+        }
+
+        [Fact]
+        public void Bit_test_runs_with_an_overridden_input_and_its_outputs_follow_it()
+        {
+            Connect(RobotType.RS);
+            Manager.Get_bit_test_input_params(40);
+            BitTestInputsEvent inputs = Wait_for<BitTestInputsEvent>();
+            Assert.Equal(new[] { "Threshold", "Samples" }, inputs.Input_names);
+            Assert.Equal(new[] { "200", "10" }, inputs.Input_values);
+
+            Manager.Start_bit_test(0x01, 40);
+            BitTestResultsEvent defaults = Wait_for<BitTestResultsEvent>();
+            Manager.Start_bit_test(0x01, 40, new Dictionary<int, string> { [0] = "100" });
+            BitTestResultsEvent overridden = Wait_for<BitTestResultsEvent>();
+
+            int left = overridden.Output_names.IndexOf("Left pressed");
+            Assert.Equal(("0", ""), (defaults.Output_values[left], defaults.Errors_messages[left]));
+            Assert.Equal("100", overridden.Input_values[0]);
+            Assert.Equal(("1", "Above the limit"), (overridden.Output_values[left], overridden.Errors_messages[left]));
+        }
+
+        #endregion
+    }
+}
