@@ -55,12 +55,13 @@ namespace Server
 
         /// <summary>
         /// Burns the firmware file (null = the file fetched for the update last offered) into the robot's
-        /// boot loader, in blocks, with UpdateProgressBarEvent progress. The end is BurningResponseEvent:
+        /// boot loader, in blocks (in the background), with UpdateProgressBarEvent progress. The end is BurningResponseEvent:
         /// success when the robot runs the image (and, with verify, reports the image's CRC).
         /// </summary>
         public static void Robot_burnning(RobotType robot_type, string baud_rate, string path, string port, bool verify)
         {
-            Publish(Burn(robot_type == RobotType.Unknown ? burning_robot_type : robot_type, baud_rate, path ?? Software_update_file_path, port ?? burning_port, verify));
+            path = path ?? Software_update_file_path;
+            Task.Run(() => Publish(Burn(robot_type == RobotType.Unknown ? burning_robot_type : robot_type, baud_rate, path, port ?? burning_port, verify)));
         }
 
         private static BurningResponseEvent Burn(RobotType robot_type, string baud_rate, string path, string port, bool verify)
@@ -145,6 +146,7 @@ namespace Server
                 Software_test_id = Reply_value(reply, "software_test_id"),
             };
             robot_api_version = (int)Reply_value(reply, "api_version");
+            Robot_info.Software_release_id = (int)Connected_robot_software.Software_release_id;
         }
 
         private static int robot_api_version;
@@ -208,13 +210,16 @@ namespace Server
         /// </summary>
         public static void Robot_check_calibration_state()
         {
-            ResponseInfoType reply = Request("Calibration_state", SERVICE_TIME_OUT);
-            if (reply == null)
-                return;
-            long calibrated = Reply_value(reply, "calibrated_mask"), passed = Reply_value(reply, "passed_mask");
-            Publish(new CalibrationStateEvent
+            Task.Run(() =>
             {
-                Calibrations_state = Enumerable.Range(0, 16).Where(id => (calibrated >> id & 1) != 0).ToDictionary(id => id, id => (passed >> id & 1) != 0),
+                ResponseInfoType reply = Request("Calibration_state", SERVICE_TIME_OUT);
+                if (reply == null)
+                    return;
+                long calibrated = Reply_value(reply, "calibrated_mask"), passed = Reply_value(reply, "passed_mask");
+                Publish(new CalibrationStateEvent
+                {
+                    Calibrations_state = Enumerable.Range(0, 16).Where(id => (calibrated >> id & 1) != 0).ToDictionary(id => id, id => (passed >> id & 1) != 0),
+                });
             });
         }
 
