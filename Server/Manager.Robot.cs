@@ -228,6 +228,9 @@ namespace Server
             }
             ResponseInfoType info = RobotAPI.Request("Get_robot_info", waiting_time);
             ResponseInfoType strings = RobotAPI.Request("Eeprom_string", waiting_time);
+            // The RK's configuration reply stays in Response_info, where the configuration panel reads it.
+            if (type == RobotType.RK)
+                RobotAPI.Request("Robot_configuration", waiting_time);
             robot_port = port;
             robot_stream = stream;
             Robot_info = new RobotConfigurationInfo
@@ -384,7 +387,7 @@ namespace Server
         #region Motor and key commands
 
         /// <summary>
-        /// Wheel PWM (percent) and direction (0 forward, 1 backward).
+        /// Wheel PWM (0-255) and direction (0 forward, 1 backward).
         /// </summary>
         public static void Robot_set_drive_pwm(byte left_pwm, byte right_pwm, byte left_direction, byte right_direction)
         {

@@ -63,7 +63,9 @@ namespace Server
         }
 
         // The telemetry reply: every reading that the system-view panels show, for every model
-        // (a reading that a model lacks is sent as 0). Units: mV, mA, 0.1 degree, percent for PWM.
+        // (a reading that a model lacks is sent as 0). Units as GlobalFunctions reads them: mV, mA,
+        // whole degrees (C and angles), PWM 0-255, battery_capacity in mAh, battery_capacity_max and
+        // battery_capacity_charge in 0.1 Ah.
         private const string TELEMETRY_LAYOUT =
             "model_id:U2 software_version_id:U2 software_version_test_id:U1 hardware_version_id:U1 " +
             "coprocessor_software_version:U2 coprocessor_software_version_test_id:U1 get_robot_current_date:U2 get_robot_current_rtc_time:U4 " +
@@ -125,6 +127,9 @@ namespace Server
             new Api_message("Fake_button_press", 0x09, "button_index:U1", ""),
             new Api_message("Eeprom_string", 0x0A, "",
                 "API_EEPROM_STRING_ID_ROBOT_SERIAL_NUMBER:T30 API_EEPROM_STRING_ID_MAINBOARD_SERIAL_NUMBER:T30 API_EEPROM_STRING_ID_MAINBOARD_VERSION_NAME:T30"),
+            // The RK's configuration: UI and BLE software, monitor release and test, wire signal type
+            // (the order of GlobalVariables.RobotConfigurationParameters).
+            new Api_message("Robot_configuration", 0x70, "", "UI_software_id:U2 BLE_software_id:U2 Monitor_release_id:U2 Monitor_test_id:U1 Wire_signal_type:U1"),
         };
 
         /// <summary>

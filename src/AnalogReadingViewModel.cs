@@ -1449,7 +1449,7 @@ namespace ZALVEFEN
             }
             catch (System.Exception e)
             {
-                Manager.Catch_exception(e, "Handle_analog_data_response_event", 1699, "");
+                Manager.Catch_exception(e, "Handle_analog_data_response_event", 1452, "");
             }
         }
     }

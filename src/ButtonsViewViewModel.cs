@@ -277,7 +277,7 @@ namespace ZALVEFEN
     /// <summary>
     /// The RS go button image path
     /// </summary>
-    private const string RS_GO_BUTTON_IMAGE_PATH = " /Icons/Panels/Rs Go button.png";
+    private const string RS_GO_BUTTON_IMAGE_PATH = "/Icons/Panels/Rs Go button.png";
 
     /// <summary>
     /// The RS return button image path

@@ -299,7 +299,7 @@ namespace ZALVEFEN
 
             catch (Exception exception)
             {
-                Manager.Catch_exception(exception, "Handle_telemetry_response_event", 344, "");
+                Manager.Catch_exception(exception, "Handle_telemetry_response_event", 302, "");
             }
         }
 

@@ -425,7 +425,7 @@ namespace ZALVEFEN
 
             catch (Exception exception)
             {
-                Manager.Catch_exception(exception, "Handle_telemetry_response_event", 465, "");
+                Manager.Catch_exception(exception, "Handle_telemetry_response_event", 428, "");
             }
         }
 

@@ -327,5 +327,15 @@ namespace ZALVEFEN
         }
 
         #endregion
+
+        #region System view panels
+
+        /// <summary>
+        /// Width (px) added to the system-view text boxes when the window grows; set by the main
+        /// window, read by the panels.
+        /// </summary>
+        public static int Slider_size_added_value { get; set; }
+
+        #endregion
     }
 }

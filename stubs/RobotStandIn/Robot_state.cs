@@ -25,7 +25,7 @@ namespace RobotStandIn
     /// <summary>
     /// The robot: model, identity, motors, buttons, battery and clock.
     /// </summary>
-    public class Robot_state
+    public partial class Robot_state
     {
         #region Model
 
@@ -126,6 +126,7 @@ namespace RobotStandIn
                 mow_direction = payload[0] != 0 ? 1 : 0;
                 return null;
             });
+            On("Robot_configuration", (payload, streams) => Reply("Robot_configuration", Get_configuration_value));
             On("Fake_button_press", (payload, streams) =>
             {
                 if (payload[0] < button_pressed_until.Length)
@@ -197,8 +198,8 @@ namespace RobotStandIn
 
         private void Set_drive(int left_pwm, int right_pwm, int left_direction, int right_direction)
         {
-            drive_left_pwm = Math.Min(left_pwm, 100);
-            drive_right_pwm = Math.Min(right_pwm, 100);
+            drive_left_pwm = left_pwm;
+            drive_right_pwm = right_pwm;
             drive_left_direction = left_direction;
             drive_right_direction = right_direction;
             if (left_pwm > 0 || right_pwm > 0)
@@ -238,7 +239,7 @@ namespace RobotStandIn
             drive_left_odometer += Math.Abs(left) * seconds;
             drive_right_odometer += Math.Abs(right) * seconds;
             distance_cm += Math.Abs(left + right) / 2 * seconds / 10;
-            heading = ((heading + (left - right) * seconds) % 3600 + 3600) % 3600;
+            heading = ((heading + (left - right) * seconds) % 360 + 360) % 360;
             mow_odometer += mow_pwm * 35 * seconds / 60;
         }
 
@@ -257,18 +258,18 @@ namespace RobotStandIn
                 ["accelerometer_z_reading"] = 1000,
                 ["battery_voltage"] = cell * Battery_cells,
                 ["battery_state"] = battery_capacity > Battery_capacity_max * 0.1 ? 3 : 1,
-                ["battery_capacity_max"] = (long)Battery_capacity_max,
+                ["battery_capacity_max"] = (long)(Battery_capacity_max / 100),
                 ["battery_capacity"] = (long)battery_capacity,
                 ["battery_current"] = current,
                 ["battery_percent"] = (long)(100 * battery_capacity / Battery_capacity_max),
                 ["battery_temperature"] = 25 + Math.Abs(current) / 500,
-                ["robot_buttons"] = Enumerable.Range(0, button_pressed_until.Length).Where(i => button_pressed_until[i] > DateTime.UtcNow).Sum(i => 1L << i),
+                ["robot_buttons"] = Enumerable.Range(0, button_pressed_until.Length).Where(i => button_pressed_until[i] > DateTime.UtcNow).Sum(i => 1L << Button_bit(i)),
                 ["charge_stage"] = On_base ? (Battery_full ? 5 : 4) : 0,
                 ["charge_voltage"] = On_base ? 29000 : 0,
-                ["charge_pwm"] = On_base && !Battery_full ? 80 : 0,
+                ["charge_pwm"] = On_base && !Battery_full ? 204 : 0,
                 ["charge_source"] = On_base ? 1 : 0,
                 ["charge_current"] = Math.Max(0, current),
-                ["battery_capacity_charge"] = (long)battery_charged,
+                ["battery_capacity_charge"] = (long)(battery_charged / 100),
                 ["robot_heading_direction"] = (long)heading,
                 ["robot_drive_distance"] = (long)distance_cm,
                 ["front_wheel_odometer_ticks"] = (long)(distance_cm * 2),
@@ -290,7 +291,7 @@ namespace RobotStandIn
             }
             foreach (string prefix in new[] { "mow_", "mow_left_", "mow_right_" })
             {
-                values[prefix + "pwm"] = mow_pwm;
+                values[prefix + "pwm"] = mow_pwm * 255 / 100;
                 values[prefix + "direction"] = mow_direction;
                 values[prefix + "speed"] = mow_pwm * 35;
                 values[prefix + "current"] = Mow_current;

@@ -246,14 +246,14 @@ namespace Server.Tests
             Manager.Robot_set_drive_pwm(40, 30, 0, 1);
             Manager.Robot_set_mow_pwm(60.0, 2);
             Wait_for<TelemetryResponseEvent>(e => Telemetry_value(e, "drive_left_pwm") == 40 && Telemetry_value(e, "drive_right_speed") == -300
-                && Telemetry_value(e, "mow_pwm") == 60 && Telemetry_value(e, "mow_direction") == 2 && Telemetry_value(e, "mow_speed") == 2100
+                && Telemetry_value(e, "mow_pwm") == 153 && Telemetry_value(e, "mow_direction") == 2 && Telemetry_value(e, "mow_speed") == 2100
                 && Telemetry_value(e, "battery_current") < 0 && Telemetry_value(e, "charge_stage") == 0);
             long capacity = Telemetry_value(Wait_for<TelemetryResponseEvent>(), "battery_capacity");
             Wait_for<TelemetryResponseEvent>(e => Telemetry_value(e, "battery_capacity") < capacity);
 
             Manager.Robot_remote_control(true, false, true, false, false);
             Wait_for<TelemetryResponseEvent>(e => Telemetry_value(e, "drive_left_pwm") == 50 && Telemetry_value(e, "drive_right_pwm") == 50
-                && Telemetry_value(e, "drive_right_direction") == 0 && Telemetry_value(e, "mow_pwm") == 100);
+                && Telemetry_value(e, "drive_right_direction") == 0 && Telemetry_value(e, "mow_pwm") == 255);
             Manager.Robot_remote_control(false, false, false, false, false);
             Wait_for<TelemetryResponseEvent>(e => Telemetry_value(e, "drive_left_pwm") == 0 && Telemetry_value(e, "mow_pwm") == 0);
 
