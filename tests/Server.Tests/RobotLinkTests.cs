@@ -17,7 +17,7 @@ namespace Server.Tests
     /// The robot link driven as the main window and the panels drive it, against the robot stand-in.
     /// </summary>
     [Collection("Robot link")]
-    public class RobotLinkTests : IDisposable
+    public partial class RobotLinkTests : IDisposable
     {
         private const int WAIT_MS = 5000;
 
