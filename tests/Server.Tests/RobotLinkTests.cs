@@ -204,7 +204,7 @@ namespace Server.Tests
         public void Connection_type_change_lists_ble_devices_and_the_robot_is_found_through_the_radio()
         {
             Robot_stand_in robot = Start_robot(RobotType.RC);
-            Bluetooth.Radio = new Bluetooth_radio_stand_in("Robot " + robot.State.Robot_serial_number, robot.Tcp_port);
+            Bluetooth.Radio = new BluetoothRadio.Bluetooth_radio_stand_in("Robot " + robot.State.Robot_serial_number, "127.0.0.1", robot.Tcp_port);
 
             Manager.Set_connection_type(ConnectionType.BLE, DeviceType.Robot);
             ServerSettingEvent setting = Wait_for<ServerSettingEvent>();

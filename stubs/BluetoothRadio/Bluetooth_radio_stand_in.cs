@@ -4,16 +4,18 @@ using System.IO;
 using System.Net.Sockets;
 using Server.Networks;
 
-namespace RobotStandIn
+namespace BluetoothRadio
 {
     public class Bluetooth_radio_stand_in : Bluetooth.IBluetooth_radio
     {
         private readonly string device_name;
+        private readonly string tcp_host;
         private readonly int tcp_port;
 
-        public Bluetooth_radio_stand_in(string device_name, int tcp_port)
+        public Bluetooth_radio_stand_in(string device_name, string tcp_host, int tcp_port)
         {
             this.device_name = device_name;
+            this.tcp_host = tcp_host;
             this.tcp_port = tcp_port;
         }
 
@@ -27,7 +29,7 @@ namespace RobotStandIn
             if (name != device_name)
                 return null;
             var client = new TcpClient { NoDelay = true };
-            client.Connect("127.0.0.1", tcp_port);
+            client.Connect(tcp_host, tcp_port);
             return client.GetStream();
         }
     }
