@@ -125,6 +125,7 @@ namespace Server
             new Api_message("Fake_button_press", 0x09, "button_index:U1", ""),
             new Api_message("Eeprom_string", 0x0A, "",
                 "API_EEPROM_STRING_ID_ROBOT_SERIAL_NUMBER:T30 API_EEPROM_STRING_ID_MAINBOARD_SERIAL_NUMBER:T30 API_EEPROM_STRING_ID_MAINBOARD_VERSION_NAME:T30"),
+            new Api_message("Check_connection", 0x7F, "sequence:U1", "sequence:U1"),
         };
 
         /// <summary>

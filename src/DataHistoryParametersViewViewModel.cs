@@ -127,10 +127,9 @@ namespace ZALVEFEN
                 // alone chooses the data.
                 Parameters_dictionary.TryGetValue(param_name, out param);
                 List<string> ids = Data_history.Select(a => a.Operation_id_number).ToList();
-                // Dates are sorted but ids and values keep the order of Data_history, so the date
-                // graph pairs the nth earliest date with the nth record's value; this matches only
-                // when Data_history is already in start-time order.
-                List<DateTime> dates = Data_history.Select(a => a.Operation_start_time_date_time).OrderBy(a => a).ToList();
+                // Dates keep the order of Data_history, like ids and values; the date graph is
+                // put in date order once its points are paired.
+                List<DateTime> dates = Data_history.Select(a => a.Operation_start_time_date_time).ToList();
                 List<double> values = new List<double>();
                 // The case labels must match the keys added in Load_selected_parameters exactly; a
                 // name with no case leaves values empty, and the graphs are built from ids and
@@ -144,10 +143,9 @@ namespace ZALVEFEN
                         values = Data_history.Select(a => a.System_view_temperature_charging != string.Empty ? Double.Parse(a.System_view_temperature_charging) : 0).ToList();
                         break;
                     case "GoTo base follow wire time [m]":
-                        // Only the minute field of the parsed "HH:mm" text is kept, so "01:25"
-                        // plots as 25; hours are dropped. The same holds for every case whose
-                        // label ends in [m].
-                        values = Data_history.Select(a => a.Operation_timeline_searching_base_duration_on_wire != string.Empty ? DateTime.ParseExact(a.Operation_timeline_searching_base_duration_on_wire, "HH:mm", null).Minute : 0d).ToList();
+                        // The "HH:mm" text plots in minutes ("01:25" as 85), as does every case
+                        // whose label ends in [m].
+                        values = Data_history.Select(a => a.Operation_timeline_searching_base_duration_on_wire != string.Empty ? DateTime.ParseExact(a.Operation_timeline_searching_base_duration_on_wire, "HH:mm", null).TimeOfDay.TotalMinutes : 0d).ToList();
                         break;
                     case "Drive overcurrent events":
                         values = Data_history.Select(a => a.System_view_drive_over_current_event_total != string.Empty ? Double.Parse(a.System_view_drive_over_current_event_total) : 0).ToList();
@@ -198,19 +196,19 @@ namespace ZALVEFEN
                         values = Data_history.Select(a => a.System_view_bumper_front_event_count != string.Empty ? Double.Parse(a.System_view_bumper_front_event_count) : 0).ToList();
                         break;
                     case "Operation halt time [m]":
-                        values = Data_history.Select(a => a.Stop_information_temporary_stop_duration != string.Empty ? DateTime.ParseExact(a.Stop_information_temporary_stop_duration, "HH:mm", null).Minute : 0d).ToList();
+                        values = Data_history.Select(a => a.Stop_information_temporary_stop_duration != string.Empty ? DateTime.ParseExact(a.Stop_information_temporary_stop_duration, "HH:mm", null).TimeOfDay.TotalMinutes : 0d).ToList();
                         break;
                     case "Mowing duration [m]":
-                        values = Data_history.Select(a => a.Mowing_duration != string.Empty ? DateTime.ParseExact(a.Mowing_duration, "HH:mm", null).Minute : 0d).ToList();
+                        values = Data_history.Select(a => a.Mowing_duration != string.Empty ? DateTime.ParseExact(a.Mowing_duration, "HH:mm", null).TimeOfDay.TotalMinutes : 0d).ToList();
                         break;
                     case "Fast charging average current":
                         values = Data_history.Select(a => a.Charging_current != string.Empty ? Double.Parse(a.Charging_current) : 0).ToList();
                         break;
                     case "Charging duration [m]":
-                        values = Data_history.Select(a => a.Charging_duration != string.Empty ? DateTime.ParseExact(a.Charging_duration, "HH:mm", null).Minute : 0d).ToList();
+                        values = Data_history.Select(a => a.Charging_duration != string.Empty ? DateTime.ParseExact(a.Charging_duration, "HH:mm", null).TimeOfDay.TotalMinutes : 0d).ToList();
                         break;
                     case "Searching base to wire duration [m]":
-                        values = Data_history.Select(a => a.Operation_timeline_searching_base_duration_to_wire != string.Empty ? DateTime.ParseExact(a.Operation_timeline_searching_base_duration_to_wire, "HH:mm", null).Minute : 0d).ToList();
+                        values = Data_history.Select(a => a.Operation_timeline_searching_base_duration_to_wire != string.Empty ? DateTime.ParseExact(a.Operation_timeline_searching_base_duration_to_wire, "HH:mm", null).TimeOfDay.TotalMinutes : 0d).ToList();
                         break;
                     case "Average operation current":
                         // Average_operation_current is converted to text and parsed back, so its
@@ -218,7 +216,7 @@ namespace ZALVEFEN
                         values = Data_history.Select(a => a.Average_operation_current.ToString() != string.Empty ? Double.Parse(a.Average_operation_current.ToString()) : 0).ToList();
                         break;
                     case "Searching base duration [m]":
-                        values = Data_history.Select(a => a.Go_to_base_duration != string.Empty ? DateTime.ParseExact(a.Go_to_base_duration, "HH:mm", null).Minute : 0d).ToList();
+                        values = Data_history.Select(a => a.Go_to_base_duration != string.Empty ? DateTime.ParseExact(a.Go_to_base_duration, "HH:mm", null).TimeOfDay.TotalMinutes : 0d).ToList();
                         break;
                     case "Mow left overcurrent events":
                         values = Data_history.Select(a => a.System_view_mowing_over_current_event_left != string.Empty ? Double.Parse(a.System_view_mowing_over_current_event_left) : 0).ToList();
@@ -267,7 +265,7 @@ namespace ZALVEFEN
                 List<GraphType.Graph> graph_list = new List<GraphType.Graph>()
                 {
                     new GraphType.Graph(ids.ZipAll(values, (a,b) => new GraphType.Parameter(a,b)).ToList()),
-                    new GraphType.Graph(dates.ZipAll(values, (a,b) => new GraphType.Parameter(a,b,"dd/MM/yyyy HH:mm:ss")).ToList()),
+                    new GraphType.Graph(dates.ZipAll(values, (a,b) => new GraphType.Parameter(a,b,"dd/MM/yyyy HH:mm:ss")).OrderBy(p => p.X_value_date_time).ToList()),
                 };
                 #endregion
                 if (graph_list != null)

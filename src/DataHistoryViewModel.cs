@@ -2,7 +2,7 @@ using GalaSoft.MvvmLight.Command;
 using ZALVEFEN.Models;
 using Server;
 using Server.Data_History;
-using Server.Data_History.DataHistoryAPI;
+using static Server.Data_History.DataHistoryAPI;
 using static Server.GlobalVariables;
 using System;
 using System.Collections.Generic;

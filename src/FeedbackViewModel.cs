@@ -280,8 +280,7 @@ namespace ZALVEFEN
         }
 
         /// <summary>
-        /// Builds the mail and sends it after validation. Email is cleared before sending, but the
-        /// message already holds its value.
+        /// Builds the mail and sends it after validation.
         /// </summary>
         private async void Send_feedback(bool resend = false)
         {
@@ -297,7 +296,6 @@ namespace ZALVEFEN
             // indicator is visible, which means an email was typed.
             if ((Get_FeedbackType() == "Comments" || Get_FeedbackType() == "Bug_report") && !Valid_email && (Valid_email_visibilty == Visibility.Visible))
                 return;
-            Email = string.Empty;
             // The first send runs inside the process dialog. A resend calls the server directly.
             if (!resend)
                 await Open_message_dialog(GuiVariables.DialogType.Process, "Send feedback", "Please wait...", null, null, GlobalVariables.DialogsUserButton.Ok, GlobalVariables.DialogsUserButton.Cancel, 15, 15, () =>

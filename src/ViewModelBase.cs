@@ -327,5 +327,38 @@ namespace ZALVEFEN
         }
 
         #endregion
+
+        #region Data history images
+
+        /// <summary>
+        /// The icon sets of the operation timeline (data history); Get_image picks an icon of a set.
+        /// </summary>
+        public enum ImageType { Ok_priorities_icons, Start_from_base_icons, Scan_mode_icons, Zone_icon, Wire_distance_icons }
+
+        public const string DATA_HISTORY_ICONS_PATH = "/Icons/Data History/";
+
+        /// <summary>
+        /// The icon path of a set by index: Ok_priorities_icons 0 ok, 1 not ok; Start_from_base_icons
+        /// 0 departed, 1 not departed; Scan_mode_icons 0 edge mow, 1 normal, 2 straight to the base;
+        /// Zone_icon the active zone id; Wire_distance_icons the near-wire following distance.
+        /// </summary>
+        public static string Get_image(ImageType image_type, int index)
+        {
+            switch (image_type)
+            {
+                case ImageType.Ok_priorities_icons:
+                    return DATA_HISTORY_ICONS_PATH + (index == 0 ? "Ok.png" : "Not ok.png");
+                case ImageType.Start_from_base_icons:
+                    return DATA_HISTORY_ICONS_PATH + (index == 0 ? "Departed.png" : "Not departed.png");
+                case ImageType.Scan_mode_icons:
+                    return DATA_HISTORY_ICONS_PATH + (index == 0 ? "Edge mow.png" : index == 1 ? "Normal scan.png" : "Go to base.png");
+                case ImageType.Zone_icon:
+                    return DATA_HISTORY_ICONS_PATH + "Zone " + index + ".png";
+                default:
+                    return DATA_HISTORY_ICONS_PATH + "Wire distance " + index + ".png";
+            }
+        }
+
+        #endregion
     }
 }

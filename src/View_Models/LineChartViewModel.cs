@@ -106,7 +106,8 @@ namespace ZALVEFEN.View_Models
         }
         public void Handle_line_chart_change_point_event(LineChartChangePointEvent Line_chart_change_point_event)
         {
-            if (Debug_params_values.Count > 0)
+            // Only a chart built with markers has data/marker pairs to move.
+            if (Add_marker && Debug_params_values.Count > 0)
             {
                 // The series are treated as pairs: a data series at i followed by its marker at i
                 // + 1. This matches the order drop_target_droped adds them when Add_marker is set.
@@ -178,8 +179,8 @@ namespace ZALVEFEN.View_Models
             {
                 Debug_params_values.RemoveAt(Debug_params_values.Count - 1);
                 // Removes one series, one y-axis and one dropped graph together so the three
-                // collections keep matching counts.
-                Axis_y_collection.RemoveAt(Axis_y_collection.Count - 1);
+                // collections keep matching counts; the last y-axis stays, as Add_graph writes to it.
+                if (Axis_y_collection.Count > 1) Axis_y_collection.RemoveAt(Axis_y_collection.Count - 1);
                 Graphs.RemoveAt(Graphs.Count - 1);
             }
         }
@@ -230,6 +231,8 @@ namespace ZALVEFEN.View_Models
             // every ten series. For example, with 12 series already plotted the index is 12 - 10 *
             // 1 = 2.
             Brush graph_color = Chart_colors[(int)(graph_index - Chart_colors.Count * Math.Truncate((double)graph_index / Chart_colors.Count))];
+            // With separate axes the series scales on the axis added for it below.
+            int y_axis_index = Open_in_new_axes ? Axis_y_collection.Count() : Axis_y_collection.Count() - 1;
             if (parameters[0].X_axis_type == typeof(DateTime))
             {
                 if (date_time_format != null)
@@ -252,7 +255,7 @@ namespace ZALVEFEN.View_Models
                         Stroke = graph_color,
                         Fill = Brushes.Transparent,
                         LabelPoint = point => ": " + point.Y + " " + parameters.Find(p => p.X_value_date_time == ((DateTimePoint)point.Instance).DateTime).Tooltip,
-                        ScalesYAt = Axis_y_collection.Count() - 1
+                        ScalesYAt = y_axis_index
                     });
                 }
                 else
@@ -265,7 +268,7 @@ namespace ZALVEFEN.View_Models
                         Stroke = graph_color,
                         Fill = Brushes.Transparent,
                         LabelPoint = point => ": " + point.Y + " " + parameters.Find(p => p.X_value_date_time == ((DateTimePoint)point.Instance).DateTime).Tooltip,
-                        ScalesYAt = Axis_y_collection.Count() - 1,
+                        ScalesYAt = y_axis_index,
                         PointGeometrySize = 15,
                         PointGeometry = DefaultGeometries.Circle
                     });
@@ -283,7 +286,7 @@ namespace ZALVEFEN.View_Models
                         DataLabels = false,
                         Stroke = graph_color,
                         Fill = Brushes.Transparent,
-                        ScalesYAt = Axis_y_collection.Count() - 1
+                        ScalesYAt = y_axis_index
                     });
                 }
                 else
@@ -295,7 +298,7 @@ namespace ZALVEFEN.View_Models
                         DataLabels = false,
                         Stroke = graph_color,
                         Fill = Brushes.Transparent,
-                        ScalesYAt = Axis_y_collection.Count() - 1
+                        ScalesYAt = y_axis_index
                     });
                 }
                 // The x labels are replaced by those of the most recently added string series.
@@ -318,8 +321,7 @@ namespace ZALVEFEN.View_Models
             }
             else
             {
-                // Each series gets its own y-axis. ScalesYAt above was computed before this axis
-                // was added.
+                // Each series gets its own y-axis.
                 Axis_y_collection.Add(new Axis { Title = title, Position = AxisPosition.LeftTop, Foreground = graph_color, MinValue = double.NaN, MaxValue = double.NaN, LabelFormatter = Y_format_func });
             }
         }
