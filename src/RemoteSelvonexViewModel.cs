@@ -76,6 +76,11 @@ namespace ZALVEFEN
             get { return keep_Alive_push_data_interval; }
             set { keep_Alive_push_data_interval = value; On_property_changed(nameof(Keep_Alive_push_data_interval)); }
         }
+        /// <summary>
+        /// True while a remote-access session is open: the robot settings that arrive then end the
+        /// session's wait dialog.
+        /// </summary>
+        public bool Remote_access_mode { get; set; }
 
         public RelayCommand Remote_Access_start_command
         {
