@@ -130,6 +130,7 @@ namespace Server
             // The RK's configuration: UI and BLE software, monitor release and test, wire signal type
             // (the order of GlobalVariables.RobotConfigurationParameters).
             new Api_message("Robot_configuration", 0x70, "", "UI_software_id:U2 BLE_software_id:U2 Monitor_release_id:U2 Monitor_test_id:U1 Wire_signal_type:U1"),
+            new Api_message("Check_connection", 0x7F, "sequence:U1", "sequence:U1"),
         };
 
         /// <summary>

@@ -133,6 +133,7 @@ namespace RobotStandIn
                     button_pressed_until[payload[0]] = DateTime.UtcNow.AddSeconds(BUTTON_PRESS_SECONDS);
                 return null;
             });
+            On("Check_connection", Answer_check_connection);
         }
 
         #region Messages
