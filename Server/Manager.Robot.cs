@@ -299,6 +299,10 @@ namespace Server
                         All_strings_returned = response_info[index].api_parameters.Count == eeprom_string_dictionary.Count,
                     });
                     break;
+                case "Eeprom_param_get":
+                case "Eeprom_param_set":
+                    Publish_eeprom_parameter(response_info[index]);
+                    break;
             }
         }
 

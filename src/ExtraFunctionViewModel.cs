@@ -842,7 +842,7 @@ namespace ZALVEFEN
 
         /// <summary>
         /// Filters string names. Matching tries the text as typed, then in upper case. Empty input
-        /// clears the result but still falls through and resets the list to empty.
+        /// clears the result and resets the list to empty.
         /// </summary>
         private async void Eeprom_string_textbox_text_changed(string req_eeprom)
         {
@@ -851,6 +851,8 @@ namespace ZALVEFEN
                 if (req_eeprom == string.Empty)
                 {
                     Eeprom_string_result = string.Empty;
+                    Requsted_eeprom_string_names = new ObservableCollection<string>();
+                    return;
                 }
                 else if (req_eeprom == "all" || req_eeprom.ToUpper() == "ALL")
                 {

@@ -171,7 +171,7 @@ namespace ZALVEFEN
                 {   //reset display data
                     Table_visibility = Visibility.Collapsed;
                     Lawn_options_visibility = Visibility.Collapsed;
-                    program_visibility = Visibility.Collapsed;
+                    Program_visibility = Visibility.Collapsed;
                     Program_enable_visibility = Visibility.Collapsed;
                     Lawn_options_alternative_visibility = Visibility.Collapsed;
                     Waiting_for_settings_visibility = Visibility.Visible;
@@ -202,7 +202,7 @@ namespace ZALVEFEN
             if (lawn_options_response_event.Lawn_options_info == null)
             {
                 Lawn_options_visibility = Visibility.Collapsed;
-                program_visibility = Visibility.Collapsed; ;
+                Program_visibility = Visibility.Collapsed; ;
                 Program_enable_visibility = Visibility.Collapsed;
                 Waiting_for_settings_visibility = Visibility.Visible;
             }
@@ -290,13 +290,12 @@ namespace ZALVEFEN
         }
         /// <summary>
         /// Builds the schedule from the current screen values after the user confirms, then sends
-        /// it. The day check boxes are sent as inactive days. Only a No reply cancels; any
-        /// other reply goes ahead.
+        /// it. The day check boxes are sent as inactive days. Only a Yes reply goes ahead.
         /// </summary>
         private async void Send_lawn_options_to_robot()
         {
             DialogsUserButton user_reply = await Open_message_dialog(GuiVariables.DialogType.Yes_no, "Program settings", "This command will change the program settings, are you sure?");
-            if (user_reply == DialogsUserButton.No)
+            if (user_reply != DialogsUserButton.Yes)
                 return;
             //create new lawn_options_info
             GlobalVariables.LawnOptionsInfo lawn_options_info = new GlobalVariables.LawnOptionsInfo();
@@ -344,7 +343,7 @@ namespace ZALVEFEN
         private async void Send_alternative_lawn_options_to_robot()
         {
             DialogsUserButton user_reply = await Open_message_dialog(GuiVariables.DialogType.Yes_no, "Program settings", "This command will change the program settings, Are you sure?");
-            if (user_reply == DialogsUserButton.No)
+            if (user_reply != DialogsUserButton.Yes)
                 return;
             //create new lawn_options_alternative_info
             GlobalVariables.LawnOptionsAlternativeInfo lawn_options_alternative_info = new GlobalVariables.LawnOptionsAlternativeInfo();

@@ -1091,7 +1091,6 @@ namespace ZALVEFEN
 
             if (Robot_connected)
             {
-                GlobalVariables.TestDeviceType device = new GlobalVariables.TestDeviceType();
                 // A selection outside the four named sub-zones requests nothing.
                 switch (sub_zone_type_selected)
                 {
@@ -1236,7 +1235,7 @@ namespace ZALVEFEN
                 Zone_area_subzone_3_parameter_selected = new KeyValuePair<int, string>(1, "0-50");
                 Zone_area_subzone_4_parameter_selected = new KeyValuePair<int, string>(1, "0-50");
                 // The full reset, rewrite and verification run only for RK robots. For other
-                // types, only the view properties above change and nothing is sent.
+                // types, only the view properties above change, nothing is sent and the dialog closes.
                 if(((DeviceTypeAPI)Manager.Robot_api).Robot_type == GlobalVariables.RobotType.RK)
                 {
                     ////01
@@ -1314,6 +1313,8 @@ namespace ZALVEFEN
                         await Open_message_dialog(GuiVariables.DialogType.Ok, Message_text: "factory deafult fail");
                     }
                 }
+                else
+                    await Close_message_dialog("Alfa_defaults", DebugTools.Get_current_line());
              }
             else
             {

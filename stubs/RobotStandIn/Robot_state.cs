@@ -25,7 +25,7 @@ namespace RobotStandIn
     /// <summary>
     /// The robot: model, identity, motors, buttons, battery and clock.
     /// </summary>
-    public class Robot_state
+    public partial class Robot_state
     {
         #region Model
 
@@ -132,6 +132,7 @@ namespace RobotStandIn
                     button_pressed_until[payload[0]] = DateTime.UtcNow.AddSeconds(BUTTON_PRESS_SECONDS);
                 return null;
             });
+            Add_settings_handlers();
         }
 
         #region Messages
