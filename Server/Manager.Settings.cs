@@ -662,7 +662,11 @@ namespace Server
                     lock (eeprom_lock)
                         reply = RobotAPI.Request("Sd_files_get", ROBOT_REPLY_TIME_OUT, index);
                     if (reply == null || Get_reply_value(reply, "index") != index)
+                    {
+                        // A robot that does not answer the first request has no files to list.
+                        count = index == 0 ? 0 : count;
                         continue;
+                    }
                     count = (int)Get_reply_value(reply, "count");
                     string name = Get_reply_text(reply, "name");
                     SdFileType file;
