@@ -131,6 +131,24 @@ namespace Server
             // (the order of GlobalVariables.RobotConfigurationParameters).
             new Api_message("Robot_configuration", 0x70, "", "UI_software_id:U2 BLE_software_id:U2 Monitor_release_id:U2 Monitor_test_id:U1 Wire_signal_type:U1"),
             new Api_message("Check_connection", 0x7F, "sequence:U1", "sequence:U1"),
+            new Api_message("Eeprom_param_get", 0x10, EEPROM_PARAM_GET_LAYOUT, EEPROM_PARAM_REPLY_LAYOUT),
+            new Api_message("Eeprom_param_set", 0x11, EEPROM_PARAM_SET_LAYOUT, EEPROM_PARAM_REPLY_LAYOUT),
+            new Api_message("Eeprom_string_get", 0x12, EEPROM_PARAM_GET_LAYOUT, EEPROM_STRING_REPLY_LAYOUT),
+            new Api_message("eeprom_string_set", 0x13, EEPROM_STRING_SET_LAYOUT, EEPROM_STRING_REPLY_LAYOUT),
+            new Api_message("Miscellaneous", 0x14, MISCELLANEOUS_LAYOUT, "param_id:U1 result:U1"),
+            new Api_message("Automatic_operation", 0x15, "mode:U1 sub_zone:U1", ""),
+            new Api_message("Set_date_time", 0x16, DATE_TIME_LAYOUT, ""),
+            new Api_message("Final_test_enable", 0x17, "", ""),
+            new Api_message("Reset", 0x18, "", ""),
+            new Api_message("Mow_motor", 0x19, MOW_MOTOR_LAYOUT, ""),
+            new Api_message("Rom_crc", 0x1A, "", "crc:U4"),
+            new Api_message("Lawn_options_get", 0x1B, "", LAWN_OPTIONS_LAYOUT),
+            new Api_message("Lawn_options_set", 0x1C, LAWN_OPTIONS_LAYOUT, "result:U1"),
+            new Api_message("Operation_log_get", 0x1D, "log:U1 index:U2", LOG_RECORD_LAYOUT),
+            new Api_message("Operation_log_erase", 0x1E, "log:U1", "log:U1 count:U2"),
+            new Api_message("Sd_files_get", 0x1F, "index:U2", SD_FILE_LAYOUT),
+            new Api_message("Sd_file_read", 0x20, "name:T32 offset:U4", SD_FILE_READ_LAYOUT),
+            new Api_message("Sd_file_delete", 0x21, "name:T32", "result:U1"),
         };
 
         /// <summary>

@@ -134,6 +134,7 @@ namespace RobotStandIn
                 return null;
             });
             On("Check_connection", Answer_check_connection);
+            Add_settings_handlers();
         }
 
         #region Messages
