@@ -51,6 +51,10 @@ namespace Server
         public bool Enable_excel_file { get; set; }
         public bool Debug_auto_start_enable { get; set; }
         public bool Robot_sleep_mode_enable { get; set; }
+        public bool Debug_window_show_params { get; set; } = true;
+        public bool Debug_window_show_raw_data { get; set; } = true;
+        public bool Debug_window_show_selection { get; set; }
+        public bool Debug_window_show_graph { get; set; }
 
         #endregion
 

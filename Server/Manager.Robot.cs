@@ -299,6 +299,9 @@ namespace Server
                         All_strings_returned = response_info[index].api_parameters.Count == eeprom_string_dictionary.Count,
                     });
                     break;
+                case "Debug_output":
+                    Handle_debug_output(response_info[index]);
+                    break;
             }
         }
 

@@ -125,6 +125,11 @@ namespace Server
             new Api_message("Fake_button_press", 0x09, "button_index:U1", ""),
             new Api_message("Eeprom_string", 0x0A, "",
                 "API_EEPROM_STRING_ID_ROBOT_SERIAL_NUMBER:T30 API_EEPROM_STRING_ID_MAINBOARD_SERIAL_NUMBER:T30 API_EEPROM_STRING_ID_MAINBOARD_VERSION_NAME:T30"),
+            new Api_message("Debug_enable", 0x50, "enable:U1", "enable:U1"),
+            new Api_message("Debug_misc_bitmap", 0x51, "bitmap:U4", "bitmap:U4"),
+            new Api_message("Debug_output", 0x52, "", "is_title:U1 line:T240"),
+            new Api_message("Ble_debug", 0x53, "enable:U1", "enable:U1"),
+            new Api_message("Sleep_mode", 0x54, "enable:U1", "enable:U1"),
         };
 
         /// <summary>
