@@ -366,7 +366,7 @@ namespace Server
                 if (path == null)
                 {
                     var folder = new DirectoryInfo(Application_local_folder_path + DEBUG_FILES_FOLDER);
-                    path = folder.Exists ? folder.GetFiles("*.txt").OrderBy(file => file.LastWriteTimeUtc).LastOrDefault()?.FullName : null;
+                    path = folder.Exists ? folder.GetFiles().Where(file => file.Extension.Equals(".txt", StringComparison.OrdinalIgnoreCase)).OrderBy(file => file.LastWriteTimeUtc).LastOrDefault()?.FullName : null;
                 }
                 List<(DateTime time, string text)> lines = path == null ? null : Read_debug_log(path);
                 if (lines == null)

@@ -12,7 +12,7 @@ namespace RobotStandIn
     /// <summary>
     /// The pushed streams asked for on one link.
     /// </summary>
-    public class Link_streams
+    public partial class Link_streams
     {
         public const int DEFAULT_INTERVAL = 200;
 
@@ -25,7 +25,7 @@ namespace RobotStandIn
     /// <summary>
     /// The robot: model, identity, motors, buttons, battery and clock.
     /// </summary>
-    public class Robot_state
+    public partial class Robot_state
     {
         #region Model
 
@@ -132,6 +132,7 @@ namespace RobotStandIn
                     button_pressed_until[payload[0]] = DateTime.UtcNow.AddSeconds(BUTTON_PRESS_SECONDS);
                 return null;
             });
+            Add_debug_handlers();
         }
 
         #region Messages
@@ -174,6 +175,7 @@ namespace RobotStandIn
                     frames.Add(Reply("Analog_data", Get_analog_values()).First());
                     streams.Analog_due = now.AddMilliseconds(streams.Analog_interval);
                 }
+                frames.AddRange(Due_debug_frames(streams, now));
             }
             return frames;
         }

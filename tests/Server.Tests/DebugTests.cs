@@ -1,0 +1,240 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using ClosedXML.Excel;
+using RobotStandIn;
+using Server.Events;
+using Xunit;
+using static Server.GlobalVariables;
+
+namespace Server.Tests
+{
+    /// <summary>
+    /// The debug window and the log analyzer driven as their view models drive Server, against the robot stand-in.
+    /// </summary>
+    [Collection("Robot link")]
+    public class DebugTests : IDisposable
+    {
+        private const int WAIT_MS = 5000;
+
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "zalvefen-debug-" + Guid.NewGuid().ToString("N"));
+        private readonly List<BaseEventArgs> events = new List<BaseEventArgs>();
+        private Robot_stand_in robot;
+
+        public DebugTests()
+        {
+            Directory.CreateDirectory(folder);
+            Manager.Application_local_folder_path = folder + Path.DirectorySeparatorChar;
+            Publisher.Instance.Raise_custom_event += Record_event;
+        }
+
+        public void Dispose()
+        {
+            Manager.Robot_debug_enable(false, "Dispose");
+            Manager.Add_debug_raw_data_filter(is_clear: true);
+            Manager.Set_debug_parameters(true, false, false, false, true);
+            Manager.Close_com_port(true);
+            Publisher.Instance.Raise_custom_event -= Record_event;
+            robot?.Dispose();
+            Directory.Delete(folder, true);
+        }
+
+        #region Helpers
+
+        private void Record_event(object sender, BaseEventArgs e)
+        {
+            lock (events)
+            {
+                events.Add(e);
+                Monitor.PulseAll(events);
+            }
+        }
+
+        /// <summary>
+        /// Waits until count events of type T match; they are returned and every earlier event of type T is used up.
+        /// </summary>
+        private List<T> Wait_for<T>(Func<T, bool> match = null, int count = 1) where T : BaseEventArgs
+        {
+            DateTime end = DateTime.UtcNow.AddMilliseconds(WAIT_MS);
+            lock (events)
+            {
+                while (true)
+                {
+                    List<T> found = events.OfType<T>().Where(e => match == null || match(e)).Take(count).ToList();
+                    if (found.Count == count)
+                    {
+                        events.RemoveRange(0, events.IndexOf(found.Last()) + 1);
+                        return found;
+                    }
+                    TimeSpan left = end - DateTime.UtcNow;
+                    Assert.True(left > TimeSpan.Zero, "no " + typeof(T).Name + " in time");
+                    Monitor.Wait(events, left);
+                }
+            }
+        }
+
+        private void Connect_robot()
+        {
+            robot = new Robot_stand_in(new Robot_state(RobotType.RS));
+            robot.Start_tcp(0);
+            AppSettings.Instance.Tcp_host = "127.0.0.1";
+            AppSettings.Instance.Tcp_port = robot.Tcp_port;
+            Manager.Find_robot(true, null, ConnectionType.SocketTCP);
+            Assert.Equal(RobotType.RS, Wait_for<ConnectedRobotChangeEvent>()[0].Robot_type);
+        }
+
+        /// <summary>
+        /// The debug window's category button: bit n of the bitmap is the category of value n+1.
+        /// </summary>
+        private static uint Bit(MiscDebugType type) => 1u << ((int)type - 1);
+
+        private string Write_log(params string[] lines)
+        {
+            string path = Path.Combine(folder, "LOG" + Guid.NewGuid().ToString("N").Substring(0, 6) + ".TXT");
+            File.WriteAllLines(path, new[] { Manager.DEBUG_LOG_HEADER + " RS SN1 2026-03-01" }.Concat(lines));
+            return path;
+        }
+
+        #endregion
+
+        [Fact]
+        public void Selected_category_streams_and_raw_filter_narrows_it()
+        {
+            Connect_robot();
+            Manager.Set_debug_parameters(null, false, true, true);
+            Manager.Set_robot_debug_misc_bitmap(Manager.Get_debug_bitmap() | Bit(MiscDebugType.Drive) | Bit(MiscDebugType.Battery));
+            Assert.Equal(Bit(MiscDebugType.Drive) | Bit(MiscDebugType.Battery), Manager.Get_debug_bitmap());
+            int drive_id = (int)MiscDebugType.Drive;
+            Assert.Contains("left_pwm", Manager.Get_robot_all_debug_parameters(drive_id));
+            Manager.Set_robot_gebug_parameter_visibility(drive_id, "left_odometer", true);
+            Manager.Robot_set_drive_pwm(40, 40, 0, 0);
+
+            Manager.Robot_debug_enable(true, "Start_debug");
+            Assert.True(Wait_for<GeneralEvent>()[0].Debug_enable);
+            Assert.Equal("Drive 1 left_pwm right_pwm left_direction right_direction left_odometer right_odometer\r\n",
+                Wait_for<DebugEvent>(e => e.Is_title && e.Debug_raw_data.StartsWith("Drive"))[0].Debug_raw_data);
+            DebugEvent drive = Wait_for<DebugEvent>(e => !e.Is_title && e.Debug_raw_data.StartsWith("Drive 1 40 40 "))[0];
+            string odometer = drive.Debug_raw_data.Trim().Split(' ')[6];
+            Assert.Equal("left_odometer=" + odometer, drive.Debug_selection_data.Trim().Split(' ').Last());
+            Assert.Equal(("left_odometer", double.Parse(odometer)), (drive.Debug_graph_parameter.Single().Parameter_name, drive.Debug_graph_parameter[0].Graph_Value.Value));
+            Wait_for<DebugEvent>(e => e.Debug_raw_data.StartsWith("Battery 1 "));
+
+            Manager.Add_debug_raw_data_filter("Battery");
+            Manager.Add_debug_raw_data_filter(param_id: 2, is_checked: false);
+            Wait_for<DebugEvent>(e => e.Debug_raw_data.Split(' ').Length == 5);
+            List<DebugEvent> after = Wait_for<DebugEvent>(count: 6);
+            Assert.All(after.Where(e => e.Debug_raw_data != ""), e => Assert.Matches(@"^Battery 1 -?\d+ -?\d+ -?\d+\r\n$", e.Debug_raw_data));
+            Assert.Contains(after, e => e.Debug_raw_data == "" && e.Debug_selection_data != null);
+        }
+
+        [Fact]
+        public void Saved_debug_file_loads_back_with_the_same_values()
+        {
+            Connect_robot();
+            Manager.Set_debug_parameters(null, false, false, false);
+            Manager.Set_robot_debug_misc_bitmap(Bit(MiscDebugType.Drive));
+            Manager.Enable_debug_excel_file(true);
+            Assert.True(Wait_for<DebugWindowConfigurationEvent>()[0].Enable_excel_file);
+            Manager.Robot_set_drive_pwm(30, 20, 0, 1);
+            Manager.Robot_debug_enable(true, "Start_debug");
+            Wait_for<DebugEvent>(e => e.Debug_raw_data.StartsWith("Drive 1 30 "));
+            Manager.Init_debug_excel_param();
+            lock (events)
+                events.Clear();
+            Thread.Sleep(500);
+            Manager.Robot_debug_enable(false, "Stop_debug");
+            Thread.Sleep(300);
+            List<double[]> sent;
+            lock (events)
+                sent = events.OfType<DebugEvent>().Select(e => e.Debug_raw_data.Trim().Split(' ').Skip(2).Select(double.Parse).ToArray()).ToList();
+
+            string debug_folder = Manager.Application_local_folder_path + Manager.DEBUG_FILES_FOLDER;
+            Manager.Save_debug_file(debug_folder, "SN_2026.03.01_10.00.00", true);
+            Assert.StartsWith("Debug file saved", Wait_for<UpdateProgressBarEvent>(e => e.Proces_state == ProcesState.Ready)[0].Message);
+            Manager.Load_debug_file(RobotType.RS, null, default(TimeSpan?), 5);
+
+            DebugFileAnalizeEvent loaded = Wait_for<DebugFileAnalizeEvent>()[0];
+            DebugFileDataType drive = loaded.Standard_debug_file_data.Single();
+            Assert.Equal(GetDebugNames(), drive.Debug_parameters.Select(p => p.Name));
+            for (int i = 0; i < drive.Debug_parameters.Count; i++)
+                Assert.Equal(sent.Select(values => values[i]), drive.Debug_parameters[i].Values.Select(v => v.Value));
+            Assert.Equal(new[] { "Fixed rows:", "Drive row 1: " + sent.Count }, loaded.Fixed_debugs);
+            Assert.True(sent.Count >= 3);
+            using (var workbook = new XLWorkbook(Path.Combine(debug_folder, "SN_2026.03.01_10.00.00.xlsx")))
+                Assert.Equal(sent.Count + 1, workbook.Worksheet("Drive 1").LastRowUsed().RowNumber());
+
+            Manager.Save_debug_file(debug_folder, "SN_2026.03.01_10.00.00", false);
+            Assert.Contains("already exists", Wait_for<UpdateProgressBarEvent>(e => e.Proces_state == ProcesState.Ready)[0].Message);
+
+            static IEnumerable<string> GetDebugNames() => Manager.Get_robot_all_debug_parameters((int)MiscDebugType.Drive);
+        }
+
+        [Fact]
+        public void Stop_search_finds_the_stop_and_loads_around_it()
+        {
+            string path = Write_log("09:00:00.00 Mow 1 100 1 2000 5", "10:15:30.50 Auto stop: lift", "10:16:00.25 Mow 1 0 0 0 9");
+
+            List<string> stops = Manager.Serach_stop_operation(path).ToList();
+
+            string stop = Assert.Single(stops);
+            Assert.Contains(stop.Split(' ').First(), path);
+            string[] single = stop.Split(' ')[5].Remove(0, 2).Split(':'), multi = stop.Split(' ').Last().Remove(0, 2).Split(':');
+            var time_span = new TimeSpan(Convert.ToInt16(single[0]), Convert.ToInt16(single[1]), Convert.ToInt16(single[2]));
+            Assert.Equal(new TimeSpan(10, 15, 30), time_span);
+            Assert.Equal(single, multi);
+
+            Manager.Load_debug_file(RobotType.RS, path, time_span, 5);
+            DebugFileAnalizeEvent loaded = Wait_for<DebugFileAnalizeEvent>()[0];
+            Assert.Equal(time_span, loaded.auto_stop_time_span);
+            Assert.Equal(new DateTime(2026, 3, 1, 10, 15, 30, 500), loaded.Undefined_debug_file_data.Single().DateTime);
+            Assert.Equal(new[] { 9.0 }, loaded.Standard_debug_file_data.Single().Debug_parameters[3].Values.Select(v => v.Value));
+        }
+
+        [Fact]
+        public void Navigation_values_fill_the_robot_state()
+        {
+            string row3 = "3 1 2 5 1 0 0 3 0 1 7 8 9 0 2 4";
+            string path = Write_log("11:00:00.00 Navigation 1 1 2 90 300 10 10 90 0", "11:00:00.00 Navigation 2 0 0 0 0 1 0 0", "11:00:00.00 Navigation " + row3);
+            Manager.Load_debug_file(RobotType.RC, path, TimeSpan.Zero, 5);
+            List<DebugFileDataType> data = Wait_for<DebugFileAnalizeEvent>()[0].Standard_debug_file_data;
+
+            int place = data.FindIndex(d => d.Debug_name == "Navigation");
+            DateTime time_base = data[place].Debug_parameters[29].Values[0].Timestamp;
+            List<double> values = data[place].Debug_parameters.Where(row => row.Row_id == "3")
+                .SelectMany(p => p.Values.Where(v => v.Timestamp == time_base).Select(v => v.Value)).ToList();
+            Manager.Analayze_navigation_debug(values);
+
+            Assert.Equal(row3.Split(' ').Skip(1).Select(double.Parse), Enumerable.Range(0, 15).Select(key => RobotState.Robot_sensors_state[key]));
+        }
+
+        [Fact]
+        public void File_that_is_not_a_debug_log_is_refused()
+        {
+            string path = Path.Combine(folder, "notes.TXT");
+            File.WriteAllText(path, "10:15:30.50 Auto stop\n");
+
+            Manager.Load_debug_file(RobotType.RS, path, TimeSpan.Zero, 5);
+
+            Assert.Contains("not a debug log", Wait_for<UpdateProgressBarEvent>()[0].Message);
+            Assert.Empty(Manager.Serach_stop_operation(path));
+            lock (events)
+                Assert.Empty(events.OfType<DebugFileAnalizeEvent>());
+        }
+
+        [Fact]
+        public void Log_rows_are_sorted_into_fixed_unfixed_and_text_and_the_clock_wraps_at_midnight()
+        {
+            string path = Write_log("23:59:59.90 Mow 1 1 0 20 3", "23:59:59.95 Mow 1 1 0", "23:59:59.99 Mow 9 1 0 20 3", "00:00:00.10 started", "00:00:00.20 Mow 1 2 0 40 4");
+
+            Manager.Load_debug_file(RobotType.RS, path, null, 5);
+
+            DebugFileAnalizeEvent loaded = Wait_for<DebugFileAnalizeEvent>()[0];
+            Assert.Equal(new[] { "Fixed rows:", "Mow row 1: 2" }, loaded.Fixed_debugs);
+            Assert.Equal(new[] { "Unfixed rows:", "23:59:59.95 Mow 1 1 0", "23:59:59.99 Mow 9 1 0 20 3" }, loaded.Unfixed_debugs);
+            Assert.Equal(new DateTime(2026, 3, 2, 0, 0, 0, 100), loaded.Undefined_debug_file_data.Single().DateTime);
+            Assert.Equal(new DateTime(2026, 3, 2, 0, 0, 0, 200), loaded.Standard_debug_file_data[0].Debug_parameters[0].Values[1].Timestamp);
+        }
+    }
+}
