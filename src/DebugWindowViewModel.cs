@@ -590,7 +590,7 @@ namespace ZALVEFEN
             Labels = new List<string>();
             // The graph X values are DateTime ticks, so the formatter turns a tick count back into
             // a clock time.
-            YFormatter = value => new DateTime((long)value).ToString("HH:mm:ssss");
+            YFormatter = value => new DateTime((long)value).ToString("HH:mm:ss");
             Debug_params_values = new SeriesCollection();
             debug_type_indexes = new Dictionary<int, string>();
             // The range starts with the minimum above the maximum. Add_value_to_graph then widens
@@ -917,7 +917,7 @@ namespace ZALVEFEN
         {
             Raw_data_text_box.Text = string.Empty;
             Selection_text_box.Text = string.Empty;
-            Debug_window_dialog_text_box = new TextEditor();
+            Debug_window_dialog_text_box?.Clear();
             Labels = new List<string>();
             // The series and debug_type_indexes are reset together so the series keys stay aligned
             // with the series positions.
@@ -1066,7 +1066,7 @@ namespace ZALVEFEN
         {
             foreach (DebugGraphParameterType item in debug_graph_parameter)
             {
-                Labels.Add(item.Graph_Value.Timestamp.ToString("HH:mm:ssss"));
+                Labels.Add(item.Graph_Value.Timestamp.ToString("HH:mm:ss"));
                 // The series is looked up by name. An unknown name gets default key 0, so the
                 // value goes to the first series.
                 int index = debug_type_indexes.FirstOrDefault(x => x.Value == item.Parameter_name).Key;

@@ -495,19 +495,9 @@ namespace ZALVEFEN
 
 
 
-            // Where never returns null, so the loop always runs; Navigation_debug_place stays at
-            // its old value when no "Navigation" debug exists.
-            if (Standard_debug_file_data.Where((debug_name) => debug_name.Debug_name == "Navigation") != null)
-            {
-                for (int i = 0; i < Standard_debug_file_data.Count; i++)
-                {
-                    if (Standard_debug_file_data[i].Debug_name == "Navigation")
-                    {
-                        Navigation_debug_place = i;
-                        break;
-                    }
-                }
-            }
+            // Null when the log has no "Navigation" debug, so no place from an earlier log is used.
+            int navigation_place = Standard_debug_file_data.FindIndex((debug_name) => debug_name.Debug_name == "Navigation");
+            Navigation_debug_place = navigation_place >= 0 ? navigation_place : (int?)null;
 
             // When a stop case was chosen, the text list jumps to that stop: the date of the first
             // log sample plus the time of day taken from the selected stop.
@@ -582,9 +572,8 @@ namespace ZALVEFEN
                 time = TimeSpan.Parse(time_string);
                 Date_time_from_list = Video_date_created.Date;
                 Date_time_from_list = Video_date_created.Date + time;
-                // The two-digit field is added as milliseconds although it is formatted with "ff",
-                // so ":56" adds 56 ms.
-                Date_time_from_list = Date_time_from_list.AddMilliseconds(Convert.ToDouble(selection_changed_event_args.AddedItems[0].ToString().Substring(9, 2)));
+                // The two-digit field is hundredths ("ff"), so ":56" adds 560 ms.
+                Date_time_from_list = Date_time_from_list.AddMilliseconds(Convert.ToDouble(selection_changed_event_args.AddedItems[0].ToString().Substring(9, 2)) * 10);
                 TimeSpan delta = Date_time_from_list.Subtract(Video_date_created);
 
                 // Only a selection made by clicking the list (user_flag) seeks the video;
@@ -731,7 +720,7 @@ namespace ZALVEFEN
                     foreach (DateTimeStringPair point in Undefined_debug_file_data)
                     {
                         if (parent.SelectedItems.Contains(point.DateTime.ToString("HH:mm:ss:ff") + " - " + point.String))
-                            parameteres.Add(new Parameter(point.DateTime, 0, point.String, "HH:mm:ss:ff"));
+                            parameteres.Add(new Parameter(point.DateTime, 0, "HH.mm.ss.ff", point.String));
                     }
                         
                 } 
@@ -773,7 +762,7 @@ namespace ZALVEFEN
         }
         /// <summary>
         /// Handles files dropped on the window. Several files may carry logs (.txt, searched for
-        /// stops) and a .mp4 video; a single file is either a .TXT log or a .mp4 video; data
+        /// stops) and a .mp4 video; a single file is either a .txt log or a .mp4 video; data
         /// dragged out of a mail client arrives as FileGroupDescriptor and FileContents and is
         /// written to the temp folder.
         /// </summary>
@@ -785,12 +774,11 @@ namespace ZALVEFEN
             List<string> auto_stop = new List<string>(); 
             Media_element_object = new VlcControl();
 
-            // The ".TXT" checks are case sensitive, so a lower-case ".txt" path does not clear the
-            // old data here.
-            if (debugs_file_path != null && debugs_file_path.ToList().Find(x => x.Contains(".TXT")) != null)
+            // The ".txt" checks ignore case, as logs come as ".TXT" and ".txt".
+            if (debugs_file_path != null && debugs_file_path.ToList().Find(x => x.IndexOf(".txt", StringComparison.OrdinalIgnoreCase) >= 0) != null)
             {
                 Clear_all();
-                file_path = debugs_file_path.ToList().Find(x => x.Contains(".TXT")).ToString();
+                file_path = debugs_file_path.ToList().Find(x => x.IndexOf(".txt", StringComparison.OrdinalIgnoreCase) >= 0).ToString();
                 Clear_Charts();
             }
                
@@ -803,7 +791,7 @@ namespace ZALVEFEN
                 { 
                     foreach (string debug_file_paths in debugs_file_path)
                     {
-                        if (debug_file_paths.Contains(".txt") && Serach_stop)
+                        if (debug_file_paths.IndexOf(".txt", StringComparison.OrdinalIgnoreCase) >= 0 && Serach_stop)
                             auto_stop.AddRange(Manager.Serach_stop_operation(debug_file_paths));
 
                         if (debug_file_paths.Contains(".mp4"))
@@ -840,7 +828,7 @@ namespace ZALVEFEN
                 else //single load -need for time sync
                 {       
 
-                    if (((string[])drag_event_args.Data.GetData(System.Windows.DataFormats.FileDrop))[0].Contains(".TXT"))
+                    if (((string[])drag_event_args.Data.GetData(System.Windows.DataFormats.FileDrop))[0].IndexOf(".txt", StringComparison.OrdinalIgnoreCase) >= 0)
                     {
 
                         file_path = ((string[])drag_event_args.Data.GetData(System.Windows.DataFormats.FileDrop))[0];
@@ -1161,16 +1149,15 @@ namespace ZALVEFEN
 
         /// <summary>
         /// Sets the video start time to the time the user typed, then shifts it by the current play
-        /// time: Time is in ms, so 90000 ms gives -1.5 minutes, that is -1 minute and -25 seconds
+        /// time: Time is in ms, so 90000 ms gives -1.5 minutes, that is -1 minute and -30 seconds
         /// here.
         /// </summary>
         public void Set_video_date_created_by_user()
         {
             double minutes= -(Media_element_object.SourceProvider.MediaPlayer.Time / 1000.0 / 60.0);
             int Minutes = (int)(minutes);
-            // The fractional minutes are halved and scaled by 100, so this is not a seconds
-            // conversion; -0.5 min gives -25, not -30.
-            int Seconds = (int)((minutes - Minutes) / 2 * 100);
+            // The fractional minutes as seconds: -0.5 min gives -30.
+            int Seconds = (int)((minutes - Minutes) * 60);
             Video_date_created = Video_date_created.Date + Video_date_created_by_user;
             Video_date_created= Video_date_created.AddMinutes(Minutes);
             Video_date_created = Video_date_created.AddSeconds(Seconds);

@@ -327,5 +327,14 @@ namespace ZALVEFEN
         }
 
         #endregion
+
+        #region Debug window
+
+        /// <summary>
+        /// The raw debug output is shown in its own window, which keeps the robot's debug output on.
+        /// </summary>
+        public static bool Is_debug_window_popup_enable { get; set; }
+
+        #endregion
     }
 }
