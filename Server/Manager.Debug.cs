@@ -371,7 +371,7 @@ namespace Server
                 List<(DateTime time, string text)> lines = path == null ? null : Read_debug_log(path);
                 if (lines == null)
                 {
-                    Publish(new UpdateProgressBarEvent { Proces_state = ProcesState.Ready, Message = (path ?? "No debug file") + " is not a debug log" });
+                    Publish(new UpdateProgressBarEvent { Proces_state = ProcesState.Ready, Message = path == null ? "There is no saved debug file" : path + " is not a debug log" });
                     return;
                 }
                 bool near_stop = stop_time.HasValue && stop_time.Value != TimeSpan.Zero;
