@@ -306,6 +306,9 @@ namespace Server
                 case "Eeprom_param_set":
                     Publish_eeprom_parameter(response_info[index]);
                     break;
+                case "Debug_output":
+                    Handle_debug_output(response_info[index]);
+                    break;
             }
         }
 

@@ -149,6 +149,11 @@ namespace Server
             new Api_message("Sd_files_get", 0x1F, "index:U2", SD_FILE_LAYOUT),
             new Api_message("Sd_file_read", 0x20, "name:T32 offset:U4", SD_FILE_READ_LAYOUT),
             new Api_message("Sd_file_delete", 0x21, "name:T32", "result:U1"),
+            new Api_message("Debug_enable", 0x50, "enable:U1", "enable:U1"),
+            new Api_message("Debug_misc_bitmap", 0x51, "bitmap:U4", "bitmap:U4"),
+            new Api_message("Debug_output", 0x52, "", "is_title:U1 line:T240"),
+            new Api_message("Ble_debug", 0x53, "enable:U1", "enable:U1"),
+            new Api_message("Sleep_mode", 0x54, "enable:U1", "enable:U1"),
         };
 
         /// <summary>

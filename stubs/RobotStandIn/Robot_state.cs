@@ -12,7 +12,7 @@ namespace RobotStandIn
     /// <summary>
     /// The pushed streams asked for on one link.
     /// </summary>
-    public class Link_streams
+    public partial class Link_streams
     {
         public const int DEFAULT_INTERVAL = 200;
 
@@ -135,6 +135,7 @@ namespace RobotStandIn
             });
             On("Check_connection", Answer_check_connection);
             Add_settings_handlers();
+            Add_debug_handlers();
         }
 
         #region Messages
@@ -177,6 +178,7 @@ namespace RobotStandIn
                     frames.Add(Reply("Analog_data", Get_analog_values()).First());
                     streams.Analog_due = now.AddMilliseconds(streams.Analog_interval);
                 }
+                frames.AddRange(Due_debug_frames(streams, now));
             }
             return frames;
         }
