@@ -1,25 +1,10 @@
 namespace Server
 {
     /// <summary>
-    /// The service procedures' types: the panel buttons, a result row of a test and the state of a running test.
+    /// The service procedures' types: a result row of a test and the state of a running test.
     /// </summary>
     public static partial class GlobalVariables
     {
-        #region Robot buttons
-
-        /// <summary>
-        /// The robot's panel buttons by the index a fake press sends.
-        /// </summary>
-        public enum FakeButtons
-        {
-            Go,
-            Cancel,
-            Up,
-            Down,
-        }
-
-        #endregion
-
         #region Tests
 
         /// <summary>

@@ -63,7 +63,9 @@ namespace Server
         }
 
         // The telemetry reply: every reading that the system-view panels show, for every model
-        // (a reading that a model lacks is sent as 0). Units: mV, mA, 0.1 degree, percent for PWM.
+        // (a reading that a model lacks is sent as 0). Units as GlobalFunctions reads them: mV, mA,
+        // whole degrees (C and angles), PWM 0-255, battery_capacity in mAh, battery_capacity_max and
+        // battery_capacity_charge in 0.1 Ah.
         private const string TELEMETRY_LAYOUT =
             "model_id:U2 software_version_id:U2 software_version_test_id:U1 hardware_version_id:U1 " +
             "coprocessor_software_version:U2 coprocessor_software_version_test_id:U1 get_robot_current_date:U2 get_robot_current_rtc_time:U4 " +
@@ -125,12 +127,38 @@ namespace Server
             new Api_message("Fake_button_press", 0x09, "button_index:U1", ""),
             new Api_message("Eeprom_string", 0x0A, "",
                 "API_EEPROM_STRING_ID_ROBOT_SERIAL_NUMBER:T30 API_EEPROM_STRING_ID_MAINBOARD_SERIAL_NUMBER:T30 API_EEPROM_STRING_ID_MAINBOARD_VERSION_NAME:T30"),
-            // Service procedures (0x30-0x4F): boot loader, ROM CRC, serial number, factory default, tests.
+            // The RK's configuration: UI and BLE software, monitor release and test, wire signal type
+            // (the order of GlobalVariables.RobotConfigurationParameters).
+            new Api_message("Robot_configuration", 0x70, "", "UI_software_id:U2 BLE_software_id:U2 Monitor_release_id:U2 Monitor_test_id:U1 Wire_signal_type:U1"),
+            new Api_message("Check_connection", 0x7F, "sequence:U1", "sequence:U1"),
+            new Api_message("Eeprom_param_get", 0x10, EEPROM_PARAM_GET_LAYOUT, EEPROM_PARAM_REPLY_LAYOUT),
+            new Api_message("Eeprom_param_set", 0x11, EEPROM_PARAM_SET_LAYOUT, EEPROM_PARAM_REPLY_LAYOUT),
+            new Api_message("Eeprom_string_get", 0x12, EEPROM_PARAM_GET_LAYOUT, EEPROM_STRING_REPLY_LAYOUT),
+            new Api_message("eeprom_string_set", 0x13, EEPROM_STRING_SET_LAYOUT, EEPROM_STRING_REPLY_LAYOUT),
+            new Api_message("Miscellaneous", 0x14, MISCELLANEOUS_LAYOUT, "param_id:U1 result:U1"),
+            new Api_message("Automatic_operation", 0x15, "mode:U1 sub_zone:U1", ""),
+            new Api_message("Set_date_time", 0x16, DATE_TIME_LAYOUT, ""),
+            new Api_message("Final_test_enable", 0x17, "", ""),
+            new Api_message("Reset", 0x18, "", ""),
+            new Api_message("Mow_motor", 0x19, MOW_MOTOR_LAYOUT, ""),
+            new Api_message("Rom_crc", 0x1A, "", "crc:U4"),
+            new Api_message("Lawn_options_get", 0x1B, "", LAWN_OPTIONS_LAYOUT),
+            new Api_message("Lawn_options_set", 0x1C, LAWN_OPTIONS_LAYOUT, "result:U1"),
+            new Api_message("Operation_log_get", 0x1D, "log:U1 index:U2", LOG_RECORD_LAYOUT),
+            new Api_message("Operation_log_erase", 0x1E, "log:U1", "log:U1 count:U2"),
+            new Api_message("Sd_files_get", 0x1F, "index:U2", SD_FILE_LAYOUT),
+            new Api_message("Sd_file_read", 0x20, "name:T32 offset:U4", SD_FILE_READ_LAYOUT),
+            new Api_message("Sd_file_delete", 0x21, "name:T32", "result:U1"),
+            new Api_message("Debug_enable", 0x50, "enable:U1", "enable:U1"),
+            new Api_message("Debug_misc_bitmap", 0x51, "bitmap:U4", "bitmap:U4"),
+            new Api_message("Debug_output", 0x52, "", "is_title:U1 line:T240"),
+            new Api_message("Ble_debug", 0x53, "enable:U1", "enable:U1"),
+            new Api_message("Sleep_mode", 0x54, "enable:U1", "enable:U1"),
+            // Service procedures (0x30-0x4F): boot loader, serial number (the ROM CRC is Rom_crc), factory default, tests.
             new Api_message("Get_software_version", 0x30, "", "software_release_id:U2 software_test_id:U1 api_version:U1 esb:T20"),
             new Api_message("Boot_start", 0x31, "robot_type:U1 baud_rate:U4 image_size:U4 verify:U1", "status:U1"),
             new Api_message("Boot_data", 0x32, "offset:U4 data:T" + RobotAPI.BOOT_BLOCK_SIZE, "offset:U4 status:U1"),
             new Api_message("Boot_end", 0x33, "", "status:U1 crc:U4 software_release_id:U2 software_test_id:U1"),
-            new Api_message("Rom_crc", 0x34, "", "crc:U4 image_size:U4"),
             new Api_message("Mainboard_replacement", 0x35, "robot_serial_number:T30", "status:U1"),
             new Api_message("Factory_default", 0x36, "type:U1", "status:U1 values_reset:U2"),
             new Api_message("Calibration_state", 0x37, "", "calibrated_mask:U2 passed_mask:U2"),

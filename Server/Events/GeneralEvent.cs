@@ -1,14 +1,14 @@
 namespace Server.Events
 {
     /// <summary>
-    /// Results that have no event of their own; each handler reads the field it waits for, null when the
-    /// event is not about it.
+    /// Replies that several areas share; each sets only its own fields, the others stay null.
+    /// Send_rom_crc marks a ROM CRC reply, with Rom_crc null when the robot did not answer.
     /// </summary>
     public class GeneralEvent : BaseEventArgs
     {
+        public bool? Send_rom_crc { get; set; }
+        public long? Rom_crc { get; set; }
         public bool? Factory_default { get; set; }
         public bool? Debug_enable { get; set; }
-        public bool? Send_rom_crc { get; set; }
-        public uint? Rom_crc { get; set; }
     }
 }

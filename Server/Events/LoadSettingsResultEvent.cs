@@ -1,7 +1,7 @@
 namespace Server.Events
 {
     /// <summary>
-    /// Whether a settings file was loaded into the robot.
+    /// The end of writing a saved settings file back to the robot: Sucess when every value read back as written.
     /// </summary>
     public class LoadSettingsResultEvent : BaseEventArgs
     {

@@ -1,7 +1,7 @@
 // Stands in for the robot's service side (a device): its boot loader, which takes an image, reports its
-// CRC and runs the version in the image's header; its EEPROM values and the factory defaults that reset
-// them by type; its calibrations; the test commands and BIT tests, whose results are computed from its
-// state and the inputs sent.
+// CRC and runs the version in the image's header; the factory defaults that reset its EEPROM values by
+// type; its calibrations; the test commands and BIT tests, whose results are computed from its state and
+// the inputs sent.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -29,29 +29,20 @@ namespace RobotStandIn
         private byte[] boot_image;
         private int calibrated_mask, passed_mask;
 
-        /// <summary>
-        /// The EEPROM values by name, each in the group that the factory defaults reset.
-        /// </summary>
-        public Dictionary<string, long> Eeprom { get; } = new Dictionary<string, long>();
-
-        private static readonly Dictionary<string, Dictionary<string, long>> eeprom_defaults = new Dictionary<string, Dictionary<string, long>>
+        // The EEPROM parameters each factory default resets to their factory values, by name (Erase writes
+        // every value erased, None resets nothing, the RK reset is refused by the other models).
+        private static bool Program_parameter(string name) => name.Contains("PROGRAM") || name.Contains("AREA") || name.Contains("ENTRY_POINT");
+        private static bool Hardware_parameter(string name) => name.EndsWith("ENABLE_GSM") || name.EndsWith("WIRE_SIGNAL_TYPE_ID");
+        private static readonly Dictionary<FactoryDefaultType, Func<string, bool>> factory_default_parameters = new Dictionary<FactoryDefaultType, Func<string, bool>>
         {
-            ["user"] = new Dictionary<string, long> { ["rain_delay"] = 240, ["mow_height"] = 40, ["language"] = 0, ["zone_1_percent"] = 100 },
-            ["calibration"] = new Dictionary<string, long> { ["front_wheel_offset"] = 0, ["bumper_offset"] = 0, ["wire_gain"] = 10 },
-            ["counters"] = new Dictionary<string, long> { ["total_operations"] = 0, ["total_mow_minutes"] = 0 },
-        };
-
-        // The groups each factory default resets (Erase writes every value erased, None resets nothing).
-        private static readonly Dictionary<FactoryDefaultType, string[]> factory_default_groups = new Dictionary<FactoryDefaultType, string[]>
-        {
-            [FactoryDefaultType.Software] = new[] { "user" },
-            [FactoryDefaultType.SW_Upgrade] = new[] { "user" },
-            [FactoryDefaultType.apply_factory_default] = new[] { "user" },
-            [FactoryDefaultType.Hardware] = new[] { "calibration" },
-            [FactoryDefaultType.Out_of_box] = new[] { "user", "calibration", "counters" },
-            [FactoryDefaultType.Release] = new[] { "user", "counters" },
-            [FactoryDefaultType.EngineeringYield] = new[] { "counters" },
-            [FactoryDefaultType.Rk_robot] = new[] { "user", "calibration" },
+            [FactoryDefaultType.Software] = Program_parameter,
+            [FactoryDefaultType.SW_Upgrade] = Program_parameter,
+            [FactoryDefaultType.apply_factory_default] = Program_parameter,
+            [FactoryDefaultType.Hardware] = Hardware_parameter,
+            [FactoryDefaultType.Out_of_box] = name => true,
+            [FactoryDefaultType.Release] = name => Program_parameter(name) || name.EndsWith("DEBUG_MISC_BITMAP"),
+            [FactoryDefaultType.EngineeringYield] = name => Hardware_parameter(name) || name.EndsWith("DEBUG_MISC_BITMAP"),
+            [FactoryDefaultType.Rk_robot] = name => Program_parameter(name) || Hardware_parameter(name),
         };
 
         // BIT tests by id: input names and defaults (scaled by 100 as on the wire).
@@ -65,9 +56,6 @@ namespace RobotStandIn
 
         private void Register_service_handlers()
         {
-            foreach (var group in eeprom_defaults.Values)
-                foreach (var value in group)
-                    Eeprom[value.Key] = value.Value;
             Rom_image = Image_of(Software_release_id, Software_test_id);
             On("Get_software_version", (payload, streams) => Reply("Get_software_version", name =>
                 name == "software_release_id" ? Software_release_id : name == "software_test_id" ? Software_test_id : name == "api_version" ? API_VERSION : (object)Esb));
@@ -100,13 +88,12 @@ namespace RobotStandIn
                 boot_image = null;
                 return Reply("Boot_end", name => name == "status" ? status : name == "crc" ? crc : name == "software_release_id" ? Software_release_id : (object)Software_test_id);
             });
-            On("Rom_crc", (payload, streams) => Reply("Rom_crc", name => name == "crc" ? Crc32(Rom_image) : (object)Rom_image.Length));
             On("Mainboard_replacement", (payload, streams) =>
             {
                 string serial = Encoding.GetEncoding("iso-8859-1").GetString(payload).TrimEnd('\0');
                 int status = Software_release_id < SERIAL_NUMBER_MIN_RELEASE ? 1 : serial.Length == 0 ? 2 : 0;
                 if (status == 0)
-                    Robot_serial_number = serial;
+                    Robot_serial_number = strings[(int)EepromStringId.API_EEPROM_STRING_ID_ROBOT_SERIAL_NUMBER] = serial;
                 return Reply("Mainboard_replacement", name => status);
             });
             On("Factory_default", (payload, streams) =>
@@ -163,29 +150,21 @@ namespace RobotStandIn
         }
 
         /// <summary>
-        /// Resets the EEPROM values of the type's groups; the number reset, -1 when refused.
+        /// Resets the EEPROM values of the type to their factory values (Hardware and Erase also forget the
+        /// calibrations); the number reset, -1 when refused.
         /// </summary>
         private int Factory_default(FactoryDefaultType type)
         {
-            if (type == FactoryDefaultType.Erase)
-            {
-                foreach (string name in Eeprom.Keys.ToList())
-                    Eeprom[name] = 0xFF;
-                calibrated_mask = passed_mask = 0;
-                return Eeprom.Count;
-            }
-            if (!factory_default_groups.TryGetValue(type, out string[] groups) || type == FactoryDefaultType.Rk_robot && Model != RobotType.RK)
+            bool erase = type == FactoryDefaultType.Erase;
+            Func<string, bool> reset_it = erase ? name => true : factory_default_parameters.TryGetValue(type, out var parameters) ? parameters : null;
+            if (reset_it == null || type == FactoryDefaultType.Rk_robot && Model != RobotType.RK)
                 return -1;
-            int reset = 0;
-            foreach (string group in groups)
-                foreach (var value in eeprom_defaults[group])
-                {
-                    Eeprom[value.Key] = value.Value;
-                    reset++;
-                }
-            if (groups.Contains("calibration"))
+            var reset = eeprom.Keys.Where(id => reset_it(((EepromParameterId)id).ToString())).ToList();
+            foreach (int id in reset)
+                eeprom[id] = erase ? 0xFF : eeprom_defaults.TryGetValue((EepromParameterId)id, out long value) ? value : 0;
+            if (erase || type == FactoryDefaultType.Hardware || type == FactoryDefaultType.Out_of_box)
                 calibrated_mask = passed_mask = 0;
-            return reset;
+            return reset.Count;
         }
 
         /// <summary>
@@ -209,9 +188,7 @@ namespace RobotStandIn
                     passed_mask = still ? passed_mask | 1 << indication : passed_mask & ~(1 << indication);
                     if (!still)
                         return 1;
-                    string offset = indication == 1 ? "front_wheel_offset" : "bumper_offset";
-                    Eeprom[offset] = indication == 1 ? (long)(distance_cm * 2) % 100 : BUMPER_REST_READING;
-                    results[0] = Eeprom[offset];
+                    results[0] = indication == 1 ? (long)(distance_cm * 2) % 100 : BUMPER_REST_READING;
                     return 0;
                 default:
                     return 2;
@@ -240,7 +217,6 @@ namespace RobotStandIn
                 long amplitude = WIRE_AMPLITUDE_PER_GAIN * inputs[0];
                 outputs[1] = ("Amplitude", amplitude, amplitude < inputs[1] ? 1 : amplitude > inputs[1] ? 2 : 0);
                 outputs[4] = ("Gain error", amplitude - inputs[1], 0);
-                Eeprom["wire_gain"] = inputs[0] / 100;
             }
             return outputs;
         }

@@ -204,20 +204,19 @@ namespace Server.Tests
         public void Factory_default_resets_the_eeprom_values_of_its_type()
         {
             Robot_state state = Connect(RobotType.RS);
-            state.Eeprom["rain_delay"] = 10;
-            state.Eeprom["front_wheel_offset"] = 33;
+            const EepromParameterId mow_cycle = EepromParameterId.API_EEPROM_PARAM_ID_PROGRAM_MOW_CYCLE_TIME_INTERVAL_ZONE_MAIN, gsm = EepromParameterId.API_EEPROM_PARAM_ID_ENABLE_GSM;
+            Assert.True(Manager.Set_robot_eeprom_param((int)mow_cycle, 10) && Manager.Set_robot_eeprom_param((int)gsm, 0));
 
             Manager.Robot_factory_default(FactoryDefaultType.Software, true, 1000, true, sender: this);
 
             Assert.True(Wait_for<FactoryDefaultEvent>().Success);
             Assert.True(Wait_for<GeneralEvent>(e => e.Factory_default != null).Factory_default);
-            Assert.Equal(240, state.Eeprom["rain_delay"]);
-            Assert.Equal(33, state.Eeprom["front_wheel_offset"]);
+            Assert.Equal((24, 0), (state.Get_eeprom_value(mow_cycle), state.Get_eeprom_value(gsm)));
 
             Manager.Robot_factory_default(FactoryDefaultType.Hardware, true);
             Assert.True(Wait_for<FactoryDefaultEvent>().Success);
             Assert.True(Wait_for<GeneralEvent>(e => e.Factory_default != null).Factory_default);
-            Assert.Equal(0, state.Eeprom["front_wheel_offset"]);
+            Assert.Equal(1, state.Get_eeprom_value(gsm));
 
             // No type, and the RK reset on another model, are refused.
             foreach (FactoryDefaultType refused in new[] { FactoryDefaultType.None, FactoryDefaultType.Rk_robot })
