@@ -19,7 +19,7 @@ using MahApps.Metro.Controls.Dialogs;
 /// </summary>
 namespace ZALVEFEN
 {
-    public class MainWindowViewModel : ViewModelBase
+    public partial class MainWindowViewModel : ViewModelBase
     {
         // 'static' is use for only one copy of this class (Singleton pattern)
         private static volatile MainWindowViewModel instance;                                           // static: this is another pratical way to have single copy of the view model in all the program./ volatile: the object can change his state at all time. declare volatile to specifies that the compiler or other thread should not assume single thread access
@@ -584,7 +584,7 @@ namespace ZALVEFEN
         {
             Text_boxes_font_family = GuiVariables.DEFAULT_TEXTBOX_FONT_FAMILY;
             Label_font_family = GuiVariables.DEFAULT_LABEL_FONT_FAMILY;
-            Button_font_family = GuiVariables.DEFAULT_TEXTBOX_FONT_FAMILY;
+            Button_font_family = GuiVariables.DEFAULT_BUTTON_FONT_FAMILY;
             Text_block_font_family = GuiVariables.DEFAULT_TEXTBLOCK_FONT_FAMILY;
 
             Text_boxes_font_size = 14.0;
@@ -895,7 +895,7 @@ namespace ZALVEFEN
                 if(server_properties_event.Message != string.Empty)
                 {
                     if (Notifications.Count == 0)
-                        Notifications.Add(new GuiVariables.NotificationType {  Message = server_properties_event.Message });
+                        Application.Current.Dispatcher.Invoke(() => Notifications.Add(new GuiVariables.NotificationType {  Message = server_properties_event.Message }));
                     else
                         Notifications[0].Message = server_properties_event.Message ;
                 }
@@ -1183,7 +1183,7 @@ namespace ZALVEFEN
         private void Combo_box_selection_changed(object selected_com)
         {
             // I use it for know when to sen to the logic that the usre change the combo box value ==  Has changed
-            if (selected_com == Selected_port && Selected_port != null && Selected_port != string.Empty)
+            if (selected_com as string == Selected_port && Selected_port != null && Selected_port != string.Empty)
             {
                 Connected_Robot_image_path = "/Robot Connection icon/No Connection Icon.png";
                 Manager.Find_robot(true, Selected_port, Selected_connection_type);

@@ -349,8 +349,9 @@ namespace ZALVEFEN
             SolidColorBrush background_color = Brushes.White;
             FlowDirection flow_direction = FlowDirection.LeftToRight;
             // Dispatch is by Name, so each case string must match the name the drag source
-            // reports. Renaming a user control means updating its case here.
-            switch (Drag_and_drop_type.Name)
+            // reports. Renaming a user control means updating its case here. A drop that is no
+            // drag of this program (no type) changes nothing.
+            switch (Drag_and_drop_type?.Name)
             {
                 case "FrontWheelUserControl":
                     Selected_system_view = GuiVariables.SystemViewParts.Front_Wheel;

@@ -2,7 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Threading.Tasks;
+using System.Collections.ObjectModel;
 using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media;
 using MahApps.Metro.Controls;
 using MahApps.Metro.Controls.Dialogs;
 using Server;
@@ -325,6 +328,144 @@ namespace ZALVEFEN
             });
             ended?.TrySetResult(button);
         }
+
+        #endregion
+
+        #region Shell state
+
+        // The state of the main window and the tabs that several view models read. The values are kept in
+        // static fields, so each view model sees the same port, flyout and sizes.
+
+        /// <summary>
+        /// Raised with the name of a shell property changed through any view model; MainWindowViewModel
+        /// announces it again, so the main window (bound to it) shows a change made by another view model.
+        /// </summary>
+        protected static event Action<string> Shell_property_changed;
+
+        private void Announce_shell_change(string name)
+        {
+            On_property_changed(name);
+            Shell_property_changed?.Invoke(name);
+        }
+
+        private static string selected_port;
+        public string Selected_port
+        {
+            get { return selected_port; }
+            set { selected_port = value; Announce_shell_change(nameof(Selected_port)); }
+        }
+
+        private static ObservableCollection<string> ports_name;
+        public ObservableCollection<string> Ports_name
+        {
+            get { return ports_name; }
+            set { ports_name = value; Announce_shell_change(nameof(Ports_name)); }
+        }
+
+        private static string ftp_connection_background;
+        public string Ftp_Connection_background
+        {
+            get { return ftp_connection_background; }
+            set { ftp_connection_background = value; Announce_shell_change(nameof(Ftp_Connection_background)); }
+        }
+
+        private static GuiVariables.SystemViewParts selected_system_view;
+        public GuiVariables.SystemViewParts Selected_system_view
+        {
+            get { return selected_system_view; }
+            set { selected_system_view = value; Announce_shell_change(nameof(Selected_system_view)); }
+        }
+
+        private static bool system_view_flyout_is_open;
+        public bool System_view_flyout_is_open
+        {
+            get { return system_view_flyout_is_open; }
+            set { system_view_flyout_is_open = value; Announce_shell_change(nameof(System_view_flyout_is_open)); }
+        }
+
+        private static UserControl droped_system_view;
+        public UserControl Droped_system_view
+        {
+            get { return droped_system_view; }
+            set { droped_system_view = value; Announce_shell_change(nameof(Droped_system_view)); }
+        }
+
+        /// <summary>
+        /// The type of the system-view part being dragged (set when its drag starts), read on the drop.
+        /// </summary>
+        private static Type drag_and_drop_type;
+        public Type Drag_and_drop_type { get { return drag_and_drop_type; } set { drag_and_drop_type = value; } }
+
+        /// <summary>
+        /// The TextBlock being dragged when Drag_and_drop_type is TextBlock.
+        /// </summary>
+        private static TextBlock drag_and_drop_text_block_instance;
+        public TextBlock Drag_and_drop_text_block_instance { get { return drag_and_drop_text_block_instance; } set { drag_and_drop_text_block_instance = value; } }
+
+        private static bool is_debug_window_popup_enable;
+        public bool Is_debug_window_popup_enable
+        {
+            get { return is_debug_window_popup_enable; }
+            set { is_debug_window_popup_enable = value; Announce_shell_change(nameof(Is_debug_window_popup_enable)); }
+        }
+
+        private static double main_window_actual_width;
+        public double Main_window_actual_width
+        {
+            get { return main_window_actual_width; }
+            set { main_window_actual_width = value; Announce_shell_change(nameof(Main_window_actual_width)); }
+        }
+
+        private static int slider_size_added_value;
+        public int Slider_size_added_value
+        {
+            get { return slider_size_added_value; }
+            set { slider_size_added_value = value; Announce_shell_change(nameof(Slider_size_added_value)); }
+        }
+
+        // The measured sizes of the tabs (TabControlViewModel.Tab_information_size_changed).
+        private static double system_view_actual_width;
+        public double System_view_actual_width { get { return system_view_actual_width; } set { system_view_actual_width = value; Announce_shell_change(nameof(System_view_actual_width)); } }
+        private static double tab_information_actual_height;
+        public double Tab_information_actual_height { get { return tab_information_actual_height; } set { tab_information_actual_height = value; Announce_shell_change(nameof(Tab_information_actual_height)); } }
+        private static double tab_settings_actual_height;
+        public double Tab_settings_actual_height { get { return tab_settings_actual_height; } set { tab_settings_actual_height = value; Announce_shell_change(nameof(Tab_settings_actual_height)); } }
+        private static double tab_service_procedure_actual_height;
+        public double Tab_service_procedure_actual_height { get { return tab_service_procedure_actual_height; } set { tab_service_procedure_actual_height = value; Announce_shell_change(nameof(Tab_service_procedure_actual_height)); } }
+        private static double tab_test_actual_height;
+        public double Tab_test_actual_height { get { return tab_test_actual_height; } set { tab_test_actual_height = value; Announce_shell_change(nameof(Tab_test_actual_height)); } }
+        private static double debug_window_actual_height;
+        public double Debug_window_actual_height { get { return debug_window_actual_height; } set { debug_window_actual_height = value; Announce_shell_change(nameof(Debug_window_actual_height)); } }
+        private static double debug_window_max_width;
+        public double Debug_window_max_width { get { return debug_window_max_width; } set { debug_window_max_width = value; Announce_shell_change(nameof(Debug_window_max_width)); } }
+        private static double data_history_actual_height;
+        public double Data_history_actual_height { get { return data_history_actual_height; } set { data_history_actual_height = value; Announce_shell_change(nameof(Data_history_actual_height)); } }
+        private static double data_history_max_width;
+        public double Data_history_max_width { get { return data_history_max_width; } set { data_history_max_width = value; Announce_shell_change(nameof(Data_history_max_width)); } }
+
+        // The fonts and borders of the program (set by MainWindowViewModel.Handle_application_design).
+        private static FontFamily text_boxes_font_family;
+        public FontFamily Text_boxes_font_family { get { return text_boxes_font_family; } set { text_boxes_font_family = value; Announce_shell_change(nameof(Text_boxes_font_family)); } }
+        private static FontFamily label_font_family;
+        public FontFamily Label_font_family { get { return label_font_family; } set { label_font_family = value; Announce_shell_change(nameof(Label_font_family)); } }
+        private static FontFamily button_font_family;
+        public FontFamily Button_font_family { get { return button_font_family; } set { button_font_family = value; Announce_shell_change(nameof(Button_font_family)); } }
+        private static FontFamily text_block_font_family;
+        public FontFamily Text_block_font_family { get { return text_block_font_family; } set { text_block_font_family = value; Announce_shell_change(nameof(Text_block_font_family)); } }
+        private static double text_boxes_font_size;
+        public double Text_boxes_font_size { get { return text_boxes_font_size; } set { text_boxes_font_size = value; Announce_shell_change(nameof(Text_boxes_font_size)); } }
+        private static double text_block_font_size;
+        public double Text_block_font_size { get { return text_block_font_size; } set { text_block_font_size = value; Announce_shell_change(nameof(Text_block_font_size)); } }
+        private static double label_font_size;
+        public double Label_font_size { get { return label_font_size; } set { label_font_size = value; Announce_shell_change(nameof(Label_font_size)); } }
+        private static double botton_font_size;
+        public double Botton_font_size { get { return botton_font_size; } set { botton_font_size = value; Announce_shell_change(nameof(Botton_font_size)); } }
+        private static int border_corner_radios;
+        public int Border_corner_radios { get { return border_corner_radios; } set { border_corner_radios = value; Announce_shell_change(nameof(Border_corner_radios)); } }
+        private static int border_thickness;
+        public int Border_thickness { get { return border_thickness; } set { border_thickness = value; Announce_shell_change(nameof(Border_thickness)); } }
+        private static Brush border_brush;
+        public Brush Border_brush { get { return border_brush; } set { border_brush = value; Announce_shell_change(nameof(Border_brush)); } }
 
         #endregion
     }
