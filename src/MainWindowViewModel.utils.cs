@@ -1362,6 +1362,8 @@ namespace ZALVEFEN
 
         private async void Selected_language_changed(System.Windows.Controls.SelectionChangedEventArgs e)
         {
+            // The first selection, made when the window binds to the saved language, is no change.
+            if (e.RemovedItems.Count == 0) return;
             // Only the first added item is used. An empty AddedItems list throws, and the key must
             // parse as a LanguagesType.
             Selected_languages = (KeyValuePair<string, string>)e.AddedItems[0];
