@@ -266,7 +266,7 @@ namespace Server.Tests
         }
 
         [Fact]
-        public void Diagnostic_test_reports_its_results_and_a_cancelled_test_stops()
+        public async Task Diagnostic_test_reports_its_results_and_a_cancelled_test_stops()
         {
             Connect(RobotType.RS);
             TestType drive_test = tests_table.Find(t => t.Test_id == 1);
@@ -287,7 +287,7 @@ namespace Server.Tests
             Wait_for<UpdateTestTreeEvent>();
             Manager.Cancel_diagnostic_process(true);
             Assert.Equal(TestState.Canceled, Wait_for<TestResultEvent>().Test.Test_state);
-            Assert.True(test.Wait(WAIT_MS));
+            Assert.Same(test, await Task.WhenAny(test, Task.Delay(WAIT_MS)));
             Assert.Empty(Taken<UpdateTestTreeEvent>());
             Manager.Get_robot_telemetry();
             TelemetryResponseEvent telemetry = Wait_for<TelemetryResponseEvent>();
