@@ -15,75 +15,17 @@ namespace Server.Tests
     /// The debug window and the log analyzer driven as their view models drive Server, against the robot stand-in.
     /// </summary>
     [Collection("Robot link")]
-    public class DebugTests : IDisposable
+    public class DebugTests : Robot_link_test_base
     {
-        private const int WAIT_MS = 5000;
-
-        private readonly string folder = Path.Combine(Path.GetTempPath(), "zalvefen-debug-" + Guid.NewGuid().ToString("N"));
-        private readonly List<BaseEventArgs> events = new List<BaseEventArgs>();
-        private Robot_stand_in robot;
-
-        public DebugTests()
-        {
-            Directory.CreateDirectory(folder);
-            Manager.Application_local_folder_path = folder + Path.DirectorySeparatorChar;
-            Publisher.Instance.Raise_custom_event += Record_event;
-        }
-
-        public void Dispose()
+        public override void Dispose()
         {
             Manager.Robot_debug_enable(false, "Dispose");
             Manager.Add_debug_raw_data_filter(is_clear: true);
             Manager.Set_debug_parameters(true, false, false, false, true);
-            Manager.Close_com_port(true);
-            Publisher.Instance.Raise_custom_event -= Record_event;
-            robot?.Dispose();
-            Directory.Delete(folder, true);
+            base.Dispose();
         }
 
         #region Helpers
-
-        private void Record_event(object sender, BaseEventArgs e)
-        {
-            lock (events)
-            {
-                events.Add(e);
-                Monitor.PulseAll(events);
-            }
-        }
-
-        /// <summary>
-        /// Waits until count events of type T match; they are returned and every earlier event of type T is used up.
-        /// </summary>
-        private List<T> Wait_for<T>(Func<T, bool> match = null, int count = 1) where T : BaseEventArgs
-        {
-            DateTime end = DateTime.UtcNow.AddMilliseconds(WAIT_MS);
-            lock (events)
-            {
-                while (true)
-                {
-                    List<T> found = events.OfType<T>().Where(e => match == null || match(e)).Take(count).ToList();
-                    if (found.Count == count)
-                    {
-                        events.RemoveRange(0, events.IndexOf(found.Last()) + 1);
-                        return found;
-                    }
-                    TimeSpan left = end - DateTime.UtcNow;
-                    Assert.True(left > TimeSpan.Zero, "no " + typeof(T).Name + " in time");
-                    Monitor.Wait(events, left);
-                }
-            }
-        }
-
-        private void Connect_robot()
-        {
-            robot = new Robot_stand_in(new Robot_state(RobotType.RS));
-            robot.Start_tcp(0);
-            AppSettings.Instance.Tcp_host = "127.0.0.1";
-            AppSettings.Instance.Tcp_port = robot.Tcp_port;
-            Manager.Find_robot(true, null, ConnectionType.SocketTCP);
-            Assert.Equal(RobotType.RS, Wait_for<ConnectedRobotChangeEvent>()[0].Robot_type);
-        }
 
         /// <summary>
         /// The debug window's category button: bit n of the bitmap is the category of value n+1.
@@ -102,7 +44,7 @@ namespace Server.Tests
         [Fact]
         public void Selected_category_streams_and_raw_filter_narrows_it()
         {
-            Connect_robot();
+            Connect_over_tcp(RobotType.RS);
             Manager.Set_debug_parameters(null, false, true, true);
             Manager.Set_robot_debug_misc_bitmap(Manager.Get_debug_bitmap() | Bit(MiscDebugType.Drive) | Bit(MiscDebugType.Battery));
             Assert.Equal(Bit(MiscDebugType.Drive) | Bit(MiscDebugType.Battery), Manager.Get_debug_bitmap());
@@ -112,10 +54,10 @@ namespace Server.Tests
             Manager.Robot_set_drive_pwm(40, 40, 0, 0);
 
             Manager.Robot_debug_enable(true, "Start_debug");
-            Assert.True(Wait_for<GeneralEvent>()[0].Debug_enable);
+            Assert.True(Wait_for<GeneralEvent>().Debug_enable);
             Assert.Equal("Drive 1 left_pwm right_pwm left_direction right_direction left_odometer right_odometer\r\n",
-                Wait_for<DebugEvent>(e => e.Is_title && e.Debug_raw_data.StartsWith("Drive"))[0].Debug_raw_data);
-            DebugEvent drive = Wait_for<DebugEvent>(e => !e.Is_title && e.Debug_raw_data.StartsWith("Drive 1 40 40 "))[0];
+                Wait_for<DebugEvent>(e => e.Is_title && e.Debug_raw_data.StartsWith("Drive")).Debug_raw_data);
+            DebugEvent drive = Wait_for<DebugEvent>(e => !e.Is_title && e.Debug_raw_data.StartsWith("Drive 1 40 40 "));
             string odometer = drive.Debug_raw_data.Trim().Split(' ')[6];
             Assert.Equal("left_odometer=" + odometer, drive.Debug_selection_data.Trim().Split(' ').Last());
             Assert.Equal(("left_odometer", double.Parse(odometer)), (drive.Debug_graph_parameter.Single().Parameter_name, drive.Debug_graph_parameter[0].Graph_Value.Value));
@@ -132,11 +74,11 @@ namespace Server.Tests
         [Fact]
         public void Saved_debug_file_loads_back_with_the_same_values()
         {
-            Connect_robot();
+            Connect_over_tcp(RobotType.RS);
             Manager.Set_debug_parameters(null, false, false, false);
             Manager.Set_robot_debug_misc_bitmap(Bit(MiscDebugType.Drive));
             Manager.Enable_debug_excel_file(true);
-            Assert.True(Wait_for<DebugWindowConfigurationEvent>()[0].Enable_excel_file);
+            Assert.True(Wait_for<DebugWindowConfigurationEvent>().Enable_excel_file);
             Manager.Robot_set_drive_pwm(30, 20, 0, 1);
             Manager.Robot_debug_enable(true, "Start_debug");
             Wait_for<DebugEvent>(e => e.Debug_raw_data.StartsWith("Drive 1 30 "));
@@ -152,10 +94,10 @@ namespace Server.Tests
 
             string debug_folder = Manager.Application_local_folder_path + Manager.DEBUG_FILES_FOLDER;
             Manager.Save_debug_file(debug_folder, "SN_2026.03.01_10.00.00", true);
-            Assert.StartsWith("Debug file saved", Wait_for<UpdateProgressBarEvent>(e => e.Proces_state == ProcesState.Ready)[0].Message);
+            Assert.StartsWith("Debug file saved", Wait_for<UpdateProgressBarEvent>(e => e.Proces_state == ProcesState.Ready).Message);
             Manager.Load_debug_file(RobotType.RS, null, default(TimeSpan?), 5);
 
-            DebugFileAnalizeEvent loaded = Wait_for<DebugFileAnalizeEvent>()[0];
+            DebugFileAnalizeEvent loaded = Wait_for<DebugFileAnalizeEvent>();
             DebugFileDataType drive = loaded.Standard_debug_file_data.Single();
             Assert.Equal(GetDebugNames(), drive.Debug_parameters.Select(p => p.Name));
             for (int i = 0; i < drive.Debug_parameters.Count; i++)
@@ -166,7 +108,7 @@ namespace Server.Tests
                 Assert.Equal(sent.Count + 1, workbook.Worksheet("Drive 1").LastRowUsed().RowNumber());
 
             Manager.Save_debug_file(debug_folder, "SN_2026.03.01_10.00.00", false);
-            Assert.Contains("already exists", Wait_for<UpdateProgressBarEvent>(e => e.Proces_state == ProcesState.Ready)[0].Message);
+            Assert.Contains("already exists", Wait_for<UpdateProgressBarEvent>(e => e.Proces_state == ProcesState.Ready).Message);
 
             static IEnumerable<string> GetDebugNames() => Manager.Get_robot_all_debug_parameters((int)MiscDebugType.Drive);
         }
@@ -186,7 +128,7 @@ namespace Server.Tests
             Assert.Equal(single, multi);
 
             Manager.Load_debug_file(RobotType.RS, path, time_span, 5);
-            DebugFileAnalizeEvent loaded = Wait_for<DebugFileAnalizeEvent>()[0];
+            DebugFileAnalizeEvent loaded = Wait_for<DebugFileAnalizeEvent>();
             Assert.Equal(time_span, loaded.auto_stop_time_span);
             Assert.Equal(new DateTime(2026, 3, 1, 10, 15, 30, 500), loaded.Undefined_debug_file_data.Single().DateTime);
             Assert.Equal(new[] { 9.0 }, loaded.Standard_debug_file_data.Single().Debug_parameters[3].Values.Select(v => v.Value));
@@ -198,7 +140,7 @@ namespace Server.Tests
             string row3 = "3 1 2 5 1 0 0 3 0 1 7 8 9 0 2 4";
             string path = Write_log("11:00:00.00 Navigation 1 1 2 90 300 10 10 90 0", "11:00:00.00 Navigation 2 0 0 0 0 1 0 0", "11:00:00.00 Navigation " + row3);
             Manager.Load_debug_file(RobotType.RC, path, TimeSpan.Zero, 5);
-            List<DebugFileDataType> data = Wait_for<DebugFileAnalizeEvent>()[0].Standard_debug_file_data;
+            List<DebugFileDataType> data = Wait_for<DebugFileAnalizeEvent>().Standard_debug_file_data;
 
             int place = data.FindIndex(d => d.Debug_name == "Navigation");
             DateTime time_base = data[place].Debug_parameters[29].Values[0].Timestamp;
@@ -217,7 +159,7 @@ namespace Server.Tests
 
             Manager.Load_debug_file(RobotType.RS, path, TimeSpan.Zero, 5);
 
-            Assert.Contains("not a debug log", Wait_for<UpdateProgressBarEvent>()[0].Message);
+            Assert.Contains("not a debug log", Wait_for<UpdateProgressBarEvent>().Message);
             Assert.Empty(Manager.Serach_stop_operation(path));
             lock (events)
                 Assert.Empty(events.OfType<DebugFileAnalizeEvent>());
@@ -230,7 +172,7 @@ namespace Server.Tests
 
             Manager.Load_debug_file(RobotType.RS, path, null, 5);
 
-            DebugFileAnalizeEvent loaded = Wait_for<DebugFileAnalizeEvent>()[0];
+            DebugFileAnalizeEvent loaded = Wait_for<DebugFileAnalizeEvent>();
             Assert.Equal(new[] { "Fixed rows:", "Mow row 1: 2" }, loaded.Fixed_debugs);
             Assert.Equal(new[] { "Unfixed rows:", "23:59:59.95 Mow 1 1 0", "23:59:59.99 Mow 9 1 0 20 3" }, loaded.Unfixed_debugs);
             Assert.Equal(new DateTime(2026, 3, 2, 0, 0, 0, 100), loaded.Undefined_debug_file_data.Single().DateTime);

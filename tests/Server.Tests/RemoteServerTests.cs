@@ -16,25 +16,14 @@ namespace Server.Tests
     /// stand-in started on a free port, with the application folder in a temporary folder.
     /// </summary>
     [Collection("Manager state")]
-    public class RemoteServerTests : IDisposable
+    public class RemoteServerTests : Robot_link_test_base
     {
-        private const int WAIT_MS = 5000;
-        private readonly string folder = Path.Combine(Path.GetTempPath(), "remote-server-tests-" + Guid.NewGuid().ToString("N"));
         private readonly string data_folder = Path.Combine(AppContext.BaseDirectory, "RemoteServerData");
         private readonly RemoteServer server;
 
         public RemoteServerTests()
         {
-            Manager.Application_local_folder_path = Path.Combine(folder, "App") + Path.DirectorySeparatorChar;
-            Directory.CreateDirectory(Manager.Application_local_folder_path);
-            server = new RemoteServer(data_folder, Path.Combine(folder, "Received"));
-            AppSettings.Instance.Server_address = "http://127.0.0.1:" + server.Start() + "/";
-        }
-
-        public void Dispose()
-        {
-            server.Stop();
-            try { Directory.Delete(folder, true); } catch (IOException) { }
+            server = Start_remote_server();
         }
 
         #region Helpers

@@ -17,84 +17,15 @@ namespace Server.Tests
     /// The robot link driven as the main window and the panels drive it, against the robot stand-in.
     /// </summary>
     [Collection("Robot link")]
-    public partial class RobotLinkTests : IDisposable
+    public partial class RobotLinkTests : Robot_link_test_base
     {
-        private const int WAIT_MS = 5000;
-
-        private readonly string folder = Path.Combine(Path.GetTempPath(), "zalvefen-link-" + Guid.NewGuid().ToString("N"));
-        private readonly List<BaseEventArgs> events = new List<BaseEventArgs>();
-        private readonly List<IDisposable> to_dispose = new List<IDisposable>();
-
-        public RobotLinkTests()
+        public override void Dispose()
         {
-            Directory.CreateDirectory(folder);
-            Manager.Application_local_folder_path = folder + Path.DirectorySeparatorChar;
-            Publisher.Instance.Raise_custom_event += Record_event;
-        }
-
-        public void Dispose()
-        {
-            Manager.Close_com_port(true);
-            Publisher.Instance.Raise_custom_event -= Record_event;
-            to_dispose.Reverse();
-            to_dispose.ForEach(item => item.Dispose());
+            base.Dispose();
             Bluetooth.Radio = null;
-            Directory.Delete(folder, true);
         }
 
         #region Helpers
-
-        private void Record_event(object sender, BaseEventArgs e)
-        {
-            lock (events)
-            {
-                events.Add(e);
-                Monitor.PulseAll(events);
-            }
-        }
-
-        /// <summary>
-        /// Waits for the next event of type T that matches; it and the earlier events of type T are used up.
-        /// </summary>
-        private T Wait_for<T>(Func<T, bool> match = null, int time_out = WAIT_MS) where T : BaseEventArgs
-        {
-            DateTime end = DateTime.UtcNow.AddMilliseconds(time_out);
-            lock (events)
-            {
-                while (true)
-                {
-                    T found = events.OfType<T>().FirstOrDefault(e => match == null || match(e));
-                    if (found != null)
-                    {
-                        for (int i = events.IndexOf(found); i >= 0; i--)
-                            if (events[i] is T)
-                                events.RemoveAt(i);
-                        return found;
-                    }
-                    TimeSpan left = end - DateTime.UtcNow;
-                    Assert.True(left > TimeSpan.Zero, "no " + typeof(T).Name + " in time");
-                    Monitor.Wait(events, left);
-                }
-            }
-        }
-
-        private Robot_stand_in Start_robot(RobotType model)
-        {
-            var robot = new Robot_stand_in(new Robot_state(model));
-            robot.Start_tcp(0);
-            to_dispose.Add(robot);
-            AppSettings.Instance.Tcp_host = "127.0.0.1";
-            AppSettings.Instance.Tcp_port = robot.Tcp_port;
-            return robot;
-        }
-
-        private Robot_stand_in Connect_over_tcp(RobotType model)
-        {
-            Robot_stand_in robot = Start_robot(model);
-            Manager.Find_robot(true, null, ConnectionType.SocketTCP);
-            Assert.Equal(model, Wait_for<ConnectedRobotChangeEvent>().Robot_type);
-            return robot;
-        }
 
         /// <summary>
         /// A socat pty pair: the program's end and the robot's end.
@@ -103,7 +34,7 @@ namespace Server.Tests
         {
             string program_end = Path.Combine(folder, "ttyProgram"), robot_end = Path.Combine(folder, "ttyRobot");
             var socat = Process.Start(new ProcessStartInfo("socat", $"pty,raw,echo=0,link={program_end} pty,raw,echo=0,link={robot_end}") { UseShellExecute = false });
-            to_dispose.Add(new Process_killer(socat));
+            to_undo.Add(() => { socat.Kill(); socat.WaitForExit(WAIT_MS); socat.Dispose(); });
             var watch = Stopwatch.StartNew();
             while (!(File.Exists(program_end) && File.Exists(robot_end)))
             {
@@ -113,19 +44,22 @@ namespace Server.Tests
             return (program_end, robot_end);
         }
 
-        private sealed class Process_killer : IDisposable
-        {
-            private readonly Process process;
-            public Process_killer(Process process) { this.process = process; }
-            public void Dispose() { process.Kill(); process.WaitForExit(WAIT_MS); process.Dispose(); }
-        }
-
         /// <summary>
         /// The telemetry value of the key, read as the panels read it.
         /// </summary>
         private static long Telemetry_value(TelemetryResponseEvent e, string key)
         {
             return e.Response_info[Manager.Get_api_message_id("Telemetry", DeviceType.Robot)].api_parameters[e.Telemetry_data_dictionary[key]].parameter;
+        }
+
+        /// <summary>
+        /// No telemetry comes once the one under way is through.
+        /// </summary>
+        private void Assert_telemetry_stopped()
+        {
+            Thread.Sleep(200);
+            lock (events) events.Clear();
+            Assert_none_for<TelemetryResponseEvent>(300);
         }
 
         #endregion
@@ -161,7 +95,7 @@ namespace Server.Tests
         {
             var (program_end, robot_end) = Start_pty_pair();
             Robot_stand_in robot = new Robot_stand_in(new Robot_state(RobotType.RS));
-            to_dispose.Add(robot);
+            to_undo.Add(robot.Dispose);
             robot.Start_serial(robot_end);
 
             Manager.Find_robot(true, program_end, ConnectionType.USB_Serial);
@@ -169,7 +103,7 @@ namespace Server.Tests
             Assert.Equal(RobotType.RS, Wait_for<ConnectedRobotChangeEvent>().Robot_type);
             Assert.Equal(robot.State.Robot_serial_number, Manager.Get_robot_info().Robot_serial_number);
             Assert.Equal(program_end, Manager.Get_com_setting());
-            Assert.Contains(program_end, File.ReadAllText(Path.Combine(folder, AppSettings.SETTINGS_FILE_NAME)));
+            Assert.Contains(program_end, File.ReadAllText(Manager.Application_local_folder_path + AppSettings.SETTINGS_FILE_NAME));
         }
 
         [Fact]
@@ -287,18 +221,12 @@ namespace Server.Tests
             Wait_for<TelemetryResponseEvent>();
 
             Manager.Robot_enable_periodic_communication(false);
-            Thread.Sleep(200);
-            lock (events) events.Clear();
-            Thread.Sleep(300);
-            lock (events) Assert.Empty(events.OfType<TelemetryResponseEvent>());
+            Assert_telemetry_stopped();
             Manager.Robot_enable_periodic_communication(true);
             Wait_for<TelemetryResponseEvent>();
 
             Manager.Robot_enable_telemetry(false);
-            Thread.Sleep(200);
-            lock (events) events.Clear();
-            Thread.Sleep(300);
-            lock (events) Assert.Empty(events.OfType<TelemetryResponseEvent>());
+            Assert_telemetry_stopped();
 
             Manager.Get_robot_telemetry();
             Wait_for<TelemetryResponseEvent>();

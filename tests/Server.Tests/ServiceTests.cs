@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using System.Threading.Tasks;
-using RemoteServerStandIn;
 using RobotStandIn;
 using Server;
 using Server.Events;
@@ -18,69 +16,17 @@ namespace Server.Tests
     /// The service screens' jobs (burning, factory default, calibrations, diagnostic and BIT tests) driven
     /// as their view models drive Server, against the robot and remote server stand-ins.
     /// </summary>
-    public class ServiceTests : IDisposable
+    public class ServiceTests : Robot_link_test_base
     {
-        private const int WAIT_MS = 5000;
-
-        private readonly string folder = Path.Combine(Path.GetTempPath(), "zalvefen-service-" + Guid.NewGuid().ToString("N"));
-        private readonly List<BaseEventArgs> events = new List<BaseEventArgs>();
-        private readonly RemoteServer server;
         private Robot_stand_in robot;
         private List<TestType> tests_table;
 
         public ServiceTests()
         {
-            Manager.Application_local_folder_path = Path.Combine(folder, "App") + Path.DirectorySeparatorChar;
-            Directory.CreateDirectory(Manager.Application_local_folder_path);
-            server = new RemoteServer(Path.Combine(AppContext.BaseDirectory, "RemoteServerData"), Path.Combine(folder, "Received"));
-            AppSettings.Instance.Server_address = "http://127.0.0.1:" + server.Start() + "/";
-            Publisher.Instance.Raise_custom_event += Record_event;
-        }
-
-        public void Dispose()
-        {
-            Manager.Close_com_port(true);
-            Publisher.Instance.Raise_custom_event -= Record_event;
-            robot?.Dispose();
-            server.Stop();
-            try { Directory.Delete(folder, true); } catch (IOException) { }
+            Start_remote_server();
         }
 
         #region Helpers
-
-        private void Record_event(object sender, BaseEventArgs e)
-        {
-            lock (events)
-            {
-                events.Add(e);
-                Monitor.PulseAll(events);
-            }
-        }
-
-        /// <summary>
-        /// Waits for the next event of type T that matches; it and the earlier events of type T are used up.
-        /// </summary>
-        private T Wait_for<T>(Func<T, bool> match = null) where T : BaseEventArgs
-        {
-            DateTime end = DateTime.UtcNow.AddMilliseconds(WAIT_MS);
-            lock (events)
-            {
-                while (true)
-                {
-                    T found = events.OfType<T>().FirstOrDefault(e => match == null || match(e));
-                    if (found != null)
-                    {
-                        for (int i = events.IndexOf(found); i >= 0; i--)
-                            if (events[i] is T)
-                                events.RemoveAt(i);
-                        return found;
-                    }
-                    TimeSpan left = end - DateTime.UtcNow;
-                    Assert.True(left > TimeSpan.Zero, "no " + typeof(T).Name + " in time");
-                    Monitor.Wait(events, left);
-                }
-            }
-        }
 
         private List<T> Taken<T>()
         {
@@ -93,14 +39,9 @@ namespace Server.Tests
         /// </summary>
         private Robot_state Connect(RobotType model)
         {
-            robot = new Robot_stand_in(new Robot_state(model));
-            robot.Start_tcp(0);
-            AppSettings.Instance.Tcp_host = "127.0.0.1";
-            AppSettings.Instance.Tcp_port = robot.Tcp_port;
             Manager.Client_up(ProjectType.ZalvefenApp, "ZALVEFEN", "1");
             tests_table = Wait_for<ServerPropertiesEvent>(e => e.Tests_type_table != null).Tests_type_table;
-            Manager.Find_robot(true, null, ConnectionType.SocketTCP);
-            Assert.Equal(model, Wait_for<ConnectedRobotChangeEvent>(e => e.Robot_type != RobotType.Unknown).Robot_type);
+            robot = Connect_over_tcp(model);
             return robot.State;
         }
 
@@ -154,6 +95,7 @@ namespace Server.Tests
                 Assert.Equal(7, Manager.Connected_robot_software.Software_test_id);
                 Assert.Equal(Crc32(state.Rom_image), Crc32(Read_firmware_image(model, path)));
                 Manager.Close_com_port(true);
+                Assert.Equal(RobotType.Unknown, Wait_for<ConnectedRobotChangeEvent>().Robot_type);
                 robot.Dispose();
             }
         }

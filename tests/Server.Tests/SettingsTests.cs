@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using RobotStandIn;
 using Server;
 using Server.Events;
@@ -15,69 +14,16 @@ namespace Server.Tests
     /// The robot's memory and files driven as the settings, log and SD card screens drive them, against the robot stand-in.
     /// </summary>
     [Collection("Robot link")]
-    public class SettingsTests : IDisposable
+    public class SettingsTests : Robot_link_test_base
     {
-        private const int WAIT_MS = 5000;
-
-        private readonly string folder = Path.Combine(Path.GetTempPath(), "zalvefen-settings-" + Guid.NewGuid().ToString("N"));
-        private readonly List<BaseEventArgs> events = new List<BaseEventArgs>();
-        private readonly Robot_stand_in robot = new Robot_stand_in(new Robot_state(RobotType.RK));
+        private readonly Robot_stand_in robot;
 
         public SettingsTests()
         {
-            Directory.CreateDirectory(folder);
-            Manager.Application_local_folder_path = folder + Path.DirectorySeparatorChar;
-            Publisher.Instance.Raise_custom_event += Record_event;
-            robot.Start_tcp(0);
-            AppSettings.Instance.Tcp_host = "127.0.0.1";
-            AppSettings.Instance.Tcp_port = robot.Tcp_port;
-            Manager.Find_robot(true, null, ConnectionType.SocketTCP);
-            Assert.Equal(RobotType.RK, Wait_for<ConnectedRobotChangeEvent>().Robot_type);
-        }
-
-        public void Dispose()
-        {
-            Manager.Close_com_port(true);
-            Publisher.Instance.Raise_custom_event -= Record_event;
-            robot.Dispose();
-            Directory.Delete(folder, true);
+            robot = Connect_over_tcp(RobotType.RK);
         }
 
         #region Helpers
-
-        private void Record_event(object sender, BaseEventArgs e)
-        {
-            lock (events)
-            {
-                events.Add(e);
-                Monitor.PulseAll(events);
-            }
-        }
-
-        /// <summary>
-        /// Waits for the next event of type T that matches; it and the earlier events of type T are used up.
-        /// </summary>
-        private T Wait_for<T>(Func<T, bool> match = null) where T : BaseEventArgs
-        {
-            DateTime end = DateTime.UtcNow.AddMilliseconds(WAIT_MS);
-            lock (events)
-            {
-                while (true)
-                {
-                    T found = events.OfType<T>().FirstOrDefault(e => match == null || match(e));
-                    if (found != null)
-                    {
-                        for (int i = events.IndexOf(found); i >= 0; i--)
-                            if (events[i] is T)
-                                events.RemoveAt(i);
-                        return found;
-                    }
-                    TimeSpan left = end - DateTime.UtcNow;
-                    Assert.True(left > TimeSpan.Zero, "no " + typeof(T).Name + " in time");
-                    Monitor.Wait(events, left);
-                }
-            }
-        }
 
         private static int Index(string name) => Manager.Get_index_of_enum_value("EepromParameterId", name, "");
 
