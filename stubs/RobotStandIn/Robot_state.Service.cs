@@ -84,7 +84,7 @@ namespace RobotStandIn
                     Software_release_id = Read(Rom_image, 0, 2);
                     Software_test_id = Rom_image[2];
                 }
-                uint crc = boot_image == null ? 0 : Crc32(boot_image);
+                uint crc = boot_image == null ? 0 : RobotAPI.Crc32(boot_image);
                 boot_image = null;
                 return Reply("Boot_end", name => name == "status" ? status : name == "crc" ? crc : name == "software_release_id" ? Software_release_id : (object)Software_test_id);
             });

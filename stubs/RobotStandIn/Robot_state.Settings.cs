@@ -153,7 +153,7 @@ namespace RobotStandIn
                 mow_direction = mow_pwm == 0 ? 0 : (int)Number(request, "left_direction");
                 return null;
             });
-            On("Rom_crc", (payload, streams) => Reply("Rom_crc", name => Crc32(Rom_image)));
+            On("Rom_crc", (payload, streams) => Reply("Rom_crc", name => RobotAPI.Crc32(Rom_image)));
             On("Lawn_options_get", (payload, streams) => Reply("Lawn_options_get", lawn_options));
             On("Lawn_options_set", (payload, streams) =>
             {
@@ -248,18 +248,6 @@ namespace RobotStandIn
                 default:
                     return false;
             }
-        }
-
-        private static uint Crc32(byte[] bytes)
-        {
-            uint crc = 0xFFFFFFFF;
-            foreach (byte b in bytes)
-            {
-                crc ^= b;
-                for (int bit = 0; bit < 8; bit++)
-                    crc = (crc & 1) != 0 ? crc >> 1 ^ 0xEDB88320 : crc >> 1;
-            }
-            return ~crc;
         }
 
         #endregion
