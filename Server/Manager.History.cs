@@ -54,7 +54,7 @@ namespace Server
         public static GlobalVariables.RobotType Check_robot_type_vs_priority(string serial_number)
         {
             JToken robot = Priority_robot(serial_number);
-            return robot == null ? GlobalVariables.RobotType.Unknown : robot["Robot_type"].ToObject<GlobalVariables.RobotType>();
+            return robot != null && Enum.TryParse((string)robot["Robot_type"], out GlobalVariables.RobotType robot_type) ? robot_type : GlobalVariables.RobotType.Unknown;
         }
 
         /// <summary>
@@ -92,7 +92,7 @@ namespace Server
         /// <summary>
         /// How long the history service may take to send a robot's history.
         /// </summary>
-        public static int History_timeout_ms { get; set; } = 15000;
+        private const int HISTORY_TIMEOUT_MS = 15000;
 
         private static volatile string last_history_serial_number;
 
@@ -109,7 +109,7 @@ namespace Server
                 DataHistoryAPI history;
                 try
                 {
-                    history = Server_request(HttpMethod.Get, "history/" + Uri.EscapeDataString(serial_number) + "?robot_type=" + robot_type, null, History_timeout_ms)
+                    history = Server_request(HttpMethod.Get, "history/" + Uri.EscapeDataString(serial_number) + "?robot_type=" + robot_type, null, HISTORY_TIMEOUT_MS)
                         .ToObject<DataHistoryAPI>();
                     history.Robot_data_exist = history.History_parameters?.Count > 0;
                 }

@@ -32,7 +32,7 @@ namespace Server
         /// <summary>
         /// How long a request to the remote server may take before it counts as failed.
         /// </summary>
-        public static int Server_timeout_ms { get; set; } = 10000;
+        private const int SERVER_TIMEOUT_MS = 10000;
 
         /// <summary>
         /// Sends a request (with a JSON body when one is given) and returns the answer's bytes. Throws
@@ -44,7 +44,7 @@ namespace Server
             Uri uri = new Uri(new Uri(address.EndsWith("/") ? address : address + "/"), path);
             return Task.Run(async () =>
             {
-                using (var cancel = new CancellationTokenSource(timeout_ms > 0 ? timeout_ms : Server_timeout_ms))
+                using (var cancel = new CancellationTokenSource(timeout_ms > 0 ? timeout_ms : SERVER_TIMEOUT_MS))
                 using (var request = new HttpRequestMessage(method, uri))
                 {
                     if (body != null)
@@ -89,22 +89,41 @@ namespace Server
         /// </summary>
         public static bool Work_offline { get; private set; }
 
+        // What the program registers with (client_up), kept to register again when that failed.
+        private static object client_up_body;
+
         /// <summary>
         /// Registers the program with the remote server and reads the translations of the selected
         /// language. The server's tables come back as a ServerPropertiesEvent.
         /// </summary>
         public static void Client_up(GlobalVariables.ProjectType project_type, string assembly_name, string version)
         {
+            client_up_body = new { Project = project_type.ToString(), Assembly_name = assembly_name, Version = version };
             Task.Run(() =>
             {
                 Load_languages_dictionary(GlobalVariables.Selected_language);
-                Update_server_properties(() =>
-                {
-                    JToken answer = Server_request(HttpMethod.Post, "client_up", new { Project = project_type.ToString(), Assembly_name = assembly_name, Version = version });
-                    Client_id = (string)answer["Client_id"];
-                    return answer;
-                });
+                Update_server_properties(Register_client);
             });
+        }
+
+        /// <summary>
+        /// Registers the program (client_up) and keeps the id the server gives it; the server's answer.
+        /// </summary>
+        private static JToken Register_client()
+        {
+            JToken answer = Server_request(HttpMethod.Post, "client_up", client_up_body);
+            Client_id = (string)answer["Client_id"];
+            return answer;
+        }
+
+        /// <summary>
+        /// The program's id, registering first when it has none (the registration at start failed).
+        /// </summary>
+        private static string Get_client_id()
+        {
+            if (Client_id == null)
+                Register_client();
+            return Client_id ?? "";
         }
 
         /// <summary>
@@ -203,7 +222,7 @@ namespace Server
             {
                 try
                 {
-                    foreach (JToken notification in Server_request(HttpMethod.Get, "notifications?client=" + Uri.EscapeDataString(Client_id ?? "")))
+                    foreach (JToken notification in Server_request(HttpMethod.Get, "notifications?client=" + Uri.EscapeDataString(Get_client_id())))
                         Publish(notification.ToObject<UserNotificationEvent>());
                 }
                 catch (Exception exception)
@@ -222,7 +241,7 @@ namespace Server
             {
                 try
                 {
-                    Server_request(HttpMethod.Post, "notifications/clear?client=" + Uri.EscapeDataString(Client_id ?? ""));
+                    Server_request(HttpMethod.Post, "notifications/clear?client=" + Uri.EscapeDataString(Get_client_id()));
                 }
                 catch (Exception exception)
                 {
@@ -301,11 +320,12 @@ namespace Server
 
         /// <summary>
         /// Downloads a firmware file into the application's firmware folder and returns its path. The
-        /// download shows on the remote-server indicator.
+        /// download shows on the remote-server indicator; those notices are published in order from a
+        /// background task, as a screen may wait for the check on the thread that shows them.
         /// </summary>
         private static string Download_firmware(string file_name)
         {
-            Publish(new ServerPropertiesEvent { Download_files = true, Download_files_count = 1 });
+            Publish_download_notice(new ServerPropertiesEvent { Download_files = true, Download_files_count = 1 });
             bool success = false;
             try
             {
@@ -319,9 +339,18 @@ namespace Server
             }
             finally
             {
-                Publish(new ServerPropertiesEvent { Download_files = false, Remote_server_connection = success, Work_offline = Work_offline,
+                Publish_download_notice(new ServerPropertiesEvent { Download_files = false, Remote_server_connection = success, Work_offline = Work_offline,
                     Message = success ? string.Empty : "The firmware file could not be downloaded" });
             }
+        }
+
+        private static readonly object download_notice_lock = new object();
+        private static Task download_notice_task = Task.CompletedTask;
+
+        private static void Publish_download_notice(ServerPropertiesEvent notice)
+        {
+            lock (download_notice_lock)
+                download_notice_task = download_notice_task.ContinueWith(previous => Publish(notice), TaskScheduler.Default);
         }
 
         #endregion
@@ -415,6 +444,8 @@ namespace Server
                         };
                         remote_access_timer = new Timer(Poll_remote_access, null, Http_pull_data_interval, Http_pull_data_interval);
                         Publish(remote_access_session);
+                        if (Robot_info.Robot_type != GlobalVariables.RobotType.Unknown)
+                            Read_settings_for_remote_access(remote_access_session);
                     }
                     catch (Exception exception)
                     {
@@ -425,6 +456,20 @@ namespace Server
                     }
                 }
             });
+        }
+
+        /// <summary>
+        /// Reads the connected robot's settings for the session, publishing the progress as
+        /// RemoteAccessEvent (Is_update_setting_process) and the values as EepromParametersResponseEvent.
+        /// </summary>
+        private static void Read_settings_for_remote_access(RemoteAccessEvent session)
+        {
+            int count = Enum.GetValues(typeof(GlobalVariables.EepromParameterId)).Length;
+            Robot_enable_get_settings(asked => Publish(new RemoteAccessEvent
+            {
+                Is_update_setting_process = true, Is_connected = true, Recived_eeprom_index = asked, Eeprom_count = count, Session_id = session.Session_id,
+                Robot_serial_number = session.Robot_serial_number, Station_name = session.Station_name, User_message = asked + " of " + count + " settings read"
+            }));
         }
 
         /// <summary>

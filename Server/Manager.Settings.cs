@@ -175,14 +175,19 @@ namespace Server
             Publish(new EepromParameterResponseEvent { Param_index = index, Param_name = Enum.GetName(typeof(EepromParameterId), index), Param_value = (int)Get_reply_value(reply, "value") });
         }
 
-        private static List<EepromParamValueType> Read_all_params(bool get_default = false)
+        /// <summary>
+        /// Reads every parameter; progress (if given) is told how many have been asked so far.
+        /// </summary>
+        private static List<EepromParamValueType> Read_all_params(bool get_default = false, Action<int> progress = null)
         {
             var values = new List<EepromParamValueType>();
+            int asked = 0;
             foreach (EepromParameterId id in Enum.GetValues(typeof(EepromParameterId)))
             {
                 ResponseInfoType reply = Request_eeprom("Eeprom_param_get", (int)id, get_default ? 1 : 0);
                 if (reply != null)
                     values.Add(new EepromParamValueType { Parameter_index = (int)id, Parameter_name = id.ToString(), Parameter_value = Get_reply_value(reply, "value") });
+                progress?.Invoke(++asked);
             }
             return values;
         }
@@ -190,20 +195,25 @@ namespace Server
         /// <summary>
         /// Reads all the robot's strings and parameters in the background: EepromParametersResponseEvent
         /// with Get_settings_init, EepromStringResponseEvent, then EepromParametersResponseEvent with the
-        /// values. A request while a read runs is left to that read.
+        /// values (also when the read failed). A request while a read runs is left to that read;
+        /// progress (if given) is told how many parameters have been asked so far.
         /// </summary>
-        public static void Robot_enable_get_settings()
+        public static void Robot_enable_get_settings(Action<int> progress = null)
         {
             if (Interlocked.Exchange(ref settings_read_running, 1) == 1)
                 return;
             Task.Run(() =>
             {
-                List<EepromParamValueType> values = null;
+                var values = new List<EepromParamValueType>();
                 try
                 {
                     Publish(new EepromParametersResponseEvent { Get_settings_init = true, All_params_returned = false });
                     RobotAPI.Send("Eeprom_string");
-                    values = Read_all_params();
+                    values = Read_all_params(false, progress);
+                }
+                catch (Exception exception)
+                {
+                    Catch_exception(exception, nameof(Robot_enable_get_settings));
                 }
                 finally
                 {
@@ -448,16 +458,19 @@ namespace Server
         #region Mowing program
 
         /// <summary>
-        /// Reads the standard program (EEPROM) and the per-day program; LawnOptionsResponseEvent.
+        /// Reads the program of the connected robot's layout, the other left null: the per-day program
+        /// on an RS (the model whose mow-time choices LawnOptionsViewModel lists), the standard
+        /// program (EEPROM) on the others; LawnOptionsResponseEvent.
         /// </summary>
         public static void Get_lawn_options_data()
         {
             Task.Run(() =>
             {
-                LawnOptionsAlternativeInfo alternative = Read_lawn_options_alternative_info();
+                bool per_day = Robot_info.Robot_type == RobotType.RS;
+                LawnOptionsAlternativeInfo alternative = per_day ? Read_lawn_options_alternative_info() : null;
                 Publish(new LawnOptionsResponseEvent
                 {
-                    Lawn_options_info = Read_lawn_options_info(),
+                    Lawn_options_info = per_day ? null : Read_lawn_options_info(),
                     Lawn_options_alternative_info = alternative,
                     Lawn_options_table = alternative == null ? null : Get_lawn_options_table(alternative),
                 });

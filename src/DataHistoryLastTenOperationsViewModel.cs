@@ -51,7 +51,7 @@ namespace ZALVEFEN
             }
         }
 
-        public DataHistoryLastTenOperationsViewModel() { Rk_Robot_visibility = Visibility.Collapsed; }
+        public DataHistoryLastTenOperationsViewModel() { }
         public void Set_Last_ten_operation(List<DataHistoryOperationSchemaUserControl> collection)
         {
             // Copies the list, so later changes to the caller's list are not shown; a null list

@@ -924,6 +924,8 @@ namespace ZALVEFEN
             try
             {
                 Requsted_miscellaneous_id_names = new ObservableCollection<string>();
+                if (miscellaneous_id == string.Empty)
+                    return;
                 if (miscellaneous_id == "all" || miscellaneous_id.ToUpper() == "ALL")
                 {
                     Requsted_miscellaneous_id_names = new ObservableCollection<string>(Miscellaneous_names.Values.ToList());

@@ -1,6 +1,7 @@
 using System.Windows;
 using System.Data;
 using System.Globalization;
+using System.Threading.Tasks;
 using GalaSoft.MvvmLight.Command;
 
 namespace ZALVEFEN
@@ -121,12 +122,17 @@ namespace ZALVEFEN
 
         #region Methods
         /// <summary>
-        /// Only asks the server manager for the tables. This method does not set
-        /// Last_robot_operation_table.
+        /// Reads the last operations off the UI thread and shows the table the server manager filled.
         /// </summary>
-        private void Import_data()
+        private async void Import_data()
         {
-            Server.Manager.Last_robot_operation_get_tables();
+            int number_of_operations = Number_of_operations;
+            await Task.Run(() => Server.Manager.Last_robot_operation_get_tables(number_of_operations));
+            Last_robot_operation_table = Server.Manager.Last_robot_operation_table;
+            if (Last_robot_operation_table == null)
+                return;
+            Column_last_operations_max_width = MAX_SCREEN_WIDTH / Last_robot_operation_table.Columns.Count;
+            Last_operation_visibility = Visibility.Visible;
         }
         #endregion
     }

@@ -237,11 +237,11 @@ namespace ZALVEFEN
                 Subzone_2_checked_unchecked = lawn_options_response_event.Lawn_options_info.program_zones_enabled[4];
                 Subzone_3_checked_unchecked = lawn_options_response_event.Lawn_options_info.program_zones_enabled[5];
                 Subzone_4_checked_unchecked = lawn_options_response_event.Lawn_options_info.program_zones_enabled[6];
-                // Both branches hide the waiting message.
+                // The program enable box shows only when the robot offers it.
                 if (lawn_options_response_event.Lawn_options_info.show_program_enable==true)
-                    Waiting_for_settings_visibility = Visibility.Collapsed;
+                    Program_enable_visibility = Visibility.Visible;
                 else
-                    Waiting_for_settings_visibility = Visibility.Collapsed;
+                    Program_enable_visibility = Visibility.Collapsed;
             }
             //lawn_options_alternative_data
             if (lawn_options_response_event.Lawn_options_alternative_info == null)

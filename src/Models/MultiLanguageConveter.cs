@@ -171,7 +171,7 @@ namespace ZALVEFEN.Models {
         /// <param name="font_stretch">update info only: font stretch</param>
         /// <param name="font_size">update info only: font size</param>
         /// <param name="enable_update_row">enable calling the manager for translation add and update</param>
-        public static string Get_translation(string source_string, string controller_name, double max_width = 0,
+        public static string Get_translation(string source_string, string controller_name, double max_width,
             string font_weight = "", string font_family = "",
             string font_style = "", string font_stretch = "",
             double font_size = 0, bool enable_update_row = true) {
@@ -247,7 +247,6 @@ namespace ZALVEFEN.Models {
         /// </summary>
         public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture) {
             Translated_text = string.Empty;
-            Max_width = 0;
             try {
                 switch(values[0]) {
                     #region: TextBlock

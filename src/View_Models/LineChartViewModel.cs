@@ -146,10 +146,10 @@ namespace ZALVEFEN.View_Models
             Graphs.Add(dragged_parameter_list);
             if (dragged_parameter_list.Graphs.Count() > 1)
             {
-                // The next line sets the bound selection from code, which raises SelectionChanged.
-                // This flag makes X_axis_selection_changed ignore that one event instead of
-                // rebuilding every series.
-                Is_user_selection = false;
+                // The next line sets the bound selection from code, which raises SelectionChanged
+                // when the name changes. This flag makes X_axis_selection_changed ignore that one
+                // event instead of rebuilding every series.
+                if (Selected_x_axis_name != dragged_parameter_list.X_axis_names[0]) Is_user_selection = false;
                 Selected_x_axis_name = dragged_parameter_list.X_axis_names[0];
                 X_axis_name_visibility = Visibility.Visible;
                 X_axis_names = dragged_parameter_list.X_axis_names;
@@ -177,8 +177,10 @@ namespace ZALVEFEN.View_Models
         {
             if (Debug_params_values.Count > 0)
             {
+                // With markers each dropped graph's data series is followed by its marker; both go.
+                if (Add_marker && Debug_params_values.Count == 2 * Graphs.Count) Debug_params_values.RemoveAt(Debug_params_values.Count - 1);
                 Debug_params_values.RemoveAt(Debug_params_values.Count - 1);
-                // Removes one series, one y-axis and one dropped graph together so the three
+                // Removes the graph's series, one y-axis and one dropped graph together so the
                 // collections keep matching counts; the last y-axis stays, as Add_graph writes to it.
                 if (Axis_y_collection.Count > 1) Axis_y_collection.RemoveAt(Axis_y_collection.Count - 1);
                 Graphs.RemoveAt(Graphs.Count - 1);
@@ -220,8 +222,10 @@ namespace ZALVEFEN.View_Models
         public void Chart_load(RoutedEventArgs obj)
         {
             // Keeps the chart instance created by the view, replacing the placeholder made in the
-            // constructor.
-            Chart = (CartesianChart)obj.Source;
+            // constructor; a point clicked on it goes to Point_selected_command (hooked once per chart).
+            CartesianChart chart = (CartesianChart)obj.Source;
+            if (chart != Chart) chart.DataClick += (sender, point) => Point_selected_command.Execute(point);
+            Chart = chart;
         }
 
         public void Add_graph(List<GraphType.Parameter> parameters, string title, string date_time_format = null)

@@ -1,5 +1,5 @@
 // Stand-in for the LiveCharts 0.9 core (namespace LiveCharts): the value and series collections, the
-// chart point, the label/axis positions and the global mapper table. The collections hold the values;
+// chart point and its click handler, the label/axis positions and the global mapper table. The collections hold the values;
 // nothing is drawn.
 using System;
 using System.Collections;
@@ -60,4 +60,10 @@ namespace LiveCharts
             Configurations[typeof(T)] = config;
         }
     }
+}
+
+namespace LiveCharts.Events
+{
+    /// <summary>A point of a chart was clicked.</summary>
+    public delegate void DataClickHandler(object sender, ChartPoint chartPoint);
 }

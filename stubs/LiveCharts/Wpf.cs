@@ -94,6 +94,11 @@ namespace LiveCharts.Wpf
         public AxesCollection AxisX { get { return (AxesCollection)GetValue(AxisXProperty); } set { SetValue(AxisXProperty, value); } }
         public AxesCollection AxisY { get { return (AxesCollection)GetValue(AxisYProperty); } set { SetValue(AxisYProperty, value); } }
 
+        /// <summary>Raised when a point is clicked; the stand-in draws no points, so nothing raises it.</summary>
+#pragma warning disable CS0067
+        public event LiveCharts.Events.DataClickHandler DataClick;
+#pragma warning restore CS0067
+
         // Like LiveCharts, a shown chart given an empty axes collection adds a default axis to it.
         private static void On_axes_changed(DependencyObject chart, DependencyPropertyChangedEventArgs e)
         {

@@ -4,7 +4,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Text;
 using Server;
 using static Server.GlobalVariables;
 
@@ -41,8 +40,6 @@ namespace RobotStandIn
         private readonly SortedDictionary<string, string> sd_files = new SortedDictionary<string, string>();
         private TimeSpan clock_offset;
 
-        public bool Final_test_mode { get; private set; }
-        public string Ble_name { get; private set; }
         public int Automatic_operation_mode { get; private set; }
 
         public DateTime Robot_time => DateTime.Now + clock_offset;
@@ -68,7 +65,6 @@ namespace RobotStandIn
                 lawn_options["departure_" + day] = 9 * 60;
                 lawn_options["mow_time_" + day] = 60;
             }
-            Ble_name = Robot_serial_number;
             for (int days_ago = 6; days_ago >= 1; days_ago--)
             {
                 long time = Robot_seconds(DateTime.Now.Date.AddDays(-days_ago).AddHours(10));
@@ -133,17 +129,12 @@ namespace RobotStandIn
                 clock_offset = robot_epoch.AddDays(Number(request, "date")).AddSeconds(Number(request, "time")) - DateTime.Now;
                 return null;
             });
-            On("Final_test_enable", (payload, streams) =>
-            {
-                Final_test_mode = true;
-                return null;
-            });
+            On("Final_test_enable", (payload, streams) => null);
             On("Reset", (payload, streams) =>
             {
-                // A restart stops the motors and leaves final test mode.
+                // A restart stops the motors.
                 Set_drive(0, 0, 0, 0);
                 mow_pwm = mow_direction = 0;
-                Final_test_mode = false;
                 return null;
             });
             On("Mow_motor", (payload, streams) =>
@@ -240,7 +231,6 @@ namespace RobotStandIn
                     eeprom[(int)EepromParameterId.API_EEPROM_PARAM_ID_PROGRAM_INACTIVE_HOUR_2_TO] = BitConverter.ToInt16(data, 9);
                     return true;
                 case MiscellaneousType.ble_name_set:
-                    Ble_name = Encoding.ASCII.GetString(data);
                     return true;
                 case MiscellaneousType.subzone_entry_point_distance_set when data.Length >= 5 && data[0] < 4:
                     eeprom[(int)EepromParameterId.API_EEPROM_PARAM_ID_ENTRY_POINT_DISTANCE_METER_ZONE_MAIN_SUBZONE_1 + data[0]] = data[1] << 24 | data[2] << 16 | data[3] << 8 | data[4];

@@ -85,7 +85,7 @@ namespace RobotStandIn
             On("Get_robot_info", (payload, streams) => Reply("Get_robot_info", name =>
                 name == "model_id" ? Model_id : name == "robot_configuration" ? Robot_configuration : (object)Software_release_id));
             On("Eeprom_string", (payload, streams) => Reply("Eeprom_string", name =>
-                name.EndsWith("ROBOT_SERIAL_NUMBER") ? Robot_serial_number : name.EndsWith("MAINBOARD_SERIAL_NUMBER") ? Mainboard_serial_number : Mainboard_version));
+                strings.TryGetValue((int)Enum.Parse(typeof(EepromStringId), name), out string text) ? text : ""));
             On("Telemetry", (payload, streams) =>
             {
                 if (payload.Length == 0)

@@ -283,6 +283,21 @@ namespace Server.Tests
         }
 
         [Fact]
+        public void Remote_access_session_with_a_robot_reads_its_settings()
+        {
+            Connect_over_tcp(RobotType.RS);
+            Manager.Set_incoming_timer_interval(2, 150, 50);
+
+            List<BaseEventArgs> received = Collect(() => Manager.Remote_access(true, "RS1908072020", "Station 1"),
+                events => events.OfType<EepromParametersResponseEvent>().Any(e => e.All_params_requested));
+            List<RemoteAccessEvent> progress = received.OfType<RemoteAccessEvent>().Where(e => e.Is_update_setting_process).ToList();
+            Assert.Equal(Manager.Get_robot_eeprom_param_names().Count, progress.Last().Recived_eeprom_index);
+            Assert.Equal(progress.Last().Eeprom_count, progress.Last().Recived_eeprom_index);
+            Assert.True(received.OfType<EepromParametersResponseEvent>().Single(e => e.All_params_requested).All_params_returned);
+            Wait_for<RemoteAccessEvent>(() => Manager.Remote_access(false, "RS1908072020", "Station 1"), e => !e.Is_connected);
+        }
+
+        [Fact]
         public void Remote_access_session_ends_when_the_server_closes_it_or_goes_away()
         {
             // Polled less often than its waiting time allows, the session is closed by the server.

@@ -90,7 +90,7 @@ namespace Server.Tests
         }
 
         [Fact]
-        public void Lawn_options_of_both_layouts_are_sent_and_read()
+        public void Lawn_options_of_both_layouts_are_sent_and_the_robots_own_is_read()
         {
             var info = new LawnOptionsInfo { incative_time2_enable = true, inactive_hour_from_2 = new TimeSpan(12, 30, 0), inactive_hour_to_2 = new TimeSpan(14, 0, 0), program_enable = true };
             info.inactive_days[0] = true;
@@ -105,11 +105,11 @@ namespace Server.Tests
             Assert.Equal(0x40, robot.State.Get_eeprom_value(EepromParameterId.API_EEPROM_PARAM_ID_PROGRAM_INACTIVE_DAY));
             Manager.Get_lawn_options_data();
 
+            // The RK keeps the standard program only.
             LawnOptionsResponseEvent read = Wait_for<LawnOptionsResponseEvent>();
             Assert.Equal((true, false, true, new TimeSpan(12, 30, 0)), (read.Lawn_options_info.inactive_days[0], read.Lawn_options_info.inactive_days[1], read.Lawn_options_info.program_zones_enabled[3], read.Lawn_options_info.inactive_hour_from_2));
-            Assert.Equal((true, true, new TimeSpan(8, 15, 0), "120", "0"), (read.Lawn_options_alternative_info.program_schedule_on_off, read.Lawn_options_alternative_info.active_days[2],
-                read.Lawn_options_alternative_info.departure_time[2], read.Lawn_options_alternative_info.mow_time_required[2], read.Lawn_options_alternative_info.mow_time_required[3]));
-            Assert.Equal("Yes", read.Lawn_options_table.Rows[2]["Mowing"]);
+            Assert.Null(read.Lawn_options_alternative_info);
+            Assert.Null(read.Lawn_options_table);
         }
 
         [Fact]
