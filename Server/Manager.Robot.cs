@@ -156,9 +156,9 @@ namespace Server
 
         private static void Search_robot(string port, ConnectionType connection_type)
         {
+            RobotConfigurationInfo found = null;
             try
             {
-                RobotConfigurationInfo found;
                 lock (robot_link_lock)
                 {
                     if (!robot_api_hooked)
@@ -177,11 +177,6 @@ namespace Server
                     }
                     if (port == null)
                         port = AppSettings.Instance.Com_port;
-                    else if (connection_type == ConnectionType.USB_Serial || connection_type == ConnectionType.BLE)
-                    {
-                        AppSettings.Instance.Com_port = port;
-                        AppSettings.Instance.Save();
-                    }
                     if (connection_type == ConnectionType.OffLine)
                     {
                         Robot_info = new RobotConfigurationInfo { Robot_type = offline_type };
@@ -193,7 +188,15 @@ namespace Server
                         foreach (string candidate in any_port ? robot_link.Get_ports() : new List<string> { port })
                         {
                             if (Identify_robot(candidate))
+                            {
+                                // The port found is saved, never "Auto".
+                                if (connection_type == ConnectionType.USB_Serial || connection_type == ConnectionType.BLE)
+                                {
+                                    AppSettings.Instance.Com_port = candidate;
+                                    AppSettings.Instance.Save();
+                                }
                                 break;
+                            }
                         }
                     }
                     found = Robot_info;
@@ -205,6 +208,13 @@ namespace Server
             catch (Exception exception)
             {
                 Catch_exception(exception, "Search_robot", 0, port);
+                // A search broken off leaves no robot, as one that finds none.
+                if (found == null)
+                {
+                    lock (robot_link_lock)
+                        Close_robot_link();
+                    Publish(new ConnectedRobotChangeEvent { Robot_type = RobotType.Unknown, Communication_type = connection_type });
+                }
             }
         }
 
@@ -324,18 +334,12 @@ namespace Server
         }
 
         /// <summary>
-        /// Asks the robot its type (Unknown when it does not answer in time_out ms); with publish_change
-        /// a type that differs from the known one is published as ConnectedRobotChangeEvent.
+        /// Asks the robot its type (Unknown when it does not answer in time_out ms). publish_change,
+        /// false at every call site, publishes nothing.
         /// </summary>
         public static RobotType Robot_get_type(bool publish_change = false, int time_out = 1000)
         {
-            RobotType type = To_robot_type(RobotAPI.Request("Robot_get_type", time_out));
-            if (publish_change && type != Robot_info.Robot_type)
-            {
-                Robot_info.Robot_type = type;
-                Publish(new ConnectedRobotChangeEvent { Robot_type = type, Communication_type = robot_link_type });
-            }
-            return type;
+            return To_robot_type(RobotAPI.Request("Robot_get_type", time_out));
         }
 
         /// <summary>

@@ -1193,6 +1193,7 @@ namespace ZALVEFEN
                     Wire_amplitude_visibility = Visibility.Visible;
                     Wire_gain_visibility = Visibility.Collapsed;
                     Drive_motors_version_visibility = Visibility.Collapsed;
+                    Drive_motors_temp_visibility = Visibility.Collapsed;
                     Slippage_visibility = Visibility.Collapsed;
                     Ambient_temperature_visibility = Visibility.Collapsed;
                     System_current_visibility = Visibility.Collapsed;
@@ -1226,6 +1227,7 @@ namespace ZALVEFEN
                     Wire_gain_visibility = Visibility.Collapsed;
                     Wire_amplitude_visibility = Visibility.Visible;
                     Drive_motors_version_visibility = Visibility.Visible;
+                    Drive_motors_temp_visibility = Visibility.Collapsed;
                     Slippage_visibility = Visibility.Collapsed;
                     Ambient_temperature_visibility = Visibility.Collapsed;
                     System_current_visibility = Visibility.Collapsed;
@@ -1257,6 +1259,7 @@ namespace ZALVEFEN
                     Wire_gain_visibility = Visibility.Visible;
                     Wire_amplitude_visibility = Visibility.Visible;
                     Drive_motors_version_visibility = Visibility.Collapsed;
+                    Drive_motors_temp_visibility = Visibility.Collapsed;
                     Slippage_visibility = Visibility.Collapsed;
                     Ambient_temperature_visibility = Visibility.Collapsed;
                     System_current_visibility = Visibility.Collapsed;
@@ -1272,9 +1275,8 @@ namespace ZALVEFEN
                     Mow_right_temperature_name = "Right Temperature:";
 
                     // RK does not assign Mow_right_current_visibility,
-                    // Mow_left_temperature_visibility, Mow_right_temperature_visibility,
-                    // Bumper_visibility or Drive_motors_temp_visibility, so those keep earlier
-                    // values.
+                    // Mow_left_temperature_visibility, Mow_right_temperature_visibility or
+                    // Bumper_visibility, so those keep earlier values.
                     Front_wheel_visibility = Visibility.Collapsed;
                     Wire_gain_visibility = Visibility.Collapsed;
                     Wire_amplitude_visibility = Visibility.Collapsed;
@@ -1289,6 +1291,7 @@ namespace ZALVEFEN
                     Lift_visibility = Visibility.Visible;
                     Mainboard_temperature_visibility = Visibility.Collapsed;
                     Drive_motors_version_visibility = Visibility.Collapsed;
+                    Drive_motors_temp_visibility = Visibility.Visible;
                     Slippage_visibility = Visibility.Visible;
                     Ambient_temperature_visibility = Visibility.Visible;
                     System_current_visibility = Visibility.Visible;

@@ -1375,6 +1375,8 @@ namespace ZALVEFEN
 
         private async void Connection_type_changed(System.Windows.Controls.SelectionChangedEventArgs e)
         {
+            // The first selection, made when the window binds to the saved connection type, is no change.
+            if (e.RemovedItems.Count == 0) return;
             // The port list is emptied, and new entries come from the next server settings event
             // for the new connection type.
             Ports_name = new ObservableCollection<string>();

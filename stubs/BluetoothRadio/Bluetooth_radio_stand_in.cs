@@ -19,9 +19,16 @@ namespace BluetoothRadio
             this.tcp_port = tcp_port;
         }
 
+        /// <summary>
+        /// The robot is in range while its stand-in takes a connection.
+        /// </summary>
         public List<string> Scan()
         {
-            return new List<string> { device_name };
+            var devices = new List<string>();
+            using (Stream stream = Connect(device_name))
+                if (stream != null)
+                    devices.Add(device_name);
+            return devices;
         }
 
         public Stream Connect(string name)
@@ -29,8 +36,16 @@ namespace BluetoothRadio
             if (name != device_name)
                 return null;
             var client = new TcpClient { NoDelay = true };
-            client.Connect(tcp_host, tcp_port);
-            return client.GetStream();
+            try
+            {
+                client.Connect(tcp_host, tcp_port);
+                return client.GetStream();
+            }
+            catch (SocketException)
+            {
+                client.Dispose();
+                return null;
+            }
         }
     }
 }

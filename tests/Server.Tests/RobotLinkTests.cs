@@ -159,6 +159,28 @@ namespace Server.Tests
             Assert.Null(Wait_for<ServerSettingEvent>().Connection_type);
         }
 
+        [Fact]
+        public void Auto_search_saves_the_port_found_and_a_broken_search_loses_the_robot()
+        {
+            Robot_stand_in robot = Start_robot(RobotType.RC);
+            Bluetooth.Radio = new BluetoothRadio.Bluetooth_radio_stand_in("Robot", "127.0.0.1", robot.Tcp_port);
+
+            Manager.Find_robot(true, "Auto", ConnectionType.BLE);
+            Assert.Equal(RobotType.RC, Wait_for<ConnectedRobotChangeEvent>().Robot_type);
+            Assert.Equal("Robot", AppSettings.Instance.Com_port);
+
+            Bluetooth.Radio = new Broken_radio();
+            Manager.Find_robot(true, "Robot", ConnectionType.BLE);
+            Assert.Equal(RobotType.Unknown, Wait_for<ConnectedRobotChangeEvent>().Robot_type);
+            Assert.False(Manager.Get_robot_info().Is_connected);
+        }
+
+        private class Broken_radio : Bluetooth.IBluetooth_radio
+        {
+            public List<string> Scan() => throw new IOException("radio off");
+            public Stream Connect(string device_name) => throw new IOException("radio off");
+        }
+
         #endregion
 
         #region Streams and commands
