@@ -179,24 +179,25 @@ namespace Server
         /// <summary>
         /// Resets the robot's EEPROM values of the type. With flag_wait_for_factory_default the call waits
         /// (at most time_out_factory_default ms) for the robot's answer, otherwise it returns at once. The
-        /// result is FactoryDefaultEvent and GeneralEvent.Factory_default (when publish_result).
+        /// result is GeneralEvent.Factory_default and FactoryDefaultEvent (when publish_result), published after the answer.
         /// </summary>
         public static void Robot_factory_default(FactoryDefaultType type, bool flag_wait_for_factory_default = false, int time_out_factory_default = 1000, bool publish_result = true, object sender = null)
         {
-            Task reset = Task.Run(() =>
+            Task<ResponseInfoType> reset = Task.Run(() => Request("Factory_default", time_out_factory_default, (int)type));
+            // Only the answer is waited for: the handlers run on another thread, so a waiting UI thread they invoke is not blocked on them.
+            reset.ContinueWith(answer =>
             {
-                ResponseInfoType reply = Request("Factory_default", time_out_factory_default, (int)type);
-                long status = Reply_value(reply, "status");
-                bool success = status == 0;
+                ResponseInfoType reply = answer.Result;
+                bool success = Reply_value(reply, "status") == 0;
                 if (!publish_result)
                     return;
+                Publish(new GeneralEvent { Factory_default = success });
                 Publish(new FactoryDefaultEvent
                 {
                     Success = success,
                     Message = success ? "Factory default (" + type + ") done: " + Reply_value(reply, "values_reset") + " values reset." : reply == null ? "The robot did not answer the factory default." : "The robot refused the factory default " + type + ".",
                 });
-                Publish(new GeneralEvent { Factory_default = success });
-            });
+            }, TaskScheduler.Default);
             if (flag_wait_for_factory_default)
                 reset.Wait();
         }
@@ -255,8 +256,9 @@ namespace Server
 
         /// <summary>
         /// Runs the test's commands on the robot one after the other. Each result is published as
-        /// UpdateTestTreeEvent with its limits, and the end as TestResultEvent: Completed when every command
-        /// ran (the message tells pass or fail), Canceled when cancelled while it runs or the robot did not answer.
+        /// UpdateTestTreeEvent with its limits (a calibration: one row per command, pass or its reasons), and the end as
+        /// TestResultEvent: Completed when every command ran (the message tells pass or fail), Canceled when cancelled
+        /// while it runs, the robot did not answer or a calibration failed.
         /// </summary>
         public static void Start_test(int test_id)
         {
@@ -280,39 +282,46 @@ namespace Server
                     break;
                 }
                 long status = Reply_value(reply, "status");
+                var command_failures = new List<string>();
                 if (status != 0)
-                    failures.Add(command.Command_name + ": " + Test_failure_reason(status));
-                var tree = new TestTreeType { Test_id = test_id, Command_id = command.Command_id, Test_Name = test.Button_text, Command_Name = command.Command_name };
-                if (calibration)
-                {
-                    tree.Result_Name = command.Command_name;
-                    tree.Result_value = status == 0 ? "Test Pass" : Test_failure_reason(status);
-                    Publish(new UpdateTestTreeEvent { Is_calibration = true, Test_tree = tree });
-                }
+                    command_failures.Add(Test_failure_reason(status));
                 foreach (TestResultLimitType limit in command.Results)
                 {
                     long value = Reply_value(reply, "result_" + limit.Result_index);
                     if (value < limit.Result_min_value || value > limit.Result_max_value)
-                        failures.Add(command.Command_name + ": " + limit.Result_name + " " + value + " is out of " + limit.Result_min_value + "-" + limit.Result_max_value);
+                        command_failures.Add(limit.Result_name + " " + value + " is out of " + limit.Result_min_value + "-" + limit.Result_max_value);
+                    // A calibration's values are not rows: its one row per command, after them, tells pass or the reasons.
+                    if (!calibration)
+                        Publish(new UpdateTestTreeEvent
+                        {
+                            Is_test = true,
+                            Test_tree = new TestTreeType { Test_id = test_id, Command_id = command.Command_id, Result_index = limit.Result_index, Test_Name = test.Button_text,
+                                Command_Name = command.Command_name, Result_Name = limit.Result_name, Result_value = value.ToString(),
+                                Result_min_value = limit.Result_min_value.ToString(CultureInfo.InvariantCulture), Result_max_value = limit.Result_max_value.ToString(CultureInfo.InvariantCulture) },
+                        });
+                }
+                failures.AddRange(command_failures.Select(failure => command.Command_name + ": " + failure));
+                if (calibration)
                     Publish(new UpdateTestTreeEvent
                     {
-                        Is_test = !calibration,
-                        Is_calibration = calibration,
-                        Test_tree = new TestTreeType { Test_id = test_id, Command_id = command.Command_id, Result_index = limit.Result_index, Test_Name = test.Button_text,
-                            Command_Name = command.Command_name, Result_Name = limit.Result_name, Result_value = value.ToString(),
-                            Result_min_value = limit.Result_min_value.ToString(CultureInfo.InvariantCulture), Result_max_value = limit.Result_max_value.ToString(CultureInfo.InvariantCulture) },
+                        Is_calibration = true,
+                        Test_tree = new TestTreeType { Test_id = test_id, Command_id = command.Command_id, Test_Name = test.Button_text, Command_Name = command.Command_name,
+                            Result_Name = command.Command_name, Result_value = command_failures.Count == 0 ? "Test Pass" : string.Join("; ", command_failures) },
                     });
-                }
                 for (int waited = 0; waited < TEST_COMMAND_SETTLE_MS && !diagnostic_process_canceled; waited += 20)
                     Thread.Sleep(20);
             }
             if (diagnostic_process_canceled)
                 state = TestState.Canceled;
+            bool stopped = state == TestState.Canceled;
+            // The calibration screen shows a failed calibration's reasons only for a state that is not Completed.
+            if (calibration && failures.Count > 0)
+                state = TestState.Canceled;
             RobotAPI.Send("Cancel_test");
             Publish(new TestResultEvent
             {
                 Image_path = test.Test_image_path,
-                User_message = state == TestState.Canceled ? test.Button_text + " stopped." : failures.Count == 0 ? test.Button_text + ": Test Pass" : test.Button_text + " failed:\\n" + string.Join("\\n", failures),
+                User_message = stopped ? test.Button_text + " stopped." : failures.Count == 0 ? test.Button_text + ": Test Pass" : test.Button_text + " failed:\\n" + string.Join("\\n", failures),
                 Ok_button_text = DialogsUserButton.Ok,
                 Cancel_button_text = DialogsUserButton.Done,
                 Test = new TestRunType { Test_id = test_id, Test_state = state },
@@ -345,7 +354,7 @@ namespace Server
 
         /// <summary>
         /// Runs the BIT test on the device, with the inputs overridden by row (others keep the robot's
-        /// defaults): BitTestResultsEvent.
+        /// defaults): BitTestResultsEvent. The values are in the PC's number format, as the screen writes and reads them.
         /// </summary>
         public static void Start_bit_test(int device, int bit_test_id, Dictionary<int, string> params_to_change = null)
         {
@@ -356,7 +365,7 @@ namespace Server
                 for (int i = 0; i < BIT_IO_COUNT; i++)
                 {
                     values[i] = 0L;
-                    if (params_to_change != null && params_to_change.TryGetValue(i, out string text) && double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out double value))
+                    if (params_to_change != null && params_to_change.TryGetValue(i, out string text) && double.TryParse(text, NumberStyles.Float, CultureInfo.CurrentCulture, out double value))
                     {
                         values[i] = (long)Math.Round(value * BIT_VALUE_SCALE);
                         mask |= 1 << i;
@@ -385,7 +394,7 @@ namespace Server
 
         private static string Bit_value(ResponseInfoType reply, string name)
         {
-            return (Reply_value(reply, name) / (double)BIT_VALUE_SCALE).ToString(CultureInfo.InvariantCulture);
+            return (Reply_value(reply, name) / (double)BIT_VALUE_SCALE).ToString(CultureInfo.CurrentCulture);
         }
 
         private static string Bit_error(long code)

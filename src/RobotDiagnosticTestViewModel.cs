@@ -266,7 +266,9 @@ namespace ZALVEFEN
             Start_test_init_param();
             // The start itself is passed as a callback so Manager.Start_test runs from inside the
             // dialog flow rather than before the dialog is opened.
-            await Open_message_dialog(GuiVariables.DialogType.Process, "Robot test", test_message, test_image_path, null, GlobalVariables.DialogsUserButton.Done, GlobalVariables.DialogsUserButton.Stop, 15, 15, () => Manager.Start_test(diagnostic_id));
+            // The Stop button cancels the test on the robot.
+            if (await Open_message_dialog(GuiVariables.DialogType.Process, "Robot test", test_message, test_image_path, null, GlobalVariables.DialogsUserButton.Done, GlobalVariables.DialogsUserButton.Stop, 15, 15, () => Manager.Start_test(diagnostic_id), can_cancel_process: true) == GlobalVariables.DialogsUserButton.Stop)
+                Stop_test();
         }
 
         /// <summary>

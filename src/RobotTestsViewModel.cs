@@ -440,6 +440,12 @@ namespace ZALVEFEN
 		}
 		public void Handle_bit_test_inputs_event(BitTestInputsEvent bit_test_inputs_event)
 		{
+			// The event comes from a worker thread; the bound rows change only on the UI thread.
+			if (!Application.Current.Dispatcher.CheckAccess())
+			{
+				Application.Current.Dispatcher.Invoke(new Action(() => Handle_bit_test_inputs_event(bit_test_inputs_event)));
+				return;
+			}
 			// Only the defaults are cleared here. Bit_test_param is expected to be empty already,
 			// since Selected_test_change and Check_box_checked clear it before asking for inputs.
 			// If two input events arrive for one request, the rows are doubled.

@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using RobotStandIn;
 using Server;
@@ -149,7 +152,15 @@ namespace Server.Tests
             const EepromParameterId mow_cycle = EepromParameterId.API_EEPROM_PARAM_ID_PROGRAM_MOW_CYCLE_TIME_INTERVAL_ZONE_MAIN, gsm = EepromParameterId.API_EEPROM_PARAM_ID_ENABLE_GSM;
             Assert.True(Manager.Set_robot_eeprom_param((int)mow_cycle, 10) && Manager.Set_robot_eeprom_param((int)gsm, 0));
 
+            // A handler that needs the waiting thread (as Dispatcher.Invoke needs the UI thread) does not hold up the wait.
+            var returned = new ManualResetEventSlim();
+            EventHandler<BaseEventArgs> needs_caller = (sender, e) => { if (e is FactoryDefaultEvent) returned.Wait(WAIT_MS); };
+            Publisher.Instance.Raise_custom_event += needs_caller;
+            to_undo.Add(() => Publisher.Instance.Raise_custom_event -= needs_caller);
+            var watch = Stopwatch.StartNew();
             Manager.Robot_factory_default(FactoryDefaultType.Software, true, 1000, true, sender: this);
+            Assert.True(watch.ElapsedMilliseconds < WAIT_MS);
+            returned.Set();
 
             Assert.True(Wait_for<FactoryDefaultEvent>().Success);
             Assert.True(Wait_for<GeneralEvent>(e => e.Factory_default != null).Factory_default);
@@ -202,7 +213,7 @@ namespace Server.Tests
             Manager.Cancel_diagnostic_process(false);
             Manager.Start_test(10);
             Assert.Equal("The robot is moving", Wait_for<UpdateTestTreeEvent>(e => e.Is_calibration).Test_tree.Result_value);
-            Wait_for<TestResultEvent>();
+            Assert.Equal(TestState.Canceled, Wait_for<TestResultEvent>().Test.Test_state);
             Manager.Robot_check_calibration_state();
             Assert.False(Wait_for<CalibrationStateEvent>().Calibrations_state[1]);
         }
@@ -247,12 +258,16 @@ namespace Server.Tests
 
             Manager.Start_bit_test(0x01, 40);
             BitTestResultsEvent defaults = Wait_for<BitTestResultsEvent>();
-            Manager.Start_bit_test(0x01, 40, new Dictionary<int, string> { [0] = "100" });
+            // The screen writes and reads the values in the PC's number format.
+            CultureInfo pc_culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            Manager.Start_bit_test(0x01, 40, new Dictionary<int, string> { [0] = "100,5" });
             BitTestResultsEvent overridden = Wait_for<BitTestResultsEvent>();
+            CultureInfo.CurrentCulture = pc_culture;
 
             int left = overridden.Output_names.IndexOf("Left pressed");
             Assert.Equal(("0", ""), (defaults.Output_values[left], defaults.Errors_messages[left]));
-            Assert.Equal("100", overridden.Input_values[0]);
+            Assert.Equal("100,5", overridden.Input_values[0]);
             Assert.Equal(("1", "Above the limit"), (overridden.Output_values[left], overridden.Errors_messages[left]));
         }
 
