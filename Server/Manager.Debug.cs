@@ -396,12 +396,17 @@ namespace Server
                     if (debug == null)
                     {
                         debug = new DebugFileDataType { Debug_name = type.ToString() };
-                        for (int row = 0; row < Debug_rows[type].Length; row++)
-                            debug.Debug_parameters.AddRange(Debug_rows[type][row].Select(name => new DebugFileParamType { Name = name, Row_id = (row + 1).ToString() }));
                         standard.Add(debug);
                     }
-                    string row_id = text.Split(' ')[1];
+                    // A row's parameters are added when the row first appears (after the rows before it), so each has values.
+                    int row = Array.IndexOf(Debug_rows[type], names) + 1;
+                    string row_id = row.ToString();
                     List<DebugFileParamType> row_parameters = debug.Debug_parameters.Where(parameter => parameter.Row_id == row_id).ToList();
+                    if (row_parameters.Count == 0)
+                    {
+                        row_parameters = names.Select(name => new DebugFileParamType { Name = name, Row_id = row_id }).ToList();
+                        debug.Debug_parameters.InsertRange(debug.Debug_parameters.Count(parameter => int.Parse(parameter.Row_id) < row), row_parameters);
+                    }
                     for (int i = 0; i < values.Length; i++)
                         row_parameters[i].Values.Add(new DebugGraphParameterType.GraphValueType(time, double.Parse(values[i], CultureInfo.InvariantCulture)));
                     string key = type + " row " + row_id;
@@ -425,14 +430,16 @@ namespace Server
 
         /// <summary>
         /// The auto stops of a debug log, one "&lt;file name&gt; Auto stop line &lt;n&gt; T=HH:mm:ss" each (none when the
-        /// file is not a debug log): the caller takes the file from the first word and the time from the last.
+        /// file is not a debug log): the caller finds the file by the first word and takes the time from the sixth
+        /// (or last) word, so a name with spaces is given by its longest part without spaces.
         /// </summary>
         public static IEnumerable<string> Serach_stop_operation(string txt_path)
         {
             List<(DateTime time, string text)> lines = Read_debug_log(txt_path) ?? new List<(DateTime time, string text)>();
+            string name = Path.GetFileName(txt_path).Split(' ').OrderByDescending(part => part.Length).First();
             return lines.Select((line, index) => (line.time, line.text, number: index + 2))
                 .Where(line => line.text.IndexOf(AUTO_STOP_TEXT, StringComparison.OrdinalIgnoreCase) >= 0)
-                .Select(line => Path.GetFileName(txt_path) + " Auto stop line " + line.number + " T=" + line.time.ToString("HH:mm:ss", CultureInfo.InvariantCulture))
+                .Select(line => name + " Auto stop line " + line.number + " T=" + line.time.ToString("HH:mm:ss", CultureInfo.InvariantCulture))
                 .ToList();
         }
 

@@ -539,7 +539,7 @@ namespace ZALVEFEN
         {
             Clear_all();
 
-            Server.Manager.Load_debug_file((RobotType)Enum.Parse(typeof(RobotType), Selected_robot_type), null, default(TimeSpan?), 5);
+            Server.Manager.Load_debug_file((RobotType)Enum.Parse(typeof(RobotType), Selected_robot_type), null, default(TimeSpan?), Time_range);
         }
 
         public void debug_type_selected_changed(SelectionChangedEventArgs selection_changed_event_args)

@@ -1029,10 +1029,10 @@ namespace ZALVEFEN
 
             RobotType selected_robot = RobotType.Unknown;
 
-            Button RS_Button = new Button() { Content = "Rs robot", Command = CustomDialogViewModel.Instance.Custom_content_handler_command, CommandParameter = "Rs Robot", Style = (Style)Application.Current.Resources["Dialog_button"], Tag = Button_icons_path + @"\RS icon top view.png" };
-            Button RC_Button = new Button() { Content = "Rc robot", Command = CustomDialogViewModel.Instance.Custom_content_handler_command, CommandParameter = "Rc Robot", Style = (Style)Application.Current.Resources["Dialog_button"], Tag = Button_icons_path + @"\RC icon top view.png" };
-            Button RX_Button = new Button() { Content = "Rx robot", Command = CustomDialogViewModel.Instance.Custom_content_handler_command, CommandParameter = "Rx Robot", Style = (Style)Application.Current.Resources["Dialog_button"], Tag = Button_icons_path + @"\RX icon top view.png" };
-            Button RK_Button = new Button() { Content = "Rk robot", Command = CustomDialogViewModel.Instance.Custom_content_handler_command, CommandParameter = "Rk Robot", Style = (Style)Application.Current.Resources["Dialog_button"], Tag = Button_icons_path + @"\Rk icon top view.png" };
+            Button RS_Button = new Button() { Content = "Rs robot", Command = CustomDialogViewModel.Instance.Custom_content_handler_command, CommandParameter = "Rs Robot", Style = (Style)Application.Current.Resources["Dialog_button"], Tag = Button_icons_path + @"RS icon top view.png" };
+            Button RC_Button = new Button() { Content = "Rc robot", Command = CustomDialogViewModel.Instance.Custom_content_handler_command, CommandParameter = "Rc Robot", Style = (Style)Application.Current.Resources["Dialog_button"], Tag = Button_icons_path + @"RC icon top view.png" };
+            Button RX_Button = new Button() { Content = "Rx robot", Command = CustomDialogViewModel.Instance.Custom_content_handler_command, CommandParameter = "Rx Robot", Style = (Style)Application.Current.Resources["Dialog_button"], Tag = Button_icons_path + @"RX icon top view.png" };
+            Button RK_Button = new Button() { Content = "Rk robot", Command = CustomDialogViewModel.Instance.Custom_content_handler_command, CommandParameter = "Rk Robot", Style = (Style)Application.Current.Resources["Dialog_button"], Tag = Button_icons_path + @"Rk icon top view.png" };
 
             WrapPanel wrapPanel = new WrapPanel();
             wrapPanel.Children.Add(RS_Button);

@@ -23,7 +23,12 @@ namespace RobotStandIn
     {
         #region Debug state
 
-        public uint Debug_misc_bitmap { get; private set; }
+        // The bitmap is the EEPROM value, so the EEPROM messages and factory defaults read and change it too.
+        public uint Debug_misc_bitmap
+        {
+            get { lock (state_lock) return (uint)eeprom[(int)EepromParameterId.API_EEPROM_PARAM_ID_DEBUG_MISC_BITMAP]; }
+            private set { eeprom[(int)EepromParameterId.API_EEPROM_PARAM_ID_DEBUG_MISC_BITMAP] = value; }
+        }
         public bool Ble_debug_enabled { get; private set; }
         public bool Sleep_mode_enabled { get; private set; }
 

@@ -117,6 +117,8 @@ namespace Server.Tests
         public void Stop_search_finds_the_stop_and_loads_around_it()
         {
             string path = Write_log("09:00:00.00 Mow 1 100 1 2000 5", "10:15:30.50 Auto stop: lift", "10:16:00.25 Mow 1 0 0 0 9");
+            // The screen splits the entry at spaces; the file's name has some.
+            File.Move(path, path = Path.Combine(folder, "robot log " + Path.GetFileName(path)));
 
             List<string> stops = Manager.Serach_stop_operation(path).ToList();
 
@@ -168,12 +170,15 @@ namespace Server.Tests
         [Fact]
         public void Log_rows_are_sorted_into_fixed_unfixed_and_text_and_the_clock_wraps_at_midnight()
         {
-            string path = Write_log("23:59:59.90 Mow 1 1 0 20 3", "23:59:59.95 Mow 1 1 0", "23:59:59.99 Mow 9 1 0 20 3", "00:00:00.10 started", "00:00:00.20 Mow 1 2 0 40 4");
+            string path = Write_log("23:59:59.90 Mow 1 1 0 20 3", "23:59:59.95 Mow 1 1 0", "23:59:59.99 Mow 9 1 0 20 3", "00:00:00.10 started", "00:00:00.20 Mow 1 2 0 40 4",
+                "00:00:00.30 Navigation 3 1 2 5 1 0 0 3 0 1 7 8 9 0 2 4");
 
             Manager.Load_debug_file(RobotType.RS, path, null, 5);
 
             DebugFileAnalizeEvent loaded = Wait_for<DebugFileAnalizeEvent>();
-            Assert.Equal(new[] { "Fixed rows:", "Mow row 1: 2" }, loaded.Fixed_debugs);
+            Assert.Equal(new[] { "Fixed rows:", "Mow row 1: 2", "Navigation row 3: 1" }, loaded.Fixed_debugs);
+            // Only the rows in the log have parameters, each with its values.
+            Assert.All(loaded.Standard_debug_file_data.SelectMany(debug => debug.Debug_parameters), parameter => Assert.NotEmpty(parameter.Values));
             Assert.Equal(new[] { "Unfixed rows:", "23:59:59.95 Mow 1 1 0", "23:59:59.99 Mow 9 1 0 20 3" }, loaded.Unfixed_debugs);
             Assert.Equal(new DateTime(2026, 3, 2, 0, 0, 0, 100), loaded.Undefined_debug_file_data.Single().DateTime);
             Assert.Equal(new DateTime(2026, 3, 2, 0, 0, 0, 200), loaded.Standard_debug_file_data[0].Debug_parameters[0].Values[1].Timestamp);
