@@ -121,11 +121,17 @@ namespace Server
         /// </summary>
         private static ResponseInfoType Request_eeprom(string name, params object[] values)
         {
+            ResponseInfoType reply = Request_in_turn(name, values);
+            return reply != null && Get_reply_value(reply, "param_id") == Convert.ToInt64(values[0]) && Get_reply_value(reply, "result") == 1 ? reply : null;
+        }
+
+        /// <summary>
+        /// Sends the request and waits for its reply (null if none came), one request on the link at a time.
+        /// </summary>
+        private static ResponseInfoType Request_in_turn(string name, params object[] values)
+        {
             lock (eeprom_lock)
-            {
-                ResponseInfoType reply = RobotAPI.Request(name, ROBOT_REPLY_TIME_OUT, values);
-                return reply != null && Get_reply_value(reply, "param_id") == Convert.ToInt64(values[0]) && Get_reply_value(reply, "result") == 1 ? reply : null;
-            }
+                return RobotAPI.Request(name, ROBOT_REPLY_TIME_OUT, values);
         }
 
         private static string Get_reply_text(ResponseInfoType reply, string name)
@@ -504,9 +510,7 @@ namespace Server
 
         private static LawnOptionsAlternativeInfo Read_lawn_options_alternative_info()
         {
-            ResponseInfoType reply;
-            lock (eeprom_lock)
-                reply = RobotAPI.Request("Lawn_options_get", ROBOT_REPLY_TIME_OUT);
+            ResponseInfoType reply = Request_in_turn("Lawn_options_get");
             if (reply == null)
                 return null;
             var info = new LawnOptionsAlternativeInfo { program_schedule_on_off = Get_reply_value(reply, "schedule_on_off") != 0 };
@@ -567,9 +571,7 @@ namespace Server
             values.AddRange(info.departure_time.Select(time => (object)(time.Hours * 60 + time.Minutes)));
             values.AddRange(info.mow_time_required.Select(text => (object)(int.TryParse(text, out int minutes) ? minutes : 0)));
             values.AddRange(info.active_zones.Cast<object>());
-            ResponseInfoType reply;
-            lock (eeprom_lock)
-                reply = RobotAPI.Request("Lawn_options_set", ROBOT_REPLY_TIME_OUT, values.ToArray());
+            ResponseInfoType reply = Request_in_turn("Lawn_options_set", values.ToArray());
             return reply != null && Get_reply_value(reply, "result") == 1;
         }
 
@@ -592,9 +594,7 @@ namespace Server
             table.Columns.Add(log == 0 ? "Duration (min)" : "Used capacity (mAh)", typeof(long));
             for (int index = 0, count = 1; index < count; index++)
             {
-                ResponseInfoType reply;
-                lock (eeprom_lock)
-                    reply = RobotAPI.Request("Operation_log_get", ROBOT_REPLY_TIME_OUT, log, index);
+                ResponseInfoType reply = Request_in_turn("Operation_log_get", log, index);
                 if (reply == null || Get_reply_value(reply, "log") != log || Get_reply_value(reply, "index") != index)
                     return null;
                 count = (int)Get_reply_value(reply, "count");
@@ -616,9 +616,7 @@ namespace Server
 
         private static bool Erase_log(int log)
         {
-            ResponseInfoType reply;
-            lock (eeprom_lock)
-                reply = RobotAPI.Request("Operation_log_erase", ROBOT_REPLY_TIME_OUT, log);
+            ResponseInfoType reply = Request_in_turn("Operation_log_erase", log);
             return reply != null && Get_reply_value(reply, "log") == log && Get_reply_value(reply, "count") == 0;
         }
 
@@ -671,9 +669,7 @@ namespace Server
                 int count = 1;
                 for (int index = 0; index < count; index++)
                 {
-                    ResponseInfoType reply;
-                    lock (eeprom_lock)
-                        reply = RobotAPI.Request("Sd_files_get", ROBOT_REPLY_TIME_OUT, index);
+                    ResponseInfoType reply = Request_in_turn("Sd_files_get", index);
                     if (reply == null || Get_reply_value(reply, "index") != index)
                     {
                         // A robot that does not answer the first request has no files to list.
@@ -708,9 +704,7 @@ namespace Server
             var content = new StringBuilder();
             for (int offset = 0, size = 1; offset < size;)
             {
-                ResponseInfoType reply;
-                lock (eeprom_lock)
-                    reply = RobotAPI.Request("Sd_file_read", ROBOT_REPLY_TIME_OUT, file_name, offset);
+                ResponseInfoType reply = Request_in_turn("Sd_file_read", file_name, offset);
                 if (reply == null || Get_reply_value(reply, "result") != 1 || Get_reply_value(reply, "offset") != offset)
                 {
                     content = null;
@@ -738,9 +732,7 @@ namespace Server
             {
                 foreach (string name in names)
                 {
-                    ResponseInfoType reply;
-                    lock (eeprom_lock)
-                        reply = RobotAPI.Request("Sd_file_delete", ROBOT_REPLY_TIME_OUT, name);
+                    ResponseInfoType reply = Request_in_turn("Sd_file_delete", name);
                     if (reply != null && Get_reply_value(reply, "result") == 1)
                         lock (sd_card_lock)
                             sd_files.RemoveAll(file => file.Name == name);
