@@ -389,7 +389,7 @@ namespace Server
 
         private static List<string> Bit_names(ResponseInfoType reply, string prefix, int count)
         {
-            return Enumerable.Range(0, count).Select(i => reply.api_parameters.Find(parameter => parameter.name == prefix + i)?.parameter_string ?? "").ToList();
+            return Enumerable.Range(0, count).Select(i => Get_reply_text(reply, prefix + i) ?? "").ToList();
         }
 
         private static string Bit_value(ResponseInfoType reply, string name)
