@@ -464,7 +464,7 @@ namespace Server
         /// </summary>
         private static void Read_settings_for_remote_access(RemoteAccessEvent session)
         {
-            int count = Enum.GetValues(typeof(GlobalVariables.EepromParameterId)).Length;
+            int count = eeprom_parameters_count;
             Robot_enable_get_settings(asked => Publish(new RemoteAccessEvent
             {
                 Is_update_setting_process = true, Is_connected = true, Recived_eeprom_index = asked, Eeprom_count = count, Session_id = session.Session_id,
