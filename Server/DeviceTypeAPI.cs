@@ -8,8 +8,6 @@ namespace Server
     /// </summary>
     public class DeviceTypeAPI
     {
-        public const int MISCELLANEOUS_TIME_OUT = 1000;
-
         public RobotType Robot_type => Manager.Robot_info.Robot_type;
 
         /// <summary>
@@ -21,7 +19,7 @@ namespace Server
             object[] values = { id, data.Count, RobotAPI.Get_text(data) };
             if (none_block_flag)
                 return RobotAPI.Send("Miscellaneous", values);
-            ResponseInfoType reply = RobotAPI.Request("Miscellaneous", MISCELLANEOUS_TIME_OUT, values);
+            ResponseInfoType reply = RobotAPI.Request("Miscellaneous", Manager.ROBOT_REPLY_TIME_OUT, values);
             return reply != null && reply.api_parameters.Count == 2 && reply.api_parameters[0].parameter == id && reply.api_parameters[1].parameter == 1;
         }
 

@@ -44,7 +44,7 @@ namespace Server
         /// </summary>
         public static void Robot_debug_enable(bool enable, string caller)
         {
-            ResponseInfoType reply = RobotAPI.Request("Debug_enable", 1000, enable ? 1 : 0);
+            ResponseInfoType reply = RobotAPI.Request("Debug_enable", ROBOT_REPLY_TIME_OUT, enable ? 1 : 0);
             if (reply == null && enable)
                 Catch_exception(new TimeoutException("The robot did not answer Debug_enable"), caller);
             Publish(new GeneralEvent { Debug_enable = reply != null && reply.api_parameters.Count > 0 && reply.api_parameters[0].parameter != 0 });
@@ -72,7 +72,7 @@ namespace Server
         /// </summary>
         public static uint Get_debug_bitmap()
         {
-            ResponseInfoType reply = RobotAPI.Request("Debug_misc_bitmap", 1000);
+            ResponseInfoType reply = RobotAPI.Request("Debug_misc_bitmap", ROBOT_REPLY_TIME_OUT);
             if (reply != null && reply.api_parameters.Count > 0)
                 debug_bitmap = (uint)reply.api_parameters[0].parameter;
             return debug_bitmap;

@@ -337,7 +337,7 @@ namespace Server
         /// Asks the robot its type (Unknown when it does not answer in time_out ms). publish_change,
         /// false at every call site, publishes nothing.
         /// </summary>
-        public static RobotType Robot_get_type(bool publish_change = false, int time_out = 1000)
+        public static RobotType Robot_get_type(bool publish_change = false, int time_out = ROBOT_REPLY_TIME_OUT)
         {
             return To_robot_type(RobotAPI.Request("Robot_get_type", time_out));
         }
