@@ -374,10 +374,23 @@ namespace Server
 
         #region Settings files
 
-        private static string New_file_path(string folder, string extension)
+        /// <summary>
+        /// Writes a new file of the connected robot (named by its serial number and the time) into the folder
+        /// of the application's folder; false, and logged for the caller, when it cannot be written.
+        /// </summary>
+        private static bool Write_new_file(string folder, string extension, Action<string> write, string caller)
         {
-            Directory.CreateDirectory(Path.Combine(Application_local_folder_path, folder));
-            return Path.Combine(Application_local_folder_path, folder, Robot_info.Robot_serial_number + "_" + DateTime.Now.ToString("yyyy.MM.dd_HH.mm.ss") + extension);
+            try
+            {
+                Directory.CreateDirectory(Path.Combine(Application_local_folder_path, folder));
+                write(Path.Combine(Application_local_folder_path, folder, Robot_info.Robot_serial_number + "_" + DateTime.Now.ToString("yyyy.MM.dd_HH.mm.ss") + extension));
+                return true;
+            }
+            catch (Exception exception) when (exception is IOException || exception is UnauthorizedAccessException)
+            {
+                Catch_exception(exception, caller);
+                return false;
+            }
         }
 
         /// <summary>
@@ -389,16 +402,7 @@ namespace Server
             if (values.Count != eeprom_parameters_count)
                 return false;
             var saved = new Saved_settings { Robot_serial_number = Robot_info.Robot_serial_number, Robot_type = Robot_info.Robot_type, Date = DateTime.Now, Parameters = values.ToDictionary(value => value.Parameter_name, value => value.Parameter_value) };
-            try
-            {
-                File.WriteAllText(New_file_path(ROBOT_SETTINGS_FOLDER, ".json"), JsonConvert.SerializeObject(saved, Formatting.Indented));
-                return true;
-            }
-            catch (Exception exception) when (exception is IOException || exception is UnauthorizedAccessException)
-            {
-                Catch_exception(exception, "Save_robot_setting");
-                return false;
-            }
+            return Write_new_file(ROBOT_SETTINGS_FOLDER, ".json", path => File.WriteAllText(path, JsonConvert.SerializeObject(saved, Formatting.Indented)), "Save_robot_setting");
         }
 
         /// <summary>
@@ -411,16 +415,7 @@ namespace Server
                 return false;
             var lines = values.Select((value, i) => value.Parameter_index + "\t" + value.Parameter_name + "\t" + value.Parameter_value + "\t" + defaults[i].Parameter_value).ToList();
             lines.AddRange(Get_robot_eeprom_string_names().Select(item => item.Key + "\t" + item.Value + "\t" + Get_robot_eeprom_string_value_by_id(item.Key)));
-            try
-            {
-                File.WriteAllLines(New_file_path(ROBOT_EEPROM_FOLDER, ".txt"), lines);
-                return true;
-            }
-            catch (Exception exception) when (exception is IOException || exception is UnauthorizedAccessException)
-            {
-                Catch_exception(exception, "Save_robot_eeprom_to_file");
-                return false;
-            }
+            return Write_new_file(ROBOT_EEPROM_FOLDER, ".txt", path => File.WriteAllLines(path, lines), "Save_robot_eeprom_to_file");
         }
 
         /// <summary>
