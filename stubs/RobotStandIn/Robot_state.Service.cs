@@ -5,7 +5,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Text;
 using Server;
 using static Server.GlobalVariables;
 using static Server.RobotAPI;
@@ -90,7 +89,7 @@ namespace RobotStandIn
             });
             On("Mainboard_replacement", (payload, streams) =>
             {
-                string serial = Encoding.GetEncoding("iso-8859-1").GetString(payload).TrimEnd('\0');
+                string serial = Get_text(payload).TrimEnd('\0');
                 int status = Software_release_id < SERIAL_NUMBER_MIN_RELEASE ? 1 : serial.Length == 0 ? 2 : 0;
                 if (status == 0)
                     Robot_serial_number = strings[(int)EepromStringId.API_EEPROM_STRING_ID_ROBOT_SERIAL_NUMBER] = serial;
