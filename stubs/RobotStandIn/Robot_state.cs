@@ -258,7 +258,7 @@ namespace RobotStandIn
                 ["software_version_id"] = Software_release_id / 1000,
                 ["software_version_test_id"] = 255,
                 ["hardware_version_id"] = Robot_configuration,
-                ["get_robot_current_date"] = (long)(now.Date - new DateTime(2000, 1, 1)).TotalDays,
+                ["get_robot_current_date"] = (long)(now.Date - robot_epoch).TotalDays,
                 ["get_robot_current_rtc_time"] = (long)now.TimeOfDay.TotalSeconds,
                 ["accelerometer_z_reading"] = 1000,
                 ["battery_voltage"] = cell * Battery_cells,
