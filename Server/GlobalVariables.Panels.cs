@@ -20,11 +20,13 @@ namespace Server
         }
 
         /// <summary>
-        /// The parameters of the RK's Robot_configuration reply, in the order of the reply
-        /// (the configuration panel finds a parameter by its position in this enum).
+        /// The parameters of the RK's Robot_configuration reply, in the order of the reply after the
+        /// "none" member at 0 (the configuration panel finds a parameter by its position in
+        /// Get_enum_as_list("RobotConfigurationParameters", false), which leaves None out).
         /// </summary>
         public enum RobotConfigurationParameters
         {
+            None,
             UI_software_id,
             BLE_software_id,
             Monitor_release_id,

@@ -250,7 +250,7 @@ namespace RobotStandIn
 
         private Dictionary<string, long> Get_telemetry_values()
         {
-            DateTime now = DateTime.Now;
+            DateTime now = Robot_time;
             int cell = Cell_voltage, current = Battery_current;
             var values = new Dictionary<string, long>
             {

@@ -28,11 +28,24 @@ namespace Server.Tests
 
             // As ConfigurationViewViewModel: the parameter's position is its place in the enum's name list.
             TelemetryResponseEvent e = Wait_for<TelemetryResponseEvent>();
-            List<string> names = Enum.GetNames(typeof(RobotConfigurationParameters)).ToList();
+            List<string> names = Manager.Get_enum_as_list("RobotConfigurationParameters", false);
             List<ApiParameterType> reply = e.Response_info[Manager.Get_api_message_id("Robot_configuration", DeviceType.Robot)].api_parameters;
             Assert.Equal(names, reply.Select(parameter => parameter.name));
             Assert.Equal(("21", robot.State.Ble_software_id.ToString(), "C"), (reply[names.IndexOf("UI_software_id")].parameter.ToString(),
                 reply[names.IndexOf("BLE_software_id")].parameter.ToString(), GlobalFunctions.Convert_robot_wire_signal_type_to_string(reply[names.IndexOf("Wire_signal_type")].parameter)));
+        }
+
+        [Fact]
+        public void Robot_clock_set_as_the_weekly_schedule_sets_it_comes_back_in_the_telemetry()
+        {
+            Connect_over_tcp(RobotType.RX);
+            Manager.Set_robot_date_time(new DateTime(2031, 3, 14) + new TimeSpan(16, 42, 0));
+            Manager.Robot_enable_telemetry(true, 50);
+
+            // As ConfigurationViewViewModel: days after 2000-01-01 and seconds of that day.
+            TelemetryResponseEvent e = Wait_for<TelemetryResponseEvent>(t => Telemetry_value(t, "get_robot_current_date") > 10000);
+            DateTime robot_time = new DateTime(2000, 1, 1).AddDays(Telemetry_value(e, "get_robot_current_date")).AddSeconds(Telemetry_value(e, "get_robot_current_rtc_time"));
+            Assert.Equal("14/03/31 16:42 Fri", robot_time.ToString("dd/MM/yy HH:mm", System.Globalization.CultureInfo.InvariantCulture) + " " + robot_time.DayOfWeek.ToString().Remove(3));
         }
 
         [Fact]
