@@ -324,7 +324,7 @@ namespace Server
         public static void Enable_robot_sleep_mode(bool enable)
         {
             AppSettings.Instance.Robot_sleep_mode_enable = enable;
-            RobotAPI.Send("Sleep_mode", enable ? 1 : 0);
+            RobotAPI.Send("Sleep", enable ? 1 : 0);
             Save_debug_options();
         }
 

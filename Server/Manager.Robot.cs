@@ -28,7 +28,7 @@ namespace Server
         private static bool robot_api_hooked;
 
         private static readonly Dictionary<string, int> telemetry_data_dictionary = RobotAPI.Get_parameters_dictionary("Telemetry");
-        private static readonly Dictionary<string, int> analog_data_dictionary = RobotAPI.Get_parameters_dictionary("Analog_data");
+        private static readonly Dictionary<string, int> analog_data_dictionary = RobotAPI.Get_parameters_dictionary("A2d");
         private static readonly Dictionary<string, int> eeprom_string_dictionary = RobotAPI.Get_parameters_dictionary("Eeprom_string");
 
         /// <summary>
@@ -303,7 +303,7 @@ namespace Server
                 case "Telemetry":
                     Publish(new TelemetryResponseEvent { Response_info = response_info, Telemetry_data_dictionary = telemetry_data_dictionary });
                     break;
-                case "Analog_data":
+                case "A2d":
                     Publish(new AnalogDataResponseEvent { Response_info = response_info, Analog_data_dictionary = analog_data_dictionary });
                     break;
                 case "Eeprom_string":
@@ -384,7 +384,7 @@ namespace Server
         /// </summary>
         public static void Robot_enable_analog_data(bool enable)
         {
-            RobotAPI.Send("Analog_data", enable ? 1 : 0, 0);
+            RobotAPI.Send("A2d", enable ? 1 : 0, 0);
         }
 
         /// <summary>
@@ -404,7 +404,7 @@ namespace Server
         /// </summary>
         public static void Robot_set_drive_pwm(byte left_pwm, byte right_pwm, byte left_direction, byte right_direction)
         {
-            RobotAPI.Send("Set_drive_pwm", left_pwm, right_pwm, left_direction, right_direction);
+            RobotAPI.Send("drive_motor", left_pwm, right_pwm, left_direction, right_direction);
         }
 
         /// <summary>
@@ -420,7 +420,7 @@ namespace Server
         /// </summary>
         public static void Robot_remote_control(bool mow, bool down, bool up, bool right, bool left)
         {
-            RobotAPI.Send("Remote_control", mow ? 1 : 0, down ? 1 : 0, up ? 1 : 0, right ? 1 : 0, left ? 1 : 0);
+            RobotAPI.Send("remote_control", mow ? 1 : 0, down ? 1 : 0, up ? 1 : 0, right ? 1 : 0, left ? 1 : 0);
         }
 
         /// <summary>

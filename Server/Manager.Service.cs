@@ -118,7 +118,7 @@ namespace Server
         /// </summary>
         public static void Robot_check_rom_crc()
         {
-            ResponseInfoType reply = Request("Rom_crc", SERVICE_TIME_OUT);
+            ResponseInfoType reply = Request("rom_memory_test", SERVICE_TIME_OUT);
             if (reply == null)
                 Publish(new RomCrcTestEvent { Message = "The robot did not answer." });
             else if (burned_image_crc == null)
@@ -372,7 +372,7 @@ namespace Server
                     }
                 }
                 ResponseInfoType inputs = Request("Bit_test_inputs", SERVICE_TIME_OUT, bit_test_id);
-                ResponseInfoType reply = Request("Bit_test_run", SERVICE_TIME_OUT, new object[] { device, bit_test_id, mask }.Concat(values).ToArray());
+                ResponseInfoType reply = Request("Bit", SERVICE_TIME_OUT, new object[] { device, bit_test_id, mask }.Concat(values).ToArray());
                 if (reply == null || inputs == null)
                     return;
                 List<string> names = Bit_names(inputs, "input_name_", BIT_IO_COUNT).TakeWhile(name => name != "").ToList();

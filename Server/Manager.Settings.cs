@@ -324,7 +324,7 @@ namespace Server
         {
             Task.Run(() =>
             {
-                ResponseInfoType reply = RobotAPI.Request("Rom_crc", ROBOT_REPLY_TIME_OUT);
+                ResponseInfoType reply = RobotAPI.Request("rom_memory_test", ROBOT_REPLY_TIME_OUT);
                 Publish(new GeneralEvent { Send_rom_crc = true, Rom_crc = reply == null ? (long?)null : Get_reply_value(reply, "crc") });
             });
         }

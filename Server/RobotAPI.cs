@@ -110,20 +110,20 @@ namespace Server
             "mow_motor_r_current:S2 mow_motor_l_current:S2 mow_motor_temperature_r:S2 mow_motor_temperature_l:S2 slippage:S2 temperature_ambient:S2 system_current:S2";
 
         /// <summary>
-        /// The API messages. The callers read Analog_data at position 1 and Eeprom_string at position 9.
+        /// The API messages. The callers read A2d at position 1 and Eeprom_string at position 9.
         /// A stream request (enable, interval ms; 0 = the robot's own interval) switches pushed replies
         /// on or off; a Telemetry request with no payload asks for one reply.
         /// </summary>
         public static readonly List<Api_message> Messages = new List<Api_message>
         {
             new Api_message("Robot_get_type", 0x01, "", "robot_type:U1"),
-            new Api_message("Analog_data", 0x02, "enable:U1 interval:U2", ANALOG_LAYOUT),
+            new Api_message("A2d", 0x02, "enable:U1 interval:U2", ANALOG_LAYOUT),
             new Api_message("Telemetry", 0x03, "enable:U1 interval:U2", TELEMETRY_LAYOUT),
             new Api_message("Get_robot_info", 0x04, "", "model_id:U2 robot_configuration:U1 software_release_id:U2"),
             new Api_message("Periodic_communication", 0x05, "enable:U1 interval:U2", ""),
-            new Api_message("Set_drive_pwm", 0x06, "left_pwm:U1 right_pwm:U1 left_direction:U1 right_direction:U1", ""),
+            new Api_message("drive_motor", 0x06, "left_pwm:U1 right_pwm:U1 left_direction:U1 right_direction:U1", ""),
             new Api_message("Set_mow_pwm", 0x07, "pwm:U1 direction:U1", ""),
-            new Api_message("Remote_control", 0x08, "mow:U1 down:U1 up:U1 right:U1 left:U1", ""),
+            new Api_message("remote_control", 0x08, "mow:U1 down:U1 up:U1 right:U1 left:U1", ""),
             new Api_message("Fake_button_press", 0x09, "button_index:U1", ""),
             new Api_message("Eeprom_string", 0x0A, "",
                 "API_EEPROM_STRING_ID_ROBOT_SERIAL_NUMBER:T30 API_EEPROM_STRING_ID_MAINBOARD_SERIAL_NUMBER:T30 API_EEPROM_STRING_ID_MAINBOARD_VERSION_NAME:T30"),
@@ -141,7 +141,7 @@ namespace Server
             new Api_message("Final_test_enable", 0x17, "", ""),
             new Api_message("Reset", 0x18, "", ""),
             new Api_message("Mow_motor", 0x19, MOW_MOTOR_LAYOUT, ""),
-            new Api_message("Rom_crc", 0x1A, "", "crc:U4"),
+            new Api_message("rom_memory_test", 0x1A, "", "crc:U4"),
             new Api_message("Lawn_options_get", 0x1B, "", LAWN_OPTIONS_LAYOUT),
             new Api_message("Lawn_options_set", 0x1C, LAWN_OPTIONS_LAYOUT, "result:U1"),
             new Api_message("Operation_log_get", 0x1D, "log:U1 index:U2", LOG_RECORD_LAYOUT),
@@ -153,8 +153,8 @@ namespace Server
             new Api_message("Debug_misc_bitmap", 0x51, "bitmap:U4", "bitmap:U4"),
             new Api_message("Debug_output", 0x52, "", "is_title:U1 line:T240"),
             new Api_message("Ble_debug", 0x53, "enable:U1", "enable:U1"),
-            new Api_message("Sleep_mode", 0x54, "enable:U1", "enable:U1"),
-            // Service procedures (0x30-0x4F): boot loader, serial number (the ROM CRC is Rom_crc), factory default, tests.
+            new Api_message("Sleep", 0x54, "enable:U1", "enable:U1"),
+            // Service procedures (0x30-0x4F): boot loader, serial number (the ROM CRC is rom_memory_test), factory default, tests.
             new Api_message("Get_software_version", 0x30, "", "software_release_id:U2 software_test_id:U1 api_version:U1 esb:T20"),
             new Api_message("Boot_start", 0x31, "robot_type:U1 baud_rate:U4 image_size:U4 verify:U1", "status:U1"),
             new Api_message("Boot_data", 0x32, "offset:U4 data:T" + RobotAPI.BOOT_BLOCK_SIZE, "offset:U4 status:U1"),
@@ -165,7 +165,7 @@ namespace Server
             new Api_message("Run_test_command", 0x38, "test_id:U2 command_id:U1 api_message_type:U1", "status:U1 result_0:S4 result_1:S4 result_2:S4 result_3:S4"),
             new Api_message("Cancel_test", 0x39, "", ""),
             new Api_message("Bit_test_inputs", 0x3A, "bit_test_id:U1", "bit_test_id:U1 " + BIT_INPUTS_LAYOUT),
-            new Api_message("Bit_test_run", 0x3B, "device:U1 bit_test_id:U1 override_mask:U1 input_value_0:S4 input_value_1:S4 input_value_2:S4 input_value_3:S4",
+            new Api_message("Bit", 0x3B, "device:U1 bit_test_id:U1 override_mask:U1 input_value_0:S4 input_value_1:S4 input_value_2:S4 input_value_3:S4",
                 "bit_test_id:U1 input_value_0:S4 input_value_1:S4 input_value_2:S4 input_value_3:S4 " + BIT_OUTPUTS_LAYOUT),
         };
 

@@ -1214,11 +1214,13 @@ namespace ZALVEFEN
 
         /// <summary>
         /// Asks the robot to flip the GSM flag. The button changes only if the call reports
-        /// success, and otherwise it shows the unchanged state.
+        /// success, and otherwise it shows the unchanged state. The flag asked for is taken before
+        /// the call, since the robot's reply event may already have set Gsm_Enable to it.
         /// </summary>
         private void Gsm_enable()
         {
-            if (Manager.Robot_set_gsm_enable_flag(!Gsm_Enable, 3)) set_gsm_enable_state(!Gsm_Enable);
+            bool enable = !Gsm_Enable;
+            if (Manager.Robot_set_gsm_enable_flag(enable, 3)) set_gsm_enable_state(enable);
             else set_gsm_enable_state(Gsm_Enable);
         }
 

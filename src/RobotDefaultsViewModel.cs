@@ -280,16 +280,16 @@ namespace ZALVEFEN
                     {
                         List<string> settings_names = new List<string>(settings_files.Keys);
                         CustomDialogViewModel.Instance.Custom_content_selected_item = string.Empty;
-                        DialogsUserButton selection = await Open_message_dialog(DialogType.Selection, "Load robot settings", "Select settings file", null, null, DialogsUserButton.Ok, DialogsUserButton.Skip, content_listbox_collection: settings_names);
+                        await Open_message_dialog(DialogType.Selection, "Load robot settings", "Select settings file", null, null, DialogsUserButton.Ok, DialogsUserButton.Skip, content_listbox_collection: settings_names);
                         Update_process_dialog(ProcesState.Update);
                         Close_message_dialog();
                         await Task.Delay(500);
                         // The key is whatever the selection dialog left in
                         // Custom_content_selected_item. It was cleared to empty on the line above,
-                        // so a file picked in an earlier dialog is never reused here. Skip (or no
-                        // file picked) loads nothing.
+                        // so a file picked in an earlier dialog is never reused here. Picking a file
+                        // closes the dialog (as None); Skip or Ok with nothing picked loads nothing.
                         string path = null;
-                        if (selection == DialogsUserButton.Ok && settings_files.TryGetValue(CustomDialogViewModel.Instance.Custom_content_selected_item ?? string.Empty, out path))
+                        if (settings_files.TryGetValue(CustomDialogViewModel.Instance.Custom_content_selected_item ?? string.Empty, out path))
                             await Open_message_dialog(DialogType.Process, "Factory default", "Load settings...", Task_to_execute_after: () => Manager.Load_robot_settings(path), can_cancel_process: false);
                         if (path != null && Load_user_settings_state == false)
                         {

@@ -4,7 +4,7 @@ using static Server.GlobalVariables;
 namespace Server.Events
 {
     /// <summary>
-    /// An analog (A2D) reply of the robot, in the Analog_data slot of Response_info.
+    /// An analog (A2D) reply of the robot, in the A2d slot of Response_info.
     /// </summary>
     public class AnalogDataResponseEvent : BaseEventArgs
     {

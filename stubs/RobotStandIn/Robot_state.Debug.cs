@@ -53,10 +53,10 @@ namespace RobotStandIn
                 Ble_debug_enabled = payload.Length > 0 && payload[0] != 0;
                 return Reply("Ble_debug", name => Ble_debug_enabled ? 1 : 0);
             });
-            On("Sleep_mode", (payload, streams) =>
+            On("Sleep", (payload, streams) =>
             {
                 Sleep_mode_enabled = payload.Length > 0 && payload[0] != 0;
-                return Reply("Sleep_mode", name => Sleep_mode_enabled ? 1 : 0);
+                return Reply("Sleep", name => Sleep_mode_enabled ? 1 : 0);
             });
         }
 

@@ -144,7 +144,7 @@ namespace RobotStandIn
                 mow_direction = mow_pwm == 0 ? 0 : (int)Number(request, "left_direction");
                 return null;
             });
-            On("Rom_crc", (payload, streams) => Reply("Rom_crc", name => RobotAPI.Crc32(Rom_image)));
+            On("rom_memory_test", (payload, streams) => Reply("rom_memory_test", name => RobotAPI.Crc32(Rom_image)));
             On("Lawn_options_get", (payload, streams) => Reply("Lawn_options_get", lawn_options));
             On("Lawn_options_set", (payload, streams) =>
             {

@@ -32,10 +32,10 @@ namespace RobotStandIn
         // Per model: model id, configuration, battery cells, battery capacity (mAh).
         private static readonly Dictionary<RobotType, int[]> models = new Dictionary<RobotType, int[]>
         {
-            { RobotType.RS, new[] { 101, 3, 7, 5000 } },
-            { RobotType.RC, new[] { 102, 4, 7, 6000 } },
-            { RobotType.RX, new[] { 103, 2, 5, 2500 } },
-            { RobotType.RK, new[] { 104, 1, 4, 10000 } },
+            { RobotType.RS, new[] { 2, 3, 7, 5000 } },
+            { RobotType.RC, new[] { 3, 4, 7, 6000 } },
+            { RobotType.RX, new[] { 4, 2, 5, 2500 } },
+            { RobotType.RK, new[] { 1, 1, 4, 10000 } },
         };
 
         // One second of the stand-in is a minute of the robot's battery, so drain and charge show quickly.
@@ -94,7 +94,7 @@ namespace RobotStandIn
                 streams.Telemetry_interval = Interval(payload, streams.Telemetry_interval);
                 return null;
             });
-            On("Analog_data", (payload, streams) =>
+            On("A2d", (payload, streams) =>
             {
                 streams.Analog_enabled = payload.Length > 0 && payload[0] != 0;
                 streams.Analog_interval = Interval(payload, streams.Analog_interval);
@@ -105,7 +105,7 @@ namespace RobotStandIn
                 streams.Periodic_enabled = payload.Length > 0 && payload[0] != 0;
                 return null;
             });
-            On("Set_drive_pwm", (payload, streams) =>
+            On("drive_motor", (payload, streams) =>
             {
                 Set_drive(payload[0], payload[1], payload[2], payload[3]);
                 return null;
@@ -116,7 +116,7 @@ namespace RobotStandIn
                 mow_direction = payload[1];
                 return null;
             });
-            On("Remote_control", (payload, streams) =>
+            On("remote_control", (payload, streams) =>
             {
                 // Keys: mow, down, up, right, left. Up and down drive straight, right and left turn on the spot.
                 bool down = payload[1] != 0, up = payload[2] != 0, right = payload[3] != 0, left = payload[4] != 0;
@@ -176,7 +176,7 @@ namespace RobotStandIn
                 }
                 if (streams.Analog_enabled && now >= streams.Analog_due)
                 {
-                    frames.Add(Reply("Analog_data", Get_analog_values()).First());
+                    frames.Add(Reply("A2d", Get_analog_values()).First());
                     streams.Analog_due = now.AddMilliseconds(streams.Analog_interval);
                 }
                 frames.AddRange(Due_debug_frames(streams, now));

@@ -68,6 +68,35 @@ namespace Server.Tests
         }
 
         [Fact]
+        public void Gsm_button_clicked_twice_ends_each_time_with_the_flag_it_asked_for()
+        {
+            // As ExtraFunctionViewModel: the robot's GSM replies set the flag, and each click asks for its opposite.
+            bool gsm_enable = false;
+            EventHandler<BaseEventArgs> handler = (sender, e) => { if (e is EepromParameterResponseEvent reply && reply.Param_name == "API_EEPROM_PARAM_ID_ENABLE_GSM") gsm_enable = reply.Param_value == 1; };
+            Publisher.Instance.Raise_custom_event += handler;
+            to_undo.Add(() => Publisher.Instance.Raise_custom_event -= handler);
+            Get_all_settings();
+            for (int click = 0; click < 2; click++)
+            {
+                bool enable = !gsm_enable;
+                if (Manager.Robot_set_gsm_enable_flag(enable, 3)) gsm_enable = enable;
+                Assert.Equal((enable, enable ? 1 : 0), (gsm_enable, robot.State.Get_eeprom_value(EepromParameterId.API_EEPROM_PARAM_ID_ENABLE_GSM)));
+            }
+        }
+
+        [Fact]
+        public void Api_message_picked_by_its_first_commit_name_is_sent_with_the_fields_shown_and_the_robot_acts()
+        {
+            // The names ExtraFunctionViewModel.Api_messages_listbox_select knows; drive_motor shows the message values.
+            Assert.Subset(new HashSet<string>(Manager.Get_robot_api_messages_names().Values), new HashSet<string> { "A2d", "remote_control", "drive_motor", "Sleep", "Bit", "rom_memory_test" });
+            Assert.NotEmpty(Manager.Robot_api_message("drive_motor", "120,60,0,1".Split(',').Select(uint.Parse).ToList(), 0, 0));
+
+            Manager.Robot_enable_telemetry(true, 50);
+            TelemetryResponseEvent e = Wait_for<TelemetryResponseEvent>(t => t.Response_info[Manager.Get_api_message_id("Telemetry", DeviceType.Robot)].api_parameters[t.Telemetry_data_dictionary["drive_left_pwm"]].parameter == 120);
+            Assert.Equal(60, e.Response_info[Manager.Get_api_message_id("Telemetry", DeviceType.Robot)].api_parameters[e.Telemetry_data_dictionary["drive_right_pwm"]].parameter);
+        }
+
+        [Fact]
         public void Weekly_schedule_sent_arrives_in_the_eeprom_as_the_layouts_say()
         {
             // As WeeklyScheduleViewModel.Send_parameters: Monday and Sunday inactive, window 1 23:00-06:00.
