@@ -382,7 +382,9 @@ namespace Server
                     Input_values = Enumerable.Range(0, names.Count).Select(i => Bit_value(reply, "input_value_" + i)).ToList(),
                     Output_names = Bit_names(reply, "output_name_", BIT_OUTPUT_COUNT),
                     Output_values = Enumerable.Range(0, BIT_OUTPUT_COUNT).Select(i => Bit_value(reply, "output_value_" + i)).ToList(),
-                    Errors_messages = Enumerable.Range(0, BIT_OUTPUT_COUNT).Select(i => Bit_error(Reply_value(reply, "output_error_" + i))).ToList(),
+                    // Error i goes on the screen's row i: the RK shows every output, the others outputs 1, 4, 5, ...
+                    Errors_messages = Enumerable.Range(0, BIT_OUTPUT_COUNT).Where(i => Robot_info.Robot_type == RobotType.RK || i == 1 || i >= 4)
+                        .Select(i => Bit_error(Reply_value(reply, "output_error_" + i))).ToList(),
                 });
             });
         }

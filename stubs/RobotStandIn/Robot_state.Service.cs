@@ -44,11 +44,12 @@ namespace RobotStandIn
             [FactoryDefaultType.Rk_robot] = name => Program_parameter(name) || Hardware_parameter(name),
         };
 
-        // BIT tests by id: input names and defaults (scaled by 100 as on the wire).
+        // BIT tests by id: input names and defaults (scaled by 100 as on the wire). The screen writes output 1 on
+        // input row 0 and output i >= 4 on row i - 3 only when there are more than two input rows.
         private static readonly Dictionary<int, (string name, long value)[]> bit_inputs = new Dictionary<int, (string, long)[]>
         {
-            [40] = new[] { ("Threshold", 20000L), ("Samples", 1000L) },
-            [41] = new[] { ("Gain", 1000L), ("Target amplitude", 50000L) },
+            [40] = new[] { ("Left threshold", 20000L), ("Samples", 1000L), ("Right threshold", 20000L) },
+            [41] = new[] { ("Gain", 1000L), ("Target amplitude", 50000L), ("Tolerance", 1000L) },
         };
 
         #endregion
@@ -196,7 +197,8 @@ namespace RobotStandIn
 
         /// <summary>
         /// The BIT outputs (values scaled by 100) from the inputs: 40 compares the bumper readings with
-        /// the threshold, 41 sets the wire gain and measures the amplitude against the target.
+        /// each side's threshold, 41 sets the wire gain and measures the amplitude against the target within
+        /// the tolerance. Output 0 is the test-active flag and outputs 2 and 3 are unused, as the screen reads them.
         /// </summary>
         private (string name, long value, int error)[] Bit_outputs(int id, long[] inputs)
         {
@@ -206,15 +208,15 @@ namespace RobotStandIn
             outputs[0] = ("Test active", 100, 0);
             if (id == 40)
             {
-                bool pressed = BUMPER_REST_READING * 100L > inputs[0];
-                outputs[1] = ("Left pressed", pressed ? 100 : 0, pressed ? 2 : 0);
-                outputs[4] = ("Right pressed", pressed ? 100 : 0, pressed ? 2 : 0);
+                bool left = BUMPER_REST_READING * 100L > inputs[0], right = BUMPER_REST_READING * 100L > inputs[2];
+                outputs[1] = ("Left pressed", left ? 100 : 0, left ? 2 : 0);
+                outputs[4] = ("Right pressed", right ? 100 : 0, right ? 2 : 0);
                 outputs[5] = ("Bumper reading", BUMPER_REST_READING * 100L, 0);
             }
             else
             {
                 long amplitude = WIRE_AMPLITUDE_PER_GAIN * inputs[0];
-                outputs[1] = ("Amplitude", amplitude, amplitude < inputs[1] ? 1 : amplitude > inputs[1] ? 2 : 0);
+                outputs[1] = ("Amplitude", amplitude, amplitude < inputs[1] - inputs[2] ? 1 : amplitude > inputs[1] + inputs[2] ? 2 : 0);
                 outputs[4] = ("Gain error", amplitude - inputs[1], 0);
             }
             return outputs;

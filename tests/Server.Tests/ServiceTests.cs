@@ -253,8 +253,8 @@ namespace Server.Tests
             Connect(RobotType.RS);
             Manager.Get_bit_test_input_params(40);
             BitTestInputsEvent inputs = Wait_for<BitTestInputsEvent>();
-            Assert.Equal(new[] { "Threshold", "Samples" }, inputs.Input_names);
-            Assert.Equal(new[] { "200", "10" }, inputs.Input_values);
+            Assert.Equal(new[] { "Left threshold", "Samples", "Right threshold" }, inputs.Input_names);
+            Assert.Equal(new[] { "200", "10", "200" }, inputs.Input_values);
 
             Manager.Start_bit_test(0x01, 40);
             BitTestResultsEvent defaults = Wait_for<BitTestResultsEvent>();
@@ -265,10 +265,14 @@ namespace Server.Tests
             BitTestResultsEvent overridden = Wait_for<BitTestResultsEvent>();
             CultureInfo.CurrentCulture = pc_culture;
 
+            // The screen (robots other than RK) shows output 1 on row 0 and output i >= 4 on row i - 3, over the
+            // input rows when there are more than two and at least i - 2 of them, and error i on row i.
             int left = overridden.Output_names.IndexOf("Left pressed");
-            Assert.Equal(("0", ""), (defaults.Output_values[left], defaults.Errors_messages[left]));
+            int row = left == 1 ? 0 : left - 3;
+            Assert.True((left == 1 || left >= 4) && inputs.Input_names.Count > 2 && inputs.Input_names.Count >= left - 2);
+            Assert.Equal(("0", ""), (defaults.Output_values[left], defaults.Errors_messages[row]));
             Assert.Equal("100,5", overridden.Input_values[0]);
-            Assert.Equal(("1", "Above the limit"), (overridden.Output_values[left], overridden.Errors_messages[left]));
+            Assert.Equal(("1", "Above the limit"), (overridden.Output_values[left], overridden.Errors_messages[row]));
         }
 
         #endregion
