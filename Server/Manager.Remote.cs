@@ -94,7 +94,8 @@ namespace Server
 
         /// <summary>
         /// Registers the program with the remote server and reads the translations of the selected
-        /// language. The server's tables come back as a ServerPropertiesEvent.
+        /// language. The server's tables come back as a ServerPropertiesEvent; once registered, the
+        /// server's notifications follow (Check_for_notifications).
         /// </summary>
         public static void Client_up(GlobalVariables.ProjectType project_type, string assembly_name, string version)
         {
@@ -103,6 +104,8 @@ namespace Server
             {
                 Load_languages_dictionary(GlobalVariables.Selected_language);
                 Update_server_properties(Register_client);
+                if (Client_id != null)
+                    Check_for_notifications();
             });
         }
 

@@ -452,8 +452,6 @@ namespace ZALVEFEN
 
         private void Skip_button_pressed()
         {
-            // Skip_button_content has no default, so until a caption is set the check fails and
-            // the previous Pressed_button is reported.
             if (Enum.IsDefined(typeof(GlobalVariables.DialogsUserButton), Skip_button_content))
             {
                 Enum.TryParse(Skip_button_content, out Pressed_button);

@@ -1223,8 +1223,8 @@ namespace ZALVEFEN
 
         private void Expender_expanded(bool is_exspend)
         {
-            // Telemetry stops when the panel collapses, unless the Production info page is
-            // showing.
+            // Telemetry stops when the panel collapses, unless the Information page's System
+            // view tab is showing.
             if (!is_exspend && (TabControlViewModel.Instance.Main_tab_control_index != (int)GuiVariables.MAIN_TAB_CONTROL_INFORMATION_TAB_INDEX || 
                                 (TabControlViewModel.Instance.Information_tab_control_index != (int)GuiVariables.INFORMATION_TAB_CONTROL_SYSTEM_VIEW_TAB_INDEX &&
                                  TabControlViewModel.Instance.Main_tab_control_index == (int)GuiVariables.MAIN_TAB_CONTROL_INFORMATION_TAB_INDEX)))

@@ -172,11 +172,10 @@ namespace Server.Tests
         #region Notifications
 
         [Fact]
-        public void Notifications_arrive_until_they_are_cleared()
+        public void Notifications_arrive_at_registration_until_they_are_cleared()
         {
-            Connection_answer(() => Manager.Client_up(ProjectType.ZalvefenApp, "ZALVEFEN", "1"));
-
-            List<BaseEventArgs> first = Collect(Manager.Check_for_notifications, events => events.OfType<UserNotificationEvent>().Count() == 3);
+            // As the main window at start: registering alone brings the server's notifications.
+            List<BaseEventArgs> first = Collect(() => Manager.Client_up(ProjectType.ZalvefenApp, "ZALVEFEN", "1"), events => events.OfType<UserNotificationEvent>().Count() == 3);
             var notifications = first.OfType<UserNotificationEvent>().ToList();
             Assert.Contains(notifications, n => n.Notification_command_message == "Burn.");
             Assert.Contains(notifications, n => n.Robot_system_failure != string.Empty && n.Notification_message == string.Empty && n.Robot_message == string.Empty);
