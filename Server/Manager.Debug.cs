@@ -335,8 +335,16 @@ namespace Server
 
         private static void Save_debug_options()
         {
+            AppSettings.Instance.Save();
+            Publish_debug_options();
+        }
+
+        /// <summary>
+        /// The saved debug options and layout as a DebugWindowConfigurationEvent (after a change, and when the program starts).
+        /// </summary>
+        private static void Publish_debug_options()
+        {
             AppSettings settings = AppSettings.Instance;
-            settings.Save();
             Publish(new DebugWindowConfigurationEvent
             {
                 Debug_window_show_params = settings.Debug_window_show_params,

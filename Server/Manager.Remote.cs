@@ -94,10 +94,12 @@ namespace Server
 
         /// <summary>
         /// Registers the program with the remote server and reads the translations of the selected
-        /// language. The server's tables come back as a ServerPropertiesEvent.
+        /// language. The server's tables come back as a ServerPropertiesEvent. The saved debug options are
+        /// published first, so the windows show them from the start.
         /// </summary>
         public static void Client_up(GlobalVariables.ProjectType project_type, string assembly_name, string version)
         {
+            Publish_debug_options();
             client_up_body = new { Project = project_type.ToString(), Assembly_name = assembly_name, Version = version };
             Task.Run(() =>
             {

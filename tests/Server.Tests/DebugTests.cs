@@ -72,6 +72,31 @@ namespace Server.Tests
         }
 
         [Fact]
+        public void Saved_debug_options_are_published_when_the_program_starts()
+        {
+            Manager.Enable_debug_excel_file(true);
+            Manager.Enable_debug_auto_start(true);
+            Manager.Enable_robot_sleep_mode(true);
+            Manager.Set_debug_window_view_configuration(false, false, true, true);
+            // A restart: a new program on the saved settings file.
+            string restarted = Path.Combine(folder, "Restarted") + Path.DirectorySeparatorChar;
+            Directory.CreateDirectory(restarted);
+            File.Copy(Manager.Application_local_folder_path + AppSettings.SETTINGS_FILE_NAME, restarted + AppSettings.SETTINGS_FILE_NAME);
+            Manager.Application_local_folder_path = restarted;
+            Start_remote_server();
+            lock (events)
+                events.Clear();
+
+            Manager.Client_up(ProjectType.ZalvefenApp, "ZALVEFEN", "1");
+
+            DebugWindowConfigurationEvent saved = Wait_for<DebugWindowConfigurationEvent>();
+            Assert.Equal((true, true, true), (saved.Enable_excel_file, saved.Debug_auto_start_enable, saved.Robot_sleep_mode_enable));
+            Assert.Equal((false, false, true, true), (saved.Debug_window_show_params, saved.Debug_window_show_raw_data, saved.Debug_window_show_selection, saved.Debug_window_show_graph));
+            // The registration Client_up started ends before the test's folder goes.
+            Wait_for<ServerPropertiesEvent>(e => e.Tests_type_table != null);
+        }
+
+        [Fact]
         public void Saved_debug_file_loads_back_with_the_same_values()
         {
             Connect_over_tcp(RobotType.RS);
