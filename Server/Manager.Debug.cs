@@ -362,7 +362,7 @@ namespace Server
         #region Log analysis
 
         /// <summary>
-        /// Reads a debug log (no path: the newest saved debug file) into its debug types with time-stamped
+        /// Reads a debug log into its debug types with time-stamped
         /// values and its text lines, and publishes DebugFileAnalizeEvent. With a stop time (not zero) only the
         /// lines within time_range minutes of it are read. A file that is not a debug log is refused with an
         /// UpdateProgressBarEvent message. The debug definitions are the same for every robot model.
@@ -371,15 +371,10 @@ namespace Server
         {
             try
             {
-                if (path == null)
-                {
-                    var folder = new DirectoryInfo(Application_local_folder_path + DEBUG_FILES_FOLDER);
-                    path = folder.Exists ? folder.GetFiles().Where(file => file.Extension.Equals(".txt", StringComparison.OrdinalIgnoreCase)).OrderBy(file => file.LastWriteTimeUtc).LastOrDefault()?.FullName : null;
-                }
-                List<(DateTime time, string text)> lines = path == null ? null : Read_debug_log(path);
+                List<(DateTime time, string text)> lines = Read_debug_log(path);
                 if (lines == null)
                 {
-                    Publish(new UpdateProgressBarEvent { Proces_state = ProcesState.Ready, Message = path == null ? "There is no saved debug file" : path + " is not a debug log" });
+                    Publish(new UpdateProgressBarEvent { Proces_state = ProcesState.Ready, Message = path + " is not a debug log" });
                     return;
                 }
                 bool near_stop = stop_time.HasValue && stop_time.Value != TimeSpan.Zero;

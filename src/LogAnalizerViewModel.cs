@@ -451,7 +451,7 @@ namespace ZALVEFEN
             Unfixed_rows_count = "0";
             Unfixed_rows_count_tooltip = "";
             Drag_all_Undefined_debug = true;
-            // Default time range passed to log loading on drop; browsing uses a fixed 5.
+            // Default time range passed to log loading on drop and on browse.
             Time_range = 5;
             Serach_stop_range_visibility = System.Windows.Visibility.Collapsed;
         }
@@ -537,9 +537,12 @@ namespace ZALVEFEN
         #region Command implementations
         public void Browse_debug()
         {
+            Microsoft.Win32.OpenFileDialog openFileDialog = new Microsoft.Win32.OpenFileDialog();
+            if (openFileDialog.ShowDialog() != true)
+                return;
             Clear_all();
 
-            Server.Manager.Load_debug_file((RobotType)Enum.Parse(typeof(RobotType), Selected_robot_type), null, default(TimeSpan?), Time_range);
+            Server.Manager.Load_debug_file((RobotType)Enum.Parse(typeof(RobotType), Selected_robot_type), openFileDialog.FileName, default(TimeSpan?), Time_range);
         }
 
         public void debug_type_selected_changed(SelectionChangedEventArgs selection_changed_event_args)

@@ -120,7 +120,8 @@ namespace Server.Tests
             string debug_folder = Manager.Application_local_folder_path + Manager.DEBUG_FILES_FOLDER;
             Manager.Save_debug_file(debug_folder, "SN_2026.03.01_10.00.00", true);
             Assert.StartsWith("Debug file saved", Wait_for<UpdateProgressBarEvent>(e => e.Proces_state == ProcesState.Ready).Message);
-            Manager.Load_debug_file(RobotType.RS, null, default(TimeSpan?), 5);
+            // Browse passes the file the user picked.
+            Manager.Load_debug_file(RobotType.RS, Path.Combine(debug_folder, "SN_2026.03.01_10.00.00.TXT"), default(TimeSpan?), 5);
 
             DebugFileAnalizeEvent loaded = Wait_for<DebugFileAnalizeEvent>();
             DebugFileDataType drive = loaded.Standard_debug_file_data.Single();
