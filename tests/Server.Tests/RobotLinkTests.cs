@@ -45,14 +45,6 @@ namespace Server.Tests
         }
 
         /// <summary>
-        /// The telemetry value of the key, read as the panels read it.
-        /// </summary>
-        private static long Telemetry_value(TelemetryResponseEvent e, string key)
-        {
-            return e.Response_info[Manager.Get_api_message_id("Telemetry", DeviceType.Robot)].api_parameters[e.Telemetry_data_dictionary[key]].parameter;
-        }
-
-        /// <summary>
         /// No telemetry comes once the one under way is through.
         /// </summary>
         private void Assert_telemetry_stopped()

@@ -126,6 +126,14 @@ namespace Server.Tests
             return robot;
         }
 
+        /// <summary>
+        /// The telemetry value of the key, read as the panels read it.
+        /// </summary>
+        protected static long Telemetry_value(TelemetryResponseEvent e, string key)
+        {
+            return e.Response_info[Manager.Get_api_message_id("Telemetry", DeviceType.Robot)].api_parameters[e.Telemetry_data_dictionary[key]].parameter;
+        }
+
         #endregion
 
         #region Remote server

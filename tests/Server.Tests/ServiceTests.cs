@@ -244,7 +244,7 @@ namespace Server.Tests
             Assert.Empty(Taken<UpdateTestTreeEvent>());
             Manager.Get_robot_telemetry();
             TelemetryResponseEvent telemetry = Wait_for<TelemetryResponseEvent>();
-            Assert.Equal(0, telemetry.Response_info[Manager.Get_api_message_id("Telemetry")].api_parameters[telemetry.Telemetry_data_dictionary["drive_left_pwm"]].parameter);
+            Assert.Equal(0, Telemetry_value(telemetry, "drive_left_pwm"));
         }
 
         [Fact]

@@ -92,8 +92,8 @@ namespace Server.Tests
             Assert.NotEmpty(Manager.Robot_api_message("drive_motor", "120,60,0,1".Split(',').Select(uint.Parse).ToList(), 0, 0));
 
             Manager.Robot_enable_telemetry(true, 50);
-            TelemetryResponseEvent e = Wait_for<TelemetryResponseEvent>(t => t.Response_info[Manager.Get_api_message_id("Telemetry", DeviceType.Robot)].api_parameters[t.Telemetry_data_dictionary["drive_left_pwm"]].parameter == 120);
-            Assert.Equal(60, e.Response_info[Manager.Get_api_message_id("Telemetry", DeviceType.Robot)].api_parameters[e.Telemetry_data_dictionary["drive_right_pwm"]].parameter);
+            TelemetryResponseEvent e = Wait_for<TelemetryResponseEvent>(t => Telemetry_value(t, "drive_left_pwm") == 120);
+            Assert.Equal(60, Telemetry_value(e, "drive_right_pwm"));
         }
 
         [Fact]
