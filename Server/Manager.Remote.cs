@@ -93,10 +93,10 @@ namespace Server
         private static object client_up_body;
 
         /// <summary>
-        /// Registers the program with the remote server and reads the translations of the selected
-        /// language. The server's tables come back as a ServerPropertiesEvent; once registered, the
-        /// server's notifications follow (Check_for_notifications). The saved debug options are
-        /// published first, so the windows show them from the start.
+        /// Registers the program with the remote server. The server's tables come back as a
+        /// ServerPropertiesEvent; once registered, the server's notifications follow
+        /// (Check_for_notifications). The saved debug options are published first, so the windows show
+        /// them from the start. The translations were read at start (Load_languages_dictionary).
         /// </summary>
         public static void Client_up(GlobalVariables.ProjectType project_type, string assembly_name, string version)
         {
@@ -104,7 +104,6 @@ namespace Server
             client_up_body = new { Project = project_type.ToString(), Assembly_name = assembly_name, Version = version };
             Task.Run(() =>
             {
-                Load_languages_dictionary(GlobalVariables.Selected_language);
                 Update_server_properties(Register_client);
                 if (Client_id != null)
                     Check_for_notifications();
@@ -572,9 +571,10 @@ namespace Server
 
         /// <summary>
         /// Replaces Languages_dictionary with the server's translation rows and their texts in the
-        /// language; leaves it as it is when the server cannot be reached.
+        /// language; leaves it as it is when the server cannot be reached. The program calls it at start,
+        /// before the main window converts its texts.
         /// </summary>
-        private static void Load_languages_dictionary(GlobalVariables.LanguagesType language)
+        public static void Load_languages_dictionary(GlobalVariables.LanguagesType language)
         {
             try
             {

@@ -86,7 +86,6 @@ namespace Server.Tests
             Assert.Contains(answer.Tests_type_table, test => test.Test_group == TestGroupType.Calibration && test.Indication_id == 1);
             Assert.Equal(answer.Software_verions_table.Count, Manager.Get_software_version_table().Count());
             Assert.NotNull(Manager.Client_id);
-            Assert.Contains(Languages_dictionary.Keys, row => row.Source_string == "Robot history");
         }
 
         [Fact]
@@ -315,6 +314,18 @@ namespace Server.Tests
         #endregion
 
         #region Languages and local settings
+
+        [Fact]
+        public void Start_reads_the_saved_language_s_translations_before_the_window_is_built()
+        {
+            Selected_language = LanguagesType.German;
+            Languages_dictionary = null;
+
+            Manager.Load_languages_dictionary(Selected_language);
+
+            TranslationRowType row = Languages_dictionary.Keys.First(key => key.Source_string == "Robot history");
+            Assert.Equal("Roboterverlauf", Languages_dictionary[row]);
+        }
 
         [Fact]
         public void Selected_language_is_saved_with_its_translations()
