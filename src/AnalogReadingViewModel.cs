@@ -1158,8 +1158,7 @@ namespace ZALVEFEN
         }
         /// <summary>
         /// Sets labels and visibilities for the connected model. A property a branch does not
-        /// assign keeps whatever the previously connected model left. For example, RK never sets
-        /// Mow_right_current_visibility or Mow_left_temperature_visibility, and RX never sets
+        /// assign keeps whatever the previously connected model left. For example, RX never sets
         /// Mow_left_temperature_name. Switching models can therefore carry these over.
         /// </summary>
         private void Handle_selected_robot_change_event(ConnectedRobotChangeEvent selected_robot_change_event)
@@ -1274,9 +1273,10 @@ namespace ZALVEFEN
                     Mow_left_temperature_name = "Left Temperature:";
                     Mow_right_temperature_name = "Right Temperature:";
 
-                    // RK does not assign Mow_right_current_visibility,
-                    // Mow_left_temperature_visibility, Mow_right_temperature_visibility or
-                    // Bumper_visibility, so those keep earlier values.
+                    Mow_right_current_visibility = Visibility.Visible;
+                    Mow_left_temperature_visibility = Visibility.Visible;
+                    Mow_right_temperature_visibility = Visibility.Visible;
+                    Bumper_visibility = Visibility.Collapsed;
                     Front_wheel_visibility = Visibility.Collapsed;
                     Wire_gain_visibility = Visibility.Collapsed;
                     Wire_amplitude_visibility = Visibility.Collapsed;

@@ -776,8 +776,7 @@ namespace ZALVEFEN
                     {
                         // RS shows the wire signal only when its configuration value is 3 or
                         // higher, and RC only when it is 4 or higher. Below those thresholds the
-                        // visibility is left as it was, which may still be Visible from an earlier
-                        // robot.
+                        // row is collapsed, so an earlier robot's wire signal type is not shown.
                         if (robot_configuration_event.Robot_configuration >= 3)
                         {
                             Wire_signal_type_visibility = System.Windows.Visibility.Visible;
@@ -786,6 +785,8 @@ namespace ZALVEFEN
                             // enum.
                             Wire_signal_type = GlobalFunctions.Convert_robot_wire_signal_type_to_string(Manager.Get_robot_eeprom_parameter_value_by_index((short)Manager.Get_index_of_enum_value("EepromParameterId", "API_EEPROM_PARAM_ID_ACTIVE_WIRE_SIGNAL_TYPE_ID"), false));
                         }
+                        else
+                            Wire_signal_type_visibility = System.Windows.Visibility.Collapsed;
                         break;
                     }
                 case RobotType.RC:
@@ -795,6 +796,8 @@ namespace ZALVEFEN
                             Wire_signal_type_visibility = System.Windows.Visibility.Visible;
                             Wire_signal_type = GlobalFunctions.Convert_robot_wire_signal_type_to_string(Manager.Get_robot_eeprom_parameter_value_by_index((short)Manager.Get_index_of_enum_value("EepromParameterId", "API_EEPROM_PARAM_ID_ACTIVE_WIRE_SIGNAL_TYPE_ID"), false));
                         }
+                        else
+                            Wire_signal_type_visibility = System.Windows.Visibility.Collapsed;
                         break;
                     }
                 case RobotType.RX:

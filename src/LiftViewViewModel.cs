@@ -284,7 +284,7 @@ namespace ZALVEFEN
             // lifetime; creating instances outside Instance adds extra handlers.
             Publisher.Instance.Raise_custom_event += new EventHandler<BaseEventArgs>(Process_event_core);
 
-            // The panel starts disabled and only leaves that state once RX telemetry arrives.
+            // The panel starts disabled and only leaves that state once RX or RK telemetry arrives.
             State = GuiVariables.ComponentState.Disable;
             Border_double_click_command = new RelayCommand<object>(Border_resize);
             // The defaults match the RX layout (RX panel visible, RK collapsed) until a robot
@@ -386,6 +386,11 @@ namespace ZALVEFEN
                         Lift_front_right_state = GlobalFunctions.Convert_robot_lift_and_load_state_to_string(1, response_temp[telemetry_message_id].api_parameters[dic_temp["lift_state"]].parameter, response_temp[telemetry_message_id].api_parameters[dic_temp["lift_press_state"]].parameter);
                         Lift_rear_right_state = GlobalFunctions.Convert_robot_lift_and_load_state_to_string(2, response_temp[telemetry_message_id].api_parameters[dic_temp["lift_state"]].parameter, response_temp[telemetry_message_id].api_parameters[dic_temp["lift_press_state"]].parameter);
                         Lift_rear_left_state = GlobalFunctions.Convert_robot_lift_and_load_state_to_string(3, response_temp[telemetry_message_id].api_parameters[dic_temp["lift_state"]].parameter, response_temp[telemetry_message_id].api_parameters[dic_temp["lift_press_state"]].parameter);
+                        // As for RX: any corner lifted or loaded marks the component as working.
+                        if (response_temp[telemetry_message_id].api_parameters[dic_temp["lift_state"]].parameter != 0 || response_temp[telemetry_message_id].api_parameters[dic_temp["lift_press_state"]].parameter != 0)
+                            State = GuiVariables.ComponentState.Work;
+                        else
+                            State = GuiVariables.ComponentState.Enable;
                         break;
                 }
 

@@ -238,8 +238,8 @@ namespace ZALVEFEN
         }
 
         /// <summary>
-        /// RX keeps whatever background was set last, because that case never sets the
-        /// image path. Any robot type not listed changes nothing.
+        /// Each listed robot type sets its own background image. Any robot type not listed
+        /// changes nothing.
         /// </summary>
         private void Handle_selected_robot_change_event(ConnectedRobotChangeEvent selected_robot_change_event)
         {
@@ -254,6 +254,7 @@ namespace ZALVEFEN
                     System_switch_reading_visibility = Visibility.Visible;
                     break;
                 case RobotType.RX:
+                    Background_image_path = @"/SystemView Background/RX System Switch.png";
                     System_switch_reading_visibility = Visibility.Collapsed;
                     break;
                 case RobotType.RK:
