@@ -386,6 +386,7 @@ namespace ZALVEFEN
             // the matching DialogsUserButton.
             Ok_button_content = GlobalVariables.DialogsUserButton.Ok.ToString();
             Cancel_button_content = GlobalVariables.DialogsUserButton.Cancel.ToString();
+            Skip_button_content = GlobalVariables.DialogsUserButton.Skip.ToString();
             // The dialog may take at most a third of the main window height, for example 300 when
             // the window is 900 high.
             Message_dialog_max_height = Main_window_actual_height / 3;

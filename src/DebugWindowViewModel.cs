@@ -631,6 +631,8 @@ namespace ZALVEFEN
             Close_graph_view_timer = new System.Timers.Timer(Close_graph_view_timer_interval);
             // The timer stays off until all EEPROM parameters have been returned.
             Close_graph_view_timer.Enabled = false;
+            // It fires once per full parameter load, so a graph the user shows again stays shown.
+            Close_graph_view_timer.AutoReset = false;
             // Elapsed is raised by System.Timers.Timer on a thread-pool thread, not on the UI
             // thread.
             Close_graph_view_timer.Elapsed += Handle_close_graph_interap;
@@ -1066,9 +1068,11 @@ namespace ZALVEFEN
         {
             foreach (DebugGraphParameterType item in debug_graph_parameter)
             {
+                // The series is looked up by name; a value of a parameter without a line is not
+                // plotted.
+                if (!debug_type_indexes.ContainsValue(item.Parameter_name))
+                    continue;
                 Labels.Add(item.Graph_Value.Timestamp.ToString("HH:mm:ss"));
-                // The series is looked up by name. An unknown name gets default key 0, so the
-                // value goes to the first series.
                 int index = debug_type_indexes.FirstOrDefault(x => x.Value == item.Parameter_name).Key;
                 Debug_params_values[index].Values.Add(new DebugGraphParameterType.GraphValueType(item.Graph_Value.Timestamp, item.Graph_Value.Value));
                 // The range is widened by one unit beyond each value. For example, a value of 7
@@ -1090,8 +1094,9 @@ namespace ZALVEFEN
             Application.Current.Dispatcher.Invoke(async () =>
                 {
                     // Bit n maps to button n. A set bit marks the button selected with tag 1, and
-                    // a clear bit gives tag 0.
-                    for (int loop_index = 0; loop_index < ushort_num_of_bit; loop_index++)
+                    // a clear bit gives tag 0. Bits without a button (none before a robot is
+                    // connected) are skipped.
+                    for (int loop_index = 0; loop_index < ushort_num_of_bit && loop_index < (Debug_types_list?.Count ?? 0); loop_index++)
                     {
                         if ((debug_bitmap & mask) != 0)
                         {

@@ -189,7 +189,7 @@ namespace ZALVEFEN
                 video_date_created_by_user = value;
                 On_property_changed("Video_date_created_by_user");
                 // Raised first, then the video start time is recomputed from the player's current
-                // time, which needs a created player.
+                // time, which is 0 before a video has created the player.
                 Set_video_date_created_by_user();
             }
         }
@@ -584,7 +584,8 @@ namespace ZALVEFEN
                 if (user_flag == true)
                 {
                     /// Change video position by time computations
-                    Media_element_object.SourceProvider.MediaPlayer.Position = (TimeSpan.FromSeconds(delta.TotalSeconds).Ticks / 10000000f) / (float)Video_max_value;
+                    if (Media_element_object.SourceProvider.MediaPlayer != null)
+                        Media_element_object.SourceProvider.MediaPlayer.Position = (TimeSpan.FromSeconds(delta.TotalSeconds).Ticks / 10000000f) / (float)Video_max_value;
                     // When no video start time is set, the charts follow the first sample strictly
                     // after the selected time; if no sample is later, Find returns a default item
                     // and the next lookup throws into the catch.
@@ -612,16 +613,16 @@ namespace ZALVEFEN
                 return;
 
             // Play, pause and stop run on the thread pool so the UI thread does not wait on the
-            // player.
-            ThreadPool.QueueUserWorkItem(stateInfo => media_element_object.SourceProvider.MediaPlayer.Play());
+            // player; they do nothing until a video has created the player.
+            ThreadPool.QueueUserWorkItem(stateInfo => media_element_object.SourceProvider.MediaPlayer?.Play());
         }
         public void Pause_video()
         {
-            ThreadPool.QueueUserWorkItem(stateInfo => media_element_object.SourceProvider.MediaPlayer.Pause()); 
+            ThreadPool.QueueUserWorkItem(stateInfo => media_element_object.SourceProvider.MediaPlayer?.Pause()); 
         }
         public void Stop_video()
         {
-            ThreadPool.QueueUserWorkItem(stateInfo => media_element_object.SourceProvider.MediaPlayer.Stop()); 
+            ThreadPool.QueueUserWorkItem(stateInfo => media_element_object.SourceProvider.MediaPlayer?.Stop()); 
         }
         /// <summary>
         /// A video can be attached only after a log is loaded, since its start time is taken from
@@ -775,6 +776,8 @@ namespace ZALVEFEN
             string file_path = string.Empty;
                 
             List<string> auto_stop = new List<string>(); 
+            // The replaced control's player is released, so an older video does not keep playing.
+            Media_element_object.Dispose();
             Media_element_object = new VlcControl();
 
             // The ".txt" checks ignore case, as logs come as ".TXT" and ".txt".
@@ -979,7 +982,7 @@ namespace ZALVEFEN
         /// </summary>
         private void Video_slider_change(System.Windows.RoutedPropertyChangedEventArgs<double> pwm)
         {
-            if(user_flag || slider_flag)
+            if((user_flag || slider_flag) && Media_element_object.SourceProvider.MediaPlayer != null)
                 ThreadPool.QueueUserWorkItem(stateInfo => Media_element_object.SourceProvider.MediaPlayer.Position = ((float)pwm.NewValue / (float)Video_max_value));
             // Video_value is seconds from the start of the video, and Video_date_created is the
             // log time of the first frame, so their sum is the log time shown on screen.
@@ -1157,7 +1160,7 @@ namespace ZALVEFEN
         /// </summary>
         public void Set_video_date_created_by_user()
         {
-            double minutes= -(Media_element_object.SourceProvider.MediaPlayer.Time / 1000.0 / 60.0);
+            double minutes= -((Media_element_object.SourceProvider.MediaPlayer?.Time ?? 0) / 1000.0 / 60.0);
             int Minutes = (int)(minutes);
             // The fractional minutes as seconds: -0.5 min gives -30.
             int Seconds = (int)((minutes - Minutes) * 60);

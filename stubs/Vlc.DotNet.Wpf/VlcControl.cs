@@ -7,9 +7,16 @@ using Vlc.DotNet.Core;
 
 namespace Vlc.DotNet.Wpf
 {
-    public class VlcControl : UserControl
+    public class VlcControl : UserControl, IDisposable
     {
         public VlcVideoSourceProvider SourceProvider { get; } = new VlcVideoSourceProvider();
+
+        /// <summary>
+        /// Releases the control and its player; the stand-in holds nothing native to release.
+        /// </summary>
+        public void Dispose()
+        {
+        }
     }
 
     public class VlcVideoSourceProvider
