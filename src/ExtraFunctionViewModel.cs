@@ -896,19 +896,21 @@ namespace ZALVEFEN
         }
 
         /// <summary>
-        /// Writes to the string id of the selected name. An unknown name resolves to key 0.
+        /// Writes to the string id of the selected name. An unknown name writes nothing and is
+        /// reported as a failed change.
         /// </summary>
         private async void Eeprom_string_set(string new_eeprom_val)
         {
             var Eeprom_index = Eeprom_string_names.FirstOrDefault(x => x.Value == Selected_eeprom_string).Key;
-            if (!Manager.Set_robot_eeprom_string(Eeprom_index, new_eeprom_val))
+            if (!Eeprom_string_names.ContainsValue(Selected_eeprom_string) || !Manager.Set_robot_eeprom_string(Eeprom_index, new_eeprom_val))
             {
                 await Open_message_dialog(DialogType.Ok, "Eeprom string", "Change Eeprom string fail");
             }
         }
         private void Eeprom_string_get()
         {
-            if (Selected_eeprom_string != "")
+            // Only a known name is read, so typed search text does not show string id 0.
+            if (Selected_eeprom_string != "" && Eeprom_string_names.ContainsValue(Selected_eeprom_string))
             {
                 var eeprom_index = Eeprom_string_names.FirstOrDefault(x => x.Value == Selected_eeprom_string).Key;
                 Eeprom_string_result = Manager.Get_robot_eeprom_string_value_by_id(eeprom_index);
@@ -967,14 +969,22 @@ namespace ZALVEFEN
         }
 
         /// <summary>
-        /// Parameters are comma-separated decimal bytes, for example "1,2,255". An empty field
-        /// sends an empty list.
+        /// Parameters are comma-separated decimal bytes, for example "1,2,255" or "1, 2, 255". An
+        /// empty field sends an empty list.
         /// </summary>
-        private void Miscellaneous_send()
+        private async void Miscellaneous_send()
         {
             List<byte> miscellaneous_params = new List<byte>();
-            // byte.Parse throws on spaces, non-numeric text or values above 255.
-            if (Miscellaneous_params != null && Miscellaneous_params != string.Empty) miscellaneous_params = Miscellaneous_params.Split(',').Select(byte.Parse).ToList();
+            // Non-numeric text, an empty item or a value above 255 is reported and nothing is sent.
+            if (Miscellaneous_params != null && Miscellaneous_params != string.Empty)
+            {
+                if (!Miscellaneous_params.Split(',').All(param => byte.TryParse(param, out _)))
+                {
+                    await Open_message_dialog(DialogType.Ok, "Miscellaneous", "Enter a valid value");
+                    return;
+                }
+                miscellaneous_params = Miscellaneous_params.Split(',').Select(byte.Parse).ToList();
+            }
             Manager.Robot_miscellaneous(Selected_miscellaneous_id, miscellaneous_params);
         }
 
@@ -1133,7 +1143,14 @@ namespace ZALVEFEN
             int param_id = 0;
             byte bitmap = 0;
             if (Api_message_params != null && Api_message_params != string.Empty)
+            {
+                if (!Api_message_params.Split(',').All(param => uint.TryParse(param, out _)))
+                {
+                    await Open_message_dialog(DialogType.Ok, "Api messages", "Enter a valid value");
+                    return;
+                }
                 message_params = Api_message_params.Split(',').Select(uint.Parse).ToList();
+            }
             if (Api_message_param_id_visibility == Visibility.Visible && !int.TryParse(Api_message_param_id, out param_id))
             {
                 await Open_message_dialog(DialogType.Ok, "Api messages", "Enter a valid value");
@@ -1206,9 +1223,8 @@ namespace ZALVEFEN
             CustomDialogViewModel.Instance.Custom_content_selected_item = string.Empty;
             // Selection dialog
             if (await Open_message_dialog(DialogType.Selection, "Load robot settings", "Select settings File", null, null, DialogsUserButton.Select, DialogsUserButton.Cancel, 15, 15, null, false, null, settings_names) == DialogsUserButton.Cancel) return;
-            // Looked up by the chosen display name. With nothing chosen, the empty-string key is
-            // used.
-            var selected_settings = settings_files[CustomDialogViewModel.Instance.Custom_content_selected_item];
+            // Looked up by the chosen display name. With nothing chosen, nothing is loaded.
+            if (!settings_files.TryGetValue(CustomDialogViewModel.Instance.Custom_content_selected_item ?? string.Empty, out string selected_settings)) return;
             await Open_message_dialog(DialogType.Process, "Factory default", "Load settings...", null, null, DialogsUserButton.Ok, DialogsUserButton.Cancel, 15, 15, () => Manager.Load_robot_settings(selected_settings));
         }
 

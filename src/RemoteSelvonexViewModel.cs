@@ -216,16 +216,23 @@ namespace ZALVEFEN
             Remote_access_mode = false;
         }
         /// <summary>
-        /// int.Parse throws FormatException on empty or non-numeric text and OverflowException
-        /// beyond Int32. If it throws part way through, the earlier calls have already been sent.
+        /// Every field is parsed before anything is sent, so empty, non-numeric or out-of-range
+        /// text is reported and nothing is changed.
         /// Telemetry and connection checking are always sent as enabled.
         /// </summary>
-        void Remote_access_change_param()
+        async void Remote_access_change_param()
         {
+            if (!int.TryParse(Http_server_type, out int server_type) || !int.TryParse(Get_configuration_waiting_time, out int configuration_waiting_time)
+                || !int.TryParse(Http_pull_data_interval, out int pull_data_interval) || !int.TryParse(Telemetry_push_data_interval, out int telemetry_interval)
+                || !int.TryParse(Check_conecction_push_data_interval, out int check_connection_interval))
+            {
+                await Open_message_dialog(GuiVariables.DialogType.Ok, "Remote access", "Enter a valid value");
+                return;
+            }
             // The keep-alive interval is never sent by this method.
-            Manager.Set_incoming_timer_interval(int.Parse(Http_server_type), int.Parse(Get_configuration_waiting_time), int.Parse(Http_pull_data_interval));
-            Manager.Robot_enable_telemetry(true, int.Parse(Telemetry_push_data_interval));
-            Manager.Robot_check_connection(true, int.Parse(Check_conecction_push_data_interval));
+            Manager.Set_incoming_timer_interval(server_type, configuration_waiting_time, pull_data_interval);
+            Manager.Robot_enable_telemetry(true, telemetry_interval);
+            Manager.Robot_check_connection(true, check_connection_interval);
         }
 
     }

@@ -196,7 +196,8 @@ namespace ZALVEFEN {
 
         /// <summary>
         /// A selection that only removes rows leaves AddedItems empty. The throw from index 0 is
-        /// swallowed, and the previous selection and content are kept.
+        /// swallowed and the content is kept; Selected_file then holds what the view's SelectedItem
+        /// binding gave it (null when nothing is selected any more).
         /// </summary>
         public void Files_selected_changed(SelectionChangedEventArgs selection_changed_event_args) {
             try {
