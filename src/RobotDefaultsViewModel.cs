@@ -466,10 +466,12 @@ namespace ZALVEFEN
                 if (User_type != UserType.Prod && await Open_message_dialog(DialogType.Custom, "Factory default", "Before we continue, it is recommended to save the robot settings", null, null, DialogsUserButton.Ok, DialogsUserButton.Skip) == DialogsUserButton.Ok)
                 {
                     // If saving fails, the user may stop here or go on with the reset.
-                    if (!Manager.Save_robot_setting() && await Open_message_dialog(DialogType.Yes_no, "Factory default", "Saving process falied, do you want to continue?") == DialogsUserButton.No) return;
-                    // The flag is set whenever the user chose to save and did not stop, including
-                    // after a failed save that the user chose to continue past.
-                    User_saved_settings = true;
+                    bool settings_saved = Manager.Save_robot_setting();
+                    if (!settings_saved && await Open_message_dialog(DialogType.Yes_no, "Factory default", "Saving process falied, do you want to continue?") == DialogsUserButton.No) return;
+                    // The flag is set only when the save succeeded, so a failed save that the
+                    // user chose to continue past is not offered back as the last settings.
+                    if (settings_saved)
+                        User_saved_settings = true;
                     await Task.Delay(1000);
                 }
 

@@ -436,7 +436,7 @@ namespace ZALVEFEN
 					}
 				}
 			}
-			catch (Exception) { }
+			catch (Exception exception) { Manager.Catch_exception(exception, "Handle_bit_test_results_event"); }
 		}
 		public void Handle_bit_test_inputs_event(BitTestInputsEvent bit_test_inputs_event)
 		{
@@ -551,10 +551,9 @@ namespace ZALVEFEN
 						bool found = false;
 						foreach (var param in params_to_change_from_defualt)
 						{
-							// The lookup matches on row index only, not on Test_id. A row edited
-							// under one test updates the entry for that index even when the entry
-							// belongs to a different test.
-							if (((obj as DataGrid).SelectedItems[(obj as DataGrid).SelectedItems.Count - 1] as ZALVEFEN.Models.BitsParamModel).Row_number == param.Param_id)
+							// The lookup matches on row index and Test_id, so each test keeps its
+							// own override for a row.
+							if (((obj as DataGrid).SelectedItems[(obj as DataGrid).SelectedItems.Count - 1] as ZALVEFEN.Models.BitsParamModel).Row_number == param.Param_id && param.Test_id == selected_test_id)
 							{
 								found = true;
 								// When a value is set back to its default, the override is

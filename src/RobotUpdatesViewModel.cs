@@ -203,6 +203,9 @@ namespace ZALVEFEN
 
         private static System.Threading.AutoResetEvent check_for_software_update_auto_reset_event;
 
+        // The verify option of the last burn, reused by its retry.
+        private static bool burning_verify;
+
         private static bool _is_mainboard_replacament_process { get; set; }
         public bool Is_mainboard_replacament_process
         {
@@ -576,12 +579,12 @@ namespace ZALVEFEN
 
         private void Handle_server_properties_event(ServerPropertiesEvent server_properties_event)
         {
-            // The list is rebuilt from scratch so that ESBs from an earlier table are not kept.
-            // Robot_types is appended to, not cleared, so each table event adds the robot types
-            // again.
+            // The lists are rebuilt from scratch so that ESBs and robot types from an earlier
+            // table are not kept.
             if (server_properties_event.Software_verions_table != null)
             {
                 Esb_list = new List<RobotEsbModel>();
+                Robot_types = new List<RobotType>();
                 foreach (RobotType robot_type in Enum.GetValues(typeof(RobotType)))
                 {
                     if (robot_type != RobotType.Unknown)
@@ -773,10 +776,11 @@ namespace ZALVEFEN
                 return;
             }
             // Periodic communication is turned off for the burn. Every early return after this
-            // line turns it back on, except the one for a failed settings save.
+            // line turns it back on, and so does a cancel at the final confirm dialog.
             Manager.Robot_enable_periodic_communication(false);
 
             Is_manual_burning_path = is_manual_path;
+            burning_verify = verify;
 
             //Check if the robot is in the base
             if (await Check_robot_Charging(true, "Burning new software version", "Remove the robot from its base station before start burning process") == true)
@@ -899,10 +903,17 @@ namespace ZALVEFEN
                         DialogsUserButton.Ok, DialogsUserButton.Ignore) == DialogsUserButton.Ok)
                     {
                         if (User_type != UserType.Dev && !Manager.Save_robot_setting())
+                        {
                             if (await Open_message_dialog(DialogType.Yes_no, "Burning new software version", "Saving process falied, do you want to continue?") == DialogsUserButton.No)
+                            {
+                                Manager.Robot_enable_periodic_communication(true);
                                 return;
+                            }
+                        }
                         //send robot factory default after the burn  
-                        User_saved_settings = true;
+                        // A failed save that the user continued past leaves the flag as it was.
+                        else
+                            User_saved_settings = true;
                     }
             }
 
@@ -924,12 +935,16 @@ namespace ZALVEFEN
                         Task_to_execute_after: new Action(() => Manager.Robot_burnning(Burning_robot_type, Selected_baud_rate, Burning_path, Burning_port, verify)),
                         can_cancel_process: false);
                     }
+                    else
+                        Manager.Robot_enable_periodic_communication(true);
                     break;
                 case RobotType.RX:
                     // For the Rx robot, Robot_burnning is called without a process dialog or a
                     // progress reset. Progress and completion come back through events.
                     if (await Open_message_dialog(DialogType.Ok_cancel, "Burning new software version", "Do you want to start programming?") == DialogsUserButton.Ok)
                         Manager.Robot_burnning(Burning_robot_type, Selected_baud_rate, Burning_path, Burning_port, verify);
+                    else
+                        Manager.Robot_enable_periodic_communication(true);
 
                     break;
                 case RobotType.RK:
@@ -940,6 +955,8 @@ namespace ZALVEFEN
                        Task_to_execute_after: new Action(() => Manager.Robot_burnning(Burning_robot_type, Selected_baud_rate, Burning_path, Burning_port, verify)),
                        can_cancel_process: false);
                     }
+                    else
+                        Manager.Robot_enable_periodic_communication(true);
                     break;
 
                 default:
@@ -1001,9 +1018,9 @@ namespace ZALVEFEN
                 {
 
                     // The retry passes is_burning_retry = true, which skips the selection block
-                    // and reuses Burning_robot_type, Burning_port, Burning_path, the manual flag and
-                    // Selected_baud_rate. The verify option falls back to its default of false.
-                    await Start_burnning_process(Is_manual_burning_path, true, "");
+                    // and reuses Burning_robot_type, Burning_port, Burning_path, the manual flag,
+                    // the verify option and Selected_baud_rate.
+                    await Start_burnning_process(Is_manual_burning_path, true, "", burning_verify);
                 }
                 else
                 {
