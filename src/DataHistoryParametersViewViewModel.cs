@@ -254,10 +254,10 @@ namespace ZALVEFEN
                     var dup = dates.FindAll(a => a == item);
                     for (int i = 1; i < dup.Count; i++)
                     {
-                        // FindIndex returns the first element still equal to the original date;
-                        // the earlier copies have already been shifted, so each pass finds the
-                        // next unshifted one, and the first copy keeps its value.
-                        dates[dates.FindIndex(oper => oper == dup[i])] = dup[i].AddSeconds(i);
+                        // FindIndex searches past the first copy, which keeps its value, for the
+                        // first element still equal to the original date; the earlier copies have
+                        // already been shifted, so each pass finds the next unshifted one.
+                        dates[dates.FindIndex(dates.IndexOf(item) + 1, oper => oper == dup[i])] = dup[i].AddSeconds(i);
                     }
                 }
                 // One graph per X axis; their order must match the axis names passed with

@@ -467,9 +467,10 @@ namespace ZALVEFEN
             Screen_resolution_Height = System.Windows.SystemParameters.PrimaryScreenHeight;
             // Get dpi
             var test2 = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("Control Panel", true);
-            // The registry key is opened with write access and is never closed. The value read
+            // The registry key is opened with write access and closed once read. The value read
             // here is not used later in this method.
             var dpi = test2.GetValue("DpiValue");   // (0 = 100% , 1 = 125%")
+            test2.Dispose();
 
             // Minimum height is capped at 840, or at the screen height on smaller screens. For
             // example, a 768-high screen gives 768, so the window never needs more than the
@@ -1065,9 +1066,8 @@ namespace ZALVEFEN
         private void Company_settings()
         {
             Microsoft.Win32.OpenFileDialog file_explorer = new Microsoft.Win32.OpenFileDialog();
-            // The dialog result is not checked, so a cancelled dialog passes an empty file name to
-            // the Manager.
-            file_explorer.ShowDialog();
+            // A cancelled dialog keeps the current logo.
+            if (file_explorer.ShowDialog() != true) return;
             Manager.Set_dealer_info(GlobalVariables.DealerDetails.Logo_image_path, file_explorer.FileName);
             Dealer_info_logo_image_path = Manager.Get_dealer_info().Logo_image_path;
         }
@@ -1324,8 +1324,7 @@ namespace ZALVEFEN
         {
             Notification_messages = string.Empty;
             Notification_command_message = string.Empty;
-            // The counter is incremented here, even though clearing the notifications.
-            User_notifications++;
+            User_notifications = 0;
             Manager.Clear_notification();
             Close_Notifications();
         }

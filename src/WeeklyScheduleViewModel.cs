@@ -972,7 +972,7 @@ namespace ZALVEFEN
         #region Others
         /// <summary>
         /// With get_settings true, the closing settings request is skipped so the caller can issue
-        /// it at a time of its choosing.
+        /// it at a time of its choosing, and the mow cycle intervals are not written.
         /// </summary>
         private async void Send_parameters(bool get_settings = false)
         {
@@ -1025,6 +1025,18 @@ namespace ZALVEFEN
                 Manager.Set_robot_eeprom_param(Manager.Get_index_of_enum_value("EepromParameterId", "API_EEPROM_PARAM_ID_ENABLE_PROGRAM_ZONE_MAIN_SUBZONE_3", ""), Convert.ToByte(Program_enable_subzone_3));
                 Thread.Sleep(50);
                 Manager.Set_robot_eeprom_param(Manager.Get_index_of_enum_value("EepromParameterId", "API_EEPROM_PARAM_ID_ENABLE_PROGRAM_ZONE_MAIN_SUBZONE_4", ""), Convert.ToByte(Program_enable_subzone_4));
+
+                ////Mow cycle interval
+                // Alfa_defaults (get_settings true) sets no frequency, so the factory intervals stay.
+                if (!get_settings)
+                {
+                    Thread.Sleep(50);
+                    Manager.Set_robot_eeprom_param(Manager.Get_index_of_enum_value("EepromParameterId", "API_EEPROM_PARAM_ID_PROGRAM_MOW_CYCLE_TIME_INTERVAL_ZONE_MAIN", ""), (uint)Mowing_Ferquecy_Main);
+                    Thread.Sleep(50);
+                    Manager.Set_robot_eeprom_param(Manager.Get_index_of_enum_value("EepromParameterId", "API_EEPROM_PARAM_ID_PROGRAM_MOW_CYCLE_TIME_INTERVAL_ZONE_A", ""), (uint)Mowing_Ferquecy_A);
+                    Thread.Sleep(50);
+                    Manager.Set_robot_eeprom_param(Manager.Get_index_of_enum_value("EepromParameterId", "API_EEPROM_PARAM_ID_PROGRAM_MOW_CYCLE_TIME_INTERVAL_ZONE_B", ""), (uint)Mowing_Ferquecy_B);
+                }
 
                 ////Zones area
                 Send_area_zone_parameters();
@@ -1235,7 +1247,7 @@ namespace ZALVEFEN
                 Zone_area_subzone_3_parameter_selected = new KeyValuePair<int, string>(1, "0-50");
                 Zone_area_subzone_4_parameter_selected = new KeyValuePair<int, string>(1, "0-50");
                 // The full reset, rewrite and verification run only for RK robots. For other
-                // types, only the view properties above change, nothing is sent and the dialog closes.
+                // types, only the view properties above change, nothing is sent and a failure is shown.
                 if(((DeviceTypeAPI)Manager.Robot_api).Robot_type == GlobalVariables.RobotType.RK)
                 {
                     ////01
@@ -1314,7 +1326,11 @@ namespace ZALVEFEN
                     }
                 }
                 else
+                {
                     await Close_message_dialog("Alfa_defaults", DebugTools.Get_current_line());
+                    await System.Threading.Tasks.Task.Delay(500);
+                    await Open_message_dialog(GuiVariables.DialogType.Ok, Message_text: "Send Alfa default failed. Robot type not supported");
+                }
              }
             else
             {
