@@ -191,10 +191,9 @@ namespace ZALVEFEN.Models {
                 if(GlobalVariables.Selected_language != GlobalVariables.LanguagesType.DEFAULT && GlobalVariables.Languages_dictionary[key] != string.Empty)
                     s = GlobalVariables.Languages_dictionary[key];  // get the translations
                                                                     //Since it is a unknown sender/label and has no translation, try to get translation from a known item in the last loaded json (older Languages_dictionary)
-                else if(GlobalVariables.Languages_dictionary[key] == string.Empty && max_width == 0) {
+                else if(GlobalVariables.Selected_language != GlobalVariables.LanguagesType.DEFAULT && GlobalVariables.Languages_dictionary[key] == string.Empty && max_width == 0) {
                     // Borrowing another control's translation of the same text happens only when
-                    // this control has no width limit (max_width 0). The selected language is not
-                    // checked on this path.
+                    // this control has no width limit (max_width 0), and not under DEFAULT.
                     GlobalVariables.TranslationRowType key_2 = GlobalVariables.Languages_dictionary.Keys.FirstOrDefault(_Key => _Key.Source_string == source_string && _Key.Controller_name != controller_name);
                     // A null or empty borrowed value is ignored, so s stays as the source text.
                     if(key_2 != null && GlobalVariables.Languages_dictionary[key_2] != null && GlobalVariables.Languages_dictionary[key_2] != string.Empty)
@@ -220,7 +219,10 @@ namespace ZALVEFEN.Models {
                 if(GlobalVariables.Languages_dictionary != null) key_2 = GlobalVariables.Languages_dictionary.Keys.FirstOrDefault(_Key => _Key.Source_string == source_string && _Key.Controller_name != controller_name && _Key.Max_witdh == max_width);
                 else key_2 = null;
                 if(key_2 != null) {
-                    s = GlobalVariables.Languages_dictionary[key_2];
+                    // As for a known row, the borrowed text is used only under a non-default
+                    // language and when it is not empty; otherwise the source text stays.
+                    if(GlobalVariables.Selected_language != GlobalVariables.LanguagesType.DEFAULT && !string.IsNullOrEmpty(GlobalVariables.Languages_dictionary[key_2]))
+                        s = GlobalVariables.Languages_dictionary[key_2];
                 }
                 else if(source_string != null && source_string != string.Empty) {   // Else - Add the new label and string to the dictionary
                     // New text is recorded with its font details so it can be translated later.
@@ -247,6 +249,7 @@ namespace ZALVEFEN.Models {
         /// </summary>
         public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture) {
             Translated_text = string.Empty;
+            Max_width = 0;
             try {
                 switch(values[0]) {
                     #region: TextBlock
@@ -267,6 +270,8 @@ namespace ZALVEFEN.Models {
                     #endregion
                     #region: Label
                     case Label _Label:
+                        if(!double.IsNaN(_Label.Width) && !double.IsInfinity(_Label.Width))             Max_width = _Label.Width;
+                        else if(!double.IsNaN(_Label.MaxWidth) && !double.IsInfinity(_Label.MaxWidth))  Max_width = _Label.MaxWidth;
                         if(_Label.Content is string) {
                             Translated_text = Get_translation(_Label.Content.ToString(), _Label.Name, Max_width, _Label.FontWeight.ToString(), _Label.FontFamily.ToString(),
                                 _Label.FontStyle.ToString(), _Label.FontStretch.ToString(), _Label.FontSize);
@@ -275,6 +280,8 @@ namespace ZALVEFEN.Models {
                     #endregion
                     #region: Button
                     case Button _Button:
+                        if(!double.IsNaN(_Button.Width) && !double.IsInfinity(_Button.Width))           Max_width = _Button.Width;
+                        else if(!double.IsNaN(_Button.MaxWidth) && !double.IsInfinity(_Button.MaxWidth))Max_width = _Button.MaxWidth;
                         if(_Button.Content is string) {
                             Translated_text = Get_translation(_Button.Content.ToString(), _Button.Name, Max_width, _Button.FontWeight.ToString(), _Button.FontFamily.ToString(),
                                 _Button.FontStyle.ToString(), _Button.FontStretch.ToString(), _Button.FontSize);

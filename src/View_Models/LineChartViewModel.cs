@@ -78,6 +78,8 @@ namespace ZALVEFEN.View_Models
             Debug_params_values = new SeriesCollection();
             Axis_y_collection = new AxesCollection();
             Axis_y_collection.Clear();
+            // One empty y-axis, as Clear_all keeps, because Add_graph writes to Axis_y_collection[0].
+            Axis_y_collection.Add(new Axis());
             Axis_x_collection = new AxesCollection();
             Axis_x_collection.Clear();
             Axis_x_collection.Add(new Axis() { LabelFormatter = XFormatter, Title = "Time", Labels = Labels });
@@ -207,15 +209,16 @@ namespace ZALVEFEN.View_Models
             }
             // Only the first newly selected item is used.
             string selected_x_name = selectionChangedEventArgs.AddedItems[0].ToString();
-            // All series are rebuilt from Graphs against the chosen x source. Any marker series
-            // are not recreated here.
+            // All series are rebuilt from Graphs against the chosen x source, each marker straight
+            // after its data series as on a drop.
             Debug_params_values = new SeriesCollection();
             foreach (GraphType graph_type in Graphs)
             {
-                // Each dropped graph is looked up by the selected x-axis name, so every graph in
-                // Graphs is expected to list that name.
-                int index = graph_type.X_axis_names.FindIndex(name => name == selected_x_name);
+                // Each dropped graph is looked up by the selected x-axis name; a graph that does not
+                // list that name keeps its first variant, the one plotted on its drop.
+                int index = Math.Max(0, graph_type.X_axis_names.FindIndex(name => name == selected_x_name));
                 Add_graph(graph_type.Graphs[index].Parameters, graph_type.Title, graph_type.Graphs[index].Parameters[0].Date_time_format);
+                if (Add_marker) Build_marker(graph_type.Graphs[index].Parameters[0].X_value_date_time, graph_type.Graphs[index].Parameters[0].Y_value, graph_type.Title);
             }
         }
 
