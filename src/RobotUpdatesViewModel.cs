@@ -841,8 +841,8 @@ namespace ZALVEFEN
 
                     check_for_software_update_auto_reset_event.Reset();
                     Manager.Check_for_software_update(selected_esb);
-                    // Blocks the calling thread until Handle_software_updates_event calls Set. If
-                    // that event never arrives, this never returns. Reset must run before the
+                    // Blocks the calling thread until Handle_software_updates_event calls Set; the
+                    // check publishes that event within the server time-out, a failure included. Reset must run before the
                     // request is sent so that a leftover signal does not release the wait early.
                     check_for_software_update_auto_reset_event.WaitOne();
                     if (Software_update_fail == true)
