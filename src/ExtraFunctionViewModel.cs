@@ -800,7 +800,7 @@ namespace ZALVEFEN
             int eeprom_index;
             // Resolves the same way as the listbox: by name first, then by raw numeric index.
             // Anything else aborts without writing.
-            if(Eeprom_param_names.ContainsValue(Selected_eeprom_param)) eeprom_index = Eeprom_param_names.FirstOrDefault(x => x.Value == Selected_eeprom_param).Key;
+            if(Eeprom_param_names?.ContainsValue(Selected_eeprom_param) == true) eeprom_index = Eeprom_param_names.FirstOrDefault(x => x.Value == Selected_eeprom_param).Key;
             else if(Int32.TryParse(Selected_eeprom_param, out eeprom_index)){ }
             else return;
 
@@ -833,7 +833,7 @@ namespace ZALVEFEN
         {
             if(!Int32.TryParse(Selected_eeprom_param, out int eeprom_id))
             {
-                eeprom_id = Eeprom_param_names.FirstOrDefault(x => x.Value == Selected_eeprom_param).Key;
+                eeprom_id = Eeprom_param_names?.FirstOrDefault(x => x.Value == Selected_eeprom_param).Key ?? 0;
             }
             // Cast to UInt32 so the stored bits display as an unsigned number.
             Eeprom_param_result = ((UInt32)Manager.Get_robot_eeprom_parameter_value_by_index((Int16)eeprom_id, false)).ToString();
@@ -901,16 +901,17 @@ namespace ZALVEFEN
         /// </summary>
         private async void Eeprom_string_set(string new_eeprom_val)
         {
-            var Eeprom_index = Eeprom_string_names.FirstOrDefault(x => x.Value == Selected_eeprom_string).Key;
-            if (!Eeprom_string_names.ContainsValue(Selected_eeprom_string) || !Manager.Set_robot_eeprom_string(Eeprom_index, new_eeprom_val))
+            var Eeprom_index = Eeprom_string_names?.FirstOrDefault(x => x.Value == Selected_eeprom_string).Key ?? 0;
+            if (Eeprom_string_names?.ContainsValue(Selected_eeprom_string) != true || !Manager.Set_robot_eeprom_string(Eeprom_index, new_eeprom_val))
             {
                 await Open_message_dialog(DialogType.Ok, "Eeprom string", "Change Eeprom string fail");
             }
         }
         private void Eeprom_string_get()
         {
-            // Only a known name is read, so typed search text does not show string id 0.
-            if (Selected_eeprom_string != "" && Eeprom_string_names.ContainsValue(Selected_eeprom_string))
+            // Only a known name is read, so typed search text does not show string id 0; before a
+            // robot is connected there are no names and nothing is read.
+            if (Selected_eeprom_string != "" && Eeprom_string_names?.ContainsValue(Selected_eeprom_string) == true)
             {
                 var eeprom_index = Eeprom_string_names.FirstOrDefault(x => x.Value == Selected_eeprom_string).Key;
                 Eeprom_string_result = Manager.Get_robot_eeprom_string_value_by_id(eeprom_index);
