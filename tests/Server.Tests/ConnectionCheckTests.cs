@@ -7,7 +7,7 @@ using static Server.GlobalVariables;
 namespace Server.Tests
 {
     /// <summary>
-    /// The robot connection check, driven as the remote-access screen sets it (R3), against the robot stand-in.
+    /// The robot connection check, driven as the remote-access screen sets it, against the robot stand-in.
     /// </summary>
     [Collection("Robot link")]
     public class ConnectionCheckTests : Robot_link_test_base

@@ -125,7 +125,7 @@ namespace Server.Tests
 
             DebugFileAnalizeEvent loaded = Wait_for<DebugFileAnalizeEvent>();
             DebugFileDataType drive = loaded.Standard_debug_file_data.Single();
-            Assert.Equal(GetDebugNames(), drive.Debug_parameters.Select(p => p.Name));
+            Assert.Equal(Manager.Get_robot_all_debug_parameters((int)MiscDebugType.Drive), drive.Debug_parameters.Select(p => p.Name));
             for (int i = 0; i < drive.Debug_parameters.Count; i++)
                 Assert.Equal(sent.Select(values => values[i]), drive.Debug_parameters[i].Values.Select(v => v.Value));
             Assert.Equal(new[] { "Fixed rows:", "Drive row 1: " + sent.Count }, loaded.Fixed_debugs);
@@ -135,8 +135,6 @@ namespace Server.Tests
 
             Manager.Save_debug_file(debug_folder, "SN_2026.03.01_10.00.00", false);
             Assert.Contains("already exists", Wait_for<UpdateProgressBarEvent>(e => e.Proces_state == ProcesState.Ready).Message);
-
-            static IEnumerable<string> GetDebugNames() => Manager.Get_robot_all_debug_parameters((int)MiscDebugType.Drive);
         }
 
         [Fact]

@@ -85,7 +85,7 @@ namespace Server.Tests
         }
 
         [Fact]
-        public void Api_message_picked_by_its_first_commit_name_is_sent_with_the_fields_shown_and_the_robot_acts()
+        public void Api_message_picked_by_the_name_the_screen_knows_is_sent_with_the_fields_shown_and_the_robot_acts()
         {
             // The names ExtraFunctionViewModel.Api_messages_listbox_select knows; drive_motor shows the message values.
             Assert.Subset(new HashSet<string>(Manager.Get_robot_api_messages_names().Values), new HashSet<string> { "A2d", "remote_control", "drive_motor", "Sleep", "Bit", "rom_memory_test" });
@@ -196,7 +196,7 @@ namespace Server.Tests
             SdCardEvent read = Wait_for<SdCardEvent>();
             Assert.Equal(SdCardCommand.GET_FILE_CONTENT, read.Sd_card_command);
             Assert.Equal(robot.State.Get_sd_files()["LOG0001.TXT"], read.File_content);
-            Assert.Same(selected, read.Sd_files.Find(file => (object)file == (object)selected));
+            Assert.Same(selected, read.Sd_files.Find(file => file == selected));
 
             Manager.Delete_sd_card_files(new List<string> { selected.Name });
             SdCardEvent deleted = Wait_for<SdCardEvent>();
