@@ -71,15 +71,15 @@ namespace ZALVEFEN
             }
         } //!< Component Height
 
-        private GuiVariables.ComponentState accelerometer_state;
+        private GuiVariables.ComponentState temperatures_state;
 
         public GuiVariables.ComponentState State
         {
-            get { return accelerometer_state; }
+            get { return temperatures_state; }
 
             set {
 
-                accelerometer_state = value;
+                temperatures_state = value;
                 On_property_changed(nameof(State));
             }
         }//!< Component state
