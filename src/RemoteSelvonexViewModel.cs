@@ -163,8 +163,8 @@ namespace ZALVEFEN
                 // The casts to double avoid integer division, which would give 0 until the last
                 // item. Example: index 3 of 12 gives 3 / 12 * 100 = 25.0. A zero count gives NaN
                 // or infinity, not an exception.
-                double state = ((double)remote_access_event.Recived_eeprom_index / (double)remote_access_event.Eeprom_count) * 100.0;
-                Update_process_dialog(GlobalVariables.ProcesState.Continue_with_steps, state, "Wait For robot setting", remote_access_event.User_message);
+                double progress = ((double)remote_access_event.Recived_eeprom_index / (double)remote_access_event.Eeprom_count) * 100.0;
+                Update_process_dialog(GlobalVariables.ProcesState.Continue_with_steps, progress, "Wait For robot setting", remote_access_event.User_message);
             }
             else
             {
