@@ -356,17 +356,17 @@ namespace ZALVEFEN
                 // leaves the remaining properties unchanged.
                 ObservableCollection<ResponseInfoType> response_info = new ObservableCollection<ResponseInfoType>(telemetry_response_event.Response_info);
                 int telemetry_message_id = Server.Manager.Get_api_message_id("Telemetry", GlobalVariables.DeviceType.Robot);
-                Dictionary<string, int> dic_temp = telemetry_response_event.Telemetry_data_dictionary;
+                Dictionary<string, int> telemetry_dictionary = telemetry_response_event.Telemetry_data_dictionary;
                 // Only RX and RK telemetry is mapped; for any other robot type the panel keeps its
                 // last values and its State.
                 switch (Connected_robot_type)
                 {
                     case RobotType.RX:
-                        Lift_state = GlobalFunctions.Convert_robot_lift_state_to_string(response_info[telemetry_message_id].api_parameters[dic_temp["lift_state"]].parameter);
-                        Lift_reading = response_info[telemetry_message_id].api_parameters[dic_temp["lift_reading"]].parameter.ToString();
+                        Lift_state = GlobalFunctions.Convert_robot_lift_state_to_string(response_info[telemetry_message_id].api_parameters[telemetry_dictionary["lift_state"]].parameter);
+                        Lift_reading = response_info[telemetry_message_id].api_parameters[telemetry_dictionary["lift_reading"]].parameter.ToString();
                         // Any nonzero raw lift state marks the component as working; only zero
                         // gives Enable, so a new state code must be nonzero to show as active.
-                        if (response_info[telemetry_message_id].api_parameters[dic_temp["lift_state"]].parameter != 0)
+                        if (response_info[telemetry_message_id].api_parameters[telemetry_dictionary["lift_state"]].parameter != 0)
                             State = GuiVariables.ComponentState.Work;
 
                         else
@@ -374,20 +374,20 @@ namespace ZALVEFEN
                         break;
                     case RobotType.RK:
 
-                        Lift_front_left_reading = response_info[telemetry_message_id].api_parameters[dic_temp["lift_reading_front_left"]].parameter.ToString();
-                        Lift_front_right_reading = response_info[telemetry_message_id].api_parameters[dic_temp["lift_reading_front_right"]].parameter.ToString();
-                        Lift_rear_right_reading = response_info[telemetry_message_id].api_parameters[dic_temp["lift_reading_rear_right"]].parameter.ToString();
-                        Lift_rear_left_reading = response_info[telemetry_message_id].api_parameters[dic_temp["lift_reading_rear_left"]].parameter.ToString();
+                        Lift_front_left_reading = response_info[telemetry_message_id].api_parameters[telemetry_dictionary["lift_reading_front_left"]].parameter.ToString();
+                        Lift_front_right_reading = response_info[telemetry_message_id].api_parameters[telemetry_dictionary["lift_reading_front_right"]].parameter.ToString();
+                        Lift_rear_right_reading = response_info[telemetry_message_id].api_parameters[telemetry_dictionary["lift_reading_rear_right"]].parameter.ToString();
+                        Lift_rear_left_reading = response_info[telemetry_message_id].api_parameters[telemetry_dictionary["lift_reading_rear_left"]].parameter.ToString();
 
                         // All four corners are fed the same lift_state and lift_press_state
                         // values; only the first argument, 0 to 3, selects which corner the string
                         // describes.
-                        Lift_front_left_state = GlobalFunctions.Convert_robot_lift_and_load_state_to_string(0, response_info[telemetry_message_id].api_parameters[dic_temp["lift_state"]].parameter, response_info[telemetry_message_id].api_parameters[dic_temp["lift_press_state"]].parameter);
-                        Lift_front_right_state = GlobalFunctions.Convert_robot_lift_and_load_state_to_string(1, response_info[telemetry_message_id].api_parameters[dic_temp["lift_state"]].parameter, response_info[telemetry_message_id].api_parameters[dic_temp["lift_press_state"]].parameter);
-                        Lift_rear_right_state = GlobalFunctions.Convert_robot_lift_and_load_state_to_string(2, response_info[telemetry_message_id].api_parameters[dic_temp["lift_state"]].parameter, response_info[telemetry_message_id].api_parameters[dic_temp["lift_press_state"]].parameter);
-                        Lift_rear_left_state = GlobalFunctions.Convert_robot_lift_and_load_state_to_string(3, response_info[telemetry_message_id].api_parameters[dic_temp["lift_state"]].parameter, response_info[telemetry_message_id].api_parameters[dic_temp["lift_press_state"]].parameter);
+                        Lift_front_left_state = GlobalFunctions.Convert_robot_lift_and_load_state_to_string(0, response_info[telemetry_message_id].api_parameters[telemetry_dictionary["lift_state"]].parameter, response_info[telemetry_message_id].api_parameters[telemetry_dictionary["lift_press_state"]].parameter);
+                        Lift_front_right_state = GlobalFunctions.Convert_robot_lift_and_load_state_to_string(1, response_info[telemetry_message_id].api_parameters[telemetry_dictionary["lift_state"]].parameter, response_info[telemetry_message_id].api_parameters[telemetry_dictionary["lift_press_state"]].parameter);
+                        Lift_rear_right_state = GlobalFunctions.Convert_robot_lift_and_load_state_to_string(2, response_info[telemetry_message_id].api_parameters[telemetry_dictionary["lift_state"]].parameter, response_info[telemetry_message_id].api_parameters[telemetry_dictionary["lift_press_state"]].parameter);
+                        Lift_rear_left_state = GlobalFunctions.Convert_robot_lift_and_load_state_to_string(3, response_info[telemetry_message_id].api_parameters[telemetry_dictionary["lift_state"]].parameter, response_info[telemetry_message_id].api_parameters[telemetry_dictionary["lift_press_state"]].parameter);
                         // As for RX: any corner lifted or loaded marks the component as working.
-                        if (response_info[telemetry_message_id].api_parameters[dic_temp["lift_state"]].parameter != 0 || response_info[telemetry_message_id].api_parameters[dic_temp["lift_press_state"]].parameter != 0)
+                        if (response_info[telemetry_message_id].api_parameters[telemetry_dictionary["lift_state"]].parameter != 0 || response_info[telemetry_message_id].api_parameters[telemetry_dictionary["lift_press_state"]].parameter != 0)
                             State = GuiVariables.ComponentState.Work;
                         else
                             State = GuiVariables.ComponentState.Enable;
