@@ -308,11 +308,11 @@ namespace ZALVEFEN
         /// </summary>
         void Process_event_core(object sender, BaseEventArgs event_to_process)
         {
-            if ((event_to_process as BaseEventArgs) is TelemetryResponseEvent)
+            if (event_to_process is TelemetryResponseEvent)
             {
                 Handle_telemetry_response_event((event_to_process as TelemetryResponseEvent));
             }
-            else if ((event_to_process as BaseEventArgs) is ConnectedRobotChangeEvent)
+            else if (event_to_process is ConnectedRobotChangeEvent)
             {
                 Handle_selected_robot_change_event((event_to_process as ConnectedRobotChangeEvent));
             }
