@@ -277,7 +277,7 @@ namespace ZALVEFEN
             Grid_default_background_image_stretch = System.Windows.Media.Stretch.None;
             Grid_default_background_image_tile_mode = System.Windows.Media.TileMode.Tile;
             // Opacity 0 keeps the background image invisible until something raises it.
-            Grid_default_background_image_opacity = 0;
+            Grid_default_background_image_opacity = GuiVariables.GRID_DEFAULT_BACKGROUND_IMAGE_OPACITY;
 
 
             // Stays Disable until a telemetry response for a handled robot type sets Work or

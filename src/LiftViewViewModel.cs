@@ -295,7 +295,7 @@ namespace ZALVEFEN
             Grid_default_background_image_stretch = Stretch.None;
             Grid_default_background_image_tile_mode = TileMode.Tile;
             // Opacity 0 keeps the background image loaded but invisible.
-            Grid_default_background_image_opacity = 0;
+            Grid_default_background_image_opacity = GuiVariables.GRID_DEFAULT_BACKGROUND_IMAGE_OPACITY;
             Lift_border_height = "Auto";
             Lift_rx_visibility = Visibility.Visible;
             Lift_rk_visibility = Visibility.Collapsed;

@@ -323,7 +323,7 @@ namespace ZALVEFEN
             Grid_default_background_image_stretch = Stretch.None;
             Grid_default_background_image_tile_mode = TileMode.Tile;
             // Opacity 0 keeps the background image loaded but invisible.
-            Grid_default_background_image_opacity = 0;
+            Grid_default_background_image_opacity = GuiVariables.GRID_DEFAULT_BACKGROUND_IMAGE_OPACITY;
 
             // Border_resize compares against the exact string "Auto", so the panel must start with
             // this value for the first double-click to collapse it.

@@ -294,7 +294,7 @@ namespace ZALVEFEN
             Grid_default_background_image_stretch = Stretch.None;
             Grid_default_background_image_tile_mode = TileMode.Tile;
             // Opacity 0 leaves the background image fully transparent.
-            Grid_default_background_image_opacity = 0;  //!< default
+            Grid_default_background_image_opacity = GuiVariables.GRID_DEFAULT_BACKGROUND_IMAGE_OPACITY;  //!< default
             State = GuiVariables.ComponentState.Disable;
             Temperatures_border_height = "Auto";
            
