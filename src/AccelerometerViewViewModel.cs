@@ -374,7 +374,7 @@ namespace ZALVEFEN
         private void Border_resize(object name)
         {
             if(tilt_border_height == "Auto")
-                Tilt_border_height = "40";
+                Tilt_border_height = MIN_BORDER_HEIGHT;
             else
                 Tilt_border_height = "Auto";
         }

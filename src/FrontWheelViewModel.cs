@@ -305,7 +305,7 @@ namespace ZALVEFEN
         private void Border_resize(object name)
         {
             if (front_wheel_border_height == "Auto")
-                Front_wheel_border_height = "40";
+                Front_wheel_border_height = GuiVariables.MIN_BORDER_HEIGHT;
             else
                 Front_wheel_border_height = "Auto";
         }

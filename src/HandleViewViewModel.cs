@@ -237,7 +237,7 @@ namespace ZALVEFEN
         private void Border_resize(object name)
         {
             if (handle_border_height == "Auto")
-                Handle_border_height = "40";
+                Handle_border_height = GuiVariables.MIN_BORDER_HEIGHT;
             else
                 Handle_border_height = "Auto";
         }

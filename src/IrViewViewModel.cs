@@ -347,7 +347,7 @@ namespace ZALVEFEN
             // Compares the field, not the property, toggling between "Auto" and "40"; a null field
             // is not "Auto", so it would switch to "Auto".
             if (ir_border_height == "Auto")
-                Ir_border_height = "40";
+                Ir_border_height = GuiVariables.MIN_BORDER_HEIGHT;
             else
                 Ir_border_height = "Auto";
         }

@@ -415,7 +415,7 @@ namespace ZALVEFEN
             // getter reports "Auto" but this branch takes the else path and sets "Auto"
             // explicitly, so the first click after a null field does not collapse.
             if (lift_border_height == "Auto")
-                Lift_border_height = "40";
+                Lift_border_height = GuiVariables.MIN_BORDER_HEIGHT;
             else
                 Lift_border_height = "Auto";
         }

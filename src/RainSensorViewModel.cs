@@ -341,7 +341,7 @@ namespace ZALVEFEN
             // The private field is compared rather than the property, so a null field falls
             // through to setting "Auto".
             if (rain_sensor_border_height == "Auto")
-                Rain_sensor_border_height = "40";
+                Rain_sensor_border_height = GuiVariables.MIN_BORDER_HEIGHT;
             else
                 Rain_sensor_border_height = "Auto";
         }

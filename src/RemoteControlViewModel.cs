@@ -349,7 +349,7 @@ namespace ZALVEFEN
         private void Border_resize(Object name)
         {
             if (remote_control_border_height == "Auto")
-                Remote_control_border_height = "40";
+                Remote_control_border_height = GuiVariables.MIN_BORDER_HEIGHT;
             else
                 Remote_control_border_height = "Auto";
         }

@@ -438,7 +438,7 @@ namespace ZALVEFEN
             // This compares the field. The constructor sets "Auto", so the first double-click
             // collapses the panel to a height of 40, and the next one expands it again.
             if (temperatures_border_height == "Auto")
-                Temperatures_border_height = "40";
+                Temperatures_border_height = GuiVariables.MIN_BORDER_HEIGHT;
             else
                 Temperatures_border_height = "Auto";
         }
