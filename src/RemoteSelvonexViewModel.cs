@@ -178,7 +178,7 @@ namespace ZALVEFEN
                     // On connect, remote mode is set first so that the next settings response can
                     // close the dialog. The progress bar stays indeterminate until settings
                     // updates bring real indices.
-                    Ftp_Connection_background = "#FF4D4D4D";
+                    Ftp_Connection_background = GuiVariables.DEFAULT_REMOTE_CONNECTION_COLOR;
                     Remote_access_mode = true;
                     Update_message_dialog("Remote access connection", "Wait for robot setting");
                     Update_process_dialog(GlobalVariables.ProcesState.Continue_with_steps, 0, "Wait For robot setting", is_indeterminate:true);
