@@ -42,7 +42,7 @@ namespace ZALVEFEN
             Grid_default_background_image_alignment_y = AlignmentY.Bottom;
             Grid_default_background_image_stretch = Stretch.None;
             Grid_default_background_image_tile_mode = TileMode.Tile;
-            Grid_default_background_image_opacity = 0;
+            Grid_default_background_image_opacity = GuiVariables.GRID_DEFAULT_BACKGROUND_IMAGE_OPACITY;
             Handle_border_height = "Auto";
         }
         #endregion
@@ -237,7 +237,7 @@ namespace ZALVEFEN
         private void Border_resize(object name)
         {
             if (handle_border_height == "Auto")
-                Handle_border_height = "40";
+                Handle_border_height = GuiVariables.MIN_BORDER_HEIGHT;
             else
                 Handle_border_height = "Auto";
         }

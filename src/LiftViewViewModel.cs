@@ -295,7 +295,7 @@ namespace ZALVEFEN
             Grid_default_background_image_stretch = Stretch.None;
             Grid_default_background_image_tile_mode = TileMode.Tile;
             // Opacity 0 keeps the background image loaded but invisible.
-            Grid_default_background_image_opacity = 0;
+            Grid_default_background_image_opacity = GuiVariables.GRID_DEFAULT_BACKGROUND_IMAGE_OPACITY;
             Lift_border_height = "Auto";
             Lift_rx_visibility = Visibility.Visible;
             Lift_rk_visibility = Visibility.Collapsed;
@@ -308,11 +308,11 @@ namespace ZALVEFEN
         /// </summary>
         void Process_event_core(object sender, BaseEventArgs event_to_process)
         {
-            if ((event_to_process as BaseEventArgs) is TelemetryResponseEvent)
+            if (event_to_process is TelemetryResponseEvent)
             {
                 Handle_telemetry_response_event((event_to_process as TelemetryResponseEvent));
             }
-            else if ((event_to_process as BaseEventArgs) is ConnectedRobotChangeEvent)
+            else if (event_to_process is ConnectedRobotChangeEvent)
             {
                 Handle_selected_robot_change_event((event_to_process as ConnectedRobotChangeEvent));
             }
@@ -354,19 +354,19 @@ namespace ZALVEFEN
                 // The telemetry message id and every parameter index below come from lookups; a
                 // missing key or an index past the end throws, and the catch below logs it and
                 // leaves the remaining properties unchanged.
-                ObservableCollection<ResponseInfoType> response_temp = new ObservableCollection<ResponseInfoType>(telemetry_response_event.Response_info);
+                ObservableCollection<ResponseInfoType> response_info = new ObservableCollection<ResponseInfoType>(telemetry_response_event.Response_info);
                 int telemetry_message_id = Server.Manager.Get_api_message_id("Telemetry", GlobalVariables.DeviceType.Robot);
-                Dictionary<string, int> dic_temp = telemetry_response_event.Telemetry_data_dictionary;
+                Dictionary<string, int> telemetry_dictionary = telemetry_response_event.Telemetry_data_dictionary;
                 // Only RX and RK telemetry is mapped; for any other robot type the panel keeps its
                 // last values and its State.
                 switch (Connected_robot_type)
                 {
                     case RobotType.RX:
-                        Lift_state = GlobalFunctions.Convert_robot_lift_state_to_string(response_temp[telemetry_message_id].api_parameters[dic_temp["lift_state"]].parameter);
-                        Lift_reading = response_temp[telemetry_message_id].api_parameters[dic_temp["lift_reading"]].parameter.ToString();
+                        Lift_state = GlobalFunctions.Convert_robot_lift_state_to_string(response_info[telemetry_message_id].api_parameters[telemetry_dictionary["lift_state"]].parameter);
+                        Lift_reading = response_info[telemetry_message_id].api_parameters[telemetry_dictionary["lift_reading"]].parameter.ToString();
                         // Any nonzero raw lift state marks the component as working; only zero
                         // gives Enable, so a new state code must be nonzero to show as active.
-                        if (response_temp[telemetry_message_id].api_parameters[dic_temp["lift_state"]].parameter != 0)
+                        if (response_info[telemetry_message_id].api_parameters[telemetry_dictionary["lift_state"]].parameter != 0)
                             State = GuiVariables.ComponentState.Work;
 
                         else
@@ -374,20 +374,20 @@ namespace ZALVEFEN
                         break;
                     case RobotType.RK:
 
-                        Lift_front_left_reading = response_temp[telemetry_message_id].api_parameters[dic_temp["lift_reading_front_left"]].parameter.ToString();
-                        Lift_front_right_reading = response_temp[telemetry_message_id].api_parameters[dic_temp["lift_reading_front_right"]].parameter.ToString();
-                        Lift_rear_right_reading = response_temp[telemetry_message_id].api_parameters[dic_temp["lift_reading_rear_right"]].parameter.ToString();
-                        Lift_rear_left_reading = response_temp[telemetry_message_id].api_parameters[dic_temp["lift_reading_rear_left"]].parameter.ToString();
+                        Lift_front_left_reading = response_info[telemetry_message_id].api_parameters[telemetry_dictionary["lift_reading_front_left"]].parameter.ToString();
+                        Lift_front_right_reading = response_info[telemetry_message_id].api_parameters[telemetry_dictionary["lift_reading_front_right"]].parameter.ToString();
+                        Lift_rear_right_reading = response_info[telemetry_message_id].api_parameters[telemetry_dictionary["lift_reading_rear_right"]].parameter.ToString();
+                        Lift_rear_left_reading = response_info[telemetry_message_id].api_parameters[telemetry_dictionary["lift_reading_rear_left"]].parameter.ToString();
 
                         // All four corners are fed the same lift_state and lift_press_state
                         // values; only the first argument, 0 to 3, selects which corner the string
                         // describes.
-                        Lift_front_left_state = GlobalFunctions.Convert_robot_lift_and_load_state_to_string(0, response_temp[telemetry_message_id].api_parameters[dic_temp["lift_state"]].parameter, response_temp[telemetry_message_id].api_parameters[dic_temp["lift_press_state"]].parameter);
-                        Lift_front_right_state = GlobalFunctions.Convert_robot_lift_and_load_state_to_string(1, response_temp[telemetry_message_id].api_parameters[dic_temp["lift_state"]].parameter, response_temp[telemetry_message_id].api_parameters[dic_temp["lift_press_state"]].parameter);
-                        Lift_rear_right_state = GlobalFunctions.Convert_robot_lift_and_load_state_to_string(2, response_temp[telemetry_message_id].api_parameters[dic_temp["lift_state"]].parameter, response_temp[telemetry_message_id].api_parameters[dic_temp["lift_press_state"]].parameter);
-                        Lift_rear_left_state = GlobalFunctions.Convert_robot_lift_and_load_state_to_string(3, response_temp[telemetry_message_id].api_parameters[dic_temp["lift_state"]].parameter, response_temp[telemetry_message_id].api_parameters[dic_temp["lift_press_state"]].parameter);
+                        Lift_front_left_state = GlobalFunctions.Convert_robot_lift_and_load_state_to_string(0, response_info[telemetry_message_id].api_parameters[telemetry_dictionary["lift_state"]].parameter, response_info[telemetry_message_id].api_parameters[telemetry_dictionary["lift_press_state"]].parameter);
+                        Lift_front_right_state = GlobalFunctions.Convert_robot_lift_and_load_state_to_string(1, response_info[telemetry_message_id].api_parameters[telemetry_dictionary["lift_state"]].parameter, response_info[telemetry_message_id].api_parameters[telemetry_dictionary["lift_press_state"]].parameter);
+                        Lift_rear_right_state = GlobalFunctions.Convert_robot_lift_and_load_state_to_string(2, response_info[telemetry_message_id].api_parameters[telemetry_dictionary["lift_state"]].parameter, response_info[telemetry_message_id].api_parameters[telemetry_dictionary["lift_press_state"]].parameter);
+                        Lift_rear_left_state = GlobalFunctions.Convert_robot_lift_and_load_state_to_string(3, response_info[telemetry_message_id].api_parameters[telemetry_dictionary["lift_state"]].parameter, response_info[telemetry_message_id].api_parameters[telemetry_dictionary["lift_press_state"]].parameter);
                         // As for RX: any corner lifted or loaded marks the component as working.
-                        if (response_temp[telemetry_message_id].api_parameters[dic_temp["lift_state"]].parameter != 0 || response_temp[telemetry_message_id].api_parameters[dic_temp["lift_press_state"]].parameter != 0)
+                        if (response_info[telemetry_message_id].api_parameters[telemetry_dictionary["lift_state"]].parameter != 0 || response_info[telemetry_message_id].api_parameters[telemetry_dictionary["lift_press_state"]].parameter != 0)
                             State = GuiVariables.ComponentState.Work;
                         else
                             State = GuiVariables.ComponentState.Enable;
@@ -415,7 +415,7 @@ namespace ZALVEFEN
             // getter reports "Auto" but this branch takes the else path and sets "Auto"
             // explicitly, so the first click after a null field does not collapse.
             if (lift_border_height == "Auto")
-                Lift_border_height = "40";
+                Lift_border_height = GuiVariables.MIN_BORDER_HEIGHT;
             else
                 Lift_border_height = "Auto";
         }

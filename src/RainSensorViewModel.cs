@@ -253,7 +253,7 @@ namespace ZALVEFEN
             Grid_default_background_image_alignment_y = System.Windows.Media.AlignmentY.Bottom;
             Grid_default_background_image_stretch = System.Windows.Media.Stretch.None;
             Grid_default_background_image_tile_mode = System.Windows.Media.TileMode.Tile;
-            Grid_default_background_image_opacity = 0;
+            Grid_default_background_image_opacity = GuiVariables.GRID_DEFAULT_BACKGROUND_IMAGE_OPACITY;
 
 
             Rain_sensor_border_height = "Auto";
@@ -341,7 +341,7 @@ namespace ZALVEFEN
             // The private field is compared rather than the property, so a null field falls
             // through to setting "Auto".
             if (rain_sensor_border_height == "Auto")
-                Rain_sensor_border_height = "40";
+                Rain_sensor_border_height = GuiVariables.MIN_BORDER_HEIGHT;
             else
                 Rain_sensor_border_height = "Auto";
         }

@@ -163,8 +163,8 @@ namespace ZALVEFEN
                 // The casts to double avoid integer division, which would give 0 until the last
                 // item. Example: index 3 of 12 gives 3 / 12 * 100 = 25.0. A zero count gives NaN
                 // or infinity, not an exception.
-                double state = ((double)remote_access_event.Recived_eeprom_index / (double)remote_access_event.Eeprom_count) * 100.0;
-                Update_process_dialog(GlobalVariables.ProcesState.Continue_with_steps, state, "Wait For robot setting", remote_access_event.User_message);
+                double progress = ((double)remote_access_event.Recived_eeprom_index / (double)remote_access_event.Eeprom_count) * 100.0;
+                Update_process_dialog(GlobalVariables.ProcesState.Continue_with_steps, progress, "Wait For robot setting", remote_access_event.User_message);
             }
             else
             {
@@ -178,7 +178,7 @@ namespace ZALVEFEN
                     // On connect, remote mode is set first so that the next settings response can
                     // close the dialog. The progress bar stays indeterminate until settings
                     // updates bring real indices.
-                    Ftp_Connection_background = "#FF4D4D4D";
+                    Ftp_Connection_background = GuiVariables.DEFAULT_REMOTE_CONNECTION_COLOR;
                     Remote_access_mode = true;
                     Update_message_dialog("Remote access connection", "Wait for robot setting");
                     Update_process_dialog(GlobalVariables.ProcesState.Continue_with_steps, 0, "Wait For robot setting", is_indeterminate:true);

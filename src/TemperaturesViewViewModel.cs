@@ -71,15 +71,15 @@ namespace ZALVEFEN
             }
         } //!< Component Height
 
-        private GuiVariables.ComponentState accelerometer_state;
+        private GuiVariables.ComponentState temperatures_state;
 
         public GuiVariables.ComponentState State
         {
-            get { return accelerometer_state; }
+            get { return temperatures_state; }
 
             set {
 
-                accelerometer_state = value;
+                temperatures_state = value;
                 On_property_changed(nameof(State));
             }
         }//!< Component state
@@ -294,7 +294,7 @@ namespace ZALVEFEN
             Grid_default_background_image_stretch = Stretch.None;
             Grid_default_background_image_tile_mode = TileMode.Tile;
             // Opacity 0 leaves the background image fully transparent.
-            Grid_default_background_image_opacity = 0;  //!< default
+            Grid_default_background_image_opacity = GuiVariables.GRID_DEFAULT_BACKGROUND_IMAGE_OPACITY;  //!< default
             State = GuiVariables.ComponentState.Disable;
             Temperatures_border_height = "Auto";
            
@@ -438,7 +438,7 @@ namespace ZALVEFEN
             // This compares the field. The constructor sets "Auto", so the first double-click
             // collapses the panel to a height of 40, and the next one expands it again.
             if (temperatures_border_height == "Auto")
-                Temperatures_border_height = "40";
+                Temperatures_border_height = GuiVariables.MIN_BORDER_HEIGHT;
             else
                 Temperatures_border_height = "Auto";
         }
