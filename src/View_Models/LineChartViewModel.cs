@@ -142,27 +142,27 @@ namespace ZALVEFEN.View_Models
         public void drop_target_droped(DragEventArgs drag_event_args)
         {
             // Drops that carry no GraphType are ignored.
-            GraphType dragged_parameter_list = (GraphType)drag_event_args.Data.GetData(typeof(GraphType));
-            if (dragged_parameter_list == null) return;
+            GraphType dragged_graph_type = (GraphType)drag_event_args.Data.GetData(typeof(GraphType));
+            if (dragged_graph_type == null) return;
             X_axis_name_visibility = Visibility.Collapsed;
-            Graphs.Add(dragged_parameter_list);
-            if (dragged_parameter_list.Graphs.Count() > 1)
+            Graphs.Add(dragged_graph_type);
+            if (dragged_graph_type.Graphs.Count() > 1)
             {
                 // The next line sets the bound selection from code, which raises SelectionChanged
                 // when the name changes. This flag makes X_axis_selection_changed ignore that one
                 // event instead of rebuilding every series.
-                if (Selected_x_axis_name != dragged_parameter_list.X_axis_names[0]) Is_user_selection = false;
-                Selected_x_axis_name = dragged_parameter_list.X_axis_names[0];
+                if (Selected_x_axis_name != dragged_graph_type.X_axis_names[0]) Is_user_selection = false;
+                Selected_x_axis_name = dragged_graph_type.X_axis_names[0];
                 X_axis_name_visibility = Visibility.Visible;
-                X_axis_names = dragged_parameter_list.X_axis_names;
+                X_axis_names = dragged_graph_type.X_axis_names;
             }
             // A drop always plots the first x-axis variant, matching the first name selected
             // above.
-            Add_graph(dragged_parameter_list.Graphs[0].Parameters, dragged_parameter_list.Title, dragged_parameter_list.Graphs[0].Parameters[0].Date_time_format);
+            Add_graph(dragged_graph_type.Graphs[0].Parameters, dragged_graph_type.Title, dragged_graph_type.Graphs[0].Parameters[0].Date_time_format);
 
             // The marker starts at the first logged point and is added straight after its data
             // series, which keeps the data/marker pairing.
-            if (Add_marker) Build_marker(dragged_parameter_list.Graphs[0].Parameters[0].X_value_date_time, dragged_parameter_list.Graphs[0].Parameters[0].Y_value, dragged_parameter_list.Title);
+            if (Add_marker) Build_marker(dragged_graph_type.Graphs[0].Parameters[0].X_value_date_time, dragged_graph_type.Graphs[0].Parameters[0].Y_value, dragged_graph_type.Title);
         }
         public void Clear_all()
         {
