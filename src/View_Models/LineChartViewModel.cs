@@ -341,14 +341,13 @@ namespace ZALVEFEN.View_Models
                 // point is earlier, values_list stays empty.
                 foreach (DateTimePoint point in Debug_params_values[debug_id].Values)
                 {
-                    DateTimePoint point_tmp = point;
                     if (point.DateTime == date_time)
                     {
                         values_list.Add(point.Value); break;
                     }
                     else if (point.DateTime > date_time)
                     {
-                        values_list.Add(point_tmp.Value); break;
+                        values_list.Add(point.Value); break;
                     }
                 }
                 List<DateTime> date_time_list = new List<DateTime>() { date_time };
