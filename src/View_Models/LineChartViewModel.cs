@@ -59,7 +59,7 @@ namespace ZALVEFEN.View_Models
         public LineChartViewModel(bool marker = false)
         {
             Add_marker = marker;
-            // The view model subscribes to the global publisher here and the shown code never
+            // The view model subscribes to the global publisher here and this class never
             // unsubscribes.
             Publisher.Instance.Raise_custom_event += Process_event_core;
             drop_target_droped_command = new RelayCommand<DragEventArgs>(drop_target_droped);
