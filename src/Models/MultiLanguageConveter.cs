@@ -175,9 +175,9 @@ namespace ZALVEFEN.Models {
             string font_weight = "", string font_family = "",
             string font_style = "", string font_stretch = "",
             double font_size = 0, bool enable_update_row = true) {
-            // s starts as the source text, so every path that finds no usable translation returns
+            // translation starts as the source text, so every path that finds no usable translation returns
             // the text unchanged.
-            string s = source_string;
+            string translation = source_string;
             // Empty text, text without an ASCII letter (e.g. "12.5" or "-"), or no loaded
             // dictionary are passed through without a lookup. A null source_string must not reach
             // here, because Regex.Matches throws on null.
@@ -189,15 +189,15 @@ namespace ZALVEFEN.Models {
                 // The stored translation is used only when a non-default language is selected and
                 // the entry is not empty. Under DEFAULT, a filled entry leaves the source text.
                 if(GlobalVariables.Selected_language != GlobalVariables.LanguagesType.DEFAULT && GlobalVariables.Languages_dictionary[key] != string.Empty)
-                    s = GlobalVariables.Languages_dictionary[key];  // get the translations
+                    translation = GlobalVariables.Languages_dictionary[key];  // get the translations
                                                                     //Since it is a unknown sender/label and has no translation, try to get translation from a known item in the last loaded json (older Languages_dictionary)
                 else if(GlobalVariables.Selected_language != GlobalVariables.LanguagesType.DEFAULT && GlobalVariables.Languages_dictionary[key] == string.Empty && max_width == 0) {
                     // Borrowing another control's translation of the same text happens only when
                     // this control has no width limit (max_width 0), and not under DEFAULT.
                     GlobalVariables.TranslationRowType key_2 = GlobalVariables.Languages_dictionary.Keys.FirstOrDefault(_Key => _Key.Source_string == source_string && _Key.Controller_name != controller_name);
-                    // A null or empty borrowed value is ignored, so s stays as the source text.
+                    // A null or empty borrowed value is ignored, so translation stays as the source text.
                     if(key_2 != null && GlobalVariables.Languages_dictionary[key_2] != null && GlobalVariables.Languages_dictionary[key_2] != string.Empty)
-                        s = GlobalVariables.Languages_dictionary[key_2];
+                        translation = GlobalVariables.Languages_dictionary[key_2];
                 }
                 // The row is re-recorded when any stored layout value differs from the current
                 // one. For example, the stored FontSize is 12 but the control now renders at 14.
@@ -222,7 +222,7 @@ namespace ZALVEFEN.Models {
                     // As for a known row, the borrowed text is used only under a non-default
                     // language and when it is not empty; otherwise the source text stays.
                     if(GlobalVariables.Selected_language != GlobalVariables.LanguagesType.DEFAULT && !string.IsNullOrEmpty(GlobalVariables.Languages_dictionary[key_2]))
-                        s = GlobalVariables.Languages_dictionary[key_2];
+                        translation = GlobalVariables.Languages_dictionary[key_2];
                 }
                 else if(source_string != null && source_string != string.Empty) {   // Else - Add the new label and string to the dictionary
                     // New text is recorded with its font details so it can be translated later.
@@ -232,7 +232,7 @@ namespace ZALVEFEN.Models {
                         (source_string, controller_name, max_width, font_weight, font_family, font_style, font_stretch, font_size, -1, false));
                 }
             }
-            return s;
+            return translation;
         }
 
         /// <summary>
