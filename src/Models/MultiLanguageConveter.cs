@@ -194,10 +194,10 @@ namespace ZALVEFEN.Models {
                 else if(GlobalVariables.Selected_language != GlobalVariables.LanguagesType.DEFAULT && GlobalVariables.Languages_dictionary[key] == string.Empty && max_width == 0) {
                     // Borrowing another control's translation of the same text happens only when
                     // this control has no width limit (max_width 0), and not under DEFAULT.
-                    GlobalVariables.TranslationRowType key_2 = GlobalVariables.Languages_dictionary.Keys.FirstOrDefault(_Key => _Key.Source_string == source_string && _Key.Controller_name != controller_name);
+                    GlobalVariables.TranslationRowType borrowed_key = GlobalVariables.Languages_dictionary.Keys.FirstOrDefault(_Key => _Key.Source_string == source_string && _Key.Controller_name != controller_name);
                     // A null or empty borrowed value is ignored, so translation stays as the source text.
-                    if(key_2 != null && GlobalVariables.Languages_dictionary[key_2] != null && GlobalVariables.Languages_dictionary[key_2] != string.Empty)
-                        translation = GlobalVariables.Languages_dictionary[key_2];
+                    if(borrowed_key != null && GlobalVariables.Languages_dictionary[borrowed_key] != null && GlobalVariables.Languages_dictionary[borrowed_key] != string.Empty)
+                        translation = GlobalVariables.Languages_dictionary[borrowed_key];
                 }
                 // The row is re-recorded when any stored layout value differs from the current
                 // one. For example, the stored FontSize is 12 but the control now renders at 14.
@@ -212,17 +212,17 @@ namespace ZALVEFEN.Models {
             }
             else {  // if the source_string is new
                     //Try to get transltion from a known label
-                GlobalVariables.TranslationRowType key_2;
+                GlobalVariables.TranslationRowType borrowed_key;
                 // For unknown text, borrowing requires the same Max_witdh as well as the same
                 // source text. The known-row fallback above only requires this control to be
                 // unlimited.
-                if(GlobalVariables.Languages_dictionary != null) key_2 = GlobalVariables.Languages_dictionary.Keys.FirstOrDefault(_Key => _Key.Source_string == source_string && _Key.Controller_name != controller_name && _Key.Max_witdh == max_width);
-                else key_2 = null;
-                if(key_2 != null) {
+                if(GlobalVariables.Languages_dictionary != null) borrowed_key = GlobalVariables.Languages_dictionary.Keys.FirstOrDefault(_Key => _Key.Source_string == source_string && _Key.Controller_name != controller_name && _Key.Max_witdh == max_width);
+                else borrowed_key = null;
+                if(borrowed_key != null) {
                     // As for a known row, the borrowed text is used only under a non-default
                     // language and when it is not empty; otherwise the source text stays.
-                    if(GlobalVariables.Selected_language != GlobalVariables.LanguagesType.DEFAULT && !string.IsNullOrEmpty(GlobalVariables.Languages_dictionary[key_2]))
-                        translation = GlobalVariables.Languages_dictionary[key_2];
+                    if(GlobalVariables.Selected_language != GlobalVariables.LanguagesType.DEFAULT && !string.IsNullOrEmpty(GlobalVariables.Languages_dictionary[borrowed_key]))
+                        translation = GlobalVariables.Languages_dictionary[borrowed_key];
                 }
                 else if(source_string != null && source_string != string.Empty) {   // Else - Add the new label and string to the dictionary
                     // New text is recorded with its font details so it can be translated later.
