@@ -477,13 +477,13 @@ namespace ZALVEFEN
             }
         }
 
-        private static string raw_fdta_param_filter_content;
+        private static string raw_data_param_filter_content;
         public string Raw_data_param_filter_content
         {
-            get { return raw_fdta_param_filter_content; }
+            get { return raw_data_param_filter_content; }
             set
             {
-                raw_fdta_param_filter_content = value;
+                raw_data_param_filter_content = value;
                 On_property_changed("Raw_data_param_filter_content");
             }
         }
