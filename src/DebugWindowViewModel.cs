@@ -797,7 +797,7 @@ namespace ZALVEFEN
                         Raw_data_text_box.ScrollToEnd();
                         // The pop-out window is fed only while its editor exists.
                         // Close_debug_dialog sets it to null.
-                        if ((object)Debug_window_dialog_text_box != null)
+                        if (Debug_window_dialog_text_box != null)
                         {
                             Debug_window_dialog_text_box.AppendText(raw_data);
                             Debug_window_dialog_text_box.ScrollToEnd();
