@@ -1085,7 +1085,7 @@ namespace ZALVEFEN
         {
             // The mask is a long so the 32 left shifts do not wrap around.
             long mask = 0x01;
-            int ushort_num_of_bit = 32;
+            int uint_num_of_bit = 32;
             
             // The new bitmap is stored before the buttons are updated, so the next toggle in
             // Selected_debug_changed starts from this value.
@@ -1096,7 +1096,7 @@ namespace ZALVEFEN
                     // Bit n maps to button n. A set bit marks the button selected with tag 1, and
                     // a clear bit gives tag 0. Bits without a button (none before a robot is
                     // connected) are skipped.
-                    for (int loop_index = 0; loop_index < ushort_num_of_bit && loop_index < (Debug_types_list?.Count ?? 0); loop_index++)
+                    for (int loop_index = 0; loop_index < uint_num_of_bit && loop_index < (Debug_types_list?.Count ?? 0); loop_index++)
                     {
                         if ((debug_bitmap & mask) != 0)
                         {
@@ -1116,10 +1116,10 @@ namespace ZALVEFEN
         private int Get_last_selected_debug(uint debug_bitmap)
         {
             long mask = 0x01;
-            int ushort_num_of_bit = 32;
+            int uint_num_of_bit = 32;
             int last_selected_debug_id = 0;
 
-            for (int loop_index = 0; loop_index < ushort_num_of_bit; loop_index++)
+            for (int loop_index = 0; loop_index < uint_num_of_bit; loop_index++)
             {
                 if ((debug_bitmap & mask) != 0)
                 {
