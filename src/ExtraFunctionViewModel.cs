@@ -1187,7 +1187,7 @@ namespace ZALVEFEN
         private async void Save_robot_setting()
         {
             Save_settings_process_enable = true;
-            var response = await Open_message_dialog(DialogType.Process, "Save robot settings", "Please wait:", null, null, DialogsUserButton.Ok, DialogsUserButton.Cancel, 15, 15, () => Manager.Robot_enable_get_settings(), true, null, null, "", DialogsUserButton.None, Visibility.Collapsed, 15000);
+            var response = await Open_message_dialog(DialogType.Process, "Save robot settings", "Please wait:", null, null, DialogsUserButton.Ok, DialogsUserButton.Cancel, GuiVariables.MESSAGE_DIALOG_DEFAULT_MAIN_TEXT_FONT_SIZE, GuiVariables.MESSAGE_DIALOG_DEFAULT_SUB_TEXT_FONT_SIZE, () => Manager.Robot_enable_get_settings(), true, null, null, "", DialogsUserButton.None, Visibility.Collapsed, 15000);
             Update_process_dialog(Server.GlobalVariables.ProcesState.Close);
             await Close_message_dialog();
             // Waits after closing so the timeout dialog does not overlap the closing one.
@@ -1223,10 +1223,10 @@ namespace ZALVEFEN
             // Cleared first so an earlier choice is not reused.
             CustomDialogViewModel.Instance.Custom_content_selected_item = string.Empty;
             // Selection dialog
-            if (await Open_message_dialog(DialogType.Selection, "Load robot settings", "Select settings File", null, null, DialogsUserButton.Select, DialogsUserButton.Cancel, 15, 15, null, false, null, settings_names) == DialogsUserButton.Cancel) return;
+            if (await Open_message_dialog(DialogType.Selection, "Load robot settings", "Select settings File", null, null, DialogsUserButton.Select, DialogsUserButton.Cancel, GuiVariables.MESSAGE_DIALOG_DEFAULT_MAIN_TEXT_FONT_SIZE, GuiVariables.MESSAGE_DIALOG_DEFAULT_SUB_TEXT_FONT_SIZE, null, false, null, settings_names) == DialogsUserButton.Cancel) return;
             // Looked up by the chosen display name. With nothing chosen, nothing is loaded.
             if (!settings_files.TryGetValue(CustomDialogViewModel.Instance.Custom_content_selected_item ?? string.Empty, out string selected_settings)) return;
-            await Open_message_dialog(DialogType.Process, "Factory default", "Load settings...", null, null, DialogsUserButton.Ok, DialogsUserButton.Cancel, 15, 15, () => Manager.Load_robot_settings(selected_settings));
+            await Open_message_dialog(DialogType.Process, "Factory default", "Load settings...", null, null, DialogsUserButton.Ok, DialogsUserButton.Cancel, GuiVariables.MESSAGE_DIALOG_DEFAULT_MAIN_TEXT_FONT_SIZE, GuiVariables.MESSAGE_DIALOG_DEFAULT_SUB_TEXT_FONT_SIZE, () => Manager.Load_robot_settings(selected_settings));
         }
 
         /// <summary>

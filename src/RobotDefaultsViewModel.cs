@@ -340,7 +340,7 @@ namespace ZALVEFEN
                         await Task.Delay(1000);
                         // The "Fail reasons: " caption is passed only when a reason was captured.
                         // With an empty reason the caption is empty too.
-                        await Open_message_dialog(DialogType.Ok, null, user_message, image_path, Calibration_fail_reason, DialogsUserButton.Ok, DialogsUserButton.Cancel, 15, 12, null, false, null, null, "", DialogsUserButton.Skip, Visibility.Collapsed, -1, Calibration_fail_reason != "" ? "Fail reasons: " : "");
+                        await Open_message_dialog(DialogType.Ok, null, user_message, image_path, Calibration_fail_reason, DialogsUserButton.Ok, DialogsUserButton.Cancel, GuiVariables.MESSAGE_DIALOG_DEFAULT_MAIN_TEXT_FONT_SIZE, 12, null, false, null, null, "", DialogsUserButton.Skip, Visibility.Collapsed, -1, Calibration_fail_reason != "" ? "Fail reasons: " : "");
                     }
                     Server.Manager.Robot_check_calibration_state();
                 }

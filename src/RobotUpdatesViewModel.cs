@@ -1013,7 +1013,7 @@ namespace ZALVEFEN
                     error_message,
                     DialogsUserButton.Retry,
                     DialogsUserButton.Cancel,
-                    15,
+                    GuiVariables.MESSAGE_DIALOG_DEFAULT_MAIN_TEXT_FONT_SIZE,
                     12) == DialogsUserButton.Retry)
                 {
 
