@@ -442,9 +442,9 @@ namespace ZALVEFEN
             Media_element_object = new VlcControl();
             // Unknown is left out of the choice list; the default selection must stay one of the
             // listed names because Enum.Parse reads it later.
-            List<string> tempo = RobotType.GetNames(typeof(RobotType)).ToList<string>();
-            tempo.Remove(RobotType.Unknown.ToString());
-            Robots_type = new ObservableCollection<string>(tempo);
+            List<string> robot_type_names = RobotType.GetNames(typeof(RobotType)).ToList<string>();
+            robot_type_names.Remove(RobotType.Unknown.ToString());
+            Robots_type = new ObservableCollection<string>(robot_type_names);
             Selected_robot_type = RobotType.RS.ToString();
             Fixed_rows_count = "0";
             Fixed_rows_count_tooltip = "";
