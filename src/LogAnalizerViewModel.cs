@@ -507,9 +507,9 @@ namespace ZALVEFEN
                 {
                     // Assumes the first debug type has at least one parameter with at least one
                     // value.
-                    DateTime tempo = Standard_debug_file_data[0].Debug_parameters[0].Values[0].Timestamp.Date;
-                    tempo = tempo.Add(debug_file_analize_event.auto_stop_time_span);
-                    Undefine_debugs_selection_item_change(tempo);
+                    DateTime stop_time = Standard_debug_file_data[0].Debug_parameters[0].Values[0].Timestamp.Date;
+                    stop_time = stop_time.Add(debug_file_analize_event.auto_stop_time_span);
+                    Undefine_debugs_selection_item_change(stop_time);
                 }
                     
             }
