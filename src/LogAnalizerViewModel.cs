@@ -520,13 +520,13 @@ namespace ZALVEFEN
             if (Undefined_debug_file_data != null && Undefined_debug_file_data.Count > 0)
             {
 
-                ChartPoint temp = chart_selected_point_event.Point;
-                DateTime closesttime = ((LiveCharts.Defaults.DateTimePoint)temp.Instance).DateTime;
+                ChartPoint closest_point = chart_selected_point_event.Point;
+                DateTime closesttime = ((LiveCharts.Defaults.DateTimePoint)closest_point.Instance).DateTime;
 
                 Undefine_debugs_selection_item_change(closesttime);
 
                 /// Publish line charts at new closesttime
-                Server.Manager.Publish(new LineChartChangePointEvent(closesttime, temp.Y));
+                Server.Manager.Publish(new LineChartChangePointEvent(closesttime, closest_point.Y));
 
                 
                 /// Change play position
