@@ -1015,8 +1015,8 @@ namespace ZALVEFEN
                     List<double> all_direction_values=new List<double>();
                     // Collects, from every parameter whose Row_id is "3", the values logged at
                     // exactly the chosen navigation timestamp; order follows the parameter list.
-                    var temp = Standard_debug_file_data[Convert.ToInt32(Navigation_debug_place)].Debug_parameters.Where(row => row.Row_id=="3").ToList();
-                    foreach (var debug_param in temp) {
+                    var direction_params = Standard_debug_file_data[Convert.ToInt32(Navigation_debug_place)].Debug_parameters.Where(row => row.Row_id=="3").ToList();
+                    foreach (var debug_param in direction_params) {
                         for (int j = 0; j < debug_param.Values.Count; j++)
                         {
                             if (debug_param.Values[j].Timestamp ==closesttime_with_navigation) { /// find the parameter with correct time, and append it to list
