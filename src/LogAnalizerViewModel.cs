@@ -1185,12 +1185,12 @@ namespace ZALVEFEN
         private void Position_changed(object sender, Vlc.DotNet.Core.VlcMediaPlayerPositionChangedEventArgs e)
         {
             slider_flag = false;
-            Vlc.DotNet.Core.VlcMediaPlayer temp = (Vlc.DotNet.Core.VlcMediaPlayer)sender; 
-            Video_value = Video_max_value * temp.Position;
+            Vlc.DotNet.Core.VlcMediaPlayer media_player = (Vlc.DotNet.Core.VlcMediaPlayer)sender; 
+            Video_value = Video_max_value * media_player.Position;
             // Length is in milliseconds, so Video_max_value is the video length in whole seconds;
             // a 95400 ms clip gives 95. Video_value above uses the value from the previous event,
             // so on the first event it is based on the old maximum.
-            Video_max_value = (int)temp.Length/1000;
+            Video_max_value = (int)media_player.Length/1000;
                                                      
         }
 
