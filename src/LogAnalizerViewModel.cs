@@ -980,10 +980,10 @@ namespace ZALVEFEN
         /// slider change (slider_flag); changes caused by Position_changed arrive with slider_flag
         /// false and only resync the lists and charts.
         /// </summary>
-        private void Video_slider_change(System.Windows.RoutedPropertyChangedEventArgs<double> pwm)
+        private void Video_slider_change(System.Windows.RoutedPropertyChangedEventArgs<double> value_changed_event_args)
         {
             if((user_flag || slider_flag) && Media_element_object.SourceProvider.MediaPlayer != null)
-                ThreadPool.QueueUserWorkItem(stateInfo => Media_element_object.SourceProvider.MediaPlayer.Position = ((float)pwm.NewValue / (float)Video_max_value));
+                ThreadPool.QueueUserWorkItem(stateInfo => Media_element_object.SourceProvider.MediaPlayer.Position = ((float)value_changed_event_args.NewValue / (float)Video_max_value));
             // Video_value is seconds from the start of the video, and Video_date_created is the
             // log time of the first frame, so their sum is the log time shown on screen.
             Undefine_debugs_selection_item_change(Video_date_created.AddSeconds(Video_value));
