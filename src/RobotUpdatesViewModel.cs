@@ -601,8 +601,8 @@ namespace ZALVEFEN
                         // Each ESB string is added to both the model list and the plain string
                         // list of the matching robot entry. FindIndex returns -1 for a robot type
                         // with no entry, which makes the indexer throw.
-                        Esb_list[Esb_list.FindIndex((RobotEsbModel x) => (x.Robot_name == ((RobotType)software_version.Robot_type).ToString()))].Esb_list_model.Add(new EsbModel(esb));
-                        Esb_list[Esb_list.FindIndex((RobotEsbModel x) => (x.Robot_name == ((RobotType)software_version.Robot_type).ToString()))].Esb_list.Add(esb);
+                        Esb_list[Esb_list.FindIndex((RobotEsbModel x) => (x.Robot_name == software_version.Robot_type.ToString()))].Esb_list_model.Add(new EsbModel(esb));
+                        Esb_list[Esb_list.FindIndex((RobotEsbModel x) => (x.Robot_name == software_version.Robot_type.ToString()))].Esb_list.Add(esb);
                     }
                 }
             }
