@@ -619,8 +619,8 @@ namespace ZALVEFEN
             }
             OpenFileDialog dialog = new OpenFileDialog();
 
-            DirectoryInfo playpathTest = new DirectoryInfo(defaultPath);
-            if (playpathTest.Exists)
+            DirectoryInfo default_directory = new DirectoryInfo(defaultPath);
+            if (default_directory.Exists)
             {
                 dialog.InitialDirectory = defaultPath;
             }
