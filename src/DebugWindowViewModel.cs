@@ -477,13 +477,13 @@ namespace ZALVEFEN
             }
         }
 
-        private static string raw_fdta_param_filter_content;
+        private static string raw_data_param_filter_content;
         public string Raw_data_param_filter_content
         {
-            get { return raw_fdta_param_filter_content; }
+            get { return raw_data_param_filter_content; }
             set
             {
-                raw_fdta_param_filter_content = value;
+                raw_data_param_filter_content = value;
                 On_property_changed("Raw_data_param_filter_content");
             }
         }
@@ -797,7 +797,7 @@ namespace ZALVEFEN
                         Raw_data_text_box.ScrollToEnd();
                         // The pop-out window is fed only while its editor exists.
                         // Close_debug_dialog sets it to null.
-                        if ((object)Debug_window_dialog_text_box != null)
+                        if (Debug_window_dialog_text_box != null)
                         {
                             Debug_window_dialog_text_box.AppendText(raw_data);
                             Debug_window_dialog_text_box.ScrollToEnd();
@@ -1085,7 +1085,7 @@ namespace ZALVEFEN
         {
             // The mask is a long so the 32 left shifts do not wrap around.
             long mask = 0x01;
-            int ushort_num_of_bit = 32;
+            int uint_num_of_bit = 32;
             
             // The new bitmap is stored before the buttons are updated, so the next toggle in
             // Selected_debug_changed starts from this value.
@@ -1096,7 +1096,7 @@ namespace ZALVEFEN
                     // Bit n maps to button n. A set bit marks the button selected with tag 1, and
                     // a clear bit gives tag 0. Bits without a button (none before a robot is
                     // connected) are skipped.
-                    for (int loop_index = 0; loop_index < ushort_num_of_bit && loop_index < (Debug_types_list?.Count ?? 0); loop_index++)
+                    for (int loop_index = 0; loop_index < uint_num_of_bit && loop_index < (Debug_types_list?.Count ?? 0); loop_index++)
                     {
                         if ((debug_bitmap & mask) != 0)
                         {
@@ -1116,10 +1116,10 @@ namespace ZALVEFEN
         private int Get_last_selected_debug(uint debug_bitmap)
         {
             long mask = 0x01;
-            int ushort_num_of_bit = 32;
+            int uint_num_of_bit = 32;
             int last_selected_debug_id = 0;
 
-            for (int loop_index = 0; loop_index < ushort_num_of_bit; loop_index++)
+            for (int loop_index = 0; loop_index < uint_num_of_bit; loop_index++)
             {
                 if ((debug_bitmap & mask) != 0)
                 {

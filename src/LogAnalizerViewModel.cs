@@ -442,9 +442,9 @@ namespace ZALVEFEN
             Media_element_object = new VlcControl();
             // Unknown is left out of the choice list; the default selection must stay one of the
             // listed names because Enum.Parse reads it later.
-            List<string> tempo = RobotType.GetNames(typeof(RobotType)).ToList<string>();
-            tempo.Remove(RobotType.Unknown.ToString());
-            Robots_type = new ObservableCollection<string>(tempo);
+            List<string> robot_type_names = RobotType.GetNames(typeof(RobotType)).ToList<string>();
+            robot_type_names.Remove(RobotType.Unknown.ToString());
+            Robots_type = new ObservableCollection<string>(robot_type_names);
             Selected_robot_type = RobotType.RS.ToString();
             Fixed_rows_count = "0";
             Fixed_rows_count_tooltip = "";
@@ -507,9 +507,9 @@ namespace ZALVEFEN
                 {
                     // Assumes the first debug type has at least one parameter with at least one
                     // value.
-                    DateTime tempo = Standard_debug_file_data[0].Debug_parameters[0].Values[0].Timestamp.Date;
-                    tempo = tempo.Add(debug_file_analize_event.auto_stop_time_span);
-                    Undefine_debugs_selection_item_change(tempo);
+                    DateTime stop_time = Standard_debug_file_data[0].Debug_parameters[0].Values[0].Timestamp.Date;
+                    stop_time = stop_time.Add(debug_file_analize_event.auto_stop_time_span);
+                    Undefine_debugs_selection_item_change(stop_time);
                 }
                     
             }
@@ -520,13 +520,13 @@ namespace ZALVEFEN
             if (Undefined_debug_file_data != null && Undefined_debug_file_data.Count > 0)
             {
 
-                ChartPoint temp = chart_selected_point_event.Point;
-                DateTime closesttime = ((LiveCharts.Defaults.DateTimePoint)temp.Instance).DateTime;
+                ChartPoint closest_point = chart_selected_point_event.Point;
+                DateTime closesttime = ((LiveCharts.Defaults.DateTimePoint)closest_point.Instance).DateTime;
 
                 Undefine_debugs_selection_item_change(closesttime);
 
                 /// Publish line charts at new closesttime
-                Server.Manager.Publish(new LineChartChangePointEvent(closesttime, temp.Y));
+                Server.Manager.Publish(new LineChartChangePointEvent(closesttime, closest_point.Y));
 
                 
                 /// Change play position
@@ -980,10 +980,10 @@ namespace ZALVEFEN
         /// slider change (slider_flag); changes caused by Position_changed arrive with slider_flag
         /// false and only resync the lists and charts.
         /// </summary>
-        private void Video_slider_change(System.Windows.RoutedPropertyChangedEventArgs<double> pwm)
+        private void Video_slider_change(System.Windows.RoutedPropertyChangedEventArgs<double> value_changed_event_args)
         {
             if((user_flag || slider_flag) && Media_element_object.SourceProvider.MediaPlayer != null)
-                ThreadPool.QueueUserWorkItem(stateInfo => Media_element_object.SourceProvider.MediaPlayer.Position = ((float)pwm.NewValue / (float)Video_max_value));
+                ThreadPool.QueueUserWorkItem(stateInfo => Media_element_object.SourceProvider.MediaPlayer.Position = ((float)value_changed_event_args.NewValue / (float)Video_max_value));
             // Video_value is seconds from the start of the video, and Video_date_created is the
             // log time of the first frame, so their sum is the log time shown on screen.
             Undefine_debugs_selection_item_change(Video_date_created.AddSeconds(Video_value));
@@ -1015,8 +1015,8 @@ namespace ZALVEFEN
                     List<double> all_direction_values=new List<double>();
                     // Collects, from every parameter whose Row_id is "3", the values logged at
                     // exactly the chosen navigation timestamp; order follows the parameter list.
-                    var temp = Standard_debug_file_data[Convert.ToInt32(Navigation_debug_place)].Debug_parameters.Where(row => row.Row_id=="3").ToList();
-                    foreach (var debug_param in temp) {
+                    var direction_params = Standard_debug_file_data[Convert.ToInt32(Navigation_debug_place)].Debug_parameters.Where(row => row.Row_id=="3").ToList();
+                    foreach (var debug_param in direction_params) {
                         for (int j = 0; j < debug_param.Values.Count; j++)
                         {
                             if (debug_param.Values[j].Timestamp ==closesttime_with_navigation) { /// find the parameter with correct time, and append it to list
@@ -1185,12 +1185,12 @@ namespace ZALVEFEN
         private void Position_changed(object sender, Vlc.DotNet.Core.VlcMediaPlayerPositionChangedEventArgs e)
         {
             slider_flag = false;
-            Vlc.DotNet.Core.VlcMediaPlayer temp = (Vlc.DotNet.Core.VlcMediaPlayer)sender; 
-            Video_value = Video_max_value * temp.Position;
+            Vlc.DotNet.Core.VlcMediaPlayer media_player = (Vlc.DotNet.Core.VlcMediaPlayer)sender; 
+            Video_value = Video_max_value * media_player.Position;
             // Length is in milliseconds, so Video_max_value is the video length in whole seconds;
             // a 95400 ms clip gives 95. Video_value above uses the value from the previous event,
             // so on the first event it is based on the old maximum.
-            Video_max_value = (int)temp.Length/1000;
+            Video_max_value = (int)media_player.Length/1000;
                                                      
         }
 
