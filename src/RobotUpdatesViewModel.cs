@@ -323,7 +323,7 @@ namespace ZALVEFEN
                     Robot_types.Add(robot_type);
                 }
             }
-            // This assumes the enum has at least one value besides None; otherwise indexing the
+            // This assumes the enum has at least one value besides Unknown; otherwise indexing the
             // empty list throws.
             Burning_robot_type = Robot_types[0];
         }
@@ -802,7 +802,7 @@ namespace ZALVEFEN
                 // Execute the burning procces
                 Burning_robot_type = await Get_burning_robot_type();
 
-                // None means the user cancelled the robot type choice.
+                // Unknown means the user cancelled the robot type choice.
                 if (Burning_robot_type == RobotType.Unknown)
                 {
                     Manager.Robot_enable_periodic_communication(true);
@@ -1063,7 +1063,7 @@ namespace ZALVEFEN
             }
 
             // The selected item is the button's CommandParameter, so these strings must match the
-            // ones set on the buttons above. Any other value leaves the type as None, which the
+            // ones set on the buttons above. Any other value leaves the type as Unknown, which the
             // caller treats as a cancel.
             switch (CustomDialogViewModel.Instance.Custom_content_selected_item)
             {
