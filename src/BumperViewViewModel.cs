@@ -423,7 +423,7 @@ namespace ZALVEFEN
                 // an index into this list. Telemetry_data_dictionary maps each parameter name to
                 // its position in api_parameters.
                 var response_info = new ObservableCollection<ResponseInfoType>(telemetry_response_event.Response_info);
-                int rs_bumper_check_result = Manager.Get_api_message_id("Telemetry");
+                int response_index = Manager.Get_api_message_id("Telemetry");
                 Dictionary<string, int> result_dictionary = telemetry_response_event.Telemetry_data_dictionary;
 
                 // The layout follows Connected_robot_type, not the robot type carried by the
@@ -435,23 +435,23 @@ namespace ZALVEFEN
                         // Assignments run in order. If a later lookup throws, for example a
                         // missing dictionary key or an index out of range, the properties already
                         // set keep their new values and the rest keep their old ones.
-                        Bumper_state = Convert_robot_bumper_state_to_string(response_info[rs_bumper_check_result].api_parameters[result_dictionary["bumper_state"]].parameter);
-                        Bumper_left_reading = (response_info[rs_bumper_check_result].api_parameters[result_dictionary["bumper_left_reading"]].parameter).ToString();
-                        Bumper_right_reading = (response_info[rs_bumper_check_result].api_parameters[result_dictionary["bumper_right_reading"]].parameter).ToString();
+                        Bumper_state = Convert_robot_bumper_state_to_string(response_info[response_index].api_parameters[result_dictionary["bumper_state"]].parameter);
+                        Bumper_left_reading = (response_info[response_index].api_parameters[result_dictionary["bumper_left_reading"]].parameter).ToString();
+                        Bumper_right_reading = (response_info[response_index].api_parameters[result_dictionary["bumper_right_reading"]].parameter).ToString();
                         // A non-zero bumper_state shows the component as Work and zero shows it as
                         // Enable. For example, 3 gives Work and 0 gives Enable. State stays
                         // Disable until the first telemetry arrives for RS or RK.
-                        if (response_info[rs_bumper_check_result].api_parameters[result_dictionary["bumper_state"]].parameter != 0) State = ComponentState.Work;
+                        if (response_info[response_index].api_parameters[result_dictionary["bumper_state"]].parameter != 0) State = ComponentState.Work;
                         else State = ComponentState.Enable;
                         break;
                     case RobotType.RK:
                         // RK uses its own conversion of the same bumper_state parameter into text.
-                        Bumper_state = Convert_rk_robot_bumper_state_to_string(response_info[rs_bumper_check_result].api_parameters[result_dictionary["bumper_state"]].parameter);
-                        if (response_info[rs_bumper_check_result].api_parameters[result_dictionary["bumper_state"]].parameter != 0) State = ComponentState.Work;
+                        Bumper_state = Convert_rk_robot_bumper_state_to_string(response_info[response_index].api_parameters[result_dictionary["bumper_state"]].parameter);
+                        if (response_info[response_index].api_parameters[result_dictionary["bumper_state"]].parameter != 0) State = ComponentState.Work;
                         else State = ComponentState.Enable;
-                        Bumper_reading_x = (response_info[rs_bumper_check_result].api_parameters[result_dictionary["bumper_x_reading"]].parameter).ToString();
-                        Bumper_reading_y = (response_info[rs_bumper_check_result].api_parameters[result_dictionary["bumper_y_reading"]].parameter).ToString();
-                        Bumper_reading_z = (response_info[rs_bumper_check_result].api_parameters[result_dictionary["bumper_z_reading"]].parameter).ToString();
+                        Bumper_reading_x = (response_info[response_index].api_parameters[result_dictionary["bumper_x_reading"]].parameter).ToString();
+                        Bumper_reading_y = (response_info[response_index].api_parameters[result_dictionary["bumper_y_reading"]].parameter).ToString();
+                        Bumper_reading_z = (response_info[response_index].api_parameters[result_dictionary["bumper_z_reading"]].parameter).ToString();
                         break;
                     default:
                         break;
