@@ -889,18 +889,18 @@ namespace ZALVEFEN
                     Mowing_Ferquecy_B = (MowingFerquecy)((int)eeprom_parameter_response_event.Eeprom_param_values.Find(a => a.Parameter_name == "API_EEPROM_PARAM_ID_PROGRAM_MOW_CYCLE_TIME_INTERVAL_ZONE_B").Parameter_value);
                     // BitArray built from one byte numbers its bits from the least significant
                     // one, so index 0 is the value 0x01 and index 6 is 0x40. Bit 7 is never read.
-                    BitArray bitArrayVariable = new BitArray(new[] { (byte)(eeprom_parameter_response_event.Eeprom_param_values.Find(a => a.Parameter_name == "API_EEPROM_PARAM_ID_PROGRAM_INACTIVE_DAY").Parameter_value) });
+                    BitArray inactive_days_bits = new BitArray(new[] { (byte)(eeprom_parameter_response_event.Eeprom_param_values.Find(a => a.Parameter_name == "API_EEPROM_PARAM_ID_PROGRAM_INACTIVE_DAY").Parameter_value) });
 
                     // Bit 0 of the inactive-day byte is Monday and bit 6 is Sunday. This matches
                     // the order of the array built in Send_parameters, so a robot value of 0x41
                     // reads back as Monday and Sunday inactive.
-                    Inactive_days_sunday = bitArrayVariable[6];
-                    Inactive_days_monday = bitArrayVariable[0];
-                    Inactive_days_tuesday = bitArrayVariable[1];
-                    Inactive_days_wednesday = bitArrayVariable[2];
-                    Inactive_days_thursday = bitArrayVariable[3];
-                    Inactive_days_friday = bitArrayVariable[4];
-                    Inactive_days_saturday = bitArrayVariable[5];
+                    Inactive_days_sunday = inactive_days_bits[6];
+                    Inactive_days_monday = inactive_days_bits[0];
+                    Inactive_days_tuesday = inactive_days_bits[1];
+                    Inactive_days_wednesday = inactive_days_bits[2];
+                    Inactive_days_thursday = inactive_days_bits[3];
+                    Inactive_days_friday = inactive_days_bits[4];
+                    Inactive_days_saturday = inactive_days_bits[5];
                     Program_enable_main = Convert.ToBoolean(eeprom_parameter_response_event.Eeprom_param_values.Find(a => a.Parameter_name == "API_EEPROM_PARAM_ID_ENABLE_PROGRAM_ZONE_MAIN").Parameter_value);
                     Program_enable_sperate_A = Convert.ToBoolean(eeprom_parameter_response_event.Eeprom_param_values.Find(a => a.Parameter_name == "API_EEPROM_PARAM_ID_ENABLE_PROGRAM_ZONE_A").Parameter_value);
                     Program_enable_sperate_B = Convert.ToBoolean(eeprom_parameter_response_event.Eeprom_param_values.Find(a => a.Parameter_name == "API_EEPROM_PARAM_ID_ENABLE_PROGRAM_ZONE_B").Parameter_value);
