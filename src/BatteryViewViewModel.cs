@@ -682,7 +682,7 @@ namespace ZALVEFEN
         private void Border_resize(object name)
         {
             if (battery_border_height == "Auto")
-                Battery_border_height = "40";
+                Battery_border_height = MIN_BORDER_HEIGHT;
             else
                 Battery_border_height = "Auto";
         }

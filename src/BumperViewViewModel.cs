@@ -472,7 +472,7 @@ namespace ZALVEFEN
         private void Border_resize(object name)
         {
             if (bumper_border_height == "Auto")
-                Bumper_border_height = "40";
+                Bumper_border_height = MIN_BORDER_HEIGHT;
             else
                 Bumper_border_height = "Auto";
         }

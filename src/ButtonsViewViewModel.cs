@@ -1424,7 +1424,7 @@ namespace ZALVEFEN
     {
       //change border size
       if (buttons_border_height == "Auto")
-        Buttons_border_height = "40";
+        Buttons_border_height = MIN_BORDER_HEIGHT;
       else
         Buttons_border_height = "Auto";
 
