@@ -510,7 +510,7 @@ namespace ZALVEFEN
             Grid_default_background_image_stretch = Stretch.None;
             Grid_default_background_image_tile_mode = TileMode.Tile;
             // With opacity 0 the background brush is fully transparent until something raises it.
-            Grid_default_background_image_opacity = 0;
+            Grid_default_background_image_opacity = GRID_DEFAULT_BACKGROUND_IMAGE_OPACITY;
 
             Battery_cells_absolute_voltage_visibility = Visibility.Visible;
              

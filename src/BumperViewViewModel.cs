@@ -67,7 +67,7 @@ namespace ZALVEFEN
             Grid_default_background_image_stretch = Stretch.None;
             Grid_default_background_image_tile_mode = TileMode.Tile;
             // Opacity 0 means the background image is not visible until this value is raised.
-            Grid_default_background_image_opacity = 0;
+            Grid_default_background_image_opacity = GRID_DEFAULT_BACKGROUND_IMAGE_OPACITY;
 
             // This must be set here and not left to the getter's default. Border_resize compares
             // the backing field, which is null before this runs.

@@ -351,7 +351,7 @@ namespace ZALVEFEN
       Grid_default_background_image_stretch = Stretch.None;
       Grid_default_background_image_tile_mode = TileMode.Tile;
       // Zero opacity makes the grid's default background image invisible.
-      Grid_default_background_image_opacity = 0;
+      Grid_default_background_image_opacity = GRID_DEFAULT_BACKGROUND_IMAGE_OPACITY;
 
       // This flag is static, so a simulated press blocks telemetry repaint for every instance, not
       // just this one.
