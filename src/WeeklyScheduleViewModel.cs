@@ -1092,7 +1092,7 @@ namespace ZALVEFEN
             if (Zone_area_subzone_4_parameter_selected.Key != 1 || Zone_area_subzone_4_parameter_selected.Value != "0-50")
                 return false;
             // 2048 is the value of DEBUG_BITMAP_ROBOT_NAVGTION written during Alfa_defaults.
-            if (Eeprom_gsm_enable != 1 || Eeprom_debug_enable != 2048)
+            if (Eeprom_gsm_enable != 1 || Eeprom_debug_enable != DEBUG_BITMAP_ROBOT_NAVGTION)
                 return false;
             return true;
         }
