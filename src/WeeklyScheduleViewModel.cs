@@ -1380,7 +1380,7 @@ namespace ZALVEFEN
                         }
                         // One message 72 is sent per sub-zone, always all four, including
                         // distances of zero.
-                        Manager.Robot_api.Robot_send_miscellaneous(72, bytes_to_send, none_block_flag: false);
+                        Manager.Robot_api.Robot_send_miscellaneous((int)GlobalVariables.MiscellaneousType.subzone_entry_point_distance_set, bytes_to_send, none_block_flag: false);
                         sub_zone_index++;
 
                     }
