@@ -1110,16 +1110,16 @@ namespace ZALVEFEN
                         // Sub-zones 1 to 4 map to indices 13 to 16, each requested with a second
                         // argument of 2. The reply arrives through the event path, not as a return
                         // value.
-                        Manager.Get_robot_eeprom_parameter_by_index(13, 2);//get
+                        Manager.Get_robot_eeprom_parameter_by_index((int)GlobalVariables.EepromParameterId.API_EEPROM_PARAM_ID_ENTRY_POINT_DISTANCE_METER_ZONE_MAIN_SUBZONE_1, 2);//get
                         break;
                     case SubZoneType.Zone_subzone_2:
-                        Manager.Get_robot_eeprom_parameter_by_index(14, 2);//get
+                        Manager.Get_robot_eeprom_parameter_by_index((int)GlobalVariables.EepromParameterId.API_EEPROM_PARAM_ID_ENTRY_POINT_DISTANCE_METER_ZONE_MAIN_SUBZONE_2, 2);//get
                         break;
                     case SubZoneType.Zone_subzone_3:
-                        Manager.Get_robot_eeprom_parameter_by_index(15, 2);//get
+                        Manager.Get_robot_eeprom_parameter_by_index((int)GlobalVariables.EepromParameterId.API_EEPROM_PARAM_ID_ENTRY_POINT_DISTANCE_METER_ZONE_MAIN_SUBZONE_3, 2);//get
                         break;
                     case SubZoneType.Zone_subzone_4:
-                        Manager.Get_robot_eeprom_parameter_by_index(16, 2);//get
+                        Manager.Get_robot_eeprom_parameter_by_index((int)GlobalVariables.EepromParameterId.API_EEPROM_PARAM_ID_ENTRY_POINT_DISTANCE_METER_ZONE_MAIN_SUBZONE_4, 2);//get
                         break;
 
 
