@@ -1498,8 +1498,7 @@ namespace ZALVEFEN
     {
       // Builds a mask with only the given bit set. For example, bit 3 gives 1 << 3 = 8. Shift
       // counts are masked to 0–31 for int.
-      int bitmap = 1 << bit;
-      return bitmap;
+      return 1 << bit;
     }
 
     #endregion Private methods
