@@ -1258,7 +1258,7 @@ namespace ZALVEFEN
                         // The event clears itself after a successful WaitOne. The extra Reset
                         // leaves it clear for the next run.
                         Incoming_factory_deafult_software_auto_reset_event.Reset();
-                        // Per the original note, 8.5 s covers the robot reboot after a factory
+                        // 8.5 s covers the robot reboot after a factory
                         // default. Writes sent sooner would be sent before it restarts.
                         Thread.Sleep(8500);//wait for reboot
                         // Convert.ToByte(true) is 1, the same value Check_alfa_default expects for
