@@ -351,7 +351,7 @@ namespace ZALVEFEN
       Grid_default_background_image_stretch = Stretch.None;
       Grid_default_background_image_tile_mode = TileMode.Tile;
       // Zero opacity makes the grid's default background image invisible.
-      Grid_default_background_image_opacity = 0;
+      Grid_default_background_image_opacity = GRID_DEFAULT_BACKGROUND_IMAGE_OPACITY;
 
       // This flag is static, so a simulated press blocks telemetry repaint for every instance, not
       // just this one.
@@ -1424,7 +1424,7 @@ namespace ZALVEFEN
     {
       //change border size
       if (buttons_border_height == "Auto")
-        Buttons_border_height = "40";
+        Buttons_border_height = MIN_BORDER_HEIGHT;
       else
         Buttons_border_height = "Auto";
 
@@ -1498,8 +1498,7 @@ namespace ZALVEFEN
     {
       // Builds a mask with only the given bit set. For example, bit 3 gives 1 << 3 = 8. Shift
       // counts are masked to 0–31 for int.
-      int bitmap = 1 << bit;
-      return bitmap;
+      return 1 << bit;
     }
 
     #endregion Private methods

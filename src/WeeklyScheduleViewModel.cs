@@ -889,18 +889,18 @@ namespace ZALVEFEN
                     Mowing_Ferquecy_B = (MowingFerquecy)((int)eeprom_parameter_response_event.Eeprom_param_values.Find(a => a.Parameter_name == "API_EEPROM_PARAM_ID_PROGRAM_MOW_CYCLE_TIME_INTERVAL_ZONE_B").Parameter_value);
                     // BitArray built from one byte numbers its bits from the least significant
                     // one, so index 0 is the value 0x01 and index 6 is 0x40. Bit 7 is never read.
-                    BitArray bitArrayVariable = new BitArray(new[] { (byte)(eeprom_parameter_response_event.Eeprom_param_values.Find(a => a.Parameter_name == "API_EEPROM_PARAM_ID_PROGRAM_INACTIVE_DAY").Parameter_value) });
+                    BitArray inactive_days_bits = new BitArray(new[] { (byte)(eeprom_parameter_response_event.Eeprom_param_values.Find(a => a.Parameter_name == "API_EEPROM_PARAM_ID_PROGRAM_INACTIVE_DAY").Parameter_value) });
 
                     // Bit 0 of the inactive-day byte is Monday and bit 6 is Sunday. This matches
                     // the order of the array built in Send_parameters, so a robot value of 0x41
                     // reads back as Monday and Sunday inactive.
-                    Inactive_days_sunday = bitArrayVariable[6];
-                    Inactive_days_monday = bitArrayVariable[0];
-                    Inactive_days_tuesday = bitArrayVariable[1];
-                    Inactive_days_wednesday = bitArrayVariable[2];
-                    Inactive_days_thursday = bitArrayVariable[3];
-                    Inactive_days_friday = bitArrayVariable[4];
-                    Inactive_days_saturday = bitArrayVariable[5];
+                    Inactive_days_sunday = inactive_days_bits[6];
+                    Inactive_days_monday = inactive_days_bits[0];
+                    Inactive_days_tuesday = inactive_days_bits[1];
+                    Inactive_days_wednesday = inactive_days_bits[2];
+                    Inactive_days_thursday = inactive_days_bits[3];
+                    Inactive_days_friday = inactive_days_bits[4];
+                    Inactive_days_saturday = inactive_days_bits[5];
                     Program_enable_main = Convert.ToBoolean(eeprom_parameter_response_event.Eeprom_param_values.Find(a => a.Parameter_name == "API_EEPROM_PARAM_ID_ENABLE_PROGRAM_ZONE_MAIN").Parameter_value);
                     Program_enable_sperate_A = Convert.ToBoolean(eeprom_parameter_response_event.Eeprom_param_values.Find(a => a.Parameter_name == "API_EEPROM_PARAM_ID_ENABLE_PROGRAM_ZONE_A").Parameter_value);
                     Program_enable_sperate_B = Convert.ToBoolean(eeprom_parameter_response_event.Eeprom_param_values.Find(a => a.Parameter_name == "API_EEPROM_PARAM_ID_ENABLE_PROGRAM_ZONE_B").Parameter_value);
@@ -1092,7 +1092,7 @@ namespace ZALVEFEN
             if (Zone_area_subzone_4_parameter_selected.Key != 1 || Zone_area_subzone_4_parameter_selected.Value != "0-50")
                 return false;
             // 2048 is the value of DEBUG_BITMAP_ROBOT_NAVGTION written during Alfa_defaults.
-            if (Eeprom_gsm_enable != 1 || Eeprom_debug_enable != 2048)
+            if (Eeprom_gsm_enable != 1 || Eeprom_debug_enable != DEBUG_BITMAP_ROBOT_NAVGTION)
                 return false;
             return true;
         }
@@ -1110,16 +1110,16 @@ namespace ZALVEFEN
                         // Sub-zones 1 to 4 map to indices 13 to 16, each requested with a second
                         // argument of 2. The reply arrives through the event path, not as a return
                         // value.
-                        Manager.Get_robot_eeprom_parameter_by_index(13, 2);//get
+                        Manager.Get_robot_eeprom_parameter_by_index((int)GlobalVariables.EepromParameterId.API_EEPROM_PARAM_ID_ENTRY_POINT_DISTANCE_METER_ZONE_MAIN_SUBZONE_1, 2);//get
                         break;
                     case SubZoneType.Zone_subzone_2:
-                        Manager.Get_robot_eeprom_parameter_by_index(14, 2);//get
+                        Manager.Get_robot_eeprom_parameter_by_index((int)GlobalVariables.EepromParameterId.API_EEPROM_PARAM_ID_ENTRY_POINT_DISTANCE_METER_ZONE_MAIN_SUBZONE_2, 2);//get
                         break;
                     case SubZoneType.Zone_subzone_3:
-                        Manager.Get_robot_eeprom_parameter_by_index(15, 2);//get
+                        Manager.Get_robot_eeprom_parameter_by_index((int)GlobalVariables.EepromParameterId.API_EEPROM_PARAM_ID_ENTRY_POINT_DISTANCE_METER_ZONE_MAIN_SUBZONE_3, 2);//get
                         break;
                     case SubZoneType.Zone_subzone_4:
-                        Manager.Get_robot_eeprom_parameter_by_index(16, 2);//get
+                        Manager.Get_robot_eeprom_parameter_by_index((int)GlobalVariables.EepromParameterId.API_EEPROM_PARAM_ID_ENTRY_POINT_DISTANCE_METER_ZONE_MAIN_SUBZONE_4, 2);//get
                         break;
 
 
@@ -1258,7 +1258,7 @@ namespace ZALVEFEN
                         // The event clears itself after a successful WaitOne. The extra Reset
                         // leaves it clear for the next run.
                         Incoming_factory_deafult_software_auto_reset_event.Reset();
-                        // Per the original note, 8.5 s covers the robot reboot after a factory
+                        // 8.5 s covers the robot reboot after a factory
                         // default. Writes sent sooner would be sent before it restarts.
                         Thread.Sleep(8500);//wait for reboot
                         // Convert.ToByte(true) is 1, the same value Check_alfa_default expects for
@@ -1380,7 +1380,7 @@ namespace ZALVEFEN
                         }
                         // One message 72 is sent per sub-zone, always all four, including
                         // distances of zero.
-                        Manager.Robot_api.Robot_send_miscellaneous(72, bytes_to_send, none_block_flag: false);
+                        Manager.Robot_api.Robot_send_miscellaneous((int)GlobalVariables.MiscellaneousType.subzone_entry_point_distance_set, bytes_to_send, none_block_flag: false);
                         sub_zone_index++;
 
                     }
