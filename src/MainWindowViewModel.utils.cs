@@ -466,11 +466,11 @@ namespace ZALVEFEN
             Screen_resolution_Width = System.Windows.SystemParameters.PrimaryScreenWidth;
             Screen_resolution_Height = System.Windows.SystemParameters.PrimaryScreenHeight;
             // Get dpi
-            var test2 = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("Control Panel", true);
+            var control_panel_key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("Control Panel", true);
             // The registry key is opened with write access and closed once read. The value read
             // here is not used later in this method.
-            var dpi = test2.GetValue("DpiValue");   // (0 = 100% , 1 = 125%")
-            test2.Dispose();
+            var dpi = control_panel_key.GetValue("DpiValue");   // (0 = 100% , 1 = 125%")
+            control_panel_key.Dispose();
 
             // Minimum height is capped at 840, or at the screen height on smaller screens. For
             // example, a 768-high screen gives 768, so the window never needs more than the
