@@ -1289,12 +1289,12 @@ namespace ZALVEFEN
                 Content = new RemoteControlUserControl(),
                 SizeToContent = SizeToContent.WidthAndHeight
             };
-            Remote_control_window.KeyUp += Remote_control_Key_binding2;
-            Remote_control_window.KeyDown += Remote_control_Key_binding2;
+            Remote_control_window.KeyUp += Remote_control_window_Key_binding;
+            Remote_control_window.KeyDown += Remote_control_window_Key_binding;
             Remote_control_window.Show();
         }
        
-        private void Remote_control_Key_binding2(object sender, KeyEventArgs keyEventArgs)
+        private void Remote_control_window_Key_binding(object sender, KeyEventArgs keyEventArgs)
         {
             RemoteControlViewModel.Instance.Remote_control_Key_binding();
         }
