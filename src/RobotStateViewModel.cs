@@ -85,13 +85,13 @@ namespace ZALVEFEN {
                 // Entry 0 is a bitmask that is split into bools and read by position: 0 left, 1
                 // right, 2 front, 3 rear. For example, a value of 5 (binary 101) lights left and
                 // front, assuming dec_to_bitmap lists the lowest bit first.
-                List<bool> front_sensor_bit_map = GlobalFunctions.dec_to_bitmap((int)GlobalVariables.RobotState.Robot_sensors_state[0]).ToList();
+                List<bool> bumper_sensor_bit_map = GlobalFunctions.dec_to_bitmap((int)GlobalVariables.RobotState.Robot_sensors_state[0]).ToList();
                 // The Count checks keep a short bitmap from throwing. A missing bit shows as
                 // inactive.
-                Left_bumper_color = (front_sensor_bit_map.Count > 0 && front_sensor_bit_map[0] == true) ? "#FF0071BC" : "#FFFFFFFF";
-                Right_bumper_color = (front_sensor_bit_map.Count > 1 && front_sensor_bit_map[1] == true) ? "#FF0071BC" : "#FFFFFFFF";
-                Front_bumper_color = (front_sensor_bit_map.Count > 2 && front_sensor_bit_map[2] == true) ? "#FF0071BC" : "#FFFFFFFF";
-                Rear_bumper_color = (front_sensor_bit_map.Count > 3 && front_sensor_bit_map[3] == true) ? "#FF0071BC" : "#FFFFFFFF";
+                Left_bumper_color = (bumper_sensor_bit_map.Count > 0 && bumper_sensor_bit_map[0] == true) ? "#FF0071BC" : "#FFFFFFFF";
+                Right_bumper_color = (bumper_sensor_bit_map.Count > 1 && bumper_sensor_bit_map[1] == true) ? "#FF0071BC" : "#FFFFFFFF";
+                Front_bumper_color = (bumper_sensor_bit_map.Count > 2 && bumper_sensor_bit_map[2] == true) ? "#FF0071BC" : "#FFFFFFFF";
+                Rear_bumper_color = (bumper_sensor_bit_map.Count > 3 && bumper_sensor_bit_map[3] == true) ? "#FF0071BC" : "#FFFFFFFF";
 
                 // Entry 1 is a single enumerated value (0 to 3), not a bitmask, so exactly one
                 // wire indicator is lit. Any other value leaves all four inactive.
