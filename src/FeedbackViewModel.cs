@@ -220,7 +220,7 @@ namespace ZALVEFEN
                 Close_message_dialog();
                 // Short pause between closing the process dialog and opening the result dialog.
                 await Task.Delay(500);
-                await Open_message_dialog(GuiVariables.DialogType.Ok, "Send feedback", send_feedback_response_event.Message, null, null, GlobalVariables.DialogsUserButton.Ok, GlobalVariables.DialogsUserButton.Cancel, 15, 15, null, false, null, null);
+                await Open_message_dialog(GuiVariables.DialogType.Ok, "Send feedback", send_feedback_response_event.Message, null, null, GlobalVariables.DialogsUserButton.Ok, GlobalVariables.DialogsUserButton.Cancel, GuiVariables.MESSAGE_DIALOG_DEFAULT_MAIN_TEXT_FONT_SIZE, GuiVariables.MESSAGE_DIALOG_DEFAULT_SUB_TEXT_FONT_SIZE, null, false, null, null);
                 First_name = string.Empty;
                 Last_name = string.Empty;
                 Email = string.Empty;
@@ -243,7 +243,7 @@ namespace ZALVEFEN
                     Update_process_dialog(GlobalVariables.ProcesState.Succeeded);
                     Close_message_dialog();
                     await Task.Delay(500);
-                    await Open_message_dialog(GuiVariables.DialogType.Ok, "Send feedback", "The action has failed." + Environment.NewLine + send_feedback_response_event.Message, null, null, GlobalVariables.DialogsUserButton.Ok, GlobalVariables.DialogsUserButton.Cancel, 15, 15, null, false, null, null);
+                    await Open_message_dialog(GuiVariables.DialogType.Ok, "Send feedback", "The action has failed." + Environment.NewLine + send_feedback_response_event.Message, null, null, GlobalVariables.DialogsUserButton.Ok, GlobalVariables.DialogsUserButton.Cancel, GuiVariables.MESSAGE_DIALOG_DEFAULT_MAIN_TEXT_FONT_SIZE, GuiVariables.MESSAGE_DIALOG_DEFAULT_SUB_TEXT_FONT_SIZE, null, false, null, null);
                 }
             }
         }
@@ -298,7 +298,7 @@ namespace ZALVEFEN
                 return;
             // The first send runs inside the process dialog. A resend calls the server directly.
             if (!resend)
-                await Open_message_dialog(GuiVariables.DialogType.Process, "Send feedback", "Please wait...", null, null, GlobalVariables.DialogsUserButton.Ok, GlobalVariables.DialogsUserButton.Cancel, 15, 15, () =>
+                await Open_message_dialog(GuiVariables.DialogType.Process, "Send feedback", "Please wait...", null, null, GlobalVariables.DialogsUserButton.Ok, GlobalVariables.DialogsUserButton.Cancel, GuiVariables.MESSAGE_DIALOG_DEFAULT_MAIN_TEXT_FONT_SIZE, GuiVariables.MESSAGE_DIALOG_DEFAULT_SUB_TEXT_FONT_SIZE, () =>
                     Server.Manager.Send_Feedback(mail_subject, message, Send_logs, Get_FeedbackType()));
             else
                 Server.Manager.Send_Feedback(mail_subject, message, Send_logs, Get_FeedbackType());

@@ -697,8 +697,8 @@ namespace ZALVEFEN
                                       null,
                                       GlobalVariables.DialogsUserButton.Ok,
                                       GlobalVariables.DialogsUserButton.Cancel,
-                                      15,
-                                      15,
+                                      GuiVariables.MESSAGE_DIALOG_DEFAULT_MAIN_TEXT_FONT_SIZE,
+                                      GuiVariables.MESSAGE_DIALOG_DEFAULT_SUB_TEXT_FONT_SIZE,
                                       null,
                                       false);
         }
@@ -1369,7 +1369,7 @@ namespace ZALVEFEN
             GlobalVariables.LanguagesType selected_language = (GlobalVariables.LanguagesType)Enum.Parse(typeof(GlobalVariables.LanguagesType), Selected_languages.Key.ToString());
             // The language switch runs as the dialog's process action. The restart notice comes
             // later, through the language-changed event.
-            await Open_message_dialog(GuiVariables.DialogType.Process, "New language", "Please wait...", null, null, GlobalVariables.DialogsUserButton.Ok, GlobalVariables.DialogsUserButton.Cancel, 15, 15, () => Manager.Select_language(selected_language), false);
+            await Open_message_dialog(GuiVariables.DialogType.Process, "New language", "Please wait...", null, null, GlobalVariables.DialogsUserButton.Ok, GlobalVariables.DialogsUserButton.Cancel, GuiVariables.MESSAGE_DIALOG_DEFAULT_MAIN_TEXT_FONT_SIZE, GuiVariables.MESSAGE_DIALOG_DEFAULT_SUB_TEXT_FONT_SIZE, () => Manager.Select_language(selected_language), false);
         }
 
         private async void Connection_type_changed(System.Windows.Controls.SelectionChangedEventArgs e)
