@@ -588,13 +588,13 @@ namespace ZALVEFEN
             Button_font_family = GuiVariables.DEFAULT_BUTTON_FONT_FAMILY;
             Text_block_font_family = GuiVariables.DEFAULT_TEXTBLOCK_FONT_FAMILY;
 
-            Text_boxes_font_size = 14.0;
-            Text_block_font_size = 14.0;
-            Label_font_size = 20.0;
+            Text_boxes_font_size = GuiVariables.TEXT_BOXES_DEFAULT_FONT_SIZE;
+            Text_block_font_size = GuiVariables.TEXT_BLOCK_DEFAULT_FONT_SIZE;
+            Label_font_size = GuiVariables.LABEL_DEFAULT_FONT_SIZE;
             Botton_font_size = 14.0;
 
-            Border_corner_radios = 10;
-            Border_thickness = 4;
+            Border_corner_radios = GuiVariables.BORDER_DEFAUT_CORNER_RADIUS;
+            Border_thickness = GuiVariables.BORDER_DEFAUT_THICKNESS;
             Border_brush = GuiVariables.BORDER_DEFAUT_BRUSH;
 
             /// robot parameters defualt
