@@ -1084,22 +1084,22 @@ namespace ZALVEFEN
                 System_view_collapse_all_content = "Expend all";
                 // "40" is the collapsed height of each widget, and the Auto branch below restores
                 // their natural height. A new widget must be added to both lists.
-                AccelerometerViewViewModel.Instance.Tilt_border_height = "40";
-                BatteryViewViewModel.Instance.Battery_border_height = "40";
-                BumperViewViewModel.Instance.Bumper_border_height = "40";
-                ButtonsViewViewModel.Instance.Buttons_border_height = "40";
-                ChargingViewViewModel.Instance.Charging_border_height = "40";
-                ConfigurationViewViewModel.Instance.Configuration_border_height = "40";
-                DriveViewViewModel.Instance.Drive_border_height = "40";
-                FrontWheelViewModel.Instance.Front_wheel_border_height = "40";
-                HandleViewViewModel.Instance.Handle_border_height = "40";
-                IrViewViewModel.Instance.Ir_border_height = "40";
-                MowViewViewModel.Instance.Mow_border_height = "40";
-                RainSensorViewModel.Instance.Rain_sensor_border_height = "40";
-                SystemSwitchViewModel.Instance.System_switch_border_height = "40";
-                TemperaturesViewViewModel.Instance.Temperatures_border_height = "40";
-                WireViewViewModel.Instance.Wire_border_height = "40";
-                LiftViewViewModel.Instance.Lift_border_height = "40";
+                AccelerometerViewViewModel.Instance.Tilt_border_height = GuiVariables.MIN_BORDER_HEIGHT;
+                BatteryViewViewModel.Instance.Battery_border_height = GuiVariables.MIN_BORDER_HEIGHT;
+                BumperViewViewModel.Instance.Bumper_border_height = GuiVariables.MIN_BORDER_HEIGHT;
+                ButtonsViewViewModel.Instance.Buttons_border_height = GuiVariables.MIN_BORDER_HEIGHT;
+                ChargingViewViewModel.Instance.Charging_border_height = GuiVariables.MIN_BORDER_HEIGHT;
+                ConfigurationViewViewModel.Instance.Configuration_border_height = GuiVariables.MIN_BORDER_HEIGHT;
+                DriveViewViewModel.Instance.Drive_border_height = GuiVariables.MIN_BORDER_HEIGHT;
+                FrontWheelViewModel.Instance.Front_wheel_border_height = GuiVariables.MIN_BORDER_HEIGHT;
+                HandleViewViewModel.Instance.Handle_border_height = GuiVariables.MIN_BORDER_HEIGHT;
+                IrViewViewModel.Instance.Ir_border_height = GuiVariables.MIN_BORDER_HEIGHT;
+                MowViewViewModel.Instance.Mow_border_height = GuiVariables.MIN_BORDER_HEIGHT;
+                RainSensorViewModel.Instance.Rain_sensor_border_height = GuiVariables.MIN_BORDER_HEIGHT;
+                SystemSwitchViewModel.Instance.System_switch_border_height = GuiVariables.MIN_BORDER_HEIGHT;
+                TemperaturesViewViewModel.Instance.Temperatures_border_height = GuiVariables.MIN_BORDER_HEIGHT;
+                WireViewViewModel.Instance.Wire_border_height = GuiVariables.MIN_BORDER_HEIGHT;
+                LiftViewViewModel.Instance.Lift_border_height = GuiVariables.MIN_BORDER_HEIGHT;
             }
             else
             {

@@ -314,7 +314,7 @@ namespace ZALVEFEN
             // first double-click collapses the panel to a height of 40, and the next one expands
             // it again.
             if (system_switch_border_height == "Auto")
-                System_switch_border_height = "40";
+                System_switch_border_height = GuiVariables.MIN_BORDER_HEIGHT;
             else
                 System_switch_border_height = "Auto";
         }
