@@ -232,11 +232,11 @@ namespace ZALVEFEN
             switch (Main_tab_control_index)
             {
                 // Information view
-                case 0:
+                case GuiVariables.MAIN_TAB_CONTROL_INFORMATION_TAB_INDEX:
                     switch (Information_tab_control_index)
                     {
                         // System view
-                        case 0:
+                        case GuiVariables.INFORMATION_TAB_CONTROL_SYSTEM_VIEW_TAB_INDEX:
                             // Streams are only requested while a robot is connected. When
                             // disconnected, every flag stays false.
                             if (Robot_connected)
@@ -244,28 +244,28 @@ namespace ZALVEFEN
                             Drag_drop_icon_visibility = Visibility.Visible;
                             break;
                         // IMU view
-                        case 1:
+                        case GuiVariables.INFORMATION_TAB_CONTROL_LAST_ROBOT_OPERATION_TAB_INDEX:
                             break;
                         // IMPULSE view
-                        case 2:
+                        case GuiVariables.INFORMATION_TAB_CONTROL_OPERATION_LOG_TAB_INDEX:
                             break;
                         // ANALOG view
-                        case 3:
+                        case GuiVariables.INFORMATION_TAB_CONTROL_ANALOG_READING_TAB_INDEX:
                             if (Robot_connected)
                                 analog_data_enable = true;
                             break;
                         // MODULE COMM
-                        case 4:
+                        case GuiVariables.INFORMATION_TAB_CONTROL_SPECIAL_INFORMATION_TAB_INDEX:
                             break;
                         // SETTING PARAMETERS
-                        case 5:
+                        case GuiVariables.INFORMATION_TAB_CONTROL_SDCARD_MANAGEMENT_TAB_INDEX:
                             break;
                         // BATTERY EOL
-                        case 6:
+                        case GuiVariables.INFORMATION_TAB_CONTROL_LOG_ANALIZE_TAB_INDEX:
                             break;
                         // Tab 7 turns on BLE debug whenever a robot is connected. Robot debug
                         // follows only if the manager's auto-start setting allows it.
-                        case 7:
+                        case GuiVariables.INFORMATION_TAB_CONTROL_DEBUG_WINDOW_TAB_INDEX:
                             if (Robot_connected )
                             {
                                 BLE_debug_enable = true;
@@ -278,29 +278,29 @@ namespace ZALVEFEN
                     }
                     break;
                 // Service procedure
-                case 2:
+                case GuiVariables.MAIN_TAB_CONTROL_SERVICE_PROCEDURE_TAB_INDEX:
                     switch (Service_procedure_tab_control_index)
                     {
                         //SERVICE SERIAL COMM
-                        case 0:
+                        case GuiVariables.SERVICE_PROCEDURE_TAB_CONTROL_ROBOT_UPDATES_TAB_INDEX:
                             break;
                         //SERVICE MOWER MOTOR
-                        case 1:
+                        case GuiVariables.SERVICE_PROCEDURE_TAB_CONTROL_DEFAULT_SETTINGS_TAB_INDEX:
                             break;
                         //SERVICE MOWER CHARGING
-                        case 2:
+                        case GuiVariables.SERVICE_PROCEDURE_TAB_CONTROL_EXTRA_FUNCTIONS_TAB_INDEX:
                             break;
                         default:
                             break;
                     }
                     break;
-                case 5:
+                case GuiVariables.MAIN_TAB_CONTROL_DATA_HISTORY_TAB_INDEX:
                     // The data history tab starts no stream. It only asks its dashboard to check
                     // for connected robot information.
                     DataHistoryDashboardViewModel.Instance.Check_for_connected_robot_information();
                     break;
                 // Test view
-                case 6:
+                case GuiVariables.MAIN_TAB_CONTROL_DATA_DEV_INDEX:
                     break;
                 default:
                     break;                
