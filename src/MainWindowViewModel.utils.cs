@@ -802,8 +802,8 @@ namespace ZALVEFEN
                         Robot_connection_background = "#FF4D4D4D";  //orange
                 }
                 /// start the telemetry in the program
-                if (TabControlViewModel.Instance.Main_tab_control_index == (int)GuiVariables.MAIN_TAB_CONTROL_INFORMATION_TAB_INDEX &&
-                    TabControlViewModel.Instance.Information_tab_control_index == (int)GuiVariables.INFORMATION_TAB_CONTROL_SYSTEM_VIEW_TAB_INDEX)
+                if (TabControlViewModel.Instance.Main_tab_control_index == GuiVariables.MAIN_TAB_CONTROL_INFORMATION_TAB_INDEX &&
+                    TabControlViewModel.Instance.Information_tab_control_index == GuiVariables.INFORMATION_TAB_CONTROL_SYSTEM_VIEW_TAB_INDEX)
                     Manager.Robot_enable_telemetry(true);
             }
         }
@@ -1225,9 +1225,9 @@ namespace ZALVEFEN
         {
             // Telemetry stops when the panel collapses, unless the Information page's System
             // view tab is showing.
-            if (!is_exspend && (TabControlViewModel.Instance.Main_tab_control_index != (int)GuiVariables.MAIN_TAB_CONTROL_INFORMATION_TAB_INDEX || 
-                                (TabControlViewModel.Instance.Information_tab_control_index != (int)GuiVariables.INFORMATION_TAB_CONTROL_SYSTEM_VIEW_TAB_INDEX &&
-                                 TabControlViewModel.Instance.Main_tab_control_index == (int)GuiVariables.MAIN_TAB_CONTROL_INFORMATION_TAB_INDEX)))
+            if (!is_exspend && (TabControlViewModel.Instance.Main_tab_control_index != GuiVariables.MAIN_TAB_CONTROL_INFORMATION_TAB_INDEX || 
+                                (TabControlViewModel.Instance.Information_tab_control_index != GuiVariables.INFORMATION_TAB_CONTROL_SYSTEM_VIEW_TAB_INDEX &&
+                                 TabControlViewModel.Instance.Main_tab_control_index == GuiVariables.MAIN_TAB_CONTROL_INFORMATION_TAB_INDEX)))
             {
                                 /// Stop the telemetry becuse the app unfocused the information pages
                 Manager.Robot_enable_telemetry(false);
