@@ -890,7 +890,7 @@ namespace ZALVEFEN
             if (server_properties_event.Remote_server_connection != null)
             {                
                 if ((bool)server_properties_event.Remote_server_connection) Ftp_Connection_background = "#FF008F4A"; // green
-                else  if ((bool)server_properties_event.Work_offline) Ftp_Connection_background = "#FF4D4D4D"; // orange
+                else  if (server_properties_event.Work_offline) Ftp_Connection_background = "#FF4D4D4D"; // orange
                 else Ftp_Connection_background = "#FFB40012"; // red
                 /// add the message of Ftp blink for the Notification
                 if(server_properties_event.Message != string.Empty)
