@@ -82,10 +82,7 @@ namespace ZALVEFEN {
         /// Kept as a string, unlike the numeric sizes around it.
         /// </summary>
         public const string  MIN_BORDER_HEIGHT                                  =   "40";
-        /// <summary>
-        /// The cast to Brush widens the SolidColorBrush that Brushes.Silver returns.
-        /// </summary>
-        public static Brush  BORDER_DEFAUT_BRUSH                                =   (Brush)System.Windows.Media.Brushes.Silver;
+        public static Brush  BORDER_DEFAUT_BRUSH                                =   System.Windows.Media.Brushes.Silver;
 
         public const double  BUTTON_DEFAULT_FONT_SIZE                           =   11;
         public static FontFamily            DEFAULT_BUTTON_FONT_FAMILY          =   new FontFamily("DIN");
