@@ -466,11 +466,11 @@ namespace ZALVEFEN
             Screen_resolution_Width = System.Windows.SystemParameters.PrimaryScreenWidth;
             Screen_resolution_Height = System.Windows.SystemParameters.PrimaryScreenHeight;
             // Get dpi
-            var test2 = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("Control Panel", true);
+            var control_panel_key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("Control Panel", true);
             // The registry key is opened with write access and closed once read. The value read
             // here is not used later in this method.
-            var dpi = test2.GetValue("DpiValue");   // (0 = 100% , 1 = 125%")
-            test2.Dispose();
+            var dpi = control_panel_key.GetValue("DpiValue");   // (0 = 100% , 1 = 125%")
+            control_panel_key.Dispose();
 
             // Minimum height is capped at 840, or at the screen height on smaller screens. For
             // example, a 768-high screen gives 768, so the window never needs more than the
@@ -588,13 +588,13 @@ namespace ZALVEFEN
             Button_font_family = GuiVariables.DEFAULT_BUTTON_FONT_FAMILY;
             Text_block_font_family = GuiVariables.DEFAULT_TEXTBLOCK_FONT_FAMILY;
 
-            Text_boxes_font_size = 14.0;
-            Text_block_font_size = 14.0;
-            Label_font_size = 20.0;
+            Text_boxes_font_size = GuiVariables.TEXT_BOXES_DEFAULT_FONT_SIZE;
+            Text_block_font_size = GuiVariables.TEXT_BLOCK_DEFAULT_FONT_SIZE;
+            Label_font_size = GuiVariables.LABEL_DEFAULT_FONT_SIZE;
             Botton_font_size = 14.0;
 
-            Border_corner_radios = 10;
-            Border_thickness = 4;
+            Border_corner_radios = GuiVariables.BORDER_DEFAUT_CORNER_RADIUS;
+            Border_thickness = GuiVariables.BORDER_DEFAUT_THICKNESS;
             Border_brush = GuiVariables.BORDER_DEFAUT_BRUSH;
 
             /// robot parameters defualt
@@ -697,8 +697,8 @@ namespace ZALVEFEN
                                       null,
                                       GlobalVariables.DialogsUserButton.Ok,
                                       GlobalVariables.DialogsUserButton.Cancel,
-                                      15,
-                                      15,
+                                      GuiVariables.MESSAGE_DIALOG_DEFAULT_MAIN_TEXT_FONT_SIZE,
+                                      GuiVariables.MESSAGE_DIALOG_DEFAULT_SUB_TEXT_FONT_SIZE,
                                       null,
                                       false);
         }
@@ -802,8 +802,8 @@ namespace ZALVEFEN
                         Robot_connection_background = "#FF4D4D4D";  //orange
                 }
                 /// start the telemetry in the program
-                if (TabControlViewModel.Instance.Main_tab_control_index == (int)GuiVariables.MAIN_TAB_CONTROL_INFORMATION_TAB_INDEX &&
-                    TabControlViewModel.Instance.Information_tab_control_index == (int)GuiVariables.INFORMATION_TAB_CONTROL_SYSTEM_VIEW_TAB_INDEX)
+                if (TabControlViewModel.Instance.Main_tab_control_index == GuiVariables.MAIN_TAB_CONTROL_INFORMATION_TAB_INDEX &&
+                    TabControlViewModel.Instance.Information_tab_control_index == GuiVariables.INFORMATION_TAB_CONTROL_SYSTEM_VIEW_TAB_INDEX)
                     Manager.Robot_enable_telemetry(true);
             }
         }
@@ -890,7 +890,7 @@ namespace ZALVEFEN
             if (server_properties_event.Remote_server_connection != null)
             {                
                 if ((bool)server_properties_event.Remote_server_connection) Ftp_Connection_background = "#FF008F4A"; // green
-                else  if ((bool)server_properties_event.Work_offline) Ftp_Connection_background = "#FF4D4D4D"; // orange
+                else  if (server_properties_event.Work_offline) Ftp_Connection_background = "#FF4D4D4D"; // orange
                 else Ftp_Connection_background = "#FFB40012"; // red
                 /// add the message of Ftp blink for the Notification
                 if(server_properties_event.Message != string.Empty)
@@ -1084,22 +1084,22 @@ namespace ZALVEFEN
                 System_view_collapse_all_content = "Expend all";
                 // "40" is the collapsed height of each widget, and the Auto branch below restores
                 // their natural height. A new widget must be added to both lists.
-                AccelerometerViewViewModel.Instance.Tilt_border_height = "40";
-                BatteryViewViewModel.Instance.Battery_border_height = "40";
-                BumperViewViewModel.Instance.Bumper_border_height = "40";
-                ButtonsViewViewModel.Instance.Buttons_border_height = "40";
-                ChargingViewViewModel.Instance.Charging_border_height = "40";
-                ConfigurationViewViewModel.Instance.Configuration_border_height = "40";
-                DriveViewViewModel.Instance.Drive_border_height = "40";
-                FrontWheelViewModel.Instance.Front_wheel_border_height = "40";
-                HandleViewViewModel.Instance.Handle_border_height = "40";
-                IrViewViewModel.Instance.Ir_border_height = "40";
-                MowViewViewModel.Instance.Mow_border_height = "40";
-                RainSensorViewModel.Instance.Rain_sensor_border_height = "40";
-                SystemSwitchViewModel.Instance.System_switch_border_height = "40";
-                TemperaturesViewViewModel.Instance.Temperatures_border_height = "40";
-                WireViewViewModel.Instance.Wire_border_height = "40";
-                LiftViewViewModel.Instance.Lift_border_height = "40";
+                AccelerometerViewViewModel.Instance.Tilt_border_height = GuiVariables.MIN_BORDER_HEIGHT;
+                BatteryViewViewModel.Instance.Battery_border_height = GuiVariables.MIN_BORDER_HEIGHT;
+                BumperViewViewModel.Instance.Bumper_border_height = GuiVariables.MIN_BORDER_HEIGHT;
+                ButtonsViewViewModel.Instance.Buttons_border_height = GuiVariables.MIN_BORDER_HEIGHT;
+                ChargingViewViewModel.Instance.Charging_border_height = GuiVariables.MIN_BORDER_HEIGHT;
+                ConfigurationViewViewModel.Instance.Configuration_border_height = GuiVariables.MIN_BORDER_HEIGHT;
+                DriveViewViewModel.Instance.Drive_border_height = GuiVariables.MIN_BORDER_HEIGHT;
+                FrontWheelViewModel.Instance.Front_wheel_border_height = GuiVariables.MIN_BORDER_HEIGHT;
+                HandleViewViewModel.Instance.Handle_border_height = GuiVariables.MIN_BORDER_HEIGHT;
+                IrViewViewModel.Instance.Ir_border_height = GuiVariables.MIN_BORDER_HEIGHT;
+                MowViewViewModel.Instance.Mow_border_height = GuiVariables.MIN_BORDER_HEIGHT;
+                RainSensorViewModel.Instance.Rain_sensor_border_height = GuiVariables.MIN_BORDER_HEIGHT;
+                SystemSwitchViewModel.Instance.System_switch_border_height = GuiVariables.MIN_BORDER_HEIGHT;
+                TemperaturesViewViewModel.Instance.Temperatures_border_height = GuiVariables.MIN_BORDER_HEIGHT;
+                WireViewViewModel.Instance.Wire_border_height = GuiVariables.MIN_BORDER_HEIGHT;
+                LiftViewViewModel.Instance.Lift_border_height = GuiVariables.MIN_BORDER_HEIGHT;
             }
             else
             {
@@ -1225,9 +1225,9 @@ namespace ZALVEFEN
         {
             // Telemetry stops when the panel collapses, unless the Information page's System
             // view tab is showing.
-            if (!is_exspend && (TabControlViewModel.Instance.Main_tab_control_index != (int)GuiVariables.MAIN_TAB_CONTROL_INFORMATION_TAB_INDEX || 
-                                (TabControlViewModel.Instance.Information_tab_control_index != (int)GuiVariables.INFORMATION_TAB_CONTROL_SYSTEM_VIEW_TAB_INDEX &&
-                                 TabControlViewModel.Instance.Main_tab_control_index == (int)GuiVariables.MAIN_TAB_CONTROL_INFORMATION_TAB_INDEX)))
+            if (!is_exspend && (TabControlViewModel.Instance.Main_tab_control_index != GuiVariables.MAIN_TAB_CONTROL_INFORMATION_TAB_INDEX || 
+                                (TabControlViewModel.Instance.Information_tab_control_index != GuiVariables.INFORMATION_TAB_CONTROL_SYSTEM_VIEW_TAB_INDEX &&
+                                 TabControlViewModel.Instance.Main_tab_control_index == GuiVariables.MAIN_TAB_CONTROL_INFORMATION_TAB_INDEX)))
             {
                                 /// Stop the telemetry becuse the app unfocused the information pages
                 Manager.Robot_enable_telemetry(false);
@@ -1289,12 +1289,12 @@ namespace ZALVEFEN
                 Content = new RemoteControlUserControl(),
                 SizeToContent = SizeToContent.WidthAndHeight
             };
-            Remote_control_window.KeyUp += Remote_control_Key_binding2;
-            Remote_control_window.KeyDown += Remote_control_Key_binding2;
+            Remote_control_window.KeyUp += Remote_control_window_Key_binding;
+            Remote_control_window.KeyDown += Remote_control_window_Key_binding;
             Remote_control_window.Show();
         }
        
-        private void Remote_control_Key_binding2(object sender, KeyEventArgs keyEventArgs)
+        private void Remote_control_window_Key_binding(object sender, KeyEventArgs keyEventArgs)
         {
             RemoteControlViewModel.Instance.Remote_control_Key_binding();
         }
@@ -1369,7 +1369,7 @@ namespace ZALVEFEN
             GlobalVariables.LanguagesType selected_language = (GlobalVariables.LanguagesType)Enum.Parse(typeof(GlobalVariables.LanguagesType), Selected_languages.Key.ToString());
             // The language switch runs as the dialog's process action. The restart notice comes
             // later, through the language-changed event.
-            await Open_message_dialog(GuiVariables.DialogType.Process, "New language", "Please wait...", null, null, GlobalVariables.DialogsUserButton.Ok, GlobalVariables.DialogsUserButton.Cancel, 15, 15, () => Manager.Select_language(selected_language), false);
+            await Open_message_dialog(GuiVariables.DialogType.Process, "New language", "Please wait...", null, null, GlobalVariables.DialogsUserButton.Ok, GlobalVariables.DialogsUserButton.Cancel, GuiVariables.MESSAGE_DIALOG_DEFAULT_MAIN_TEXT_FONT_SIZE, GuiVariables.MESSAGE_DIALOG_DEFAULT_SUB_TEXT_FONT_SIZE, () => Manager.Select_language(selected_language), false);
         }
 
         private async void Connection_type_changed(System.Windows.Controls.SelectionChangedEventArgs e)
