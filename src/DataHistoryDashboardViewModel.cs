@@ -230,7 +230,7 @@ namespace ZALVEFEN
             // The history is only offered when a real robot type is connected and the Data history
             // tab is the one in front. A connection made while another tab is in view does not
             // prompt.
-            if(connected_robot_change_event.Robot_type != GlobalVariables.RobotType.Unknown && TabControlViewModel.Instance.Get_main_tab_control_index() == (int )GuiVariables.MAIN_TAB_CONTROL_DATA_HISTORY_TAB_INDEX)
+            if(connected_robot_change_event.Robot_type != GlobalVariables.RobotType.Unknown && TabControlViewModel.Instance.Get_main_tab_control_index() == GuiVariables.MAIN_TAB_CONTROL_DATA_HISTORY_TAB_INDEX)
             {
                 Check_for_connected_robot_information();
             }

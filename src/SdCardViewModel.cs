@@ -175,7 +175,7 @@ namespace ZALVEFEN {
                         // Matches by reference to the selected object, so the marking works only
                         // if the event's list holds that same instance. If no item matches, Find
                         // returns null and setting Is_read throws.
-                        sd_card_event.Sd_files.ToList().Find(selected => (object)selected == (object)Selected_file).Is_read = true;
+                        sd_card_event.Sd_files.ToList().Find(selected => selected == Selected_file).Is_read = true;
                         All_files = new ObservableCollection<SdFileType>(sd_card_event.Sd_files);
                         File_content = sd_card_event.File_content;
                         // The finish update happens before the dialog opened by Read_files closes.
@@ -248,7 +248,7 @@ namespace ZALVEFEN {
             if (Selected_file == null)
                 return;
             // Deletes only the selected file. The refreshed list comes back as DELETE_FILES.
-            Manager.Delete_sd_card_files( new List<string> { (Selected_file as SdFileType).Name });
+            Manager.Delete_sd_card_files( new List<string> { Selected_file.Name });
         }
 
         /// <summary>
@@ -261,11 +261,11 @@ namespace ZALVEFEN {
             SaveFileDialog save_file_dialog = new SaveFileDialog();
             save_file_dialog.Filter = "Text|*.txt";
             save_file_dialog.Title = "Save Text File";
-            save_file_dialog.FileName = (Selected_file as SdFileType).Name;
+            save_file_dialog.FileName = Selected_file.Name;
             DialogResult dialog_result = save_file_dialog.ShowDialog();
             // A cancelled dialog or an empty name writes nothing.
             if (dialog_result == DialogResult.OK && save_file_dialog.FileName != "") {
-                File.WriteAllText(save_file_dialog.FileName, (Selected_file as SdFileType).Content);
+                File.WriteAllText(save_file_dialog.FileName, Selected_file.Content);
             }
         }
     }
