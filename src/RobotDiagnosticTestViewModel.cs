@@ -267,7 +267,7 @@ namespace ZALVEFEN
             // The start itself is passed as a callback so Manager.Start_test runs from inside the
             // dialog flow rather than before the dialog is opened.
             // The Stop button cancels the test on the robot.
-            if (await Open_message_dialog(GuiVariables.DialogType.Process, "Robot test", test_message, test_image_path, null, GlobalVariables.DialogsUserButton.Done, GlobalVariables.DialogsUserButton.Stop, 15, 15, () => Manager.Start_test(diagnostic_id), can_cancel_process: true) == GlobalVariables.DialogsUserButton.Stop)
+            if (await Open_message_dialog(GuiVariables.DialogType.Process, "Robot test", test_message, test_image_path, null, GlobalVariables.DialogsUserButton.Done, GlobalVariables.DialogsUserButton.Stop, GuiVariables.MESSAGE_DIALOG_DEFAULT_MAIN_TEXT_FONT_SIZE, GuiVariables.MESSAGE_DIALOG_DEFAULT_SUB_TEXT_FONT_SIZE, () => Manager.Start_test(diagnostic_id), can_cancel_process: true) == GlobalVariables.DialogsUserButton.Stop)
                 Stop_test();
         }
 

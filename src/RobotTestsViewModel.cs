@@ -218,7 +218,7 @@ namespace ZALVEFEN
 				await Task.Delay(1000);
 				// Open the message dialog
 				DialogsUserButton user_button = await Open_message_dialog(DialogType.Ok_cancel,
-				 "Robot Test", user_message, image_path,"", ok_button_content, cancel_button_content, 15, 15);
+				 "Robot Test", user_message, image_path,"", ok_button_content, cancel_button_content, GuiVariables.MESSAGE_DIALOG_DEFAULT_MAIN_TEXT_FONT_SIZE, GuiVariables.MESSAGE_DIALOG_DEFAULT_SUB_TEXT_FONT_SIZE);
 			}
 		}
 		private void Handle_server_properties_event(ServerPropertiesEvent server_properties_event)//Set test buttons visability
