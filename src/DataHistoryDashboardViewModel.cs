@@ -457,9 +457,9 @@ namespace ZALVEFEN
 
                 // This is true only when a serial was found and the user answered Yes. With no
                 // serial, the dialog is never opened.
-                bool should_be_hidden = robot_info.Robot_serial_number != string.Empty && (await Open_message_dialog(DialogType: GuiVariables.DialogType.Yes_no, Title_text: "Robot history", Message_text: "Would you like to observe the data history of connected robot?")) == GlobalVariables.DialogsUserButton.Yes;
+                bool should_show_history = robot_info.Robot_serial_number != string.Empty && (await Open_message_dialog(DialogType: GuiVariables.DialogType.Yes_no, Title_text: "Robot history", Message_text: "Would you like to observe the data history of connected robot?")) == GlobalVariables.DialogsUserButton.Yes;
 
-                if (should_be_hidden)
+                if (should_show_history)
                 {
                     Find_robot_history_data(robot_info.Robot_serial_number);
                 }
