@@ -294,7 +294,7 @@ namespace ZALVEFEN
                 Robot_history_selected_end_date = DateTime.Now;
                 Robot_history_selected_dates_range = GlobalFunctions.Convert_enum_item_to_string(DataHistoryDateRangeType.all.ToString());
 
-                var temp_collection = new List<DataHistoryOperationSchemaUserControl>();
+                var last_ten_operation_controls = new List<DataHistoryOperationSchemaUserControl>();
                 // This takes at most ten entries. With fewer operations, only that many controls
                 // are built.
                 var HistoryDataType = Data_history.Take(10).ToList();
@@ -310,10 +310,10 @@ namespace ZALVEFEN
                         i==0?System.Windows.Visibility.Visible:System.Windows.Visibility.Collapsed, 
                         System.Windows.Visibility.Visible)
                     };
-                    temp_collection.Add(schema_user_control);
+                    last_ten_operation_controls.Add(schema_user_control);
                 }
 
-                DataHistoryLastTenOperationsViewModel.Instance.Set_Last_ten_operation(temp_collection);
+                DataHistoryLastTenOperationsViewModel.Instance.Set_Last_ten_operation(last_ten_operation_controls);
 
                 // The selection view is told to re-read Robot_history_data because Data_history
                 // was replaced, not changed in place.
