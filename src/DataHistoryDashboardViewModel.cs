@@ -297,16 +297,16 @@ namespace ZALVEFEN
                 var last_ten_operation_controls = new List<DataHistoryOperationSchemaUserControl>();
                 // This takes at most ten entries. With fewer operations, only that many controls
                 // are built.
-                var HistoryDataType = Data_history.Take(10).ToList();
+                var last_ten_operations = Data_history.Take(10).ToList();
                  
-                for (int i=0; i< HistoryDataType.Count; i++)
+                for (int i=0; i< last_ten_operations.Count; i++)
                 {
                     // Only the first entry gets Visible for the second argument; the rest get
                     // Collapsed.
                     var schema_user_control = new DataHistoryOperationSchemaUserControl()
                     {
                         DataContext = Get_operation_schema_model(
-                        HistoryDataType[i],
+                        last_ten_operations[i],
                         i==0?System.Windows.Visibility.Visible:System.Windows.Visibility.Collapsed, 
                         System.Windows.Visibility.Visible)
                     };
