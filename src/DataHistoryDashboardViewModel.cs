@@ -565,9 +565,9 @@ namespace ZALVEFEN
             // zero padding below keeps each cause's count at its own column index. For example,
             // red A:3, B:1, analysis C:2 and follow-up D:1 give labels [A,B,C,D], red [3,1],
             // analysis [0,0,2] and follow-up [0,0,0,1].
-            ChartValues<ObservableValue> values1 = new ChartValues<ObservableValue>(); //red flag
-            ChartValues<ObservableValue> values2 = new ChartValues<ObservableValue>(); //analysis
-            ChartValues<ObservableValue> values3 = new ChartValues<ObservableValue>(); //follow up
+            ChartValues<ObservableValue> red_flag_values = new ChartValues<ObservableValue>(); //red flag
+            ChartValues<ObservableValue> analysis_values = new ChartValues<ObservableValue>(); //analysis
+            ChartValues<ObservableValue> follow_up_values = new ChartValues<ObservableValue>(); //follow up
             var pause_cause = Dashbord_history_data.ToList().FindAll((operations) => (operations.Alert_id == (int)DataHistoryAlertsType.pause_operation)).Select((type1) => type1.Stop_cause).ToList();
             // This groups equal Stop_cause strings and orders the groups by size, largest first.
             // Equal counts keep the order in which each cause first appears.
@@ -575,16 +575,16 @@ namespace ZALVEFEN
             foreach (var element in grouped_pause_cause)
             {
                 labels.Add(element.Value);
-                values1.Add(new ObservableValue(element.Count));
-                values2.Add(new ObservableValue(0));
-                values3.Add(new ObservableValue(0));
+                red_flag_values.Add(new ObservableValue(element.Count));
+                analysis_values.Add(new ObservableValue(0));
+                follow_up_values.Add(new ObservableValue(0));
             }
 
             Opertaion_columns_graph.Add(new StackedColumnSeries
             {
                 Title = "Red Flag",
                 Fill = (System.Windows.Media.SolidColorBrush)(new System.Windows.Media.BrushConverter().ConvertFromString("#af222c")),
-                Values = values1,
+                Values = red_flag_values,
                 LabelPoint = point => Math.Round((point.Y / operation_count) * 100, 2).ToString() + "%",
                 DataLabels = true,
                 ToolTip = redflag_math.ToString(),
@@ -600,15 +600,15 @@ namespace ZALVEFEN
             foreach (var element in analysis_grouped_pause_cause)
             {
                 labels.Add(element.Value);
-                values2.Add(new ObservableValue(element.Count));
-                values3.Add(new ObservableValue(0));
+                analysis_values.Add(new ObservableValue(element.Count));
+                follow_up_values.Add(new ObservableValue(0));
             }
 
             Opertaion_columns_graph.Add(new StackedColumnSeries
             {
                 Title = "Analysis",
                 Fill = (System.Windows.Media.SolidColorBrush)(new System.Windows.Media.BrushConverter().ConvertFromString("#ff0000")),
-                Values = values2,
+                Values = analysis_values,
                 LabelPoint = point => Math.Round((point.Y / operation_count) * 100, 2).ToString() + "%",
                 ToolTip = analysis_math.ToString(),
                 DataLabels = true,
@@ -624,14 +624,14 @@ namespace ZALVEFEN
             foreach (var element in follow_up_grouped_pause_cause)
             {
                 labels.Add(element.Value);
-                values3.Add(new ObservableValue(element.Count));
+                follow_up_values.Add(new ObservableValue(element.Count));
             }
 
             Opertaion_columns_graph.Add(new StackedColumnSeries
             {
                 Title = "Follow Up",
                 Fill = (System.Windows.Media.SolidColorBrush)(new System.Windows.Media.BrushConverter().ConvertFromString("#f7931e")),
-                Values = values3,
+                Values = follow_up_values,
                 LabelPoint = point => Math.Round((point.Y / operation_count) * 100, 2).ToString() + "%",
                 ToolTip = follow_up_math.ToString(),
                 DataLabels = true,
