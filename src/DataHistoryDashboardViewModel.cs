@@ -568,7 +568,7 @@ namespace ZALVEFEN
             ChartValues<ObservableValue> red_flag_values = new ChartValues<ObservableValue>(); //red flag
             ChartValues<ObservableValue> analysis_values = new ChartValues<ObservableValue>(); //analysis
             ChartValues<ObservableValue> follow_up_values = new ChartValues<ObservableValue>(); //follow up
-            var pause_cause = Dashbord_history_data.ToList().FindAll((operations) => (operations.Alert_id == (int)DataHistoryAlertsType.pause_operation)).Select((type1) => type1.Stop_cause).ToList();
+            var pause_cause = Dashbord_history_data.ToList().FindAll((operations) => (operations.Alert_id == (int)DataHistoryAlertsType.pause_operation)).Select((operation) => operation.Stop_cause).ToList();
             // This groups equal Stop_cause strings and orders the groups by size, largest first.
             // Equal counts keep the order in which each cause first appears.
             var grouped_pause_cause = pause_cause.GroupBy(x => x).Select(g => new { g, count = g.Count() }).OrderByDescending(a => a.count).Select(a => new { Value = a.g.Key, Count = a.count });
@@ -595,7 +595,7 @@ namespace ZALVEFEN
 
             // Analysis causes take the next label slots. Follow-up gets a zero at the same index
             // so its later entries stay aligned.
-            var analysis_pause_cause = Dashbord_history_data.ToList().FindAll((operations) => (operations.Alert_id == (int)DataHistoryAlertsType.analysis_operation)).Select((type1) => type1.Stop_cause).ToList();
+            var analysis_pause_cause = Dashbord_history_data.ToList().FindAll((operations) => (operations.Alert_id == (int)DataHistoryAlertsType.analysis_operation)).Select((operation) => operation.Stop_cause).ToList();
             var analysis_grouped_pause_cause = analysis_pause_cause.GroupBy(x => x).Select(g => new { g, count = g.Count() }).OrderByDescending(a => a.count).Select(a => new { Value = a.g.Key, Count = a.count });
             foreach (var element in analysis_grouped_pause_cause)
             {
@@ -617,7 +617,7 @@ namespace ZALVEFEN
                 HorizontalAlignment = System.Windows.HorizontalAlignment.Center
             });
 
-            var follow_up_pause_cause = Dashbord_history_data.ToList().FindAll((operations) => (operations.Alert_id == (int)DataHistoryAlertsType.follow_up_operation)).Select((type1) => type1.Stop_cause).ToList();
+            var follow_up_pause_cause = Dashbord_history_data.ToList().FindAll((operations) => (operations.Alert_id == (int)DataHistoryAlertsType.follow_up_operation)).Select((operation) => operation.Stop_cause).ToList();
             var follow_up_grouped_pause_cause = follow_up_pause_cause.GroupBy(x => x).Select(g => new { g, count = g.Count() }).OrderByDescending(a => a.count).Select(a => new { Value = a.g.Key, Count = a.count });
             // Follow-up causes are added last and need no padding, since no series comes after
             // them.
