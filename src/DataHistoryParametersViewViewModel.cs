@@ -119,8 +119,8 @@ namespace ZALVEFEN
                 selection_changed_event_args.Handled = true;
                 // Source must be the ListBox itself; any other source throws on the cast and the
                 // catch ends the handler.
-                ListBox _dependencyObject = (ListBox)selection_changed_event_args.Source;
-                string param_name = (string)GetDataFromListBox(_dependencyObject, selection_changed_event_args.GetPosition(_dependencyObject));
+                ListBox list_box = (ListBox)selection_changed_event_args.Source;
+                string param_name = (string)GetDataFromListBox(list_box, selection_changed_event_args.GetPosition(list_box));
                 #region selected parameter convert into names and values
                 string param;
                 // The looked-up field name in param is not used below; the switch on param_name
@@ -269,7 +269,7 @@ namespace ZALVEFEN
                 };
                 #endregion
                 if (graph_list != null)
-                    DragDrop.DoDragDrop(_dependencyObject, new GraphType(param_name, graph_list,new List<string>() { "Operation id","Operation Date"}), DragDropEffects.Move);
+                    DragDrop.DoDragDrop(list_box, new GraphType(param_name, graph_list,new List<string>() { "Operation id","Operation Date"}), DragDropEffects.Move);
             }
             catch (Exception) { }
         }
