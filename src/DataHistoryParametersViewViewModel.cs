@@ -107,7 +107,7 @@ namespace ZALVEFEN
         /// <summary>
         /// Event that is active when a parameter is selected to be added as a chart
         /// </summary>
-        public void Param_selected_changed(MouseButtonEventArgs selection_changed_event_args)
+        public void Param_selected_changed(MouseButtonEventArgs mouse_button_event_args)
         {
             try
             {
@@ -116,11 +116,11 @@ namespace ZALVEFEN
                 if (Data_history == null || Data_history.Count == 0) return;
                 // Marking the event handled before starting the drag keeps the ListBox from also
                 // processing the press as a selection.
-                selection_changed_event_args.Handled = true;
+                mouse_button_event_args.Handled = true;
                 // Source must be the ListBox itself; any other source throws on the cast and the
                 // catch ends the handler.
-                ListBox list_box = (ListBox)selection_changed_event_args.Source;
-                string param_name = (string)GetDataFromListBox(list_box, selection_changed_event_args.GetPosition(list_box));
+                ListBox list_box = (ListBox)mouse_button_event_args.Source;
+                string param_name = (string)GetDataFromListBox(list_box, mouse_button_event_args.GetPosition(list_box));
                 #region selected parameter convert into names and values
                 string param;
                 // The looked-up field name in param is not used below; the switch on param_name
