@@ -257,7 +257,7 @@ namespace ZALVEFEN
                         // FindIndex searches past the first copy, which keeps its value, for the
                         // first element still equal to the original date; the earlier copies have
                         // already been shifted, so each pass finds the next unshifted one.
-                        dates[dates.FindIndex(dates.IndexOf(item) + 1, oper => oper == dup[i])] = dup[i].AddSeconds(i);
+                        dates[dates.FindIndex(dates.IndexOf(item) + 1, date => date == dup[i])] = dup[i].AddSeconds(i);
                     }
                 }
                 // One graph per X axis; their order must match the axis names passed with
