@@ -531,13 +531,13 @@ namespace ZALVEFEN
 		}
 		private void Cell_changed_event(object obj)
 		{
-			DataGrid list = obj as DataGrid;
-			if (list.SelectedItems.Count > 0)
+			DataGrid data_grid = obj as DataGrid;
+			if (data_grid.SelectedItems.Count > 0)
 			{
 				test_param_to_change = new TestParamToChangeFromDefualt();
 				// Text that does not parse as a double is stored as 0.
-				double.TryParse((list.SelectedItems[list.SelectedItems.Count - 1] as ZALVEFEN.Models.BitsParamModel).Input_value, out test_param_to_change.Param_value);
-				test_param_to_change.Param_id = (list.SelectedItems[list.SelectedItems.Count - 1] as ZALVEFEN.Models.BitsParamModel).Row_number;
+				double.TryParse((data_grid.SelectedItems[data_grid.SelectedItems.Count - 1] as ZALVEFEN.Models.BitsParamModel).Input_value, out test_param_to_change.Param_value);
+				test_param_to_change.Param_id = (data_grid.SelectedItems[data_grid.SelectedItems.Count - 1] as ZALVEFEN.Models.BitsParamModel).Row_number;
 				test_param_to_change.Test_id = selected_test_id;
 
 				// An override is recorded only when the value differs from the one captured by
