@@ -230,7 +230,7 @@ namespace ZALVEFEN
             // The history is only offered when a real robot type is connected and the Data history
             // tab is the one in front. A connection made while another tab is in view does not
             // prompt.
-            if(connected_robot_change_event.Robot_type != GlobalVariables.RobotType.Unknown && TabControlViewModel.Instance.Get_main_tab_control_index() == (int )GuiVariables.MAIN_TAB_CONTROL_DATA_HISTORY_TAB_INDEX)
+            if(connected_robot_change_event.Robot_type != GlobalVariables.RobotType.Unknown && TabControlViewModel.Instance.Get_main_tab_control_index() == GuiVariables.MAIN_TAB_CONTROL_DATA_HISTORY_TAB_INDEX)
             {
                 Check_for_connected_robot_information();
             }
@@ -294,26 +294,26 @@ namespace ZALVEFEN
                 Robot_history_selected_end_date = DateTime.Now;
                 Robot_history_selected_dates_range = GlobalFunctions.Convert_enum_item_to_string(DataHistoryDateRangeType.all.ToString());
 
-                var temp_collection = new List<DataHistoryOperationSchemaUserControl>();
+                var last_ten_operation_controls = new List<DataHistoryOperationSchemaUserControl>();
                 // This takes at most ten entries. With fewer operations, only that many controls
                 // are built.
-                var HistoryDataType = Data_history.Take(10).ToList();
+                var last_ten_operations = Data_history.Take(10).ToList();
                  
-                for (int i=0; i< HistoryDataType.Count; i++)
+                for (int i=0; i< last_ten_operations.Count; i++)
                 {
                     // Only the first entry gets Visible for the second argument; the rest get
                     // Collapsed.
                     var schema_user_control = new DataHistoryOperationSchemaUserControl()
                     {
                         DataContext = Get_operation_schema_model(
-                        HistoryDataType[i],
+                        last_ten_operations[i],
                         i==0?System.Windows.Visibility.Visible:System.Windows.Visibility.Collapsed, 
                         System.Windows.Visibility.Visible)
                     };
-                    temp_collection.Add(schema_user_control);
+                    last_ten_operation_controls.Add(schema_user_control);
                 }
 
-                DataHistoryLastTenOperationsViewModel.Instance.Set_Last_ten_operation(temp_collection);
+                DataHistoryLastTenOperationsViewModel.Instance.Set_Last_ten_operation(last_ten_operation_controls);
 
                 // The selection view is told to re-read Robot_history_data because Data_history
                 // was replaced, not changed in place.
@@ -457,9 +457,9 @@ namespace ZALVEFEN
 
                 // This is true only when a serial was found and the user answered Yes. With no
                 // serial, the dialog is never opened.
-                bool should_be_hidden = robot_info.Robot_serial_number != string.Empty && (await Open_message_dialog(DialogType: GuiVariables.DialogType.Yes_no, Title_text: "Robot history", Message_text: "Would you like to observe the data history of connected robot?")) == GlobalVariables.DialogsUserButton.Yes;
+                bool should_show_history = robot_info.Robot_serial_number != string.Empty && (await Open_message_dialog(DialogType: GuiVariables.DialogType.Yes_no, Title_text: "Robot history", Message_text: "Would you like to observe the data history of connected robot?")) == GlobalVariables.DialogsUserButton.Yes;
 
-                if (should_be_hidden)
+                if (should_show_history)
                 {
                     Find_robot_history_data(robot_info.Robot_serial_number);
                 }
@@ -565,26 +565,26 @@ namespace ZALVEFEN
             // zero padding below keeps each cause's count at its own column index. For example,
             // red A:3, B:1, analysis C:2 and follow-up D:1 give labels [A,B,C,D], red [3,1],
             // analysis [0,0,2] and follow-up [0,0,0,1].
-            ChartValues<ObservableValue> values1 = new ChartValues<ObservableValue>(); //red flag
-            ChartValues<ObservableValue> values2 = new ChartValues<ObservableValue>(); //analysis
-            ChartValues<ObservableValue> values3 = new ChartValues<ObservableValue>(); //follow up
-            var pause_cause = Dashbord_history_data.ToList().FindAll((operations) => (operations.Alert_id == (int)DataHistoryAlertsType.pause_operation)).Select((type1) => type1.Stop_cause).ToList();
+            ChartValues<ObservableValue> red_flag_values = new ChartValues<ObservableValue>(); //red flag
+            ChartValues<ObservableValue> analysis_values = new ChartValues<ObservableValue>(); //analysis
+            ChartValues<ObservableValue> follow_up_values = new ChartValues<ObservableValue>(); //follow up
+            var pause_cause = Dashbord_history_data.ToList().FindAll((operations) => (operations.Alert_id == (int)DataHistoryAlertsType.pause_operation)).Select((operation) => operation.Stop_cause).ToList();
             // This groups equal Stop_cause strings and orders the groups by size, largest first.
             // Equal counts keep the order in which each cause first appears.
             var grouped_pause_cause = pause_cause.GroupBy(x => x).Select(g => new { g, count = g.Count() }).OrderByDescending(a => a.count).Select(a => new { Value = a.g.Key, Count = a.count });
             foreach (var element in grouped_pause_cause)
             {
                 labels.Add(element.Value);
-                values1.Add(new ObservableValue(element.Count));
-                values2.Add(new ObservableValue(0));
-                values3.Add(new ObservableValue(0));
+                red_flag_values.Add(new ObservableValue(element.Count));
+                analysis_values.Add(new ObservableValue(0));
+                follow_up_values.Add(new ObservableValue(0));
             }
 
             Opertaion_columns_graph.Add(new StackedColumnSeries
             {
                 Title = "Red Flag",
                 Fill = (System.Windows.Media.SolidColorBrush)(new System.Windows.Media.BrushConverter().ConvertFromString("#af222c")),
-                Values = values1,
+                Values = red_flag_values,
                 LabelPoint = point => Math.Round((point.Y / operation_count) * 100, 2).ToString() + "%",
                 DataLabels = true,
                 ToolTip = redflag_math.ToString(),
@@ -595,20 +595,20 @@ namespace ZALVEFEN
 
             // Analysis causes take the next label slots. Follow-up gets a zero at the same index
             // so its later entries stay aligned.
-            var analysis_pause_cause = Dashbord_history_data.ToList().FindAll((operations) => (operations.Alert_id == (int)DataHistoryAlertsType.analysis_operation)).Select((type1) => type1.Stop_cause).ToList();
+            var analysis_pause_cause = Dashbord_history_data.ToList().FindAll((operations) => (operations.Alert_id == (int)DataHistoryAlertsType.analysis_operation)).Select((operation) => operation.Stop_cause).ToList();
             var analysis_grouped_pause_cause = analysis_pause_cause.GroupBy(x => x).Select(g => new { g, count = g.Count() }).OrderByDescending(a => a.count).Select(a => new { Value = a.g.Key, Count = a.count });
             foreach (var element in analysis_grouped_pause_cause)
             {
                 labels.Add(element.Value);
-                values2.Add(new ObservableValue(element.Count));
-                values3.Add(new ObservableValue(0));
+                analysis_values.Add(new ObservableValue(element.Count));
+                follow_up_values.Add(new ObservableValue(0));
             }
 
             Opertaion_columns_graph.Add(new StackedColumnSeries
             {
                 Title = "Analysis",
                 Fill = (System.Windows.Media.SolidColorBrush)(new System.Windows.Media.BrushConverter().ConvertFromString("#ff0000")),
-                Values = values2,
+                Values = analysis_values,
                 LabelPoint = point => Math.Round((point.Y / operation_count) * 100, 2).ToString() + "%",
                 ToolTip = analysis_math.ToString(),
                 DataLabels = true,
@@ -617,21 +617,21 @@ namespace ZALVEFEN
                 HorizontalAlignment = System.Windows.HorizontalAlignment.Center
             });
 
-            var follow_up_pause_cause = Dashbord_history_data.ToList().FindAll((operations) => (operations.Alert_id == (int)DataHistoryAlertsType.follow_up_operation)).Select((type1) => type1.Stop_cause).ToList();
+            var follow_up_pause_cause = Dashbord_history_data.ToList().FindAll((operations) => (operations.Alert_id == (int)DataHistoryAlertsType.follow_up_operation)).Select((operation) => operation.Stop_cause).ToList();
             var follow_up_grouped_pause_cause = follow_up_pause_cause.GroupBy(x => x).Select(g => new { g, count = g.Count() }).OrderByDescending(a => a.count).Select(a => new { Value = a.g.Key, Count = a.count });
             // Follow-up causes are added last and need no padding, since no series comes after
             // them.
             foreach (var element in follow_up_grouped_pause_cause)
             {
                 labels.Add(element.Value);
-                values3.Add(new ObservableValue(element.Count));
+                follow_up_values.Add(new ObservableValue(element.Count));
             }
 
             Opertaion_columns_graph.Add(new StackedColumnSeries
             {
                 Title = "Follow Up",
                 Fill = (System.Windows.Media.SolidColorBrush)(new System.Windows.Media.BrushConverter().ConvertFromString("#f7931e")),
-                Values = values3,
+                Values = follow_up_values,
                 LabelPoint = point => Math.Round((point.Y / operation_count) * 100, 2).ToString() + "%",
                 ToolTip = follow_up_math.ToString(),
                 DataLabels = true,
