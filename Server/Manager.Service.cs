@@ -181,7 +181,7 @@ namespace Server
         /// (at most time_out_factory_default ms) for the robot's answer, otherwise it returns at once. The
         /// result is GeneralEvent.Factory_default and FactoryDefaultEvent (when publish_result), published after the answer.
         /// </summary>
-        public static void Robot_factory_default(FactoryDefaultType type, bool flag_wait_for_factory_default = false, int time_out_factory_default = 1000, bool publish_result = true, object sender = null)
+        public static void Robot_factory_default(FactoryDefaultType type, bool flag_wait_for_factory_default = false, int time_out_factory_default = ROBOT_REPLY_TIME_OUT, bool publish_result = true, object sender = null)
         {
             Task<ResponseInfoType> reset = Task.Run(() => Request("Factory_default", time_out_factory_default, (int)type));
             // Only the answer is waited for: the handlers run on another thread, so a waiting UI thread they invoke is not blocked on them.
