@@ -61,10 +61,10 @@ namespace RobotStandIn
                 name == "software_release_id" ? Software_release_id : name == "software_test_id" ? Software_test_id : name == "api_version" ? API_VERSION : (object)Esb));
             On("Boot_start", (payload, streams) =>
             {
-                bool model = payload[0] == (int)Model;
+                bool model_matches = payload[0] == (int)Model;
                 Boot_baud_rate = Read(payload, 1, 4);
-                boot_image = model ? new byte[Read(payload, 5, 4)] : null;
-                return Reply("Boot_start", name => model ? 0 : 1);
+                boot_image = model_matches ? new byte[Read(payload, 5, 4)] : null;
+                return Reply("Boot_start", name => model_matches ? 0 : 1);
             });
             On("Boot_data", (payload, streams) =>
             {
