@@ -124,7 +124,7 @@ namespace RobotStandIn
             {
                 int id = payload[1], mask = payload[2];
                 var defaults = bit_inputs.TryGetValue(id, out var known) ? known : new (string, long)[0];
-                long[] inputs = Enumerable.Range(0, BIT_IO_COUNT).Select(i => (mask >> i & 1) != 0 ? (long)Read(payload, 3 + 4 * i, 4) : i < defaults.Length ? defaults[i].Item2 : 0).ToArray();
+                long[] inputs = Enumerable.Range(0, BIT_IO_COUNT).Select(i => (mask >> i & 1) != 0 ? Read(payload, 3 + 4 * i, 4) : i < defaults.Length ? defaults[i].Item2 : 0).ToArray();
                 var outputs = Bit_outputs(id, inputs);
                 return Reply("Bit", name => name.StartsWith("output_error_") ? outputs[name[name.Length - 1] - '0'].error
                     : Bit_field(name, "output_name_", "output_value_", id, i => (outputs[i].name, outputs[i].value), i => inputs[i]));
