@@ -61,10 +61,10 @@ namespace RobotStandIn
                 name == "software_release_id" ? Software_release_id : name == "software_test_id" ? Software_test_id : name == "api_version" ? API_VERSION : (object)Esb));
             On("Boot_start", (payload, streams) =>
             {
-                bool model = payload[0] == (int)Model;
+                bool model_matches = payload[0] == (int)Model;
                 Boot_baud_rate = Read(payload, 1, 4);
-                boot_image = model ? new byte[Read(payload, 5, 4)] : null;
-                return Reply("Boot_start", name => model ? 0 : 1);
+                boot_image = model_matches ? new byte[Read(payload, 5, 4)] : null;
+                return Reply("Boot_start", name => model_matches ? 0 : 1);
             });
             On("Boot_data", (payload, streams) =>
             {
@@ -124,7 +124,7 @@ namespace RobotStandIn
             {
                 int id = payload[1], mask = payload[2];
                 var defaults = bit_inputs.TryGetValue(id, out var known) ? known : new (string, long)[0];
-                long[] inputs = Enumerable.Range(0, BIT_IO_COUNT).Select(i => (mask >> i & 1) != 0 ? (long)Read(payload, 3 + 4 * i, 4) : i < defaults.Length ? defaults[i].Item2 : 0).ToArray();
+                long[] inputs = Enumerable.Range(0, BIT_IO_COUNT).Select(i => (mask >> i & 1) != 0 ? Read(payload, 3 + 4 * i, 4) : i < defaults.Length ? defaults[i].Item2 : 0).ToArray();
                 var outputs = Bit_outputs(id, inputs);
                 return Reply("Bit", name => name.StartsWith("output_error_") ? outputs[name[name.Length - 1] - '0'].error
                     : Bit_field(name, "output_name_", "output_value_", id, i => (outputs[i].name, outputs[i].value), i => inputs[i]));
