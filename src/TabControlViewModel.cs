@@ -243,10 +243,8 @@ namespace ZALVEFEN
                                 telemetry_enable = true;
                             Drag_drop_icon_visibility = Visibility.Visible;
                             break;
-                        // IMU view
                         case GuiVariables.INFORMATION_TAB_CONTROL_LAST_ROBOT_OPERATION_TAB_INDEX:
                             break;
-                        // IMPULSE view
                         case GuiVariables.INFORMATION_TAB_CONTROL_OPERATION_LOG_TAB_INDEX:
                             break;
                         // ANALOG view
@@ -254,13 +252,10 @@ namespace ZALVEFEN
                             if (Robot_connected)
                                 analog_data_enable = true;
                             break;
-                        // MODULE COMM
                         case GuiVariables.INFORMATION_TAB_CONTROL_SPECIAL_INFORMATION_TAB_INDEX:
                             break;
-                        // SETTING PARAMETERS
                         case GuiVariables.INFORMATION_TAB_CONTROL_SDCARD_MANAGEMENT_TAB_INDEX:
                             break;
-                        // BATTERY EOL
                         case GuiVariables.INFORMATION_TAB_CONTROL_LOG_ANALIZE_TAB_INDEX:
                             break;
                         // Tab 7 turns on BLE debug whenever a robot is connected. Robot debug
@@ -281,13 +276,10 @@ namespace ZALVEFEN
                 case GuiVariables.MAIN_TAB_CONTROL_SERVICE_PROCEDURE_TAB_INDEX:
                     switch (Service_procedure_tab_control_index)
                     {
-                        //SERVICE SERIAL COMM
                         case GuiVariables.SERVICE_PROCEDURE_TAB_CONTROL_ROBOT_UPDATES_TAB_INDEX:
                             break;
-                        //SERVICE MOWER MOTOR
                         case GuiVariables.SERVICE_PROCEDURE_TAB_CONTROL_DEFAULT_SETTINGS_TAB_INDEX:
                             break;
-                        //SERVICE MOWER CHARGING
                         case GuiVariables.SERVICE_PROCEDURE_TAB_CONTROL_EXTRA_FUNCTIONS_TAB_INDEX:
                             break;
                         default:
@@ -299,7 +291,6 @@ namespace ZALVEFEN
                     // for connected robot information.
                     DataHistoryDashboardViewModel.Instance.Check_for_connected_robot_information();
                     break;
-                // Test view
                 case GuiVariables.MAIN_TAB_CONTROL_DATA_DEV_INDEX:
                     break;
                 default:
