@@ -475,7 +475,7 @@ namespace ZALVEFEN
                     await Task.Delay(1000);
                 }
 
-                Manager.Robot_factory_default(factory_default_type, true ,1000, true, sender: this);
+                Manager.Robot_factory_default(factory_default_type, true ,Manager.ROBOT_REPLY_TIME_OUT, true, sender: this);
             }
         }
 

@@ -158,7 +158,7 @@ namespace Server.Tests
             Publisher.Instance.Raise_custom_event += needs_caller;
             to_undo.Add(() => Publisher.Instance.Raise_custom_event -= needs_caller);
             var watch = Stopwatch.StartNew();
-            Manager.Robot_factory_default(FactoryDefaultType.Software, true, 1000, true, sender: this);
+            Manager.Robot_factory_default(FactoryDefaultType.Software, true, Manager.ROBOT_REPLY_TIME_OUT, true, sender: this);
             Assert.True(watch.ElapsedMilliseconds < WAIT_MS);
             returned.Set();
 
