@@ -779,34 +779,34 @@ namespace ZALVEFEN
                 var telemetry_index = Manager.Get_api_message_id("Telemetry", DeviceType.Robot);
                 // Maps a parameter name to its position in api_parameters; a name absent from the
                 // dictionary throws KeyNotFoundException.
-                var dic = telemetry_response_event.Telemetry_data_dictionary;
+                var telemetry_data_dictionary = telemetry_response_event.Telemetry_data_dictionary;
 
-                Wire_left_linear_amplitude = response_info_list[telemetry_index].api_parameters[dic["wire_left_linear_amplitude"]].parameter.ToString();
-                Wire_right_linear_amplitude = response_info_list[telemetry_index].api_parameters[dic["wire_right_linear_amplitude"]].parameter.ToString();
+                Wire_left_linear_amplitude = response_info_list[telemetry_index].api_parameters[telemetry_data_dictionary["wire_left_linear_amplitude"]].parameter.ToString();
+                Wire_right_linear_amplitude = response_info_list[telemetry_index].api_parameters[telemetry_data_dictionary["wire_right_linear_amplitude"]].parameter.ToString();
    
                 // The same Wire_state value is decoded twice; the second argument picks the side,
                 // 0 for left and 1 for right, and the third picks front (0) or rear (1).
-                Wire_left_state = GlobalFunctions.Convert_robot_wire_state_to_string(response_info_list[telemetry_index].api_parameters[dic["Wire_state"]].parameter, 0, 0);
-                Wire_right_state = GlobalFunctions.Convert_robot_wire_state_to_string(response_info_list[telemetry_index].api_parameters[dic["Wire_state"]].parameter, 1, 0);
+                Wire_left_state = GlobalFunctions.Convert_robot_wire_state_to_string(response_info_list[telemetry_index].api_parameters[telemetry_data_dictionary["Wire_state"]].parameter, 0, 0);
+                Wire_right_state = GlobalFunctions.Convert_robot_wire_state_to_string(response_info_list[telemetry_index].api_parameters[telemetry_data_dictionary["Wire_state"]].parameter, 1, 0);
 
-                Wire_left_amlitude = response_info_list[telemetry_index].api_parameters[dic["wire_left_amplitude"]].parameter.ToString();
-                Wire_left_count = response_info_list[telemetry_index].api_parameters[dic["wire_left_in_out_count"]].parameter.ToString();
+                Wire_left_amlitude = response_info_list[telemetry_index].api_parameters[telemetry_data_dictionary["wire_left_amplitude"]].parameter.ToString();
+                Wire_left_count = response_info_list[telemetry_index].api_parameters[telemetry_data_dictionary["wire_left_in_out_count"]].parameter.ToString();
 
-                Wire_right_amplitude = response_info_list[telemetry_index].api_parameters[dic["wire_right_amplitude"]].parameter.ToString();
-                Wire_right_count = response_info_list[telemetry_index].api_parameters[dic["wire_right_in_out_count"]].parameter.ToString();
+                Wire_right_amplitude = response_info_list[telemetry_index].api_parameters[telemetry_data_dictionary["wire_right_amplitude"]].parameter.ToString();
+                Wire_right_count = response_info_list[telemetry_index].api_parameters[telemetry_data_dictionary["wire_right_in_out_count"]].parameter.ToString();
 
-                Wire_left_frequency_magnitude = response_info_list[telemetry_index].api_parameters[dic["wire_left_frequency_magnitude"]].parameter.ToString();
-                Wire_right_frequency_magnitude = response_info_list[telemetry_index].api_parameters[dic["wire_right_frequency_magnitude"]].parameter.ToString();
+                Wire_left_frequency_magnitude = response_info_list[telemetry_index].api_parameters[telemetry_data_dictionary["wire_left_frequency_magnitude"]].parameter.ToString();
+                Wire_right_frequency_magnitude = response_info_list[telemetry_index].api_parameters[telemetry_data_dictionary["wire_right_frequency_magnitude"]].parameter.ToString();
 
-                Wire_left_double_frequency_magnitude = response_info_list[telemetry_index].api_parameters[dic["wire_left_double_frequency_magnitude"]].parameter.ToString();
-                Wire_right_double_frequency_magnitude = response_info_list[telemetry_index].api_parameters[dic["wire_right_double_frequency_magnitude"]].parameter.ToString();
+                Wire_left_double_frequency_magnitude = response_info_list[telemetry_index].api_parameters[telemetry_data_dictionary["wire_left_double_frequency_magnitude"]].parameter.ToString();
+                Wire_right_double_frequency_magnitude = response_info_list[telemetry_index].api_parameters[telemetry_data_dictionary["wire_right_double_frequency_magnitude"]].parameter.ToString();
 
-                Wire_left_phase_shift = response_info_list[telemetry_index].api_parameters[dic["wire_left_phase_shift"]].parameter.ToString();
-                Wire_right_phase_shift = response_info_list[telemetry_index].api_parameters[dic["wire_right_phase_shift"]].parameter.ToString();
+                Wire_left_phase_shift = response_info_list[telemetry_index].api_parameters[telemetry_data_dictionary["wire_left_phase_shift"]].parameter.ToString();
+                Wire_right_phase_shift = response_info_list[telemetry_index].api_parameters[telemetry_data_dictionary["wire_right_phase_shift"]].parameter.ToString();
 
                 // Only a raw Wire_state of 3 gives Enable; every other value, including 0, gives
                 // Work.
-                if (response_info_list[telemetry_index].api_parameters[dic["Wire_state"]].parameter == 3) State = ComponentState.Enable;
+                if (response_info_list[telemetry_index].api_parameters[telemetry_data_dictionary["Wire_state"]].parameter == 3) State = ComponentState.Enable;
                 else State = ComponentState.Work;
 
                 // Uses the connected robot type from the shared globals, not the type carried by
@@ -815,61 +815,61 @@ namespace ZALVEFEN
                 {
                     case RobotType.RS:
                     case RobotType.RC:
-                        Wire_left_relative_amplitude = response_info_list[telemetry_index].api_parameters[dic["wire_left_relative_amplitude"]].parameter.ToString();
-                        Wire_right_relative_amplitude = response_info_list[telemetry_index].api_parameters[dic["wire_right_relative_amplitude"]].parameter.ToString();
+                        Wire_left_relative_amplitude = response_info_list[telemetry_index].api_parameters[telemetry_data_dictionary["wire_left_relative_amplitude"]].parameter.ToString();
+                        Wire_right_relative_amplitude = response_info_list[telemetry_index].api_parameters[telemetry_data_dictionary["wire_right_relative_amplitude"]].parameter.ToString();
                         // RS and RC robots with the red 2 system report gain under differently
                         // named keys than robots without it, so the flag chosen by the
                         // configuration event decides which keys are read.
                         if (Is_robot_have_red_2_system)
                         {
-                            Wire_left_gain = response_info_list[telemetry_index].api_parameters[dic["wire_gain_left"]].parameter.ToString();
-                            Wire_right_gain = response_info_list[telemetry_index].api_parameters[dic["wire_gain_right"]].parameter.ToString();
+                            Wire_left_gain = response_info_list[telemetry_index].api_parameters[telemetry_data_dictionary["wire_gain_left"]].parameter.ToString();
+                            Wire_right_gain = response_info_list[telemetry_index].api_parameters[telemetry_data_dictionary["wire_gain_right"]].parameter.ToString();
                         }
                         else
                         {
-                            Wire_left_gain = response_info_list[telemetry_index].api_parameters[dic["wire_left_gain"]].parameter.ToString();
-                            Wire_right_gain = response_info_list[telemetry_index].api_parameters[dic["wire_right_gain"]].parameter.ToString();
+                            Wire_left_gain = response_info_list[telemetry_index].api_parameters[telemetry_data_dictionary["wire_left_gain"]].parameter.ToString();
+                            Wire_right_gain = response_info_list[telemetry_index].api_parameters[telemetry_data_dictionary["wire_right_gain"]].parameter.ToString();
                         }
                         break;
                     case RobotType.RX:
-                        Wire_left_agc_voltage = response_info_list[telemetry_index].api_parameters[dic["wire_left_agc_voltage"]].parameter.ToString();
-                        Wire_right_agc_voltage = response_info_list[telemetry_index].api_parameters[dic["wire_right_agc_voltage"]].parameter.ToString();
-                        Wire_left_gain = response_info_list[telemetry_index].api_parameters[dic["wire_left_gain"]].parameter.ToString();
-                        Wire_right_gain = response_info_list[telemetry_index].api_parameters[dic["wire_right_gain"]].parameter.ToString();
+                        Wire_left_agc_voltage = response_info_list[telemetry_index].api_parameters[telemetry_data_dictionary["wire_left_agc_voltage"]].parameter.ToString();
+                        Wire_right_agc_voltage = response_info_list[telemetry_index].api_parameters[telemetry_data_dictionary["wire_right_agc_voltage"]].parameter.ToString();
+                        Wire_left_gain = response_info_list[telemetry_index].api_parameters[telemetry_data_dictionary["wire_left_gain"]].parameter.ToString();
+                        Wire_right_gain = response_info_list[telemetry_index].api_parameters[telemetry_data_dictionary["wire_right_gain"]].parameter.ToString();
                         break;
                     // RK is the only type whose rear wire fields are filled; for the other types
                     // they keep whatever values they last held.
                     case RobotType.RK:
-                        Wire_left_agc_voltage = response_info_list[telemetry_index].api_parameters[dic["wire_left_agc_voltage"]].parameter.ToString();
-                        Wire_right_agc_voltage = response_info_list[telemetry_index].api_parameters[dic["wire_right_agc_voltage"]].parameter.ToString();
-                        Wire_left_gain = response_info_list[telemetry_index].api_parameters[dic["wire_left_gain"]].parameter.ToString();
-                        Wire_right_gain = response_info_list[telemetry_index].api_parameters[dic["wire_right_gain"]].parameter.ToString();
+                        Wire_left_agc_voltage = response_info_list[telemetry_index].api_parameters[telemetry_data_dictionary["wire_left_agc_voltage"]].parameter.ToString();
+                        Wire_right_agc_voltage = response_info_list[telemetry_index].api_parameters[telemetry_data_dictionary["wire_right_agc_voltage"]].parameter.ToString();
+                        Wire_left_gain = response_info_list[telemetry_index].api_parameters[telemetry_data_dictionary["wire_left_gain"]].parameter.ToString();
+                        Wire_right_gain = response_info_list[telemetry_index].api_parameters[telemetry_data_dictionary["wire_right_gain"]].parameter.ToString();
 
                         // The third argument 1 selects the rear wire when decoding the state, with
                         // 0 and 1 again picking the left and right side.
-                        Rear_wire_left_state = GlobalFunctions.Convert_robot_wire_state_to_string(response_info_list[telemetry_index].api_parameters[dic["rear_wire_state"]].parameter, 0, 1);
-                        Rear_wire_right_state = GlobalFunctions.Convert_robot_wire_state_to_string(response_info_list[telemetry_index].api_parameters[dic["rear_wire_state"]].parameter, 1, 1);
+                        Rear_wire_left_state = GlobalFunctions.Convert_robot_wire_state_to_string(response_info_list[telemetry_index].api_parameters[telemetry_data_dictionary["rear_wire_state"]].parameter, 0, 1);
+                        Rear_wire_right_state = GlobalFunctions.Convert_robot_wire_state_to_string(response_info_list[telemetry_index].api_parameters[telemetry_data_dictionary["rear_wire_state"]].parameter, 1, 1);
 
-                        Rear_wire_left_amlitude = response_info_list[telemetry_index].api_parameters[dic["rear_wire_left_amplitude"]].parameter.ToString();
-                        Rear_wire_right_amplitude = response_info_list[telemetry_index].api_parameters[dic["rear_wire_right_amplitude"]].parameter.ToString();
+                        Rear_wire_left_amlitude = response_info_list[telemetry_index].api_parameters[telemetry_data_dictionary["rear_wire_left_amplitude"]].parameter.ToString();
+                        Rear_wire_right_amplitude = response_info_list[telemetry_index].api_parameters[telemetry_data_dictionary["rear_wire_right_amplitude"]].parameter.ToString();
 
-                        Rear_wire_left_linear_amplitude = response_info_list[telemetry_index].api_parameters[dic["rear_wire_left_linear_amplitude"]].parameter.ToString();
-                        Rear_wire_right_linear_amplitude = response_info_list[telemetry_index].api_parameters[dic["rear_wire_right_linear_amplitude"]].parameter.ToString();
+                        Rear_wire_left_linear_amplitude = response_info_list[telemetry_index].api_parameters[telemetry_data_dictionary["rear_wire_left_linear_amplitude"]].parameter.ToString();
+                        Rear_wire_right_linear_amplitude = response_info_list[telemetry_index].api_parameters[telemetry_data_dictionary["rear_wire_right_linear_amplitude"]].parameter.ToString();
 
-                        Rear_wire_left_gain = response_info_list[telemetry_index].api_parameters[dic["rear_wire_left_gain"]].parameter.ToString();
-                        Rear_wire_right_gain = response_info_list[telemetry_index].api_parameters[dic["rear_wire_right_gain"]].parameter.ToString();
+                        Rear_wire_left_gain = response_info_list[telemetry_index].api_parameters[telemetry_data_dictionary["rear_wire_left_gain"]].parameter.ToString();
+                        Rear_wire_right_gain = response_info_list[telemetry_index].api_parameters[telemetry_data_dictionary["rear_wire_right_gain"]].parameter.ToString();
 
-                        Rear_wire_left_count = response_info_list[telemetry_index].api_parameters[dic["rear_wire_left_count"]].parameter.ToString();
-                        Rear_wire_right_count = response_info_list[telemetry_index].api_parameters[dic["rear_wire_right_count"]].parameter.ToString();
+                        Rear_wire_left_count = response_info_list[telemetry_index].api_parameters[telemetry_data_dictionary["rear_wire_left_count"]].parameter.ToString();
+                        Rear_wire_right_count = response_info_list[telemetry_index].api_parameters[telemetry_data_dictionary["rear_wire_right_count"]].parameter.ToString();
 
-                        Rear_wire_left_frequency_magnitude = response_info_list[telemetry_index].api_parameters[dic["rear_wire_left_frequency_magnitude"]].parameter.ToString();
-                        Rear_wire_right_frequency_magnitude = response_info_list[telemetry_index].api_parameters[dic["rear_wire_right_frequency_magnitude"]].parameter.ToString();
+                        Rear_wire_left_frequency_magnitude = response_info_list[telemetry_index].api_parameters[telemetry_data_dictionary["rear_wire_left_frequency_magnitude"]].parameter.ToString();
+                        Rear_wire_right_frequency_magnitude = response_info_list[telemetry_index].api_parameters[telemetry_data_dictionary["rear_wire_right_frequency_magnitude"]].parameter.ToString();
 
-                        Rear_wire_left_double_frequency_magnitude = response_info_list[telemetry_index].api_parameters[dic["rear_wire_left_double_frequency_magnitude"]].parameter.ToString();
-                        Rear_wire_right_double_frequency_magnitude = response_info_list[telemetry_index].api_parameters[dic["rear_wire_right_double_frequency_magnitude"]].parameter.ToString();
+                        Rear_wire_left_double_frequency_magnitude = response_info_list[telemetry_index].api_parameters[telemetry_data_dictionary["rear_wire_left_double_frequency_magnitude"]].parameter.ToString();
+                        Rear_wire_right_double_frequency_magnitude = response_info_list[telemetry_index].api_parameters[telemetry_data_dictionary["rear_wire_right_double_frequency_magnitude"]].parameter.ToString();
 
-                        Rear_wire_left_phase_shift = response_info_list[telemetry_index].api_parameters[dic["rear_wire_left_phase_shift"]].parameter.ToString();
-                        Rear_wire_right_phase_shift = response_info_list[telemetry_index].api_parameters[dic["rear_wire_right_phase_shift"]].parameter.ToString();
+                        Rear_wire_left_phase_shift = response_info_list[telemetry_index].api_parameters[telemetry_data_dictionary["rear_wire_left_phase_shift"]].parameter.ToString();
+                        Rear_wire_right_phase_shift = response_info_list[telemetry_index].api_parameters[telemetry_data_dictionary["rear_wire_right_phase_shift"]].parameter.ToString();
 
                         break;
                 }
