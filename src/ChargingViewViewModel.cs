@@ -554,7 +554,7 @@ namespace ZALVEFEN
         private void Border_resize(object name)
         {
             if (charging_border_height == "Auto")
-                Charging_border_height = "40";
+                Charging_border_height = GuiVariables.MIN_BORDER_HEIGHT;
             else
                 Charging_border_height = "Auto";
         }

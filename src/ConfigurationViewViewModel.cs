@@ -822,7 +822,7 @@ namespace ZALVEFEN
         private void Border_resize(object name)
         {
             if (configuration_border_height == "Auto")
-                Configuration_border_height = "40";
+                Configuration_border_height = GuiVariables.MIN_BORDER_HEIGHT;
             else
                 Configuration_border_height = "Auto";
         }

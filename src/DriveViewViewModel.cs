@@ -751,7 +751,7 @@ namespace ZALVEFEN
             // This reads the field, not the property. A null field falls to the else branch and
             // becomes "Auto", the same as the value the getter shows.
             if(drive_border_height == "Auto")
-                Drive_border_height = "40";
+                Drive_border_height = GuiVariables.MIN_BORDER_HEIGHT;
 
             else
                 Drive_border_height = "Auto";

@@ -1076,7 +1076,7 @@ namespace ZALVEFEN
             // else branch and sets "Auto". The first double-click then keeps the border expanded
             // instead of collapsing it.
             if (mow_border_height == "Auto")
-                Mow_border_height = "40";
+                Mow_border_height = GuiVariables.MIN_BORDER_HEIGHT;
             else
                 Mow_border_height = "Auto";
         }

@@ -971,7 +971,7 @@ namespace ZALVEFEN
             // the first double click instead of to "40"; the border height toggles between "40"
             // and "Auto" on each double click.
             if (wire_border_height == "Auto")
-                Wire_border_height = "40";
+                Wire_border_height = MIN_BORDER_HEIGHT;
             else
                 Wire_border_height = "Auto";
         }
