@@ -377,7 +377,7 @@ namespace ZALVEFEN
             Grid_default_background_image_alignment_y = AlignmentY.Bottom;
             Grid_default_background_image_stretch = Stretch.None;
             Grid_default_background_image_tile_mode = TileMode.Tile;
-            Grid_default_background_image_opacity = 0;
+            Grid_default_background_image_opacity = GuiVariables.GRID_DEFAULT_BACKGROUND_IMAGE_OPACITY;
             // Border_resize compares the field with "Auto", so the height must start as that exact
             // string for the first double-click to collapse the panel.
             Charging_border_height = "Auto";

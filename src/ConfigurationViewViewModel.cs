@@ -515,7 +515,7 @@ namespace ZALVEFEN
             Grid_default_background_image_alignment_y = AlignmentY.Bottom;
             Grid_default_background_image_stretch = Stretch.None;
             Grid_default_background_image_tile_mode = TileMode.Tile;
-            Grid_default_background_image_opacity = 0;
+            Grid_default_background_image_opacity = GuiVariables.GRID_DEFAULT_BACKGROUND_IMAGE_OPACITY;
             // Must be exactly "Auto" for the first double-click in Border_resize to switch the
             // height to "40".
             Configuration_border_height = "Auto";

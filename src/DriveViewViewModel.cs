@@ -535,7 +535,7 @@ namespace ZALVEFEN
         /// <summary>
         /// An opacity of 0.0 makes the background image invisible until something raises it.
         /// </summary>
-        private static double                              grid_default_background_opacity            = 0.00;
+        private static double                              grid_default_background_opacity            = GuiVariables.GRID_DEFAULT_BACKGROUND_IMAGE_OPACITY;
         public double                                      Grid_default_background_image_opacity
         {
             get
@@ -579,7 +579,7 @@ namespace ZALVEFEN
             Grid_default_background_image_alignment_y      = System.Windows.Media.AlignmentY.Bottom;
             Grid_default_background_image_stretch          = System.Windows.Media.Stretch.None;
             Grid_default_background_image_tile_mode        = System.Windows.Media.TileMode.Tile;
-            Grid_default_background_image_opacity          = 0.0;
+            Grid_default_background_image_opacity          = GuiVariables.GRID_DEFAULT_BACKGROUND_IMAGE_OPACITY;
 
 
             // Only one series is created. Graph mode writes to Drive_parameters[0], so this must

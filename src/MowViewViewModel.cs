@@ -829,7 +829,7 @@ namespace ZALVEFEN
             Grid_default_background_image_stretch = System.Windows.Media.Stretch.None;
             Grid_default_background_image_tile_mode = System.Windows.Media.TileMode.Tile;
             // Opacity 0 makes the default grid background image fully transparent.
-            Grid_default_background_image_opacity = 0;
+            Grid_default_background_image_opacity = GuiVariables.GRID_DEFAULT_BACKGROUND_IMAGE_OPACITY;
 
             //visibilities
             Mow_pwm_control_visibility = Visibility.Collapsed;

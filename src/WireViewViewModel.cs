@@ -723,7 +723,7 @@ namespace ZALVEFEN
             Grid_default_background_image_stretch = Stretch.None;
             Grid_default_background_image_tile_mode = TileMode.Tile;
             // Opacity 0 hides the default background image until something sets a higher value.
-            Grid_default_background_image_opacity = 0;
+            Grid_default_background_image_opacity = GRID_DEFAULT_BACKGROUND_IMAGE_OPACITY;
             Robot_configuration = 0;
             Wire_border_height = "Auto";
         }
