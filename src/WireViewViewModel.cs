@@ -546,7 +546,7 @@ namespace ZALVEFEN
         /// </summary>
         public int Text_boxes_min_width1
         {
-            get { return 60+Slider_size_added_value; }
+            get { return TEXT_BOXES_DEFAULT_MIN_WIDTH+Slider_size_added_value; }
             set
             {
                 text_boxes_min_width = value;
