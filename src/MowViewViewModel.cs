@@ -1102,7 +1102,7 @@ namespace ZALVEFEN
                 {
                     Selected_mow_direction_to_send = 2; //CCW
                 }
-                Manager.Robot_set_mow_pwm((double)pwm_to_send, Selected_mow_direction_to_send);
+                Manager.Robot_set_mow_pwm(pwm_to_send, Selected_mow_direction_to_send);
             }
         }
 
@@ -1113,7 +1113,7 @@ namespace ZALVEFEN
         {
             // A PWM of 0 with direction code 0 is the stop command, separate from the codes 1 and
             // 2 used when a power is set.
-            Manager.Robot_set_mow_pwm((double)0, 0);
+            Manager.Robot_set_mow_pwm(0, 0);
         }
     }
 }
