@@ -515,7 +515,7 @@ namespace ZALVEFEN
             Grid_default_background_image_alignment_y = AlignmentY.Bottom;
             Grid_default_background_image_stretch = Stretch.None;
             Grid_default_background_image_tile_mode = TileMode.Tile;
-            Grid_default_background_image_opacity = 0;
+            Grid_default_background_image_opacity = GuiVariables.GRID_DEFAULT_BACKGROUND_IMAGE_OPACITY;
             // Must be exactly "Auto" for the first double-click in Border_resize to switch the
             // height to "40".
             Configuration_border_height = "Auto";
@@ -822,7 +822,7 @@ namespace ZALVEFEN
         private void Border_resize(object name)
         {
             if (configuration_border_height == "Auto")
-                Configuration_border_height = "40";
+                Configuration_border_height = GuiVariables.MIN_BORDER_HEIGHT;
             else
                 Configuration_border_height = "Auto";
         }

@@ -829,7 +829,7 @@ namespace ZALVEFEN
             Grid_default_background_image_stretch = System.Windows.Media.Stretch.None;
             Grid_default_background_image_tile_mode = System.Windows.Media.TileMode.Tile;
             // Opacity 0 makes the default grid background image fully transparent.
-            Grid_default_background_image_opacity = 0;
+            Grid_default_background_image_opacity = GuiVariables.GRID_DEFAULT_BACKGROUND_IMAGE_OPACITY;
 
             //visibilities
             Mow_pwm_control_visibility = Visibility.Collapsed;
@@ -1076,7 +1076,7 @@ namespace ZALVEFEN
             // else branch and sets "Auto". The first double-click then keeps the border expanded
             // instead of collapsing it.
             if (mow_border_height == "Auto")
-                Mow_border_height = "40";
+                Mow_border_height = GuiVariables.MIN_BORDER_HEIGHT;
             else
                 Mow_border_height = "Auto";
         }
@@ -1102,7 +1102,7 @@ namespace ZALVEFEN
                 {
                     Selected_mow_direction_to_send = 2; //CCW
                 }
-                Manager.Robot_set_mow_pwm((double)pwm_to_send, Selected_mow_direction_to_send);
+                Manager.Robot_set_mow_pwm(pwm_to_send, Selected_mow_direction_to_send);
             }
         }
 
@@ -1113,7 +1113,7 @@ namespace ZALVEFEN
         {
             // A PWM of 0 with direction code 0 is the stop command, separate from the codes 1 and
             // 2 used when a power is set.
-            Manager.Robot_set_mow_pwm((double)0, 0);
+            Manager.Robot_set_mow_pwm(0, 0);
         }
     }
 }
