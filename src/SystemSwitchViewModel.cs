@@ -215,7 +215,7 @@ namespace ZALVEFEN
             Grid_default_background_image_stretch = Stretch.None;
             Grid_default_background_image_tile_mode = TileMode.Tile;
             // Opacity 0 leaves the background image fully transparent until something raises it.
-            Grid_default_background_image_opacity = 0;  //!< default
+            Grid_default_background_image_opacity = GuiVariables.GRID_DEFAULT_BACKGROUND_IMAGE_OPACITY;  //!< default
             System_switch_border_height = "Auto";
             System_switch_reading_visibility = Visibility.Visible;
         }
