@@ -541,16 +541,16 @@ namespace ZALVEFEN
  
 
         /// <summary>
-        /// The getter ignores the stored field and always returns 60 plus Slider_size_added_value,
+        /// The getter ignores the stored field and always returns TEXT_BOXES_DEFAULT_MIN_WIDTH plus Slider_size_added_value,
         /// so setting this property only raises a change and the next read recomputes the width.
         /// </summary>
-        public int Text_boxes_min_width1
+        public int Text_boxes_min_width
         {
             get { return TEXT_BOXES_DEFAULT_MIN_WIDTH+Slider_size_added_value; }
             set
             {
                 text_boxes_min_width = value;
-                On_property_changed("Text_boxes_min_width1");
+                On_property_changed("Text_boxes_min_width");
             }
         }
 
