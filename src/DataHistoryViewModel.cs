@@ -332,7 +332,7 @@ namespace ZALVEFEN
         {
             if (Manager.Check_history_data_connection())
             {
-                MainWindowViewModel.Instance.Ftp_Connection_background = "#FF008F4A";
+                MainWindowViewModel.Instance.Ftp_Connection_background = GuiVariables.DEFAULT_CONNECTED_COLOR;
                 Auto_check_connection_timer.Enabled = false;
             }
         }

@@ -757,7 +757,7 @@ namespace ZALVEFEN
                 case GlobalVariables.RobotType.Unknown:
                     Robot_connected = false;
                     Connected_Robot_image_path = "/Robot Connection icon/No Connection Icon.png";
-                    Robot_connection_background = "#FF878787"; //guary
+                    Robot_connection_background = GuiVariables.DEFAULT_ROBOT_DISCONNECTED_COLOR;
                     break;
 
                 case GlobalVariables.RobotType.RX:
@@ -792,14 +792,14 @@ namespace ZALVEFEN
                     // set the color of the robot connection for image
                     if (selected_robot_change_event.Communication_type == GlobalVariables.ConnectionType.USB_Serial || selected_robot_change_event.Communication_type == GlobalVariables.ConnectionType.OffLine)
                     {
-                        Robot_connection_background = "#FF008F4A"; //greean
+                        Robot_connection_background = GuiVariables.DEFAULT_CONNECTED_COLOR;
                     }
                     else if (selected_robot_change_event.Communication_type == GlobalVariables.ConnectionType.BLE)
                     {
-                        Robot_connection_background = "#FF297DB8"; //blue
+                        Robot_connection_background = GuiVariables.DEFAULT_DEVICE_ENABLE_COLOR;
                     }
                     else
-                        Robot_connection_background = "#FF4D4D4D";  //orange
+                        Robot_connection_background = GuiVariables.DEFAULT_REMOTE_CONNECTION_COLOR;
                 }
                 /// start the telemetry in the program
                 if (TabControlViewModel.Instance.Main_tab_control_index == GuiVariables.MAIN_TAB_CONTROL_INFORMATION_TAB_INDEX &&
@@ -889,9 +889,9 @@ namespace ZALVEFEN
 
             if (server_properties_event.Remote_server_connection != null)
             {                
-                if ((bool)server_properties_event.Remote_server_connection) Ftp_Connection_background = "#FF008F4A"; // green
+                if ((bool)server_properties_event.Remote_server_connection) Ftp_Connection_background = GuiVariables.DEFAULT_CONNECTED_COLOR; // green
                 else  if (server_properties_event.Work_offline) Ftp_Connection_background = "#FF4D4D4D"; // orange
-                else Ftp_Connection_background = "#FFB40012"; // red
+                else Ftp_Connection_background = GuiVariables.DEFAULT_DISCONNECTED_COLOR; // red
                 /// add the message of Ftp blink for the Notification
                 if(server_properties_event.Message != string.Empty)
                 {
@@ -1242,7 +1242,7 @@ namespace ZALVEFEN
         public async void Check_for_db_connection()
         {
             Get_settings_messages = string.Empty;
-            Ftp_Connection_background = "#FFB40012";
+            Ftp_Connection_background = GuiVariables.DEFAULT_DISCONNECTED_COLOR;
             // The red indicator stays up for 300 ms before the check starts, so the user sees that
             // the check restarted.
             await Task.Delay(300);
